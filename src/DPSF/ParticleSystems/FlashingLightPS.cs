@@ -1,0 +1,89 @@
+using System;
+
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Content;
+
+
+namespace DPSF.ParticleSystems
+{
+    [Serializable]
+    public partial class FlashingLightPS : MESpritePS<FlashingLightPSOptions>
+    {
+        public FlashingLightPS(Game cGame)
+            : base(cGame)
+        {
+
+        }
+
+        public override void AutoInitialize(GraphicsDevice cGraphicsDevice, ContentManager cContentManager, SpriteBatch cSpriteBatch)
+        {
+            base.InitializeSpriteParticleSystem(cGraphicsDevice, cContentManager, 300, 300, "DPSF/Textures/Explosion");
+
+            this.Name = "Flashing Light ParticleSystem";
+
+            this.LoadEvents();
+            this.InitializeRenderProperties();
+        }
+
+        public void InitializeParticleFlash(SpriteParticle p)
+        {
+            // Attaches the emitter's options to the particle.
+            FlashingLightPSOptions or = PHelp.SetUpParticle(this, p);
+
+            // A particle without options is ended here and gets none of the settings below.
+            if (PHelp.EndOptionlessParticle(this, p, or))
+                return;
+
+            p.Position += this.Emitter.PositionData.Position;
+            // Points from the particle back to the emitter, measured after the emitter offset is
+            // applied.
+            p.VectorFromEmitter = this.Emitter.PositionData.Position - p.Position;
+            p.Visible = true;
+            p.Size = or.Size;
+            p.Lifetime = or.Life;
+            p.Color = or.Color;
+        }
+
+        /// <summary>
+        /// In the first half of its life the flash grows toward the full size and fades in. In the
+        /// second half it shrinks back to a fifth of the size and fades to zero. For example, at t
+        /// = 0.75, p is 0.5, the size is 0.6 × Size and alpha is 127.
+        /// </summary>
+        protected void Blink(SpriteParticle cParticle, float fElapsedTimeInSeconds)
+        {
+            if (cParticle == null)
+                return;
+
+            // Only particles from an options emitter carry a FlashingLightPSOptions instance.
+            if (cParticle.Emitter == null || !(cParticle.Emitter is OptionsParticleEmitter))
+                return;
+
+            FlashingLightPSOptions orCaster = cParticle.Options as FlashingLightPSOptions;
+
+            var t = cParticle.NormalizedElapsedTime;
+            float p = 1;
+            if (t <= 0.5)
+            {
+                p = t / 0.5f / 10;
+                cParticle.Size = MathHelper.Lerp(orCaster.Size / 5, orCaster.Size, p);
+                cParticle.Color.A = (byte)(255 * MathHelper.Lerp(0.1f, 1, p));
+            }
+            else
+            {
+                p = (t - 0.5f) / 0.5f;
+                cParticle.Size = MathHelper.Lerp(orCaster.Size, orCaster.Size / 5, p);
+                cParticle.Color.A = (byte)(255 * MathHelper.Lerp(1, 0, p));
+            }
+        }
+
+        public override ParticleEmitter CreateEmitter(FlashingLightPSOptions options)
+        {
+            var emitter = base.CreateEmitter(options);
+            // Sets the flash rate from the options. Blinks only look separate when Life is about 1
+            // / ParticlesPerSecond or less.
+            emitter.ParticlesPerSecond = options.ParticlesPerSecond;
+            return emitter;
+        }
+    }
+}

@@ -1,0 +1,310 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Yargis.GUI.Controls.Menus;
+using XEL;
+using XEL.GUI.Controls;
+using XEL.GUI;
+using PlazSharp.Serialization;
+
+namespace Yargis.GUI.Debug
+{
+    static class SessionTravelMenu
+    {
+        #region Fields Static Private
+        /// <summary>
+        /// Snapshots taken before each stepped frame; CurrentSession is the index of the next free
+        /// slot and runs from 0 to Sessions.Count.
+        /// </summary>
+        private static List<GameSession> Sessions;
+        private static int CurrentSession;
+        private static float OldDT;
+        #endregion
+
+        #region Methods Static Public
+        public static Window GetWindow()
+        {
+            // Only one travel menu at a time; a second request returns null and keeps the existing
+            // history.
+            if (ControlSelector.Parse("travelMenu").Get(Global.GUI.Screen) != null)
+            {
+                return null;
+            }
+
+            // Opening the menu clears the history, so earlier snapshots cannot be reached again.
+            Sessions = new List<GameSession>();
+            CurrentSession = 0;
+            OldDT = 0;
+
+            Window Out;
+            Window Window = new Window()
+            {
+                Title = "Session Travel Menu",
+                Name = "travelMenu",
+                Style = new Style()
+                {
+                    Width = 430,
+                    Height = 300,
+                    X = Scalar._100 - 440,
+                    Y = 10
+                }
+            };
+            Out = Window;
+
+            Label Text = new Label()
+            {
+                Style = new Style()
+                {
+                    Width = 160,
+                    Height = 30,
+                    X = 10,
+                    Y = 10,
+                    TextAlign = XEL.GUI.HorizontalAlign.Center,
+                    TextAlignVert = VerticalAlign.Center
+                }
+            };
+            Text.Text = "Session Time Scale: ";
+
+            Window.Add(Text);
+
+            TextBox TextBox = new TextBox()
+            {
+                Style = new Style()
+                {
+                    Width = 80,
+                    Height = 30,
+                    X = 170,
+                    Y = 10
+                }
+            };
+
+            Window.Add(TextBox);
+
+            Label Text2 = new Label()
+            {
+                Style = new Style()
+                {
+                    Width = 160,
+                    Height = 30,
+                    X = 260,
+                    Y = 10,
+                    TextAlign = XEL.GUI.HorizontalAlign.Center,
+                    TextAlignVert = VerticalAlign.Center
+                }
+            };
+            Text2.Events.OnUpdate += delegate(Control c)
+            {
+                Text2.Text = "FrameCount: " + CurrentSession + " / " + Sessions.Count;
+            };
+            Window.Add(Text2);
+
+            Button LeftBackArrow = new Button()
+            {
+                Style = new Style()
+                {
+                    Width = 20,
+                    Height = 30,
+                    X = 10,
+                    Y = 50
+                }
+            };
+            LeftBackArrow.Text = ">";
+
+            LeftBackArrow.Events.OnLeftClick += delegate(Control c)
+            {
+                if (Global.Session != null)
+                {
+
+                    var oldSes = Global.Session;
+                    // Session is cleared while the swap runs and restored at the end, so nothing
+                    // acts on a half-replaced session.
+                    Global.Session = null;
+
+                    // At index 0 there is nothing earlier, and the current session is put back
+                    // unchanged.
+                    if (CurrentSession != 0)
+                    {
+                        CurrentSession -= 1;
+                        oldSes = Sessions[CurrentSession];
+
+                        // Restores a serialize-deserialize copy, not the stored snapshot itself,
+                        // so later updates cannot change the history entry.
+                        oldSes.OnSerialize();
+
+                        var oldSes2 = JSON.Deserialize<GameSession>(
+                            JSON.Serialize(oldSes,false));
+                        oldSes2.OnDeserialize();
+
+                        oldSes = oldSes2;
+                    }
+
+                    Global.Session = oldSes;
+                }
+            };
+
+            Window.Add(LeftBackArrow);
+
+            Button RightBackArrow = new Button()
+            {
+                Style = new Style()
+                {
+                    Width = 20,
+                    Height = 30,
+                    X = 40,
+                    Y = 50
+                }
+            };
+            RightBackArrow.Text = ">>";
+
+            RightBackArrow.Events.OnLeftClick += delegate(Control c)
+            {
+                TravelBackward(TextBox);
+            };
+
+            Window.Add(RightBackArrow);
+
+            Button CancelButton = new Button()
+            {
+                Style = new Style()
+                {
+                    Width = 20,
+                    Height = 30,
+                    X = 70,
+                    Y = 50
+                }
+            };
+            CancelButton.Text = ">|";
+
+            CancelButton.Events.OnLeftClick += delegate(Control Control)
+            {
+                TravelForward(Control);
+            };
+
+            Window.Add(CancelButton);
+
+            Label Text3 = new Label()
+            {
+                Style = new Style()
+                {
+                    Width = 410,
+                    Height = 30,
+                    X = 10,
+                    Y = 90,
+                    TextAlign = XEL.GUI.HorizontalAlign.Center,
+                    TextAlignVert = VerticalAlign.Center
+                }
+            };
+            Text3.Events.OnUpdate += delegate(Control c)
+            {
+                Text3.Text = "dt = " + OldDT;
+            };
+
+            Window.Add(Text3);
+
+            Button RestoreTimeButton = new Button()
+            {
+                Style = new Style()
+                {
+                    Width = 40,
+                    Height = 30,
+                    X = 10,
+                    Y = 130
+                }
+            };
+            RestoreTimeButton.Text = "dt";
+
+            RestoreTimeButton.Events.OnLeftClick += delegate(Control c)
+            {
+                // Keeps the real frame time for display before running exactly one session update.
+                OldDT = Xel.DeltaTime;
+
+                Global.Game.DebugFlags[DebugFlag.NoSessionUpdates] = false;
+                // Updates are allowed for one frame; the deferred call switches them off again
+                // afterwards.
+                Global.Game.Invoker.Invoke(
+                    delegate()
+                    {
+                        Global.Game.DebugFlags[DebugFlag.NoSessionUpdates] = true;
+                    });
+            };
+
+            Window.Add(RestoreTimeButton);
+
+            return Out;
+        }
+
+        /// <summary>
+        /// Moves to the snapshot just behind the cursor and loads a copy of it; at the newest end
+        /// the live session stays.
+        /// </summary>
+        static void TravelForward(Control Control)
+        {
+            if (Global.Session != null)
+            {
+                var oldSes = Global.Session;
+                Global.Session = null;
+
+                if (CurrentSession != Sessions.Count)
+                {
+                    CurrentSession += 1;
+                    oldSes = Sessions[CurrentSession - 1];
+
+                    oldSes.OnSerialize();
+
+                    var oldSes2 = JSON.Deserialize<GameSession>(
+                        JSON.Serialize(oldSes, false));
+                    oldSes2.OnDeserialize();
+
+                    oldSes = oldSes2;
+                }
+
+                Global.Session = oldSes;
+            }
+        }
+        #endregion
+
+        /// <summary>
+        /// Saves a copy of the session at the cursor, then advances the live session by one update
+        /// using the entered time step.
+        /// </summary>
+        static void TravelBackward(TextBox DeltaTimeBox)
+        {
+            if (Global.Session != null)
+            {
+                var oldSes = Global.Session;
+                Global.Session = null;
+
+                oldSes.OnSerialize();
+                var oldSes2 = JSON.Deserialize<GameSession>(
+                    JSON.Serialize(oldSes, false));
+                oldSes2.OnDeserialize();
+
+                // At the end the history grows; otherwise the snapshot at the cursor is replaced
+                // and later ones stay until overwritten.
+                if (CurrentSession == Sessions.Count)
+                {
+                    Sessions.Add(oldSes2);
+                }
+                else
+                {
+                    Sessions[CurrentSession] = oldSes2;
+                }
+
+                OldDT = Xel.DeltaTime;
+                // A blank box keeps the current DeltaTime; text that is not a number makes
+                // float.Parse throw.
+                if (!string.IsNullOrWhiteSpace(DeltaTimeBox.Text))
+                {
+                    Xel.DeltaTime = float.Parse(DeltaTimeBox.Text);
+                }
+                Global.Session = oldSes;
+
+                // Only the live session advances, so the saved copy remains the state from before
+                // this frame.
+                oldSes.Update();
+
+                CurrentSession += 1;
+            }
+        }
+    }
+}
