@@ -1,3 +1,4 @@
+using br=Yargis.ByteReplace;
 using System;
 using Microsoft.Xna.Framework.Input;
 using XEL.GUI;

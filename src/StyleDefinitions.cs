@@ -1,3 +1,4 @@
+using br=Yargis.ByteReplace;
 using XEL;
 using XEL.GUI;
 

@@ -1,3 +1,4 @@
+using br=Yargis.ByteReplace;
 using Yargis;
 using Yargis.Components;
 using Microsoft.Xna.Framework;

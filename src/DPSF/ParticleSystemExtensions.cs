@@ -1,12 +1,10 @@
 using System;
 using System.Collections.Generic;
-using XELParticleSystems;
 using Microsoft.Xna.Framework;
 using PlazSharp;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Content;
 using System.Xml.Serialization;
-using XELParticleSystems.Curve;
 using XEL;
 using Microsoft.Xna.Framework.Input;
 using DPSF.ParticleSystems;
@@ -23,6 +21,14 @@ namespace DPSF
         public delegate void MultipleEmitterDelegate(IMultipleEmitterPS ps, IEmitterOptions options, ParticleEmitter emitter);
         public delegate void MultipleEmitterIDDelegate(IMultipleEmitterPS ps, IEmitterOptions options, ParticleEmitter emitter, int eID);
         public delegate void MultipleEmitterTimeDelegate(IMultipleEmitterPS ps, IEmitterOptions options, ParticleEmitter emitter, float timeDif);
+
+        /// <summary>
+        /// A sequence holding just this one item, e.g. a single child system as a list of children.
+        /// </summary>
+        public static IEnumerable<T> ObjectAsEnumerable<T>(this T item)
+        {
+            yield return item;
+        }
 
         /// <summary>
         /// Records where every emitter is now, so later code can compare against it.

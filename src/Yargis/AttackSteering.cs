@@ -4,9 +4,9 @@ using System.Linq;
 using Microsoft.Xna.Framework;
 
 using XEL;
-using XEL.Maths;
 
 using Yargis.Components;
+using Yargis.AI;
 
 namespace Yargis
 {

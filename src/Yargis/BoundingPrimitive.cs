@@ -4,6 +4,7 @@ using System.Linq;
 using Microsoft.Xna.Framework;
 using XEL;
 using Yargis.Components;
+using Melnovia.Components;
 
 namespace Yargis
 {

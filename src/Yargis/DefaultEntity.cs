@@ -1,6 +1,5 @@
 using System;
 using Yargis.Components;
-using Yargis.Mods;
 
 namespace Yargis
 {

@@ -4,8 +4,6 @@ using System.Xml.Serialization;
 using Microsoft.Xna.Framework;
 using XEL;
 using XEL.GUI;
-using Yargis.EntitySystem;
-using Yargis.EntitySystem.Components;
 
 namespace Yargis
 {
@@ -92,9 +90,9 @@ namespace Yargis
 			
 			[Browsable(false)]
 			[System.Runtime.Serialization.IgnoreDataMember]
-			public override Yargis.EntitySystem.Rendering.RenderSettings SettingsforType
+			public override RenderSettings SettingsforType
 			{
-				get { return new Yargis.EntitySystem.Rendering.RenderSettings(); }
+				get { return new RenderSettings(); }
 			}
 		} // class EditorOverlayComponent
 	} // namespace Components

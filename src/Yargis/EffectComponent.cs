@@ -1,8 +1,6 @@
 using System;
 using System.ComponentModel;
 using System.Collections.Generic;
-using Yargis.EntitySystem;
-using Yargis.EntitySystem.Components;
 using XEL;
 using Yargis.Network;
 

@@ -3,10 +3,7 @@ using System.ComponentModel;
 using System.Xml.Serialization;
 using System.Runtime.Serialization;
 using Microsoft.Xna.Framework;
-using Yargis.EntitySystem;
-using Yargis.EntitySystem.Components;
 using XEL;
-using Yargis.Session;
 using Yargis.Network;
 
 namespace Yargis

@@ -4,8 +4,6 @@ using System.Linq;
 using Microsoft.Xna.Framework;
 using XEL;
 using Yargis.AI;
-using Yargis.EntitySystem;
-using Yargis.EntitySystem.Components;
 
 namespace Yargis
 {
@@ -36,7 +34,7 @@ namespace Yargis
 			/// <summary>
 			/// The search used for pathfinding a path to a new destination.
 			/// </summary>
-			internal AStar EntitySearch;
+			internal TimeSlicedAStarSearch EntitySearch;
 
 			/// <summary>
 			/// The path the entity is currently using to get to its destination.
@@ -227,7 +225,7 @@ namespace Yargis
 			public override void Update()
 			{
 				// Only the network authority runs the AI; other machines receive the results.
-				if (Owner.NetLocation != ComputerLocation.Authority)
+				if (Owner.NetLocation != NetLocation.Local)
 					return;
 
 				if (!Enabled)
@@ -288,7 +286,7 @@ namespace Yargis
 					if (Immovable == null || !Immovable.HasValue)
 					{
 						if (EntitySearch == null)
-							EntitySearch = new AStar(Global.Session.Physics.Grid) { Owner = Owner };
+							EntitySearch = new TimeSlicedAStarSearch(Global.Session.Physics.Grid) { Owner = Owner };
 
 						// Find a new target better.
 						if (Target is IEntityComponent)
@@ -304,7 +302,7 @@ namespace Yargis
 						{
 							// A new target or an entity target uses the faster inadmissible
 							// heuristic; otherwise the admissible one is used.
-							EntitySearch.ChosenHeuristic = _newTarget || Target is Entity ? AStarHeuristic.InadmissibleEuclidean : AStarHeuristic.AdmissibleEuclidean;
+							EntitySearch.Heuristic = _newTarget || Target is Entity ? AStarHeuristic.InadmissibleEuclidean : AStarHeuristic.AdmissibleEuclidean;
 							Global.Session.AICentralMind.SubmitWork(EntitySearch, result);
 							_getPath = false;
 							var e = Target as Entity;

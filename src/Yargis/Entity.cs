@@ -150,7 +150,7 @@ namespace Yargis
 
 		[Description("How often the entity will resynchronize from the server in network play. 'Often' is the same as how often ships synchronize.")]
 		[Category("Network")]
-		[DefaultValue(NetSync.Normal)]
+		[DefaultValue(NetSync.Ocassionally)]
 		public NetSync NetSync { get; set; }
 
 		[Description("This entity will only resynchronize if speed is zero. NetSyncDisabled may force no network synchronization.")]
@@ -503,7 +503,7 @@ namespace Yargis
 		{
 			// Only alive entities draw; parts are drawn through DrawAsPart here rather than
 			// through their own Draw, so they are not culled separately.
-			if (status == EntityStatus.Alive)
+			if (status == EntityStatus.alive)
 			{
 				//if this doesn't have a zfighter, then we will end up doing it multiple times
 				//if as such, before we do anything else, we might cull it from drawing and not bother if everything is culled

@@ -5,7 +5,6 @@ using PlazSharp.Serialization;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using XEL;
-using Yargis.SurfaceComponents;
 using YargisFeedback;
 using XEL.Input;
 

@@ -277,7 +277,7 @@ namespace Yargis
                 loadedFile.LastPlayed = DateTime.UtcNow;               
             }
 
-            SessionModSupport.StartSession();
+            SessionModSupport.NotifySessionStart();
 
             // Forces a collection after loading, so that load-time garbage is collected before
             // play begins.
@@ -293,7 +293,7 @@ namespace Yargis
                 Player player = Players[i];
                 // The mission achievement goes only to human-location players in single-player
                 // levels who are the overall game winner.
-                if (Level.SinglePlayer && player.currentTotalScores.IsGameWinner(Players) && player.Location == Player.PlayerLocation.Human)
+                if (Level.SinglePlayer && player.currentTotalScores.IsGameWinner(Players) && player.Location == NetLocation.Local)
                     player.Award(Achievement.CompleteMission, null, Level._singlePlayerLevel);
 
                 player.EndGame();
@@ -319,7 +319,7 @@ namespace Yargis
                 }
             }));
 
-            SessionModSupport.EndSession();
+            SessionModSupport.NotifySessionEnd();
         }
 
         public virtual void StartRound()
@@ -380,7 +380,7 @@ namespace Yargis
                 spriteComp.SettingsCustom = settings;
             }
 
-            SessionModSupport.StartRound();
+            SessionModSupport.NotifySessionStartRound();
         }
 
         /// <summary>
@@ -401,7 +401,7 @@ namespace Yargis
                 Player player = Players[i];
                 // Round achievements are given only outside single-player, and only to
                 // human-location round winners.
-                if (!Level.SinglePlayer && player.currentRoundScores.IsRoundWinner(Players) && player.Location == Player.PlayerLocation.Human)
+                if (!Level.SinglePlayer && player.currentRoundScores.IsRoundWinner(Players) && player.Location == NetLocation.Local)
                     player.Award(Achievement.CompleteRound, null, 1);
 
                 player.EndRound();
@@ -455,7 +455,7 @@ namespace Yargis
 
             Sound.PlaySound(SoundTag.RoundEnd);
 
-            SessionModSupport.EndRound();
+            SessionModSupport.NotifySessionEndRound();
         }
 
         public virtual void Update()
@@ -531,7 +531,7 @@ namespace Yargis
                 Global.Perf.monitors["SessionOtherStuff"].Stop();
             }
 
-            SessionModSupport.UpdateSession();
+            SessionModSupport.NotifySessionUpdate();
         }
 
         private void CheckForScorePass()
@@ -553,7 +553,7 @@ namespace Yargis
                         var ans = Level.OnTimeLimitExpired.Run();
                         if (ans == null || ans.Length == 0 || !(ans[0] is bool) || !((bool)ans[0]))
                         {
-                            if (!SessionModSupport.OnTimeLimitExpired())
+                            if (!SessionModSupport.NotifySessionTimeLimitExpired())
                             {
                                 if (Level.TeamWinsOnTimeEnd != null)
                                     EndRound(Level.TeamWinsOnTimeEnd.Value);
@@ -613,7 +613,7 @@ namespace Yargis
             }
             Global.Perf.monitors["SessionParticleDrawing"].Stop();
 
-            SessionModSupport.DrawSession();
+            SessionModSupport.NotifySessionDraw();
         }
 
         public static void DrawParticleDebug()
@@ -700,7 +700,7 @@ namespace Yargis
                 // view is used only while that ship is in Objects and alive. Otherwise the normal
                 // top-down camera below applies.
                 var focusShip = (Ship)Global.ActivePlayer.CurrentShipInSession;
-                if (Objects.Contains(focusShip) && focusShip.status == Ship.ShipStatus.Alive)
+                if (Objects.Contains(focusShip) && focusShip.status == EntityStatus.alive)
                 {
                     Camera.Target = focusShip.World.Location + focusShip.World.Matrix.Right * 10;
                     Camera.Up = Vector3.Backward;
@@ -746,7 +746,7 @@ namespace Yargis
 
         public void AddMessage(ReceivedChatMessage msg)
         {
-            SessionModSupport.AddMessage(msg);
+            SessionModSupport.NotifySessionChatMessageReceived(msg);
 
             Messages.Enqueue(msg);
         }

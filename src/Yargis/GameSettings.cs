@@ -1,3 +1,4 @@
+using br=Yargis.ByteReplace;
 #region Using Statements
 
 using System;
@@ -7,14 +8,10 @@ using System.Runtime.Serialization;
 using DPSF;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
-using XELExtensions;
 using Yargis.GUI.Screens;
-using Yargis.GUI.UI;
 using Microsoft.Xna.Framework.Graphics;
 using PlazSharp;
 using System.Reflection;
-using Yargis.LuaScripting;
-using Yargis.GameLogic.Helpers.PlayerHelpers;
 
 #endregion
 

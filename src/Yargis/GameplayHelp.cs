@@ -6,7 +6,6 @@ using Microsoft.Xna.Framework.Graphics;
 
 using XEL;
 using XEL.Input;
-using XEL.Geometry;
 using Yargis.Components;
 using DPSF.ParticleSystems;
 
@@ -46,7 +45,7 @@ namespace Yargis
         {
             // Dead or disabled ships and ships with no speed component ignore movement input, and
             // their trails are left alone.
-            if (ship.status == StatusEnum.Normal && ship.Speed != null)
+            if (ship.status == EntityStatus.alive && ship.Speed != null)
             {
                 ship.Speed.Accelerate(forward, intensity);
 
@@ -70,7 +69,7 @@ namespace Yargis
 
         public static void ShipMoveInDirection(Ship ship, Vector3 direction, float intensity)
         {
-            if (ship.status == StatusEnum.Normal && ship.Speed != null)
+            if (ship.status == EntityStatus.alive && ship.Speed != null)
             {
                 ship.Speed.AccelerateInDirection(direction, intensity);
 
@@ -96,7 +95,7 @@ namespace Yargis
         public static void ShipBoost(Ship ship)
         {
             // A ship without a Booster component silently ignores boost.
-            if (ship.status == StatusEnum.Normal)
+            if (ship.status == EntityStatus.alive)
             {
                 var boost = ship.Components.Get<Booster>();
                 if (boost != null)
@@ -119,7 +118,7 @@ namespace Yargis
         /// </summary>
         public static void ShipStrafe(Ship ship, bool left, float intensity)
         {
-            if (ship.status == StatusEnum.Normal && ship.Speed != null)
+            if (ship.status == EntityStatus.alive && ship.Speed != null)
             {
                 ship.Speed.Strafe(left, intensity);
 
@@ -160,7 +159,7 @@ namespace Yargis
             // is not in the normal state, but then it has no effect.
             var rateComp = ship.GetComp<ValueComponent<float>>(CompNames.TURN_RATE);
             if (rateComp != null) rate *= rateComp.Value;
-            if (ship.status == StatusEnum.Normal)
+            if (ship.status == EntityStatus.alive)
             {
                 // Right turns use a negative angle about Z, which is clockwise. Example: rate 3,
                 // intensity 1, DeltaTime 0.016 gives about 0.048 rad per frame.
@@ -181,7 +180,7 @@ namespace Yargis
         /// </summary>
         public static void ShipBrake(Ship ship, float intensity)
         {
-            if (ship.status == StatusEnum.Normal && ship.Speed != null)
+            if (ship.status == EntityStatus.alive && ship.Speed != null)
             {
                 // Example at full intensity with speed 200: decr1 = 10, finalDecr = 190, decr1 =
                 // 10 again, and the new speed is 200 + (10 - 200) * DeltaTime. Lower intensity
@@ -333,7 +332,7 @@ namespace Yargis
             // Targets only live enemy ships on real teams, skipping ships owned by observers.
             // startObj must be a DefaultEntity or the cast throws.
             return FindNearest((DefaultEntity)startObj, objects.Where(_ => _.type == typeEnum.ship && _.Team != startObj.Team
-                && _.status == StatusEnum.Normal && _.Team >= Teams.LOWEST_NON_TEAM
+                && _.status == EntityStatus.alive && _.Team >= Teams.LOWEST_NON_TEAM
                 && (_.Owner == null || _.Owner.PlayerType != PlayerType.Observer)));
         }
 
@@ -348,7 +347,7 @@ namespace Yargis
             return FindNearest((DefaultEntity)start, objects.Where(_ => (_.Category == CategoryEnum.ship || _.type == typeEnum.destroyableWall
                                                         || _.type == typeEnum.trapMine)
                                                         && _.Team != start.Team
-                                                        && _.status == StatusEnum.Normal && _.Team >= Teams.LOWEST_NON_TEAM));
+                                                        && _.status == EntityStatus.alive && _.Team >= Teams.LOWEST_NON_TEAM));
         }
 
         /// <summary>
@@ -383,7 +382,7 @@ namespace Yargis
                 // itself is not excluded, so if it is in the list it can be the result.
                 curObj = (DefaultEntity)obj;
                 curWorld = curObj.World;
-                if (curObj.status == StatusEnum.Normal && curWorld != null)
+                if (curObj.status == EntityStatus.alive && curWorld != null)
                 {
                     // location of object data
                     Vector3 tempLocation = curWorld.Location;

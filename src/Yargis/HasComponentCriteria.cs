@@ -1,5 +1,4 @@
 using XEL;
-using XEL.Schema.Meta;
 using Yargis.Components;
 using System.ComponentModel;
 

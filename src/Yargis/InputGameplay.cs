@@ -1,3 +1,4 @@
+using br=Yargis.ByteReplace;
 using System;
 using System.Collections.Generic;
 using Microsoft.Xna.Framework;
@@ -7,7 +8,6 @@ using XEL;
 using XEL.GUI;
 using XEL.GUI.Controls;
 using XEL.Input;
-using YargisFeedback;
 
 namespace Yargis
 {

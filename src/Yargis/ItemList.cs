@@ -1,3 +1,4 @@
+using br=Yargis.ByteReplace;
 using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
@@ -18,7 +19,7 @@ namespace Yargis
         /// </summary>
         static ParticleTemplate InvinParticle(float scale, Color color)
         {
-            var template = new ParticleTemplate(new Id(2158), typeof(GlowPS), new GlowPSOptions(
+            var template = new ParticleTemplate(br.vc(2158), typeof(GlowPS), new GlowPSOptions(
                 color.Add(0.2f),
                 color.Add(-0.2f),
                 scale,
@@ -52,10 +53,10 @@ namespace Yargis
             // that includes it, not just one.
             var pickup = new CollisionEffect<float>(2161, null)
             {
-                Name = new Id(2164), // pickup
+                Name = br.vc(2164), // pickup
 
                 TargetCollidedOnly = true,
-                CollideFilter = new EntitySelector(new PropertyEqualCriteria<Entity>(new Id(612), typeEnum.ship)),
+                CollideFilter = new EntitySelector(new PropertyEqualCriteria<Entity>(br.vc(612), typeEnum.ship)),
             };
 
             // Declared outside the block scopes so that blocks further down can still reference
@@ -69,7 +70,7 @@ namespace Yargis
                     var invParticle = InvinParticle(110, Color.LightGreen);
                     var invEff = new EffectComponent<float>(CompNames.SLOT_ACTIVATE, 0.3f, new LuaRunner(2160), EntitySelector.Parent);
 
-                    var ent = new Entity(new Id(2159), new IEntityComponent[]
+                    var ent = new Entity(br.vc(2159), new IEntityComponent[]
                     {
                         new ImmovableComponent(),
                         new WorldComponent(new Info3D() { RotationSpeed = Vector3.Up }),
@@ -89,10 +90,10 @@ namespace Yargis
                         new ValueComponent<bool>(CompNames.SPAWN_AS_ITEM, true),
 
                         // collision for mouse
-                        new SphereCollisionComponent(90) { Filter = new EntitySelector(new PropertyEqualCriteria<Entity>(new Id(612), typeEnum.ship)) },
+                        new SphereCollisionComponent(90) { Filter = new EntitySelector(new PropertyEqualCriteria<Entity>(br.vc(612), typeEnum.ship)) },
 
                         // model
-                        new ModelComponent(new Id(2162))
+                        new ModelComponent(br.vc(2162))
                         {
                             Adjust = Info3D.FromScale(9f) + Info3D.FromRotationDegrees(90, 0, 0)
                         }
@@ -107,7 +108,7 @@ namespace Yargis
                 {
                     var healthEff = new EffectComponent<float>(CompNames.SLOT_ACTIVATE, 0.3f, new LuaRunner(2166), EntitySelector.Parent);
                     var healthParticle = InvinParticle(110, Color.Red);
-                    var ent = new Entity(new Id(2165), new IEntityComponent[]
+                    var ent = new Entity(br.vc(2165), new IEntityComponent[]
                     {
                         new ImmovableComponent(),
                         new WorldComponent(new Info3D() { RotationSpeed = Vector3.Up }),
@@ -127,10 +128,10 @@ namespace Yargis
                         new ValueComponent<bool>(CompNames.SPAWN_AS_ITEM, true),
 
                         // collision for mouse
-                        new SphereCollisionComponent(90) { Filter = new EntitySelector(new PropertyEqualCriteria<Entity>(new Id(612), typeEnum.ship)) },
+                        new SphereCollisionComponent(90) { Filter = new EntitySelector(new PropertyEqualCriteria<Entity>(br.vc(612), typeEnum.ship)) },
 
                         // model
-                        new ModelComponent(new Id(2168))
+                        new ModelComponent(br.vc(2168))
                         {
                             Adjust = Info3D.FromScale(9f) + Info3D.FromRotationDegrees(90, 0, 0)
                         }
@@ -145,7 +146,7 @@ namespace Yargis
                 {
                     var energyEff = new EffectComponent<float>(CompNames.SLOT_ACTIVATE, 0.5f, new LuaRunner(2170), EntitySelector.Parent);
                     var particle = InvinParticle(110, Color.LightBlue);
-                    var ent = new Entity(new Id(2169), new IEntityComponent[]
+                    var ent = new Entity(br.vc(2169), new IEntityComponent[]
                     {
                         new ImmovableComponent(),
                         new WorldComponent(new Info3D() { RotationSpeed = Vector3.Up }),
@@ -165,10 +166,10 @@ namespace Yargis
                         new ValueComponent<bool>(CompNames.SPAWN_AS_ITEM, true),
 
                         // collision for mouse
-                        new SphereCollisionComponent(90) { Filter = new EntitySelector(new PropertyEqualCriteria<Entity>(new Id(612), typeEnum.ship)) },
+                        new SphereCollisionComponent(90) { Filter = new EntitySelector(new PropertyEqualCriteria<Entity>(br.vc(612), typeEnum.ship)) },
 
                         // model
-                        new ModelComponent(new Id(2172))
+                        new ModelComponent(br.vc(2172))
                         {
                             Adjust = Info3D.FromScale(15f) + Info3D.FromRotationDegrees(90, 0, 0)
                         }
@@ -183,7 +184,7 @@ namespace Yargis
                 {
                     randomEffect = new EffectComponent<float>(CompNames.SLOT_ACTIVATE, 0.3f, new LuaRunner(2174), EntitySelector.Parent);
                     var particle = InvinParticle(110, Color.Violet);
-                    var ent = new Entity(new Id(2173), new IEntityComponent[]
+                    var ent = new Entity(br.vc(2173), new IEntityComponent[]
                     {
                         new ImmovableComponent(),
                         new WorldComponent(new Info3D() { RotationSpeed = Vector3.Up }),
@@ -203,10 +204,10 @@ namespace Yargis
                         new ValueComponent<bool>(CompNames.SPAWN_AS_ITEM, true),
 
                         // collision for mouse
-                        new SphereCollisionComponent(90) { Filter = new EntitySelector(new PropertyEqualCriteria<Entity>(new Id(612), typeEnum.ship)) },
+                        new SphereCollisionComponent(90) { Filter = new EntitySelector(new PropertyEqualCriteria<Entity>(br.vc(612), typeEnum.ship)) },
 
                         // model
-                        new ModelComponent(new Id(2176))
+                        new ModelComponent(br.vc(2176))
                         {
                             Adjust = Info3D.FromScale(22) + Info3D.FromRotationDegrees(90, 0, 0)
                         }
@@ -228,10 +229,10 @@ namespace Yargis
                         Colors = SpiralPSOptions.CreateRainbow()
                     })
                     {
-                        Name = new Id(2177)
+                        Name = br.vc(2177)
                     };
 
-                    var ent = new Entity( new Id(2178),
+                    var ent = new Entity( br.vc(2178),
                         CompFactory.Death(5.5f),
                         CompFactory.CollisionDamage(44),
                         CompFactory.Lifetime(360),
@@ -241,7 +242,7 @@ namespace Yargis
 
                         new SphereCollisionComponent(120)
                         {
-                            Filter = new EntitySelector(new PropertyEqualCriteria<Entity>(new Id(268), new Id(268)){ Exclusion = true},
+                            Filter = new EntitySelector(new PropertyEqualCriteria<Entity>(br.vc(268), br.vc(268)){ Exclusion = true},
                                                         new HasComponentCriteria(CompNames.SPAWN_AS_ITEM) { Exclusion = true })
                         },
 
@@ -262,12 +263,12 @@ namespace Yargis
                 {
                     // This looks up the shot entity by Id 2178, so the "shooty bullets" block
                     // above must run first. Moving it below this line would break the lookup.
-                    var emitter = new EmitterComponent(list.Get(new Id(2178)), CompFactory.PowerCostToParent(), 2180, 600, 0.35f)
+                    var emitter = new EmitterComponent(list.Get(br.vc(2178)), CompFactory.PowerCostToParent(), 2180, 600, 0.35f)
                     {
                         Name = CompNames.WEAPON_FIRE,
                         PostFire = new LuaRunner(2181)
                     };
-                    var ent = new Entity(new Id(2177),
+                    var ent = new Entity(br.vc(2177),
                         new ImmovableComponent(),
                         new WorldComponent(new Info3D() { RotationSpeed = Vector3.Up }),
                         pickup,
@@ -284,10 +285,10 @@ namespace Yargis
                         new ValueComponent<bool>(CompNames.SPAWN_AS_ITEM, true),
 
                         // collision for mouse
-                        new SphereCollisionComponent(90) { Filter = new EntitySelector(new PropertyEqualCriteria<Entity>(new Id(612), typeEnum.ship)) },
+                        new SphereCollisionComponent(90) { Filter = new EntitySelector(new PropertyEqualCriteria<Entity>(br.vc(612), typeEnum.ship)) },
 
                         // model
-                        new ModelComponent(new Id(2174))
+                        new ModelComponent(br.vc(2174))
                         {
                             Adjust = Info3D.FromScale(7) + Info3D.FromRotationDegrees(90, 0, 0)
                         }
@@ -310,10 +311,10 @@ namespace Yargis
                         EndColor = HSL.Yellow.Lighten(-0.2f).ToXNA()
                     })
                     {
-                        Name = new Id(2183)
+                        Name = br.vc(2183)
                     };
 
-                    var ent = new Entity( new Id(2182),
+                    var ent = new Entity( br.vc(2182),
                         CompFactory.Death(12),
                         CompFactory.CollisionDamage(8),
                         CompFactory.Lifetime(75),
@@ -323,7 +324,7 @@ namespace Yargis
                         new SeekingComponent(),
                         new SphereCollisionComponent(25)
                         {
-                            Filter = new EntitySelector(new PropertyEqualCriteria<Entity>(new Id(268), new Id(268)) { Exclusion = true},
+                            Filter = new EntitySelector(new PropertyEqualCriteria<Entity>(br.vc(268), br.vc(268)) { Exclusion = true},
                                                         new HasComponentCriteria(CompNames.SPAWN_AS_ITEM) { Exclusion = true })
                         },
                         CompFactory.Sound(2184),
@@ -343,9 +344,9 @@ namespace Yargis
                     // This looks up the auto bolt by Id 2182, so the auto bolt block must be added
                     // to the list before this one. The fire component starts disabled and is kept
                     // local to this machine. Nothing in this file turns it on.
-                    var fire = new WeaponFire(list.Get(new Id(2182))) { Name = new Id(2187), Enabled = false, FireAcrossNetwork = false };
+                    var fire = new WeaponFire(list.Get(br.vc(2182))) { Name = br.vc(2187), Enabled = false, FireAcrossNetwork = false };
 
-                    var ent = new Entity(new Id(2185),
+                    var ent = new Entity(br.vc(2185),
                         new ImmovableComponent(),
                         new WorldComponent(new Info3D() { RotationSpeed = Vector3.Up }),
                         pickup,
@@ -362,10 +363,10 @@ namespace Yargis
                         new ValueComponent<bool>(CompNames.SPAWN_AS_ITEM, true),
 
                         // collision for mouse
-                        new SphereCollisionComponent(90) { Filter = new EntitySelector(new PropertyEqualCriteria<Entity>(new Id(612), typeEnum.ship)) },
+                        new SphereCollisionComponent(90) { Filter = new EntitySelector(new PropertyEqualCriteria<Entity>(br.vc(612), typeEnum.ship)) },
 
                         // model
-                        new ModelComponent(new Id(2188))
+                        new ModelComponent(br.vc(2188))
                         {
                             Adjust = Info3D.FromScale(10) + Info3D.FromRotationDegrees(90, 0, 0)
                         }
@@ -384,7 +385,7 @@ namespace Yargis
                     var effect = new EffectComponent<float>(CompNames.SLOT_ACTIVATE, 0.3f, new LuaRunner(2190), EntitySelector.Parent);
                     var particle = InvinParticle(110, Color.Gray);
 
-                    var ent = new Entity(new Id(2189),
+                    var ent = new Entity(br.vc(2189),
                         new ImmovableComponent(),
                         new WorldComponent(new Info3D() { RotationSpeed = Vector3.Up }),
 
@@ -403,10 +404,10 @@ namespace Yargis
                         new ValueComponent<bool>(CompNames.SPAWN_AS_ITEM, true),
 
                         // collision for mouse
-                        new SphereCollisionComponent(90) { Filter = new EntitySelector(new PropertyEqualCriteria<Entity>(new Id(612), typeEnum.ship)) },
+                        new SphereCollisionComponent(90) { Filter = new EntitySelector(new PropertyEqualCriteria<Entity>(br.vc(612), typeEnum.ship)) },
 
                         // model
-                        new ModelComponent(new Id(2191))
+                        new ModelComponent(br.vc(2191))
                         {
                             Adjust = Info3D.FromScale(5) + Info3D.FromRotationDegrees(90, 0, 0)
                         }
@@ -441,13 +442,13 @@ namespace Yargis
 
                     // There is no pickup or SPAWN_AS_ITEM here. The net is spawned as a bullet and
                     // only reacts to ships touching its 120 radius.
-                    var ent = new Entity(new Id(2199),
+                    var ent = new Entity(br.vc(2199),
                         new ImmovableComponent(),
                         new WorldComponent(),
                         new CollisionEffect<float>() { Effect = effect },
                         CompFactory.Sound(2195),
                         new DeathComponent(lifetime),
-                        new SphereCollisionComponent(120) { Filter = new EntitySelector(new PropertyEqualCriteria<Entity>(new Id(612), typeEnum.ship)) },
+                        new SphereCollisionComponent(120) { Filter = new EntitySelector(new PropertyEqualCriteria<Entity>(br.vc(612), typeEnum.ship)) },
 
                         electroBallParticle
                     )
@@ -463,28 +464,28 @@ namespace Yargis
             {
                 // Built outside the mine's scope but used only by the mine. It runs the Lua effect
                 // for ships and skips entities whose 276 property matches the mine's own.
-                var mineEffect = new CollisionEffect<float>(new LuaRunner(2206), new EntitySelector(new PropertyEqualCriteria<Entity>(new Id(276), new Id(276)) { Exclusion = true },
-                                                                                                    new PropertyEqualCriteria<Entity>(new Id(612), typeEnum.ship)));
+                var mineEffect = new CollisionEffect<float>(new LuaRunner(2206), new EntitySelector(new PropertyEqualCriteria<Entity>(br.vc(276), br.vc(276)) { Exclusion = true },
+                                                                                                    new PropertyEqualCriteria<Entity>(br.vc(612), typeEnum.ship)));
                 {
-                    var mine = new Entity(new Id(2204),
+                    var mine = new Entity(br.vc(2204),
                         new ImmovableComponent(),
                         new HPComponent(80) { ForceFriendlyFireOn = true },
                         new WorldComponent(),
                         mineEffect,
-                        new DeathComponent() { KillAchievement = Achievement.DestroyMine, EmitOnDeath = new EmitterComponent(list[new Id(2208)], 0, 0) { AddObjectSpeed = false } },
+                        new DeathComponent() { KillAchievement = Achievement.DestroyMine, EmitOnDeath = new EmitterComponent(list[br.vc(2208)], 0, 0) { AddObjectSpeed = false } },
                         new SphereCollisionComponent(80),
                         new MinimapComponent() { Size = 40 },
                         new ModelComponent(2209),
                         new AITargetComponent()
                         {
-                            CanTargetFilter = new EntitySelector(new PropertyEqualCriteria<Entity>() { UseObject = true, ObjectPropertyName = new Id(276), PropertyName = new Id(276), Exclusion = true }),
+                            CanTargetFilter = new EntitySelector(new PropertyEqualCriteria<Entity>() { UseObject = true, ObjectPropertyName = br.vc(276), PropertyName = br.vc(276), Exclusion = true }),
                             TargetScore = 5
                         }
                     )
                     {
                         Category = CategoryEnum.spaceBody,
                         type = typeEnum.trapMine,
-                        Description = new Id(2210)
+                        Description = br.vc(2210)
                     };
                     // This is set after construction, so it replaces the scale held in the model's
                     // own Adjust.
@@ -499,7 +500,7 @@ namespace Yargis
                 {
                     var effect = new EffectComponent<float>(CompNames.SLOT_ACTIVATE, 0.3f, new LuaRunner(2215), EntitySelector.Parent);
 
-                    var ent = new Entity(new Id(2214),
+                    var ent = new Entity(br.vc(2214),
                         new ImmovableComponent(),
                         new WorldComponent(new Info3D() { RotationSpeed = Vector3.Up }),
 
@@ -518,10 +519,10 @@ namespace Yargis
                         new ValueComponent<bool>(CompNames.SPAWN_AS_ITEM, true),
 
                         // collision for mouse
-                        new SphereCollisionComponent(90) { Filter = new EntitySelector(new PropertyEqualCriteria<Entity>(new Id(612), typeEnum.ship)) },
+                        new SphereCollisionComponent(90) { Filter = new EntitySelector(new PropertyEqualCriteria<Entity>(br.vc(612), typeEnum.ship)) },
 
                         // model
-                        new ModelComponent(new Id(2216))
+                        new ModelComponent(br.vc(2216))
                         {
                             Adjust = Info3D.FromScale(2.7f) + Info3D.FromRotationDegrees(90, 0, 0)
                         }
@@ -537,23 +538,23 @@ namespace Yargis
 
             // FLAG
             {
-                var flagID = new Id(1613);
+                var flagID = br.vc(1613);
 
                 // This shares the flag's Id as its name with the effect and both AI target
                 // components below, so all of them are found under one name.
                 var liftAction = new ScriptComponent() { Name = flagID, Code = new LuaRunner("flagLift") };
 
                 var flagEnableAttack = new EffectComponent<float>(new LuaRunner("flagEnableAttack")) { Name = flagID };
-                var ent = new Entity(new Id(2211),
+                var ent = new Entity(br.vc(2211),
                     new ItemBubbleComponent(),
-                    new CollisionEffect<float>(new LuaRunner("flagUseItem"), null) { TargetCollidedOnly = true, CollideFilter = new EntitySelector(new PropertyEqualCriteria<Entity>(new Id(612), typeEnum.ship)) },
+                    new CollisionEffect<float>(new LuaRunner("flagUseItem"), null) { TargetCollidedOnly = true, CollideFilter = new EntitySelector(new PropertyEqualCriteria<Entity>(br.vc(612), typeEnum.ship)) },
                     flagEnableAttack,
                     CompFactory.InputOnPress(flagEnableAttack),
 
                     new DeathComponent() { DeathTimer = 15, DeathScript = new LuaRunner("flagDeath")},
-                    new SphereCollisionComponent(90) { Filter = new EntitySelector(new PropertyEqualCriteria<Entity>(new Id(612), typeEnum.ship)) },
+                    new SphereCollisionComponent(90) { Filter = new EntitySelector(new PropertyEqualCriteria<Entity>(br.vc(612), typeEnum.ship)) },
 
-                    new ModelComponent(new Id(2212))
+                    new ModelComponent(br.vc(2212))
                     {
                         Adjust = Info3D.FromScale(9) + Info3D.FromRotationDegrees(90, 0, 0)
                     },
@@ -562,8 +563,8 @@ namespace Yargis
 
                     new FrictionComponent() { FrictionCoeff = 0.975f, RotationSpeedFriction = 0.975f, SpeedCutoff = 1 },
 
-                    new AITargetComponent() { Name = flagID, CanTargetFilter = new EntitySelector(new PropertyEqualCriteria<Entity>() { PropertyName = new Id(276), EqualityCheck = Faction.ENEMY }, new LuaCriteria<Entity>() { Condition = new LuaRunner(2213) }) },
-                    new AITargetComponent() { Name = flagID, CanTargetFilter = new EntitySelector(new PropertyEqualCriteria<Entity>() { PropertyName = new Id(276), EqualityCheck = Faction.PLAYER }, new LuaCriteria<Entity>() { Condition = new LuaRunner(2214) }) }
+                    new AITargetComponent() { Name = flagID, CanTargetFilter = new EntitySelector(new PropertyEqualCriteria<Entity>() { PropertyName = br.vc(276), EqualityCheck = Faction.ENEMY }, new LuaCriteria<Entity>() { Condition = new LuaRunner(2213) }) },
+                    new AITargetComponent() { Name = flagID, CanTargetFilter = new EntitySelector(new PropertyEqualCriteria<Entity>() { PropertyName = br.vc(276), EqualityCheck = Faction.PLAYER }, new LuaCriteria<Entity>() { Condition = new LuaRunner(2214) }) }
                 )
                 {
                     Category = CategoryEnum.Item,

@@ -2,10 +2,7 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework;
 using Yargis.Components;
-using Yargis.Particles;
 using DPSF;
-using Yargis.Misc;
-using Yargis.Menus.Misc;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
@@ -14,7 +11,6 @@ using System.IO;
 using System.Linq;
 using System.Runtime.Serialization;
 using NLua;
-using Yargis.Entities;
 using PlazSharp.Serialization;
 using CoreClasses;
 

@@ -5,8 +5,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using XEL;
 using XEL.GUI;
-using XEL.GUI.Events;
-using XEL.GUI.Widgets;
 using System.Xml.Serialization;
 using System.ComponentModel;
 

@@ -5,6 +5,7 @@ namespace Yargis
 	using NLua;
 	using XEL.GUI;
 	using XEL.GUI.Controls;
+	using Yargis.GUI.Screens;
 
 	public static class LuaGUI
 	{

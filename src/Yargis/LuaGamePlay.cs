@@ -15,9 +15,7 @@ namespace Yargis
 	
 	using Yargis.Network;
 	
-	using Yargis.XATH;
 	
-	using Yargis.PhysAlt;
 	
 	/// <summary>
 	/// Class that holds Game related LuaExports, so far.

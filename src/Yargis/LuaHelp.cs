@@ -59,6 +59,30 @@ namespace Yargis
             MiscUtils.ThrowOnIllegalPath(file);
             Global.Lua.DoFile(Xel.Assets.Content.RootDirectory + "/" + file);
         }
+        /// <summary>
+        /// The game's own setup script (when the file is there) runs first with the full library;
+        /// then the functions that reach files, processes, the environment or native code are
+        /// removed, so later scripts (levels, mods' scripts) can't use them.
+        /// </summary>
+        public static void RemoveDangerousLuaMethods(Lua lua, string setupScript)
+        {
+            if (File.Exists(setupScript))
+                lua.DoString(File.ReadAllText(setupScript), IOPath.GetFileName(setupScript));
+            lua.DoString(@"
+                os.execute = nil
+                os.exit = nil
+                os.remove = nil
+                os.rename = nil
+                os.tmpname = nil
+                os.getenv = nil
+                io = nil
+                dofile = nil
+                loadfile = nil
+                require = nil
+                package.loadlib = nil
+                debug = nil
+            ", "RemoveDangerousLuaMethods");
+        }
         internal static object[] RunFile(this Lua lua, string path)
         {
             return lua.DoFile(path);

@@ -138,7 +138,7 @@ namespace Yargis
                     continue;
                 if(session.Players[i].CurrentShip == null)
                     continue;
-                if(session.Players[i].Location != PlayerLocation.Bugged)
+                if(session.Players[i].Location != NetLocation.Local)
                     continue;
                 if(session.Objects.Contains(session.Players[i].CurrentShipInSession))
                     continue;
@@ -178,7 +178,7 @@ namespace Yargis
             // below read it, so this call must come first.
             PreRespawn(player, ship, where, facing);
             
-            SessionModSupport.Client_InvokePlayerSpawnMods(player, player.CurrentShipInSession);
+            SessionModSupport.NotifySessionPlayerSpawn(player, player.CurrentShipInSession);
 
             TransmitNetworkGame.SendPlayerSpawn(player, player.CurrentShipInSession);
 
@@ -341,9 +341,35 @@ namespace Yargis
         public static void Register(Lua Lua)
         {
             Lua.RegisterFunction("Execute", typeof(LuaRunner).GetMethod("Execute"));
-            Lua.RegisterFunction("Compile", typeof(LuaRunner).GetMethod("Compile"));
+            Lua.RegisterFunction("Compile", typeof(LuaRunner).GetMethod("Compile", Type.EmptyTypes));
             Lua.RegisterFunction("CallFunction", typeof(LuaRunner).GetMethod("CallFunction"));
             Lua.RegisterFunction("CallFunctionLogged", typeof(LuaRunner).GetMethod("CallFunctionLogged"));
+        }
+        /// <summary>Runs a chunk of Lua code in the current context; script errors go to ErrorHandler.</summary>
+        public static object[] Execute(string code)
+        {
+            return new LuaRunner(code).Run();
+        }
+        /// <summary>Calls a Lua function with the given arguments; its errors reach the caller.</summary>
+        public static object[] CallFunction(LuaFunction function, params object[] args)
+        {
+            return function.Call(args);
+        }
+        /// <summary>Calls a Lua function like CallFunction, but a script error goes to ErrorHandler and null is returned.</summary>
+        public static object[] CallFunctionLogged(LuaFunction function, params object[] args)
+        {
+            try
+            {
+                return function.Call(args);
+            }
+            catch (NLua.Exceptions.LuaScriptException lse)
+            {
+                if (lse.InnerException is GameplayException)
+                    throw lse.InnerException;
+                if (ErrorHandler != null)
+                    ErrorHandler(function, lse);
+                return null;
+            }
         }
         /// <summary>
         /// Get the current Lua this on the lua execution stack.

@@ -4,40 +4,29 @@ namespace Yargis
 	using Microsoft.Xna.Framework;
 	using Microsoft.Xna.Framework.Audio;
 	using Microsoft.Xna.Framework.Content;
-	using Microsoft.Xna.Framework.GamerServices;
 	using Microsoft.Xna.Framework.Graphics;
 	using Microsoft.Xna.Framework.Input;
-    using Microsoft.Xna.Framework.Net;
 	using Microsoft.Xna.Framework.Storage;
 	
 	using XEL;
 	using XEL.GUI;
 	using XEL.GUI.Controls;
-	using XELS = XEL.Serialization;
 	
 	using Newtonsoft.Json;
 	
-    using Yargis.LuaContent;
     
-	using ExitGames.Client.Photon;
 
 	using Yargis.GUI.Screens;
-    using Yargis.GUI.Controls;
 
     using DWORD = System.UInt32;
-    #if USE_DPSF
-    using DPSFXNA;
-#else
-    using WelmeNia;
-#endif
 
     #region Screen Implementation
     namespace GUI.Screens
     {
         #region 01_MainMenu
-        internal static class MainMenu
+        internal static class ObjectiveBriefingWindow
         {
-            public static Window Create_UI_MAIN_MENU()
+            public static Window Create()
             {
                 Window mainMenu = new Window()
                 {

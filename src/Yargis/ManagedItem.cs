@@ -6,6 +6,7 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using System.Xml.Serialization;
 using System.Runtime.Serialization;
+using XEL;
 
 namespace Yargis
 {

@@ -1,6 +1,5 @@
 using System;
 using Microsoft.Xna.Framework.Content;
-using Yargis.Helpers;
 
 namespace Yargis
 {

@@ -4,19 +4,15 @@ namespace Yargis
 	using Microsoft.Xna.Framework;
 	using Microsoft.Xna.Framework.Audio;
 	using Microsoft.Xna.Framework.Content;
-	using Microsoft.Xna.Framework.GamerServices;
 	using Microsoft.Xna.Framework.Graphics;
 	using Microsoft.Xna.Framework.Input;
-    using Microsoft.Xna.Framework.Net;
 	using Microsoft.Xna.Framework.Storage;
 	
 	using XEL;
 	using XEL.GUI;
 	using XEL.GUI.Controls;
-	using XELS = XEL.Serialization;
 
 	using Newtonsoft.Json;
-	using ExitGames.Client.Photon;
 
     #region Screen Implementation
     namespace GUI.Screens

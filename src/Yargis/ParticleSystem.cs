@@ -76,7 +76,7 @@ namespace Yargis
 			base.Update();
 
 			// Remove this system after being dead.
-			if (Owner.status != ProcessStatus.Active)
+			if (Owner.status != EntityStatus.alive)
 			{
 				// Any owner status other than Active destroys the component, so a paused or ending
 				// owner loses its effect as well.

@@ -34,7 +34,7 @@ namespace Yargis
         /// <summary>
         /// A collection of collisions measured by a particular delegate.
         /// </summary>
-        private SyncBST<float, Pair<CollisionComponent, CollisionComponent>> collisionTimes;
+        private TupleList<float, Pair<CollisionComponent, CollisionComponent>> collisionTimes;
 
         /// <summary>
         /// A collection of collision component pairs that have been discarded for collision.
@@ -70,7 +70,7 @@ namespace Yargis
             GravityAcceptingObjs = new List<MassComponent>();
             GravityProducingObjs = new List<MassComponent>();
             flagged = new HashSet<Pair<CollisionComponent, CollisionComponent>>();
-            collisionTimes = new SyncBST<float, Pair<CollisionComponent, CollisionComponent>>(); 
+            collisionTimes = new TupleList<float, Pair<CollisionComponent, CollisionComponent>>(); 
             discarded = new HashSet<Pair<CollisionComponent, CollisionComponent>>();
             // Set to -1 to mark that no collision pass has run yet.
             CurrentPass = -1;
@@ -431,7 +431,7 @@ namespace Yargis
                                         flagged.Add(p);
                                         // Inserted under the flagged lock so the set and the time
                                         // tree change together.
-                                        collisionTimes.Insert(times.Value, p);
+                                        collisionTimes.Add(times.Value, p);
                                     }
                                     flaggedCollision = true;
                                 }

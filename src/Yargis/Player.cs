@@ -9,20 +9,14 @@ using PlazSharp;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using Microsoft.Xna.Framework.Net;
 using Microsoft.Xna.Framework.Storage;
 
 using Xel = XEL.Xel;
-using XGame = XEL.XGame;
-using GameImage = XEL.Rendering.GameImage;
-using GameModel = XEL.Rendering.GameModel;
 using Yargis.Components;
 using System.Runtime.Serialization;
 
-using Yargis.LUA;
 
 namespace Yargis
 {

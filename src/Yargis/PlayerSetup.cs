@@ -8,14 +8,7 @@ using PlazSharp.Network.Server;
 using XEL;
 using Yargis.Components;
 using Yargis.Network;
-using XGame = XEL.XGame;
 
-using GameImage = XEL.Rendering.GameImage;
-using GameModel = XEL.Rendering.GameModel;
-using GameSpriteFont = XEL.Rendering.GameSpriteFont;
-using HudMenu = XEL.UI.Menus.HudMenu;
-using Button = XEL.UI.Elements.Button;
-using Control = XEL.UI.Controls.Control;
 
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;

@@ -4,26 +4,14 @@ using XEL;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using Microsoft.Xna.Framework.Net;
 using Microsoft.Xna.Framework.Storage;
 
-using Yargis.Graphics;
-using Yargis.Graphics.Effects;
 
 using XEL.Rendering;
 
 using Xel = XEL.Xel;
-using XGame = XEL.XGame;
-using XApplication = XEL.XApplication;
-using GameImage = XEL.Rendering.GameImage;
-using GameModel = XEL.Rendering.GameModel;
-using GameSpriteFont = XEL.Rendering.GameSpriteFont;
-using HudMenu = XEL.UI.Menus.HudMenu;
-using Button = XEL.UI.Elements.Button;
-using Control = XEL.UI.Controls.Control;
 
 using Microsoft.Xna.Framework.Graphics;
 

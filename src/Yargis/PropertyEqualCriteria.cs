@@ -1,5 +1,4 @@
 using System;
-using Yarn;
 using System.Reflection;
 using System.Runtime.Serialization;
 using System.ComponentModel;

@@ -38,7 +38,7 @@ namespace Yargis
 		bool textureEnabled;
 		
 		/// <summary>
-		/// Filled in by EffectHelpers.UpdateTransforms through its ref parameter.
+		/// Filled in by OptionsGraphics.UpdateCamera through its ref parameter.
 		/// </summary>
 		Matrix worldView;
 		
@@ -418,7 +418,7 @@ namespace Yargis
 			LightingEnabled = true;
 
 			// The helper configures all three lights and returns the ambient color to use.
-			AmbientLightColor = EffectHelpers.EnableDefaultLighting(light0, light1, light2);
+			AmbientLightColor = GUI.Screens.OptionsGraphics.SetupLights(light0, light1, light2);
 		}
 
 
@@ -459,12 +459,12 @@ namespace Yargis
 		protected override void OnApply()
 		{
 			// Recompute the world+view+projection matrix or fog vector?
-			dirtyFlags = EffectHelpers.UpdateTransforms(dirtyFlags, ref world, ref view, ref projection, ref worldView, fogEnabled, fogStart, fogEnd, worldViewProjParam, fogVectorParam);
+			dirtyFlags = GUI.Screens.OptionsGraphics.UpdateCamera(dirtyFlags, ref world, ref view, ref projection, ref worldView, fogEnabled, fogStart, fogEnd, worldViewProjParam, fogVectorParam);
 
 			// Recompute the diffuse/emissive/alpha material color parameters?
 			if ((dirtyFlags & EffectDirtyFlags.MaterialColor) != 0)
 			{
-				EffectHelpers.UpdateMaterialColor(lightingEnabled, alpha, ref diffuseColor, ref emissiveColor, ref ambientLightColor, diffuseColorParam, emissiveColorParam);
+				GUI.Screens.OptionsGraphics.SetLightingEffect(lightingEnabled, alpha, ref diffuseColor, ref emissiveColor, ref ambientLightColor, diffuseColorParam, emissiveColorParam);
 
 				// The colorize color is uploaded only while enabled. When disabled, the parameter
 				// keeps whatever was last sent.
@@ -482,7 +482,7 @@ namespace Yargis
 			// while lighting is on.
 			if (lightingEnabled)
 			{                    
-				dirtyFlags = EffectHelpers.UpdateLightingState(dirtyFlags, ref world, ref view, worldParam, worldInverseTransposeParam, eyePositionParam);
+				dirtyFlags = GUI.Screens.OptionsGraphics.UpdateMaterials(dirtyFlags, ref world, ref view, worldParam, worldInverseTransposeParam, eyePositionParam);
 
                 // Check if post-process lighting is possible.
                 bool newOneLight = !DirectionalLight1.Enabled && !DirectionalLight2.Enabled;

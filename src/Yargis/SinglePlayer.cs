@@ -5,9 +5,7 @@ using Microsoft.Xna.Framework.Input;
 using XEL;
 using XEL.Input;
 using Yargis.GUI.Screens;
-using Yargis.GUI.Menus;
 using XEL.GUI;
-using XEL.GUI.Components;
 using NLua;
 
 namespace Yargis {
@@ -41,7 +39,7 @@ namespace Yargis {
             Global.Game.Invoker.Invoke(delegate {
 
                 //Remove the current Screen and Enter a new Loading Screen
-                Global.Game.GUI.Screen = new LoadScreen();
+                Global.Game.GUI.Screen = new LoadingScreen(false, "Loading...");
 
                 // A new session is made before the existence check, so a missing level leaves a
                 // fresh empty session behind the error screen.

@@ -510,7 +510,7 @@ namespace Yargis
         /// </summary>
         public Entity AddToAction(Entity e)
         {
-            if (Owner.NetLocation != NetworkLocation.Server)
+            if (Owner.NetLocation != NetLocation.Local)
                 return null;
 
             Slot added = Add(e, CategoryEnum.Action);
@@ -531,7 +531,7 @@ namespace Yargis
         /// </summary>
         public Entity AddToAction(Entity e, Slot s)
         {
-            if (Owner.NetLocation != NetworkLocation.Server)
+            if (Owner.NetLocation != NetLocation.Local)
                 return null;
 
             if (s != null)

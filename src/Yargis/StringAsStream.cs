@@ -5,12 +5,10 @@ using NLua;
 using System.IO;
 using PlazSharp.Network.Server;
 using System.Net.Sockets;
-using PlazSharp.Threading;
 using PlazSharp.Network;
 using PlazSharp.Network.Helpers;
 using Yargis.Network;
 using PlazSharp.Network.Client;
-using PlazSharp.Network.Server.Events;
 
 namespace Yargis
 {

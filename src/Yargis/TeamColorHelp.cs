@@ -163,7 +163,7 @@ namespace Yargis
             for (int i = 0; i < Global.Session.Players.Count; i++)
             {
                 Player p = Global.Session.Players[i];
-                if (p.PlayerType.IsHuman() && p.Location == PlayerLocation.Active && p.Team == otherTeam)
+                if (p.PlayerType.IsHuman() && p.Location == NetLocation.Local && p.Team == otherTeam)
                     return FriendlyColorUI;
             }
             return EnemyColorUI;

@@ -2,7 +2,6 @@ using Microsoft.Xna.Framework;
 using XEL;
 using XEL.Binds;
 using PlazSharp;
-using YargisFeedback.DataResources;
 using Yargis.Components;
 
 namespace Yargis

@@ -35,15 +35,17 @@ namespace Yargis
 
             // Each Create call adds its group to L, and the list is sorted only after every group
             // is in.
-            StaticObjects.Create(L);
-            Planets.Create(L);
-            Magnets.Create(L);
-            Vegetation.Create(L);
-            Resource.Create(L);
-            Weapons.Create(L);
+            // Order matters: the static objects bring the death emitters that later groups look
+            // up by name, ships take weapons and utility parts by name, and turrets take weapons.
+            _CreateObj.CreateObjects(L);
+            EntityCreator.CreateAsteroids(L);
+            ItemList.Load(L);
+            WeaponCatalog.AddWeapons(L);
+            ArmorTypes.AddArmorTree(L);
+            EngineStore.CreateDragonStore(L);
+            comps.defaults(L);
             ShipTypes.Create(L);
-            Cliffs.Create(L);
-            StaticObjects.CreateMisc(L);
+            _CreateObj.CreateTurrets(L);
 
             // Entities with no Unlockable sort first, then entities by requirements, then price,
             // then name.

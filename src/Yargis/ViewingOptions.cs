@@ -1,4 +1,5 @@
 using Yargis.Components;
+using XEL;
 
 namespace Yargis
 {

@@ -623,7 +623,7 @@ namespace Yargis
 			{
 				try
 				{
-					NIcp.AllocConsole();
+					NativeMethods.AllocConsole();
 				}
 				catch
 				{
@@ -636,7 +636,7 @@ namespace Yargis
 				{
 					// The argument -1 refers to the parent process's console. A failure is ignored
 					// and the game runs without a console.
-					NIcp.AttachConsole(-1);
+					NativeMethods.AttachConsole(-1);
 				}
 				catch
 				{
@@ -656,7 +656,7 @@ namespace Yargis
 			}
 			else if (PrintVram)
 			{
-				Environment.Exit(VideoMemory.Print());
+				Environment.Exit(VideoMemoryDetection.TryPrintVideoMemory());
 			}
 			else if (AddGameUx)
 			{

@@ -403,7 +403,7 @@ namespace Yargis
                 temp.GUI = new GUIManager();
                 temp.GUI.ShowPerformance = false;
                 Xel.GUI = this.GUI;
-                GUIHelp.LoadStyle(this.GUI);
+                GUIHelp.init(this.GUI);
                 this.LoadGraphicsChain();
 
                 if (Settings.loadStorage)
@@ -495,7 +495,7 @@ namespace Yargis
                         string joinMessage =
                             String.Format("Joining Server {0} (port {1})...", arguments.Connect, port);
                         this.SetWindowsLoadStatus(joinMessage);
-                        this.GUI.Screen = new CryptWindow(true, joinMessage);
+                        this.GUI.Screen = new Yargis.GUI.Screens.LoadingScreen(true, joinMessage);
                         Global.Network.Client = new YargisClient();
                         Global.Network.Client.StartClient(arguments.Connect, port,
                             Global.ActivePlayer.Name, arguments.AutoPass);

@@ -1,3 +1,4 @@
+using br=Yargis.ByteReplace;
 using DPSF.ParticleSystems;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
@@ -20,9 +21,9 @@ namespace Yargis
             Primitive3D frame;
 
             #region particle bullet
-            activator = new ParticleActivator( typeof( ExplosionPS ), StringTable.Get( 1083418278 ), 200, 1, 12 );
+            activator = new ParticleActivator( typeof( ExplosionPS ), br.vc( 1083418278 ), 200, 1, 12 );
             ending =
-                new Entity( StringTable.Get( 1083376163 ),
+                new Entity( br.vc( 1083376163 ),
                     CompFactory.World( ),
                     CompFactory.Death( 1 ),
                     CompFactory.CollisionDamage( 25, true, true ),
@@ -30,15 +31,15 @@ namespace Yargis
                     new ForceComponent( ForceType.Away, 40, Vector3.Zero ) { CanWalk = true },
                     new SphereCollisionComponent( 400 ) { Filter = new EntitySelector( new HasComponentCriteria( typeof( ImmovableComponent ) ) { Exclusion = true } ), IgnoreWhenReprocessing = true },
                     activator,
-                    CompFactory.Sound( StringTable.Get( 1083417936 ) )
+                    CompFactory.Sound( br.vc( 1083417936 ) )
                 );
             entities.Add( ending );
             #endregion
 
             #region particle bullet 2
-            activator = new ParticleActivator( typeof( ExplosionPS ), StringTable.Get( 1083418278 ), 100, 1, 12 );
+            activator = new ParticleActivator( typeof( ExplosionPS ), br.vc( 1083418278 ), 100, 1, 12 );
             ending =
-                new Entity( StringTable.Get( 1083416076 ),
+                new Entity( br.vc( 1083416076 ),
                     CompFactory.World( ),
                     CompFactory.Death( .5f ),
                     CompFactory.CollisionDamage( 12.5f, true, true ),
@@ -46,65 +47,65 @@ namespace Yargis
                     new ForceComponent( ForceType.Away, 20, Vector3.Zero ) { CanWalk = true },
                     new SphereCollisionComponent( 200 ) { Filter = new EntitySelector( new HasComponentCriteria( typeof( ImmovableComponent ) ) { Exclusion = true } ), IgnoreWhenReprocessing = true },
                     activator,
-                    CompFactory.Sound( StringTable.Get( 1083417927 ) )
+                    CompFactory.Sound( br.vc( 1083417927 ) )
                 );
             entities.Add( ending );
             #endregion
 
             #region walls
-            fill = new Primitive3D( StringTable.Get( 1083380484 ), (IColor)ColorHelp.ToRGB( Color.DarkBlue ), Primitive3D.getCube( ) ) { Alpha = .3f };
-            frame = new Primitive3D( StringTable.Get( 1083418252 ), (IColor)ColorHelp.ToRGB( Color.Cyan ), Primitive3D.getCubeFrame( ) ) { PrimitiveType = PrimitiveType.LineList };
+            fill = new Primitive3D( br.vc( 1083380484 ), (IColor)ColorHelp.ToRGB( Color.DarkBlue ), Primitive3D.getCube( ) ) { Alpha = .3f };
+            frame = new Primitive3D( br.vc( 1083418252 ), (IColor)ColorHelp.ToRGB( Color.Cyan ), Primitive3D.getCubeFrame( ) ) { PrimitiveType = PrimitiveType.LineList };
             fill.SettingsCustom = fill.Settings;
             fill.SettingsCustom.Blend = BlendStateEnum.Additive;
             frame.SettingsCustom = fill.Settings;
             frame.SettingsCustom.Blend = BlendStateEnum.Additive;
             current = (DefaultEntity)
-                new Entity( StringTable.Get( 1083417961 ),
+                new Entity( br.vc( 1083417961 ),
                     new ImmovableComponent( ),
                     CompFactory.World( ),
                     fill,
                     frame,
-                    new PrimitiveCollisionComponent( ) { Filter = new EntitySelector( new PropertyEqualCriteria<Entity>( StringTable.Get( 1083377859 ), typeEnum.planet ) { Exclusion = true }, new PropertyEqualCriteria<Entity>( StringTable.Get( 1083377859 ), typeEnum.wall ) { Exclusion = true } ) },
+                    new PrimitiveCollisionComponent( ) { Filter = new EntitySelector( new PropertyEqualCriteria<Entity>( br.vc( 1083377859 ), typeEnum.planet ) { Exclusion = true }, new PropertyEqualCriteria<Entity>( br.vc( 1083377859 ), typeEnum.wall ) { Exclusion = true } ) },
                     new ForceComponent( ForceType.Reflect ),
                     new WallManager( )
                 )
                 {
                     Category = CategoryEnum.spaceBody, type = typeEnum.wall
                 };
-            current.Components.Get<PrimitiveCollisionComponent>( ).SetSource( StringTable.Get( 1083380484 ) );
+            current.Components.Get<PrimitiveCollisionComponent>( ).SetSource( br.vc( 1083380484 ) );
             entities.Add( (Entity)current );
 
-            fill = new Primitive3D( StringTable.Get( 1083380484 ), (IColor)ColorHelp.ToRGB( Color.DarkBlue ), Primitive3D.getCube( ) ) { Alpha = .3f };
-            frame = new Primitive3D( StringTable.Get( 1083418252 ), (IColor)ColorHelp.ToRGB( Color.White ), Primitive3D.getCubeFrame( ) ) { PrimitiveType = PrimitiveType.LineList };
+            fill = new Primitive3D( br.vc( 1083380484 ), (IColor)ColorHelp.ToRGB( Color.DarkBlue ), Primitive3D.getCube( ) ) { Alpha = .3f };
+            frame = new Primitive3D( br.vc( 1083418252 ), (IColor)ColorHelp.ToRGB( Color.White ), Primitive3D.getCubeFrame( ) ) { PrimitiveType = PrimitiveType.LineList };
             fill.SettingsCustom = fill.Settings;
             fill.SettingsCustom.Blend = BlendStateEnum.Additive;
             frame.SettingsCustom = fill.Settings;
             frame.SettingsCustom.Blend = BlendStateEnum.Additive;
             current = (DefaultEntity)
-                new Entity( StringTable.Get( 1083417956 ),
+                new Entity( br.vc( 1083417956 ),
                     new ImmovableComponent( ),
                     CompFactory.World( ),
                     fill,
                     frame,
-                    new TeamPrimitiveCollisionComponent( ) { Filter = new EntitySelector( new PropertyEqualCriteria<Entity>( StringTable.Get( 1083377859 ), typeEnum.planet ) { Exclusion = true }, new PropertyEqualCriteria<Entity>( StringTable.Get( 1083377859 ), typeEnum.wall ) { Exclusion = true } ) },
+                    new TeamPrimitiveCollisionComponent( ) { Filter = new EntitySelector( new PropertyEqualCriteria<Entity>( br.vc( 1083377859 ), typeEnum.planet ) { Exclusion = true }, new PropertyEqualCriteria<Entity>( br.vc( 1083377859 ), typeEnum.wall ) { Exclusion = true } ) },
                     new ForceComponent( ForceType.Reflect ) { CanWalk = true },
-                    new AIWalkHintComponent( ) { CanWalkFilter = new EntitySelector( new PropertyEqualCriteria<Entity>( ) { PropertyName = StringTable.Get( 1083396661 ), ObjectPropertyName = StringTable.Get( 1083396661 ), UseObject = true } ) },
+                    new AIWalkHintComponent( ) { CanWalkFilter = new EntitySelector( new PropertyEqualCriteria<Entity>( ) { PropertyName = br.vc( 1083396661 ), ObjectPropertyName = br.vc( 1083396661 ), UseObject = true } ) },
                     new WallManager( )
                 )
                 {
                     Category = CategoryEnum.spaceBody, type = typeEnum.wall, Team = 1
                 };
-            current.Components.Get<PrimitiveCollisionComponent>( ).SetSource( StringTable.Get( 1083380484 ) );
+            current.Components.Get<PrimitiveCollisionComponent>( ).SetSource( br.vc( 1083380484 ) );
             entities.Add( (Entity)current );
 
-            fill = new Primitive3D( StringTable.Get( 1083380484 ), (IColor)ColorHelp.ToRGB( Color.Olive ), Primitive3D.getCube( ) ) { Alpha = .6f };
-            frame = new Primitive3D( StringTable.Get( 1083418252 ), (IColor)ColorHelp.ToRGB( Color.LightGreen ), Primitive3D.getCubeFrame( ) ) { PrimitiveType = PrimitiveType.LineList };
+            fill = new Primitive3D( br.vc( 1083380484 ), (IColor)ColorHelp.ToRGB( Color.Olive ), Primitive3D.getCube( ) ) { Alpha = .6f };
+            frame = new Primitive3D( br.vc( 1083418252 ), (IColor)ColorHelp.ToRGB( Color.LightGreen ), Primitive3D.getCubeFrame( ) ) { PrimitiveType = PrimitiveType.LineList };
             fill.SettingsCustom = fill.Settings;
             fill.SettingsCustom.Blend = BlendStateEnum.Additive;
             frame.SettingsCustom = fill.Settings;
             frame.SettingsCustom.Blend = BlendStateEnum.Additive;
             current = (DefaultEntity)
-                new Entity( StringTable.Get( 1083417876 ),
+                new Entity( br.vc( 1083417876 ),
                     new ImmovableComponent( ),
                     CompFactory.World( ),
                     fill,
@@ -116,45 +117,45 @@ namespace Yargis
                 {
                     Category = CategoryEnum.graphics, type = typeEnum.navigationalWall
                 };
-            current.Components.Get<PrimitiveCollisionComponent>( ).SetSource( StringTable.Get( 1083380484 ) );
+            current.Components.Get<PrimitiveCollisionComponent>( ).SetSource( br.vc( 1083380484 ) );
             entities.Add( (Entity)current );
 
-            fill = new Primitive3D( StringTable.Get( 1083380484 ), (IColor)ColorHelp.ToRGB( Color.DarkRed * .6f ), Primitive3D.getCube( ) ) { Alpha = .3f };
-            frame = new Primitive3D( StringTable.Get( 1083418252 ), (IColor)ColorHelp.ToRGB( Color.HotPink ), Primitive3D.getCubeFrame( ) ) { PrimitiveType = PrimitiveType.LineList };
+            fill = new Primitive3D( br.vc( 1083380484 ), (IColor)ColorHelp.ToRGB( Color.DarkRed * .6f ), Primitive3D.getCube( ) ) { Alpha = .3f };
+            frame = new Primitive3D( br.vc( 1083418252 ), (IColor)ColorHelp.ToRGB( Color.HotPink ), Primitive3D.getCubeFrame( ) ) { PrimitiveType = PrimitiveType.LineList };
             fill.SettingsCustom = fill.Settings;
             fill.SettingsCustom.Blend = BlendStateEnum.Additive;
             frame.SettingsCustom = fill.Settings;
             frame.SettingsCustom.Blend = BlendStateEnum.Additive;
             current = (DefaultEntity)
-                new Entity( StringTable.Get( 1083417916 ),
+                new Entity( br.vc( 1083417916 ),
                     new ImmovableComponent( ),
                     CompFactory.World( ),
                     fill,
                     frame,
                     new PrimitiveCollisionComponent( ),
-                    new ForceComponent( ForceType.Reflect ) { TargetFilter = new EntitySelector( new PropertyEqualCriteria<Entity>( StringTable.Get( 1083417895 ), CategoryEnum.bullet ) { Exclusion = true } ) },
+                    new ForceComponent( ForceType.Reflect ) { TargetFilter = new EntitySelector( new PropertyEqualCriteria<Entity>( br.vc( 1083417895 ), CategoryEnum.bullet ) { Exclusion = true } ) },
                     new WallManager( ),
                     new HPComponent( 100 ) { Percent = 1, ForceFriendlyFireOn = true },
-                    new DeathComponent( ) { EmitOnDeath = new EmitterComponent( entities[ StringTable.Get( 1083376163 ) ], 0, 0 ) { AddObjectSpeed = false, EmitAcrossNetwork = false } },
+                    new DeathComponent( ) { EmitOnDeath = new EmitterComponent( entities[ br.vc( 1083376163 ) ], 0, 0 ) { AddObjectSpeed = false, EmitAcrossNetwork = false } },
                     new MinimapComponent( ) { Color = (Color)ColorHelp.ToRGB( new Color( 246, 150, 121 ) ) },
-                    new AITargetComponent( ) { CanTargetFilter = new EntitySelector( new PropertyEqualCriteria<Entity>( ) { UseObject = true, ObjectPropertyName = StringTable.Get( 1083396661 ), PropertyName = StringTable.Get( 1083396661 ), Exclusion = true } ), TargetScore = 5 }
+                    new AITargetComponent( ) { CanTargetFilter = new EntitySelector( new PropertyEqualCriteria<Entity>( ) { UseObject = true, ObjectPropertyName = br.vc( 1083396661 ), PropertyName = br.vc( 1083396661 ), Exclusion = true } ), TargetScore = 5 }
                 )
                 {
                     Category = CategoryEnum.spaceBody, type = typeEnum.destroyableWall, NetSync = Network.NetSync.Ocassionally
                 };
-            current.Components.Get<PrimitiveCollisionComponent>( ).SetSource( StringTable.Get( 1083380484 ) );
+            current.Components.Get<PrimitiveCollisionComponent>( ).SetSource( br.vc( 1083380484 ) );
             current.HP.Restore( );
             entities.Add( (Entity)current );
             #endregion
 
             #region sun
-            ModelComponent c = new ModelComponent( StringTable.Get( 1083418070 ) );
+            ModelComponent c = new ModelComponent( br.vc( 1083418070 ) );
             c.Adjust = Info3D.FromScale( 30 );
             c.Adjust.rotationSpeed.Z = .5f;
-            CollisionEffect<float> sun = new CollisionEffect<float>( (LuaRunner)StringTable.Get( 1083418100 ), null ) { TargetCollidedOnly = true };
-            sun.CollideFilter = new EntitySelector( new PropertyEqualCriteria<Entity>( StringTable.Get( 1083377859 ), typeEnum.ship ) );
+            CollisionEffect<float> sun = new CollisionEffect<float>( (LuaRunner)br.vc( 1083418100 ), null ) { TargetCollidedOnly = true };
+            sun.CollideFilter = new EntitySelector( new PropertyEqualCriteria<Entity>( br.vc( 1083377859 ), typeEnum.ship ) );
             current = (DefaultEntity)
-                new Entity( StringTable.Get( 1083417990 ),
+                new Entity( br.vc( 1083417990 ),
                     new ImmovableComponent( ),
                     CompFactory.World( ),
                     c,
@@ -166,49 +167,49 @@ namespace Yargis
             #endregion
 
             #region planets
-            ModelComponent di = new ModelComponent( StringTable.Get( 1083418038 ) );
+            ModelComponent di = new ModelComponent( br.vc( 1083418038 ) );
             di.Adjust = Info3D.FromScale( .3f );
             di.Adjust.rotationSpeed = Vector3.Up / 5;
             di.SettingsCustom = di.Settings;
             di.Settings.Blend = BlendStateEnum.Alpha;
             di.Alpha = 1;
-            di.OverrideTextureAssetName = StringTable.Get( 1083417665 );
+            di.OverrideTextureAssetName = br.vc( 1083417665 );
 
-            ModelComponent di2 = new ModelComponent( StringTable.Get( 1083418038 ) );
+            ModelComponent di2 = new ModelComponent( br.vc( 1083418038 ) );
             di2.Adjust = Info3D.FromScale( .3f );
             di2.Adjust.rotationSpeed = Vector3.Up / 5;
             di2.SettingsCustom = di2.Settings;
             di2.Settings.Blend = BlendStateEnum.Alpha;
             di2.Alpha = 1;
-            di2.OverrideTextureAssetName = StringTable.Get( 1083417700 );
+            di2.OverrideTextureAssetName = br.vc( 1083417700 );
 
-            ModelComponent di3 = new ModelComponent( StringTable.Get( 1083418038 ) );
+            ModelComponent di3 = new ModelComponent( br.vc( 1083418038 ) );
             di3.Adjust = Info3D.FromScale( .3f );
             di3.Adjust.rotationSpeed = Vector3.Up / 5;
             di3.SettingsCustom = di3.Settings;
             di3.Settings.Blend = BlendStateEnum.Alpha;
             di3.Alpha = 1;
-            di3.OverrideTextureAssetName = StringTable.Get( 1083417603 );
+            di3.OverrideTextureAssetName = br.vc( 1083417603 );
 
-            ModelComponent bc = new ModelComponent( StringTable.Get( 1083417822 ) );
+            ModelComponent bc = new ModelComponent( br.vc( 1083417822 ) );
             bc.Adjust = Info3D.FromScale( .31f );
             bc.Adjust.rotationSpeed = Vector3.Up / 8;
             bc.SettingsCustom = bc.Settings;
             bc.Settings.Blend = BlendStateEnum.Alpha;
             bc.Alpha = 1;
-            bc.OverrideTextureAssetName = StringTable.Get( 1083417824 );
+            bc.OverrideTextureAssetName = br.vc( 1083417824 );
 
-            ModelComponent bc2 = new ModelComponent( StringTable.Get( 1083417822 ) );
+            ModelComponent bc2 = new ModelComponent( br.vc( 1083417822 ) );
             bc2.Adjust = Info3D.FromScale( .31f );
             bc2.Adjust.rotationSpeed = Vector3.Up / 8;
             bc2.SettingsCustom = bc2.Settings;
             bc2.Settings.Blend = BlendStateEnum.Alpha;
             bc2.Alpha = 1;
-            bc2.OverrideTextureAssetName = StringTable.Get( 1083417733 );
+            bc2.OverrideTextureAssetName = br.vc( 1083417733 );
 
             SpriteComponent bc3 = new SpriteComponent
                      {
-                         AssetName = StringTable.Get( 1083417760 ),
+                         AssetName = br.vc( 1083417760 ),
                          Width = -1,
                          Height = -1,
                          Alpha = 0.7f,
@@ -217,7 +218,7 @@ namespace Yargis
             bc3.Adjust.Scale = new Vector3( .375f, .375f, .375f );
             SpriteComponent bc4 = new SpriteComponent
                      {
-                         AssetName = StringTable.Get( 1083417419 ),
+                         AssetName = br.vc( 1083417419 ),
                          Width = -1,
                          Height = -1,
                          Alpha = 0.7f,
@@ -226,15 +227,15 @@ namespace Yargis
             bc4.Adjust.Scale = new Vector3( .375f, .375f, .375f );
 
             current = (DefaultEntity)
-                new Entity( StringTable.Get( 1083417465 ),
+                new Entity( br.vc( 1083417465 ),
                     new ImmovableComponent( ),
                     CompFactory.World( ),
                     CompFactory.Mass( 4.1e20, true, false ),
                     CompFactory.HP( 500 ),
-                    new SphereCollisionComponent( 302.82065f ) { Filter = new EntitySelector( new PropertyEqualCriteria<Entity>( StringTable.Get( 1083377859 ), typeEnum.planet ) { Exclusion = true }, new PropertyEqualCriteria<Entity>( StringTable.Get( 1083377859 ), typeEnum.wall ) { Exclusion = true } ) },
+                    new SphereCollisionComponent( 302.82065f ) { Filter = new EntitySelector( new PropertyEqualCriteria<Entity>( br.vc( 1083377859 ), typeEnum.planet ) { Exclusion = true }, new PropertyEqualCriteria<Entity>( br.vc( 1083377859 ), typeEnum.wall ) { Exclusion = true } ) },
                     CompFactory.CollisionDamage( 100, true, true ),
                     new ForceComponent( ForceType.AwayHard ),
-                    new DeathComponent( ) { EmitOnDeath = new EmitterComponent( entities[ StringTable.Get( 1083376163 ) ], 0, 0 ) { AddObjectSpeed = false, EmitAcrossNetwork = false }, KillAchievement = Achievement.DestroyPlanet },
+                    new DeathComponent( ) { EmitOnDeath = new EmitterComponent( entities[ br.vc( 1083376163 ) ], 0, 0 ) { AddObjectSpeed = false, EmitAcrossNetwork = false }, KillAchievement = Achievement.DestroyPlanet },
                     new SpriteComponent( bc4 ),
                     di,
                     bc
@@ -246,15 +247,15 @@ namespace Yargis
             entities.Add( (Entity)current );
 
             current = (DefaultEntity)
-                new Entity( StringTable.Get( 1083417450 ),
+                new Entity( br.vc( 1083417450 ),
                     new ImmovableComponent( ),
                     CompFactory.World( ),
                     CompFactory.Mass( 4.1e20, true, false ),
                     CompFactory.HP( 500 ),
-                    new SphereCollisionComponent( 302.82065f ) { Filter = new EntitySelector( new PropertyEqualCriteria<Entity>( StringTable.Get( 1083377859 ), typeEnum.planet ) { Exclusion = true }, new PropertyEqualCriteria<Entity>( StringTable.Get( 1083377859 ), typeEnum.wall ) { Exclusion = true } ) },
+                    new SphereCollisionComponent( 302.82065f ) { Filter = new EntitySelector( new PropertyEqualCriteria<Entity>( br.vc( 1083377859 ), typeEnum.planet ) { Exclusion = true }, new PropertyEqualCriteria<Entity>( br.vc( 1083377859 ), typeEnum.wall ) { Exclusion = true } ) },
                     CompFactory.CollisionDamage( 100, true, true ),
                     new ForceComponent( ForceType.AwayHard ),
-                    new DeathComponent( ) { EmitOnDeath = new EmitterComponent( entities[ StringTable.Get( 1083376163 ) ], 0, 0 ) { AddObjectSpeed = false, EmitAcrossNetwork = false }, KillAchievement = Achievement.DestroyPlanet },
+                    new DeathComponent( ) { EmitOnDeath = new EmitterComponent( entities[ br.vc( 1083376163 ) ], 0, 0 ) { AddObjectSpeed = false, EmitAcrossNetwork = false }, KillAchievement = Achievement.DestroyPlanet },
                     new SpriteComponent( bc3 ),
                     di2,
                     bc2
@@ -266,15 +267,15 @@ namespace Yargis
             entities.Add( (Entity)current );
 
             current = (DefaultEntity)
-                new Entity( StringTable.Get( 1083417446 ),
+                new Entity( br.vc( 1083417446 ),
                     new ImmovableComponent( ),
                     CompFactory.World( ),
                     CompFactory.Mass( 4.1e20, true, false ),
                     CompFactory.HP( 500 ),
-                    new SphereCollisionComponent( 302.82065f ) { Filter = new EntitySelector( new PropertyEqualCriteria<Entity>( StringTable.Get( 1083377859 ), typeEnum.planet ) { Exclusion = true }, new PropertyEqualCriteria<Entity>( StringTable.Get( 1083377859 ), typeEnum.wall ) { Exclusion = true } ) },
+                    new SphereCollisionComponent( 302.82065f ) { Filter = new EntitySelector( new PropertyEqualCriteria<Entity>( br.vc( 1083377859 ), typeEnum.planet ) { Exclusion = true }, new PropertyEqualCriteria<Entity>( br.vc( 1083377859 ), typeEnum.wall ) { Exclusion = true } ) },
                     CompFactory.CollisionDamage( 100, true, true ),
                     new ForceComponent( ForceType.AwayHard ),
-                    new DeathComponent( ) { EmitOnDeath = new EmitterComponent( entities[ StringTable.Get( 1083376163 ) ], 0, 0 ) { AddObjectSpeed = false, EmitAcrossNetwork = false }, KillAchievement = Achievement.DestroyPlanet },
+                    new DeathComponent( ) { EmitOnDeath = new EmitterComponent( entities[ br.vc( 1083376163 ) ], 0, 0 ) { AddObjectSpeed = false, EmitAcrossNetwork = false }, KillAchievement = Achievement.DestroyPlanet },
                     new SpriteComponent( bc4 ),
                     di3,
                     bc2
@@ -287,22 +288,22 @@ namespace Yargis
             #endregion
 
             #region Arbitrary planets
-            ModelComponent fd = new ModelComponent( StringTable.Get( 1083417373 ) );
+            ModelComponent fd = new ModelComponent( br.vc( 1083417373 ) );
             fd.Adjust = Info3D.FromScale( .13f );
             fd.Adjust.rotationSpeed = Vector3.Up * .56f;
             fd.SettingsCustom = fd.Settings;
             fd.Settings.Blend = BlendStateEnum.Alpha; fd.Settings.Depth = DepthStencilEnum.DepthRead;
             fd.Alpha = 1;
             current = (DefaultEntity)
-                new Entity( StringTable.Get( 1083417384 ),
+                new Entity( br.vc( 1083417384 ),
                     new ImmovableComponent( ),
                     CompFactory.World( ),
                     CompFactory.Mass( 2e20, true, false ),
                     CompFactory.HP( 400 ),
-                    new SphereCollisionComponent( 131.22227f ) { Filter = new EntitySelector( new PropertyEqualCriteria<Entity>( StringTable.Get( 1083377859 ), typeEnum.planet ) { Exclusion = true }, new PropertyEqualCriteria<Entity>( StringTable.Get( 1083377859 ), typeEnum.wall ) { Exclusion = true } ) },
+                    new SphereCollisionComponent( 131.22227f ) { Filter = new EntitySelector( new PropertyEqualCriteria<Entity>( br.vc( 1083377859 ), typeEnum.planet ) { Exclusion = true }, new PropertyEqualCriteria<Entity>( br.vc( 1083377859 ), typeEnum.wall ) { Exclusion = true } ) },
                     CompFactory.CollisionDamage( 50, true, true ),
                     new ForceComponent( ForceType.AwayHard ),
-                    new DeathComponent( ) { EmitOnDeath = new EmitterComponent( entities[ StringTable.Get( 1083376163 ) ], 0, 0 ) { AddObjectSpeed = false, EmitAcrossNetwork = false }, KillAchievement = Achievement.DestroyPlanet },
+                    new DeathComponent( ) { EmitOnDeath = new EmitterComponent( entities[ br.vc( 1083376163 ) ], 0, 0 ) { AddObjectSpeed = false, EmitAcrossNetwork = false }, KillAchievement = Achievement.DestroyPlanet },
                     fd
                 )
                 {
@@ -314,15 +315,15 @@ namespace Yargis
 
             #region Black Hole
             current = (DefaultEntity)
-                new Entity( StringTable.Get( 1083379312 ),
+                new Entity( br.vc( 1083379312 ),
                     new ImmovableComponent( ),
                     CompFactory.World( ),
                     CompFactory.Mass( 3.5e22, true, false ),
                     CompFactory.Sphere( 350 ),
                     CompFactory.CollisionDamage( 50, true, true ),
                     new ForceComponent( ForceType.AwayHard ),
-                    new ParticleTemplate( typeof( BlackHolePS ), new BlackHoleOptions( ) { Radius = 2800 } ) { Name = StringTable.Get( 1083417383 ) },
-                    new ParticleTemplate( typeof( BlackHoleCenterPS ), new BlackHoleOptions( ) { Radius = 2800 } ) { Name = StringTable.Get( 1083417552 ) }
+                    new ParticleTemplate( typeof( BlackHolePS ), new BlackHoleOptions( ) { Radius = 2800 } ) { Name = br.vc( 1083417383 ) },
+                    new ParticleTemplate( typeof( BlackHoleCenterPS ), new BlackHoleOptions( ) { Radius = 2800 } ) { Name = br.vc( 1083417552 ) }
                 )
                 {
                     Category = CategoryEnum.spaceBody, type = typeEnum.blackHole
@@ -332,17 +333,17 @@ namespace Yargis
 
             #region Asteroid
             current = (DefaultEntity)
-                new Entity( StringTable.Get( 1083417549 ),
+                new Entity( br.vc( 1083417549 ),
                     CompFactory.World( ),
                     CompFactory.Mass( 250000d, true, true ),
                     CompFactory.HP( 10 ),
-                    new SphereCollisionComponent( 38 ) { Filter = new EntitySelector( new PropertyEqualCriteria<Entity>( StringTable.Get( 1083417895 ), CategoryEnum.Item ) { Exclusion = true } ) },
+                    new SphereCollisionComponent( 38 ) { Filter = new EntitySelector( new PropertyEqualCriteria<Entity>( br.vc( 1083417895 ), CategoryEnum.Item ) { Exclusion = true } ) },
                     CompFactory.Speed( 100 ),
                     new BozoAIComponent( ) { MinSpeed = 100, AccelerateIgnoreRotation = true },
-                    new BoundsComponent( ) { Effect = (LuaRunner)StringTable.Get( 1083417596 ) },
+                    new BoundsComponent( ) { Effect = (LuaRunner)br.vc( 1083417596 ) },
                     CompFactory.CollisionDamage( 50, true, true ),
-                    new DeathComponent( ) { EmitOnDeath = new EmitterComponent( entities[ StringTable.Get( 1083416076 ) ], 0, 0 ) { AddObjectSpeed = false, EmitAcrossNetwork = false }, KillAchievement = Achievement.DestroyAsteroid },
-                    new ModelComponent( StringTable.Get( 1083417512 ) ) { Adjust = Info3D.FromScale( .016f ), SettingsCustom = new RenderSettings( ) { Blend = BlendStateEnum.Alpha, Depth = DepthStencilEnum.Default }, Alpha = 1 },
+                    new DeathComponent( ) { EmitOnDeath = new EmitterComponent( entities[ br.vc( 1083416076 ) ], 0, 0 ) { AddObjectSpeed = false, EmitAcrossNetwork = false }, KillAchievement = Achievement.DestroyAsteroid },
+                    new ModelComponent( br.vc( 1083417512 ) ) { Adjust = Info3D.FromScale( .016f ), SettingsCustom = new RenderSettings( ) { Blend = BlendStateEnum.Alpha, Depth = DepthStencilEnum.Default }, Alpha = 1 },
                     new ParticleTemplate( typeof( IceTrailPS ), new IceTrailPSOptions( ) { Radius = 38, MaxLife = 1f } ),
                     new RepulserComponent( )
                 )
@@ -355,16 +356,16 @@ namespace Yargis
 
             #region Arbitrary planets 2
             current = (DefaultEntity)
-                new Entity( StringTable.Get( 1083417208 ),
+                new Entity( br.vc( 1083417208 ),
                     CompFactory.World( ),
                     CompFactory.HP( 5000 ),
                     new SphereCollisionComponent( 270 ) { PerformCollisions = false },
-                    new SphereCollisionComponent( 196 ) { Offset = new Vector3( -70, -50, 0 ), PerformCulling = false, Filter = new EntitySelector( new PropertyEqualCriteria<Entity>( StringTable.Get( 1083377859 ), typeEnum.planet ) { Exclusion = true }, new PropertyEqualCriteria<Entity>( StringTable.Get( 1083377859 ), typeEnum.wall ) { Exclusion = true } ) },
-                    new SphereCollisionComponent( 195 ) { Offset = new Vector3( 80, 34, 0 ), PerformCulling = false, Filter = new EntitySelector( new PropertyEqualCriteria<Entity>( StringTable.Get( 1083377859 ), typeEnum.planet ) { Exclusion = true }, new PropertyEqualCriteria<Entity>( StringTable.Get( 1083377859 ), typeEnum.wall ) { Exclusion = true } ) },
+                    new SphereCollisionComponent( 196 ) { Offset = new Vector3( -70, -50, 0 ), PerformCulling = false, Filter = new EntitySelector( new PropertyEqualCriteria<Entity>( br.vc( 1083377859 ), typeEnum.planet ) { Exclusion = true }, new PropertyEqualCriteria<Entity>( br.vc( 1083377859 ), typeEnum.wall ) { Exclusion = true } ) },
+                    new SphereCollisionComponent( 195 ) { Offset = new Vector3( 80, 34, 0 ), PerformCulling = false, Filter = new EntitySelector( new PropertyEqualCriteria<Entity>( br.vc( 1083377859 ), typeEnum.planet ) { Exclusion = true }, new PropertyEqualCriteria<Entity>( br.vc( 1083377859 ), typeEnum.wall ) { Exclusion = true } ) },
                     CompFactory.CollisionDamage( 75, true, true ),
                     new ForceComponent( ForceType.AwayHard ),
-                    new DeathComponent( ) { EmitOnDeath = new EmitterComponent( entities[ StringTable.Get( 1083376163 ) ], 0, 0 ) { AddObjectSpeed = false, EmitAcrossNetwork = false } },
-                    new ModelComponent( StringTable.Get( 1083417512 ) ) { Adjust = Info3D.FromScale( .16f ) + Info3D.FromLocation( 0, -50, 0 ), SettingsCustom = new RenderSettings( ) { Blend = BlendStateEnum.Alpha, Depth = DepthStencilEnum.Default }, Alpha = 1 },
+                    new DeathComponent( ) { EmitOnDeath = new EmitterComponent( entities[ br.vc( 1083376163 ) ], 0, 0 ) { AddObjectSpeed = false, EmitAcrossNetwork = false } },
+                    new ModelComponent( br.vc( 1083417512 ) ) { Adjust = Info3D.FromScale( .16f ) + Info3D.FromLocation( 0, -50, 0 ), SettingsCustom = new RenderSettings( ) { Blend = BlendStateEnum.Alpha, Depth = DepthStencilEnum.Default }, Alpha = 1 },
                     new ImmovableComponent( )
                 )
                 {
@@ -374,14 +375,14 @@ namespace Yargis
             entities.Add( (Entity)current );
 
             current = (DefaultEntity)
-                new Entity( StringTable.Get( 1083417196 ),
+                new Entity( br.vc( 1083417196 ),
                     CompFactory.World( ),
                     CompFactory.HP( 5000 ),
-                    new SphereCollisionComponent( 196 ) { Filter = new EntitySelector( new PropertyEqualCriteria<Entity>( StringTable.Get( 1083377859 ), typeEnum.planet ) { Exclusion = true }, new PropertyEqualCriteria<Entity>( StringTable.Get( 1083377859 ), typeEnum.wall ) { Exclusion = true } ) },
+                    new SphereCollisionComponent( 196 ) { Filter = new EntitySelector( new PropertyEqualCriteria<Entity>( br.vc( 1083377859 ), typeEnum.planet ) { Exclusion = true }, new PropertyEqualCriteria<Entity>( br.vc( 1083377859 ), typeEnum.wall ) { Exclusion = true } ) },
                     CompFactory.CollisionDamage( 75, true, true ),
                     new ForceComponent( ForceType.AwayHard ),
-                    new DeathComponent( ) { EmitOnDeath = new EmitterComponent( entities[ StringTable.Get( 1083376163 ) ], 0, 0 ) { AddObjectSpeed = false, EmitAcrossNetwork = false } },
-                    new ModelComponent( StringTable.Get( 1083417110 ) ) { Adjust = Info3D.FromLocation( 20, -20, 0 ), SettingsCustom = new RenderSettings( ) { Blend = BlendStateEnum.Alpha, Depth = DepthStencilEnum.Default }, Alpha = 1 },
+                    new DeathComponent( ) { EmitOnDeath = new EmitterComponent( entities[ br.vc( 1083376163 ) ], 0, 0 ) { AddObjectSpeed = false, EmitAcrossNetwork = false } },
+                    new ModelComponent( br.vc( 1083417110 ) ) { Adjust = Info3D.FromLocation( 20, -20, 0 ), SettingsCustom = new RenderSettings( ) { Blend = BlendStateEnum.Alpha, Depth = DepthStencilEnum.Default }, Alpha = 1 },
                     new ImmovableComponent( )
                 )
                 {
@@ -391,7 +392,7 @@ namespace Yargis
             entities.Add( (Entity)current );
 
             current = (DefaultEntity)
-                new Entity( StringTable.Get( 1083417310 ),
+                new Entity( br.vc( 1083417310 ),
                     CompFactory.World( ),
                     CompFactory.Mass( 1e6, true, true ),
                     CompFactory.HP( 500 ),
@@ -400,11 +401,11 @@ namespace Yargis
                     new SphereCollisionComponent( 205 ) { Offset = new Vector3( 80, 34, 0 ), PerformCulling = false },
                     CompFactory.CollisionDamage( 1, true, true ),
                     new RepulserComponent( ) { RepulseForce = 10f, RepulseRemoteForce = .1f },
-                    new DeathComponent( ) { KillAchievement = Achievement.DestroyAsteroid, EmitOnDeath = new EmitterComponent( entities[ StringTable.Get( 1083376163 ) ], 0, 0 ) { AddObjectSpeed = false, EmitAcrossNetwork = false } },
-                    new ModelComponent( StringTable.Get( 1083417512 ) ) { Adjust = Info3D.FromScale( .16f ) + Info3D.FromLocation( 0, -50, 0 ), SettingsCustom = new RenderSettings( ) { Blend = BlendStateEnum.Alpha, Depth = DepthStencilEnum.Default }, Alpha = 1 },
+                    new DeathComponent( ) { KillAchievement = Achievement.DestroyAsteroid, EmitOnDeath = new EmitterComponent( entities[ br.vc( 1083376163 ) ], 0, 0 ) { AddObjectSpeed = false, EmitAcrossNetwork = false } },
+                    new ModelComponent( br.vc( 1083417512 ) ) { Adjust = Info3D.FromScale( .16f ) + Info3D.FromLocation( 0, -50, 0 ), SettingsCustom = new RenderSettings( ) { Blend = BlendStateEnum.Alpha, Depth = DepthStencilEnum.Default }, Alpha = 1 },
                     new SpeedComponent( 1000 ),
                     new BozoAIComponent( ) { MinSpeed = 150, AccelerateIgnoreRotation = true },
-                    new BoundsComponent( ) { Effect = (LuaRunner)StringTable.Get( 1083417596 ) }
+                    new BoundsComponent( ) { Effect = (LuaRunner)br.vc( 1083417596 ) }
                 )
                 {
                     type = typeEnum.asteroid, Category = CategoryEnum.spaceBody, NetSync = Network.NetSync.Ocassionally
@@ -415,9 +416,9 @@ namespace Yargis
 
             #region backgrounds
             current = (DefaultEntity)
-                new Entity( StringTable.Get( 1083417280 ),
+                new Entity( br.vc( 1083417280 ),
                     CompFactory.World( ),
-                    new TiledSpriteComponent( ) { Alpha = .9f, AssetName = StringTable.Get( 1083417328 ), Width = 2048, Height = 2048 },
+                    new TiledSpriteComponent( ) { Alpha = .9f, AssetName = br.vc( 1083417328 ), Width = 2048, Height = 2048 },
                     new EditorOverlayComponent( ),
                     new SphereCollisionComponent( 200 ) { PerformCollisions = false, PerformCulling = false },
                     new ParticleTemplate( typeof( StarFieldPS ), new StarFieldOptions( ) ) { Adjust = Info3D.FromLocation( 0, 0, 225 ) }
@@ -428,10 +429,10 @@ namespace Yargis
             entities.Add( (Entity)current );
 
             current = (DefaultEntity)
-                new Entity( StringTable.Get( 1083417316 ),
+                new Entity( br.vc( 1083417316 ),
                     new ImmovableComponent( ),
                     CompFactory.World( ),
-                    new SpriteComponent( ) { AssetName = StringTable.Get( 1083417225 ), Width = -1, Height = -1 },
+                    new SpriteComponent( ) { AssetName = br.vc( 1083417225 ), Width = -1, Height = -1 },
                     new EditorOverlayComponent( ),
                     new SphereCollisionComponent( 2000 ) { PerformCollisions = false }
                 )
@@ -443,10 +444,10 @@ namespace Yargis
             entities.Add( (Entity)current );
 
             current = (DefaultEntity)
-                new Entity( StringTable.Get( 1083417276 ),
+                new Entity( br.vc( 1083417276 ),
                     new ImmovableComponent( ),
                     CompFactory.World( ),
-                    new SpriteComponent( ) { AssetName = StringTable.Get( 1083417249 ), Width = -1, Height = -1 },
+                    new SpriteComponent( ) { AssetName = br.vc( 1083417249 ), Width = -1, Height = -1 },
                     new EditorOverlayComponent( ),
                     new SphereCollisionComponent( 3000 ) { PerformCollisions = false }
                 )
@@ -458,10 +459,10 @@ namespace Yargis
             entities.Add( (Entity)current );
 
             current = (DefaultEntity)
-                new Entity( StringTable.Get( 1083416916 ),
+                new Entity( br.vc( 1083416916 ),
                     new ImmovableComponent( ),
                     CompFactory.World( ),
-                    new SpriteComponent( ) { AssetName = StringTable.Get( 1083416953 ), Width = -1, Height = -1 },
+                    new SpriteComponent( ) { AssetName = br.vc( 1083416953 ), Width = -1, Height = -1 },
                     new EditorOverlayComponent( ),
                     new SphereCollisionComponent( 3000 ) { PerformCollisions = false }
                 )
@@ -473,10 +474,10 @@ namespace Yargis
             entities.Add( (Entity)current );
 
             current = (DefaultEntity)
-                new Entity( StringTable.Get( 1083416940 ),
+                new Entity( br.vc( 1083416940 ),
                     new ImmovableComponent( ),
                     CompFactory.World( ),
-                    new SpriteComponent( ) { AssetName = StringTable.Get( 1083416847 ), Width = -1, Height = -1 },
+                    new SpriteComponent( ) { AssetName = br.vc( 1083416847 ), Width = -1, Height = -1 },
                     new EditorOverlayComponent( ),
                     new SphereCollisionComponent( 2000 ) { PerformCollisions = false }
                 )
@@ -488,10 +489,10 @@ namespace Yargis
             entities.Add( (Entity)current );
 
             current = (DefaultEntity)
-                new Entity( StringTable.Get( 1083416864 ),
+                new Entity( br.vc( 1083416864 ),
                     new ImmovableComponent( ),
                     CompFactory.World( ),
-                    new SpriteComponent( ) { AssetName = StringTable.Get( 1083417033 ), Width = -1, Height = -1 },
+                    new SpriteComponent( ) { AssetName = br.vc( 1083417033 ), Width = -1, Height = -1 },
                     new EditorOverlayComponent( ),
                     new SphereCollisionComponent( 2500 ) { PerformCollisions = false }
                 )
@@ -503,10 +504,10 @@ namespace Yargis
             entities.Add( (Entity)current );
 
             current = (DefaultEntity)
-                new Entity( StringTable.Get( 1083417064 ),
+                new Entity( br.vc( 1083417064 ),
                     new ImmovableComponent( ),
                     CompFactory.World( ),
-                    new SpriteComponent( ) { AssetName = StringTable.Get( 1083416977 ), Width = -1, Height = -1 },
+                    new SpriteComponent( ) { AssetName = br.vc( 1083416977 ), Width = -1, Height = -1 },
                     new EditorOverlayComponent( ),
                     new SphereCollisionComponent( 3000 ) { PerformCollisions = false }
                 )
@@ -518,10 +519,10 @@ namespace Yargis
             entities.Add( (Entity)current );
 
             current = (DefaultEntity)
-                new Entity( StringTable.Get( 1083417008 ),
+                new Entity( br.vc( 1083417008 ),
                     new ImmovableComponent( ),
                     CompFactory.World( ),
-                    new SpriteComponent( ) { AssetName = StringTable.Get( 1083416996 ), Width = -1, Height = -1 },
+                    new SpriteComponent( ) { AssetName = br.vc( 1083416996 ), Width = -1, Height = -1 },
                     new EditorOverlayComponent( ),
                     new SphereCollisionComponent( 3000 ) { PerformCollisions = false }
                 )
@@ -533,10 +534,10 @@ namespace Yargis
             entities.Add( (Entity)current );
 
             current = (DefaultEntity)
-                new Entity( StringTable.Get( 1083416698 ),
+                new Entity( br.vc( 1083416698 ),
                     new ImmovableComponent( ),
                     CompFactory.World( ),
-                    new SpriteComponent( ) { AssetName = StringTable.Get( 1083416675 ), Width = -1, Height = -1 },
+                    new SpriteComponent( ) { AssetName = br.vc( 1083416675 ), Width = -1, Height = -1 },
                     new EditorOverlayComponent( ),
                     new SphereCollisionComponent( 3000 ) { PerformCollisions = false }
                 )
@@ -548,10 +549,10 @@ namespace Yargis
             entities.Add( (Entity)current );
 
             current = (DefaultEntity)
-                new Entity( StringTable.Get( 1083416578 ),
+                new Entity( br.vc( 1083416578 ),
                     new ImmovableComponent( ),
                     CompFactory.World( ),
-                    new SpriteComponent( ) { AssetName = StringTable.Get( 1083416620 ), Width = -1, Height = -1 },
+                    new SpriteComponent( ) { AssetName = br.vc( 1083416620 ), Width = -1, Height = -1 },
                     new EditorOverlayComponent( ),
                     new SphereCollisionComponent( 3000 ) { PerformCollisions = false }
                 )
@@ -563,10 +564,10 @@ namespace Yargis
             entities.Add( (Entity)current );
 
             current = (DefaultEntity)
-                new Entity( StringTable.Get( 1083416768 ),
+                new Entity( br.vc( 1083416768 ),
                     new ImmovableComponent( ),
                     CompFactory.World( ),
-                    new SpriteComponent( ) { AssetName = StringTable.Get( 1083416809 ), Width = -1, Height = -1 },
+                    new SpriteComponent( ) { AssetName = br.vc( 1083416809 ), Width = -1, Height = -1 },
                     new EditorOverlayComponent( ),
                     new SphereCollisionComponent( 3000 ) { PerformCollisions = false }
                 )
@@ -578,10 +579,10 @@ namespace Yargis
             entities.Add( (Entity)current );
 
             current = (DefaultEntity)
-                new Entity( StringTable.Get( 1083416756 ),
+                new Entity( br.vc( 1083416756 ),
                     new ImmovableComponent( ),
                     CompFactory.World( ),
-                    new SpriteComponent( ) { AssetName = StringTable.Get( 1083424605 ), Width = -1, Height = -1 },
+                    new SpriteComponent( ) { AssetName = br.vc( 1083424605 ), Width = -1, Height = -1 },
                     new EditorOverlayComponent( ),
                     new SphereCollisionComponent( 3000 ) { PerformCollisions = false }
                 )
@@ -593,10 +594,10 @@ namespace Yargis
             entities.Add( (Entity)current );
 
             current = (DefaultEntity)
-                new Entity( StringTable.Get( 1083424539 ),
+                new Entity( br.vc( 1083424539 ),
                     new ImmovableComponent( ),
                     CompFactory.World( ),
-                    new SpriteComponent( ) { AssetName = StringTable.Get( 1083424527 ), Width = -1, Height = -1 },
+                    new SpriteComponent( ) { AssetName = br.vc( 1083424527 ), Width = -1, Height = -1 },
                     new EditorOverlayComponent( ),
                     new SphereCollisionComponent( 3000 ) { PerformCollisions = false }
                 )
@@ -610,10 +611,10 @@ namespace Yargis
 
             #region zones
             current = (DefaultEntity)
-                new Entity( StringTable.Get( 1083377738 ),
+                new Entity( br.vc( 1083377738 ),
                     new ImmovableComponent( ),
                     CompFactory.World( ),
-                    new ParticleTemplate( StringTable.Get( 1083377738 ), typeof( ZonePS ), new ZonePSOptions( ) { Color1 = Color.White, Color2 = Color.White, BoxSize = new Vector3( 500, 500, 0 ), Type = ZoneType.Box, Density = 1 } ),
+                    new ParticleTemplate( br.vc( 1083377738 ), typeof( ZonePS ), new ZonePSOptions( ) { Color1 = Color.White, Color2 = Color.White, BoxSize = new Vector3( 500, 500, 0 ), Type = ZoneType.Box, Density = 1 } ),
                     new RectangleCollisionComponent( ) { Width = 500, Height = 500 },
                     new CollisionEffect<float>( )
                 )
@@ -623,12 +624,12 @@ namespace Yargis
             entities.Add( (Entity)current );
 
             current = (DefaultEntity)
-                new Entity( StringTable.Get( 1083424548 ),
+                new Entity( br.vc( 1083424548 ),
                     new ImmovableComponent( ),
                     CompFactory.World( ),
                     new SphereCollisionComponent( 100 ) { Filter = new EntitySelector( new HasComponentCriteria( typeof( WaypointAIComponent ) ) ) },
                     new EditorOverlayComponent( ),
-                    new CollisionEffect<float>( ) { Effect = (LuaRunner)StringTable.Get( 1083424727 ) },
+                    new CollisionEffect<float>( ) { Effect = (LuaRunner)br.vc( 1083424727 ) },
                     new MinimapComponent( ) { Suppress = true }
                 )
                 {
@@ -637,18 +638,18 @@ namespace Yargis
             entities.Add( (Entity)current );
 
             current = (DefaultEntity)
-                new Entity( StringTable.Get( 1083424759 ),
+                new Entity( br.vc( 1083424759 ),
                     CompFactory.World( ),
                     new EditorOverlayComponent( ) { Color = Color.Red },
                     new SphereCollisionComponent( 200 ) { PerformCollisions = false, PerformCulling = false },
-                    new LinkedMessage( ) { Name = StringTable.Get( 1083424664 ), NextMessage = new ComponentReferencer<LinkedMessage>( StringTable.Get( 1083424651 ) ) },
-                    new LinkedMessage( ) { Name = StringTable.Get( 1083424651 ), PreviousMessage = new ComponentReferencer<LinkedMessage>( StringTable.Get( 1083424664 ) ) },
-                    new ScriptComponent( ) { Code = (LuaRunner)StringTable.Get( 1083424698 ) }
+                    new LinkedMessage( ) { Name = br.vc( 1083424664 ), NextMessage = new ComponentReferencer<LinkedMessage>( br.vc( 1083424651 ) ) },
+                    new LinkedMessage( ) { Name = br.vc( 1083424651 ), PreviousMessage = new ComponentReferencer<LinkedMessage>( br.vc( 1083424664 ) ) },
+                    new ScriptComponent( ) { Code = (LuaRunner)br.vc( 1083424698 ) }
                 );
             entities.Add( (Entity)current );
 
             current = (DefaultEntity)
-                new Entity( StringTable.Get( 1083424316 ),
+                new Entity( br.vc( 1083424316 ),
                     CompFactory.World( ),
                     new EditorOverlayComponent( ) { Color = Color.LightGreen },
                     new RectangleCollisionComponent( 600, 600 ) { PerformCollisions = false, PerformCulling = false },
@@ -668,15 +669,15 @@ namespace Yargis
 
             #region Ship: turret
             ship = (Ship)
-                new Entity( StringTable.Get( 1083424301 ),
+                new Entity( br.vc( 1083424301 ),
                     CompFactory.World( ),
                     CompFactory.Slots( ),
                     CompFactory.HP( 150 ),
-                    new DeathComponent( ) { EmitOnDeath = new EmitterComponent( entities[ StringTable.Get( 1083376163 ) ], 0, 0 ) { AddObjectSpeed = false, EmitAcrossNetwork = false }, KillAchievement = Achievement.DestroyEnemyShip },
+                    new DeathComponent( ) { EmitOnDeath = new EmitterComponent( entities[ br.vc( 1083376163 ) ], 0, 0 ) { AddObjectSpeed = false, EmitAcrossNetwork = false }, KillAchievement = Achievement.DestroyEnemyShip },
                     CompFactory.AI( ),
                     CompFactory.Sphere( 120 ),
-                    new ModelComponent( StringTable.Get( 1083424456 ) ) { Adjust = Info3D.FromScale( .3f ) + Info3D.FromRotationDegrees( 0, 90, 90 ) },
-                    new ModelComponent( StringTable.Get( 1083424390 ) ) { Adjust = Info3D.FromScale( .3f ) + Info3D.FromRotationDegrees( 0, 90, 90 ) },
+                    new ModelComponent( br.vc( 1083424456 ) ) { Adjust = Info3D.FromScale( .3f ) + Info3D.FromRotationDegrees( 0, 90, 90 ) },
+                    new ModelComponent( br.vc( 1083424390 ) ) { Adjust = Info3D.FromScale( .3f ) + Info3D.FromRotationDegrees( 0, 90, 90 ) },
                     CompFactory.Mass( 406605d ),
                     new ImmovableComponent( ),
                     CompFactory.CurrentMax( CompNames.POWER, 80 ),
@@ -688,22 +689,22 @@ namespace Yargis
                 };
             ship.HP.Restore( );
             ship.Power.Restore( );
-            ship.GetComp<SlotManager>( ).Add( entities[ StringTable.Get( 1083424121 ) ].CreateInstance( ) );
+            ship.GetComp<SlotManager>( ).Add( entities[ br.vc( 1083424121 ) ].CreateInstance( ) );
             ShipTypes.AddShipDamageFire_HPBasedUpdate( ship );
             entities.Add( (Entity)ship );
             #endregion
 
             #region Ship: turret 2
             ship = (Ship)
-                new Entity( StringTable.Get( 1083424096 ),
+                new Entity( br.vc( 1083424096 ),
                     CompFactory.World( ),
                     CompFactory.Slots( ),
                     CompFactory.HP( 150 ),
-                    new DeathComponent( ) { EmitOnDeath = new EmitterComponent( entities[ StringTable.Get( 1083376163 ) ], 0, 0 ) { AddObjectSpeed = false, EmitAcrossNetwork = false }, KillAchievement = Achievement.DestroyEnemyShip },
+                    new DeathComponent( ) { EmitOnDeath = new EmitterComponent( entities[ br.vc( 1083376163 ) ], 0, 0 ) { AddObjectSpeed = false, EmitAcrossNetwork = false }, KillAchievement = Achievement.DestroyEnemyShip },
                     CompFactory.AI( ),
                     CompFactory.Sphere( 120 ),
-                    new ModelComponent( StringTable.Get( 1083424009 ) ) { Adjust = Info3D.FromScale( .3f ) + Info3D.FromRotationDegrees( 0, 90, 90 ) },
-                    new ModelComponent( StringTable.Get( 1083424198 ) ) { Adjust = Info3D.FromScale( .3f ) + Info3D.FromRotationDegrees( 0, 90, 90 ) },
+                    new ModelComponent( br.vc( 1083424009 ) ) { Adjust = Info3D.FromScale( .3f ) + Info3D.FromRotationDegrees( 0, 90, 90 ) },
+                    new ModelComponent( br.vc( 1083424198 ) ) { Adjust = Info3D.FromScale( .3f ) + Info3D.FromRotationDegrees( 0, 90, 90 ) },
                     CompFactory.Mass( 406605d ),
                     new ImmovableComponent( ),
                     CompFactory.CurrentMax( CompNames.POWER, 80 ),
@@ -714,7 +715,7 @@ namespace Yargis
                 };
             ship.HP.Restore( );
             ship.Power.Restore( );
-            ship.GetComp<SlotManager>( ).Add( entities[ StringTable.Get( 1083424184 ) ].CreateInstance( ) );
+            ship.GetComp<SlotManager>( ).Add( entities[ br.vc( 1083424184 ) ].CreateInstance( ) );
             ShipTypes.AddShipDamageFire_HPBasedUpdate( ship );
             entities.Add( (Entity)ship );
             #endregion

@@ -1,3 +1,4 @@
+using br=Yargis.ByteReplace;
 namespace Yargis
 {
     using DPSF.ParticleSystems;

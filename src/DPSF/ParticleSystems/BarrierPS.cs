@@ -4,10 +4,6 @@ using XEL;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Content;
-using XELParticleSystems;
-using Microsoft.Xna.Framework.Serialization;
-using Microsoft.Xna.Framework.Serialization.Serializers;
-using XELParticleSystems.Particles;
 
 namespace DPSF.ParticleSystems
 {
@@ -215,6 +211,20 @@ namespace DPSF.ParticleSystems
         /// <summary>
         /// New emitters start at the base rate and burst only when Activate is called.
         /// </summary>
+        /// <summary>
+        /// Shield pieces sit on the sphere around the emitter and follow it, turning, changing
+        /// colour and fading.
+        /// </summary>
+        public void LoadEvents()
+        {
+            this.ParticleInitializationFunction = InitializeParticleBarrier;
+            this.ParticleEvents.RemoveAllEvents();
+            this.ParticleEvents.AddEveryTimeEvent(this.KeepSteady);
+            this.ParticleEvents.AddEveryTimeEvent(UpdateParticleRotationUsingRotationalVelocity);
+            this.ParticleEvents.AddEveryTimeEvent(UpdateParticleColorUsingLerp);
+            this.ParticleEvents.AddEveryTimeEvent(UpdateParticleTransparencyWithQuickFadeInAndQuickFadeOut, 100);
+        }
+
         public override ParticleEmitter CreateEmitter(BarrierOptions options)
         {
             ParticleEmitter e = base.CreateEmitter(options);

@@ -1,3 +1,4 @@
+using br=Yargis.ByteReplace;
 using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
@@ -6,7 +7,6 @@ using Microsoft.Xna.Framework.Content;
 using DPSF.ParticleSystems;
 using XEL;
 using DPSF;
-using XSpriteAnimation.Scripting;
 
 namespace DPSF.ParticleSystems
 {
@@ -91,6 +91,21 @@ namespace DPSF.ParticleSystems
             p.SetTextureCoordinates(new Rectangle(ch*512, 0, 512, 512));
             PHelp.FinishInitializingEmitterFollowingParticle(this, p);
         }
+        /// <summary>
+        /// The arms follow the emitter, spin, shrink toward the centre, shift from blue to violet
+        /// and fade.
+        /// </summary>
+        public void LoadBlackHoleEvents()
+        {
+            this.ParticleInitializationFunction = InitializeParticleTrail;
+            this.ParticleEvents.RemoveAllEvents();
+            this.ParticleEvents.AddEveryTimeEvent(this.KeepSteady);
+            this.ParticleEvents.AddEveryTimeEvent(UpdateParticleRotationUsingRotationalVelocity);
+            this.ParticleEvents.AddEveryTimeEvent(UpdateParticleWidthAndHeightUsingLerp);
+            this.ParticleEvents.AddEveryTimeEvent(UpdateParticleColorUsingLerp);
+            this.ParticleEvents.AddEveryTimeEvent(UpdateParticleTransparencyWithQuickFadeInAndQuickFadeOut, 100);
+        }
+
         public override ParticleEmitter CreateEmitter(BlackHoleOptions options)
         {
             ParticleEmitter e = base.CreateEmitter(options);

@@ -1,3 +1,4 @@
+using br=Yargis.ByteReplace;
 using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
@@ -6,8 +7,6 @@ using Microsoft.Xna.Framework.Content;
 using DPSF.ParticleSystems;
 using XEL;
 using DPSF;
-using XSpriteAnimation;
-using XSpriteAnimation.Scripting;
 
 namespace DPSF.ParticleSystems
 {
@@ -76,6 +75,20 @@ namespace DPSF.ParticleSystems
             cParticle.Position+= Emitter.PositionData.Position;
             //===============================================================================================================
 
+        }
+
+        /// <summary>
+        /// Fire flies outward from the hull while it turns, shrinks, changes colour and fades.
+        /// </summary>
+        public void LoadBoltEvents()
+        {
+            this.ParticleInitializationFunction = InitializeParticleFire;
+            this.ParticleEvents.RemoveAllEvents();
+            this.ParticleEvents.AddEveryTimeEvent(UpdateParticlePositionUsingVelocity);
+            this.ParticleEvents.AddEveryTimeEvent(UpdateParticleRotationUsingRotationalVelocity);
+            this.ParticleEvents.AddEveryTimeEvent(UpdateParticleWidthAndHeightUsingLerp);
+            this.ParticleEvents.AddEveryTimeEvent(UpdateParticleColorUsingLerp);
+            this.ParticleEvents.AddEveryTimeEvent(UpdateParticleTransparencyWithQuickFadeInAndQuickFadeOut, 100);
         }
 
         public override ParticleEmitter CreateEmitter(DamageFirePSOptions options)

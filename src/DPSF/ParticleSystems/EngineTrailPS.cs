@@ -1,3 +1,4 @@
+using br=Yargis.ByteReplace;
 using System;
 using System.Linq;
 using Microsoft.Xna.Framework;
@@ -108,6 +109,21 @@ namespace DPSF.ParticleSystems
                 p.EndColor = ops.EndColor.Add(Rand.Float(-0.4f, 0.5f));
             }
             PHelp.FinishInitializingEmitterFollowingParticle(this, p);
+        }
+
+        /// <summary>
+        /// Trail particles stay where they were emitted and drift along the stream, shrinking,
+        /// changing colour, facing the camera and fading out.
+        /// </summary>
+        public void LoadFireRingEvents()
+        {
+            this.ParticleInitializationFunction = InitializeParticleTrail;
+            this.ParticleEvents.RemoveAllEvents();
+            this.ParticleEvents.AddEveryTimeEvent(UpdateParticlePositionUsingVelocity);
+            this.ParticleEvents.AddEveryTimeEvent(UpdateParticleColorUsingLerp);
+            this.ParticleEvents.AddEveryTimeEvent(UpdateParticleWidthAndHeightUsingLerp);
+            this.ParticleEvents.AddEveryTimeEvent(UpdateParticleToFaceTheCamera);
+            this.ParticleEvents.AddEveryTimeEvent(UpdateParticleTransparencyWithQuickFadeInAndSlowFadeOut, 100);
         }
 
         public override ParticleEmitter CreateEmitter(EngineTrailPSOptions options)

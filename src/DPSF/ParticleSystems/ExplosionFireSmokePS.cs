@@ -1,7 +1,6 @@
 using System;
 using DPSF;
 using DPSF.ParticleSystems;
-using DPSF.ParticleSystemsDefaultStructures;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
@@ -102,6 +101,22 @@ namespace DPSF.ParticleSystems
                 particle.Size = MathHelper.Lerp(particle.StartWidth, particle.EndWidth, particle.NormalizedElapsedTime * 5f);
             else
                 particle.Size = particle.EndWidth;
+        }
+
+        /// <summary>
+        /// Fire and smoke puffs drift out, pushed by their own force, grow quickly, turn, burn
+        /// from their colour to black and fade.
+        /// </summary>
+        public void LoadEvents()
+        {
+            this.ParticleInitializationFunction = InitializeParticleExplosion;
+            this.ParticleEvents.RemoveAllEvents();
+            this.ParticleEvents.AddEveryTimeEvent((p, dt) => p.Velocity += p.ExternalForce * dt);
+            this.ParticleEvents.AddEveryTimeEvent(UpdateParticlePositionUsingVelocity);
+            this.ParticleEvents.AddEveryTimeEvent(UpdateParticleRotationUsingRotationalVelocity);
+            this.ParticleEvents.AddEveryTimeEvent(UpdateParticleFireSmokeSize);
+            this.ParticleEvents.AddEveryTimeEvent(UpdateParticleFireSmokeColor);
+            this.ParticleEvents.AddEveryTimeEvent(UpdateParticleTransparencyWithQuickFadeInAndSlowFadeOut, 100);
         }
 
         public override ParticleEmitter CreateEmitter(ExplosionPartOptions options)

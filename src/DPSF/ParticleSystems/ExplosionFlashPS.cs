@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using DPSF;
 using DPSF.ParticleSystems;
-using DPSF.ParticleSystemsDefaultStructures;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
@@ -71,6 +70,18 @@ namespace DPSF.ParticleSystems
         /// Size and colour follow the same curve, which rises to the end value and comes back, so
         /// the flash swells and then shrinks.
         /// </summary>
+        /// <summary>
+        /// Flashes grow and shrink back, and brighten and dim, over their short life.
+        /// </summary>
+        public void LoadEvents()
+        {
+            this.ParticleInitializationFunction = InitializeParticleExplosion;
+            this.ParticleEvents.RemoveAllEvents();
+            this.ParticleEvents.AddEveryTimeEvent(UpdateParticleRotationUsingRotationalVelocity);
+            this.ParticleEvents.AddEveryTimeEvent(UpdateParticleFlashSize);
+            this.ParticleEvents.AddEveryTimeEvent(UpdateParticleFlashColor);
+        }
+
         protected void UpdateParticleFlashSize(SpriteTexCoordsParticle particle, float elapsedTimeInSeconds)
         {
             particle.Size = MathHelper.Lerp(particle.StartSize, particle.EndSize,

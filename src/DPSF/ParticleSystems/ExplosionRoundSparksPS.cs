@@ -1,7 +1,6 @@
 using System;
 using DPSF;
 using DPSF.ParticleSystems;
-using DPSF.ParticleSystemsDefaultStructures;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
@@ -57,6 +56,22 @@ namespace DPSF.ParticleSystems
             particle.EndSize = particle.StartSize * Rand.Float(0.5f, 1.5f);
             particle.SetTextureCoordinates(_roundSparkTextureCoordinates);
             particle.Position += Emitter.PositionData.Position;
+        }
+
+        /// <summary>
+        /// Round sparks drift out, pushed by their own force, turn, change size and colour, and
+        /// fade.
+        /// </summary>
+        public void LoadEvents()
+        {
+            this.ParticleInitializationFunction = InitializeParticleExplosion;
+            this.ParticleEvents.RemoveAllEvents();
+            this.ParticleEvents.AddEveryTimeEvent((p, dt) => p.Velocity += p.ExternalForce * dt);
+            this.ParticleEvents.AddEveryTimeEvent(UpdateParticlePositionUsingVelocity);
+            this.ParticleEvents.AddEveryTimeEvent(UpdateParticleRotationUsingRotationalVelocity);
+            this.ParticleEvents.AddEveryTimeEvent(UpdateParticleWidthAndHeightUsingLerp);
+            this.ParticleEvents.AddEveryTimeEvent(UpdateParticleColorUsingLerp);
+            this.ParticleEvents.AddEveryTimeEvent(UpdateParticleTransparencyWithQuickFadeInAndQuickFadeOut, 100);
         }
 
         public override ParticleEmitter CreateEmitter(ExplosionPartOptions options)

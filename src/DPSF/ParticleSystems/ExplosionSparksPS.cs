@@ -2,7 +2,6 @@ using System;
 using Microsoft.Xna.Framework;
 
 using DPSF;
-using DPSF.Templates;
 using XEL;
 
 namespace DPSF.ParticleSystems

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
-using XEL.Templates;
 using XEL;
 
 namespace DPSF.ParticleSystems
@@ -33,7 +32,7 @@ namespace DPSF.ParticleSystems
             this.InitializeSpriteParticleSystem(cGraphicsDevice, cContentManager, 1500, 50000, "energy-fire-ball.png");
             //----------------------------------------------------------------------------------------------------
             // Use blending that causes the alpha channel to create a mask over the background
-            this.Settings.ParticleBlendState = new BlendState()
+            this.RenderProperties.BlendState = new BlendState()
             {
                 ColorSourceBlend = Blend.One,
                 ColorDestinationBlend = Blend.One,
@@ -41,8 +40,6 @@ namespace DPSF.ParticleSystems
                 AlphaSourceBlend = Blend.Zero,
                 AlphaDestinationBlend = Blend.SourceAlpha
             };
-
-            this.RotationType = ParticleRotationType.VelocityAligned_FaceInitialVelocity180ToFaceCamera;
 
             this.Name = "FireBallPS";
             this.LoadFireBallEvents();
@@ -110,6 +107,21 @@ namespace DPSF.ParticleSystems
             // The size shrinks linearly from StartSize to zero over the particle's life, and
             // EndSize plays no part in it.
             cParticle.Size = (1 - cParticle.NormalizedElapsedTime) / 1f * cParticle.StartSize;
+        }
+
+        /// <summary>
+        /// Particles fall toward the centre while they turn, shrink to nothing and fade, and keep
+        /// following the emitter as it moves.
+        /// </summary>
+        public void LoadFireBallEvents()
+        {
+            this.ParticleInitializationFunction = InitializeParticleFire;
+            this.ParticleEvents.RemoveAllEvents();
+            this.ParticleEvents.AddEveryTimeEvent(UpdateParticlePositionUsingVelocity);
+            this.ParticleEvents.AddEveryTimeEvent(this.KeepSteady);
+            this.ParticleEvents.AddEveryTimeEvent(UpdateParticleRotationUsingRotationalVelocity);
+            this.ParticleEvents.AddEveryTimeEvent(ReduceSizeBasedOnLifetime);
+            this.ParticleEvents.AddEveryTimeEvent(UpdateParticleTransparencyWithQuickFadeInAndQuickFadeOut, 100);
         }
         //----------------------------------------------------------------------------------------------------
         #endregion

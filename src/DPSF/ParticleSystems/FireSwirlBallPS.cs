@@ -99,6 +99,27 @@ namespace DPSF.ParticleSystems
             
         }
 
+        /// <summary>
+        /// Sets the particle functions and events, and the magnet that keeps pulling the fire back
+        /// toward the emitter (AfterUpdate keeps it on the emitter and sized by Radius).
+        /// </summary>
+        void CreateEmitter()
+        {
+            this.ParticleInitializationFunction = FireParticleInitialize;
+            this.ParticleEvents.RemoveAllEvents();
+            this.ParticleEvents.AddEveryTimeEvent(UpdateParticleVelocityAccordingToMagnets);
+            this.ParticleEvents.AddEveryTimeEvent(UpdateParticlePositionAndVelocityUsingAcceleration);
+            this.ParticleEvents.AddEveryTimeEvent(RotateEmitter);
+            this.ParticleEvents.AddEveryTimeEvent(UpdateParticleRotationUsingRotationalVelocity);
+            this.ParticleEvents.AddEveryTimeEvent(UpdateParticleWidthAndHeightUsingLerp);
+            this.ParticleEvents.AddEveryTimeEvent(UpdateParticleColorUsingLerp);
+            this.ParticleEvents.AddEveryTimeEvent(UpdateParticleTransparencyWithQuickFadeInAndQuickFadeOut, 100);
+
+            magnet = new MagnetPoint(Emitter.PositionData.Position, DefaultParticleSystemMagnet.MagnetModes.Attract,
+                DefaultParticleSystemMagnet.DistanceFunctions.LinearInverse, 0, Radius * 4, Radius, 0);
+            MagnetList.Add(magnet);
+        }
+
         private float Pow(float Base, float power)
         {
             // Returns sin²(totalTime * power + Base), which always lies between 0 and 1 and

@@ -77,6 +77,17 @@ namespace DPSF.ParticleSystems
             }
         }
 
+        /// <summary>
+        /// Each flash stays at its emitter and blinks once over its life.
+        /// </summary>
+        public void LoadEvents()
+        {
+            this.ParticleInitializationFunction = InitializeParticleFlash;
+            this.ParticleEvents.RemoveAllEvents();
+            this.ParticleEvents.AddEveryTimeEvent(this.KeepSteady);
+            this.ParticleEvents.AddEveryTimeEvent(Blink);
+        }
+
         public override ParticleEmitter CreateEmitter(FlashingLightPSOptions options)
         {
             var emitter = base.CreateEmitter(options);

@@ -1,3 +1,4 @@
+using br=Yargis.ByteReplace;
 using System;
 using System.Linq;
 using Microsoft.Xna.Framework;
@@ -98,6 +99,22 @@ namespace DPSF.ParticleSystems
             p.Position += Emitter.PositionData.Position;
 		}
 
+
+        /// <summary>
+        /// Glows and sparks move away from the emitter while still following it by Steadiness,
+        /// change size and colour, and fade.
+        /// </summary>
+        public void LoadBoltEvents()
+        {
+            this.ParticleInitializationFunction = InitializeParticleGlow;
+            this.ParticleEvents.RemoveAllEvents();
+            this.ParticleEvents.AddEveryTimeEvent((p, dt) => p.Velocity += p.Acceleration * dt);
+            this.ParticleEvents.AddEveryTimeEvent(this.MoveParticle);
+            this.ParticleEvents.AddEveryTimeEvent(this.KeepSteadyDistanceBased);
+            this.ParticleEvents.AddEveryTimeEvent(UpdateParticleWidthAndHeightUsingLerp);
+            this.ParticleEvents.AddEveryTimeEvent(UpdateParticleColorUsingLerp);
+            this.ParticleEvents.AddEveryTimeEvent(UpdateParticleTransparencyWithQuickFadeInAndQuickFadeOut, 100);
+        }
 
 	    public override ParticleEmitter CreateEmitter(GlowPSOptions options)
 	    {

@@ -1,3 +1,4 @@
+using br=Yargis.ByteReplace;
 using System;
 using System.Linq;
 
@@ -249,6 +250,22 @@ namespace DPSF.ParticleSystems
             p.VectorFromEmitter = p.Position;
             p.Position += Emitter.PositionData.Position;
         }
+        /// <summary>
+        /// Particles move from their place around the emitter while following it by Steadiness,
+        /// face the camera, change size and glow in and out.
+        /// </summary>
+        public void LoadBoltEvents()
+        {
+            this.ParticleInitializationFunction = InitializeParticleGlow;
+            this.ParticleEvents.RemoveAllEvents();
+            this.ParticleEvents.AddEveryTimeEvent((p, dt) => p.Velocity += p.Acceleration * dt);
+            this.ParticleEvents.AddEveryTimeEvent(this.MoveParticle);
+            this.ParticleEvents.AddEveryTimeEvent(this.KeepSteadyDistanceBased);
+            this.ParticleEvents.AddEveryTimeEvent(UpdateParticleWidthAndHeightUsingLerp);
+            this.ParticleEvents.AddEveryTimeEvent(UpdateParticleToFaceTheCamera);
+            this.ParticleEvents.AddEveryTimeEvent(ParticleUpdateGlow, 100);
+        }
+
         ///<summary>
         /// Update colors
         ///</summary>

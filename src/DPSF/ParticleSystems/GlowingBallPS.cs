@@ -14,17 +14,6 @@ using XEL;
 namespace DPSF.ParticleSystems
 {
 
-    /// <summary>
-    /// Values match indexes into PhaseLength and Phase.
-    /// </summary>
-    public enum GlowingBallPhaseName
-    {
-        BuildBall, 
-        Ball,
-        ExlodeBall,
-        RushTowardCamera,
-    }
-
 	public class GlowingBallOptions : EmitterOptionsLastLocTemplate
 	{
 		public GlowingBallOptions()

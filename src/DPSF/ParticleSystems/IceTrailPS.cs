@@ -1,3 +1,4 @@
+using br=Yargis.ByteReplace;
 using System;
 using System.Linq;
 using Microsoft.Xna.Framework;
@@ -146,6 +147,20 @@ namespace DPSF.ParticleSystems
                 );
         }
 
+
+        /// <summary>
+        /// Ice crystals stay in the trail, drift slowly, turn, change size and colour and fade.
+        /// </summary>
+        public void LoadIceTrailEvents()
+        {
+            this.ParticleInitializationFunction = InitializeParticleTrail;
+            this.ParticleEvents.RemoveAllEvents();
+            this.ParticleEvents.AddEveryTimeEvent(UpdateParticlePositionUsingVelocity);
+            this.ParticleEvents.AddEveryTimeEvent(UpdateParticleRotationUsingRotationalVelocity);
+            this.ParticleEvents.AddEveryTimeEvent(UpdateParticleWidthAndHeightUsingLerp);
+            this.ParticleEvents.AddEveryTimeEvent(UpdateParticleColorUsingLerp);
+            this.ParticleEvents.AddEveryTimeEvent(UpdateParticleTransparencyWithQuickFadeInAndSlowFadeOut, 100);
+        }
 
         public override ParticleEmitter CreateEmitter(IceTrailPSOptions ops)
         {

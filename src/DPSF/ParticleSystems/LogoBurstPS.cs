@@ -1,3 +1,4 @@
+using br=Yargis.ByteReplace;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -215,6 +216,22 @@ namespace DPSF.ParticleSystems
             var val = Rand.Int(7);
             // Picks one of frames 0 to 6 from a strip of 256-pixel frames.
             cParticle.SetTextureCoordinates(new Rectangle(val * 256, 0, 256, 256));
+        }
+
+        /// <summary>
+        /// Plume particles rise from the logo and follow it by Steadiness, turning, changing size
+        /// and colour and fading.
+        /// </summary>
+        public void LoadLogoEvents()
+        {
+            this.ParticleInitializationFunction = InitParticleUnderLogo;
+            this.ParticleEvents.RemoveAllEvents();
+            this.ParticleEvents.AddEveryTimeEvent(UpdateParticlePositionUsingVelocity);
+            this.ParticleEvents.AddEveryTimeEvent(ParticleUpdateLogo);
+            this.ParticleEvents.AddEveryTimeEvent(UpdateParticleRotationUsingRotationalVelocity);
+            this.ParticleEvents.AddEveryTimeEvent(UpdateParticleWidthAndHeightUsingLerp);
+            this.ParticleEvents.AddEveryTimeEvent(UpdateParticleColorUsingLerp);
+            this.ParticleEvents.AddEveryTimeEvent(UpdateParticleTransparencyWithQuickFadeInAndQuickFadeOut, 100);
         }
 
         private void ParticleUpdateLogo(SpriteTexCoordsParticle a, float b)

@@ -1,3 +1,4 @@
+using br=Yargis.ByteReplace;
 using DPSF;
 using DPSF.ParticleSystems;
 using Microsoft.Xna.Framework;
@@ -342,6 +343,22 @@ namespace DPSF.ParticleSystems
 			int numerior = Rand.Int(7); 
 			// Assumes the texture holds seven 256 by 256 frames in a single row.
 			cParticle.SetTextureCoordinates(new Rectangle(numerior * 256, 0, 256, 256));
+		}
+
+		/// <summary>
+		/// Streaks and sparks fly from the logo's shape and follow it by Steadiness, changing
+		/// size and colour and fading.
+		/// </summary>
+		public void LoadLogoEvents()
+		{
+			this.ParticleInitializationFunction = InitParticleUnderLogo;
+			this.ParticleEvents.RemoveAllEvents();
+			this.ParticleEvents.AddEveryTimeEvent(UpdateParticlePositionAndVelocityUsingAcceleration);
+			this.ParticleEvents.AddEveryTimeEvent(UpdateParticle);
+			this.ParticleEvents.AddEveryTimeEvent(UpdateParticleRotationUsingRotationalVelocity);
+			this.ParticleEvents.AddEveryTimeEvent(UpdateParticleWidthAndHeightUsingLerp);
+			this.ParticleEvents.AddEveryTimeEvent(UpdateParticleColorUsingLerp);
+			this.ParticleEvents.AddEveryTimeEvent(UpdateParticleTransparencyWithQuickFadeInAndQuickFadeOut, 100);
 		}
 
 		void UpdateParticle(SpriteTexCoordsParticle parts, float elets)

@@ -113,6 +113,20 @@ namespace DPSF.ParticleSystems
 		}
 
 		/// <summary>
+		/// Nebula clouds drift slowly, turn, change size and colour and fade.
+		/// </summary>
+		public void LoadLogoEvents()
+		{
+			this.ParticleInitializationFunction = InitParticle;
+			this.ParticleEvents.RemoveAllEvents();
+			this.ParticleEvents.AddEveryTimeEvent(UpdateParticlePositionUsingVelocity);
+			this.ParticleEvents.AddEveryTimeEvent(UpdateParticleRotationUsingRotationalVelocity);
+			this.ParticleEvents.AddEveryTimeEvent(UpdateParticleWidthAndHeightUsingLerp);
+			this.ParticleEvents.AddEveryTimeEvent(UpdateParticleColorUsingLerp);
+			this.ParticleEvents.AddEveryTimeEvent(UpdateParticleTransparencyWithQuickFadeInAndSlowFadeOut, 100);
+		}
+
+		/// <summary>
 		/// Initializes a single particle;
 		/// Marked public so it can be serialized through ToConfig().
 		/// </summary>

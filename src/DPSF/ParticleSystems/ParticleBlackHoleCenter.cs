@@ -5,10 +5,6 @@ using XEL;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Content;
-using XELParticleSystems;
-using XELParticleSystems.Particles;
-using Microsoft.Xna.Framework.Serialization;
-using Microsoft.Xna.Framework.Serialization.Serializers;
 
 namespace DPSF.ParticleSystems
 {
@@ -163,6 +159,20 @@ namespace DPSF.ParticleSystems
 
             // Adds the emitter position to whatever offset the setup left.
             p.Position = p.Position + Emitter.PositionData.Position;
+        }
+
+        /// <summary>
+        /// Dark sprites at the centre turn against the start angle, shrink and darken.
+        /// </summary>
+        public void LoadBoltEvents()
+        {
+            this.ParticleInitializationFunction = InitializeParticleTrail;
+            this.ParticleEvents.RemoveAllEvents();
+            this.ParticleEvents.AddEveryTimeEvent(KeepSteady);
+            this.ParticleEvents.AddEveryTimeEvent(UpdateParticleRotationUsingRotationalVelocity);
+            this.ParticleEvents.AddEveryTimeEvent(UpdateParticleWidthAndHeightUsingLerp);
+            this.ParticleEvents.AddEveryTimeEvent(UpdateParticleColorUsingLerp);
+            this.ParticleEvents.AddEveryTimeEvent(UpdateParticleTransparencyWithQuickFadeInAndQuickFadeOut, 100);
         }
 
         /// <summary>

@@ -117,6 +117,21 @@ namespace DPSF.ParticleSystems
         }
 
         /// <summary>
+        /// Bolt particles fly out while spinning, follow the bolt, shrink, change colour and fade.
+        /// </summary>
+        public void LoadBoltEvents()
+        {
+            this.ParticleInitializationFunction = InitializeParticleTrail;
+            this.ParticleEvents.RemoveAllEvents();
+            this.ParticleEvents.AddEveryTimeEvent(UpdateParticlePositionUsingVelocity);
+            this.ParticleEvents.AddEveryTimeEvent(this.KeepSteady);
+            this.ParticleEvents.AddEveryTimeEvent(UpdateParticleRotationUsingRotationalVelocity);
+            this.ParticleEvents.AddEveryTimeEvent(UpdateParticleWidthAndHeightUsingLerp);
+            this.ParticleEvents.AddEveryTimeEvent(UpdateParticleColorUsingLerp);
+            this.ParticleEvents.AddEveryTimeEvent(UpdateParticleTransparencyWithQuickFadeInAndQuickFadeOut, 100);
+        }
+
+        /// <summary>
         /// Sets up a particle's properties
         /// </summary>
         /// <param name="p"></param>

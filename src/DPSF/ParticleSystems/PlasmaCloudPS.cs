@@ -76,6 +76,22 @@ namespace DPSF.ParticleSystems
             PHelp.FinishInitializingEmitterFollowingParticle(this, p);
         }
 
+        /// <summary>
+        /// Cloud puffs billow around the ball's centre and follow it, turning, changing size and
+        /// colour and fading.
+        /// </summary>
+        public void LoadEvents()
+        {
+            this.ParticleInitializationFunction = InitializeBolt;
+            this.ParticleEvents.RemoveAllEvents();
+            this.ParticleEvents.AddEveryTimeEvent(UpdateParticlePositionUsingVelocity);
+            this.ParticleEvents.AddEveryTimeEvent(this.KeepSteady);
+            this.ParticleEvents.AddEveryTimeEvent(UpdateParticleRotationUsingRotationalVelocity);
+            this.ParticleEvents.AddEveryTimeEvent(UpdateParticleWidthAndHeightUsingLerp);
+            this.ParticleEvents.AddEveryTimeEvent(UpdateParticleColorUsingLerp);
+            this.ParticleEvents.AddEveryTimeEvent(UpdateParticleTransparencyWithQuickFadeInAndQuickFadeOut, 100);
+        }
+
         public override ParticleEmitter CreateEmitter(PlasmaBallOptions options)
         {
             ParticleEmitter e = base.CreateEmitter(options);

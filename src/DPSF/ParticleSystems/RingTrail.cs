@@ -4,9 +4,6 @@ using Microsoft.Xna.Framework.Graphics;
 using XEL;
 using CoreClasses;
 using XelLib;
-using XelLib.EmitterPlugins;
-using YargsAddons;
-using Yarg;
 
 namespace DPSF.ParticleSystems
 {
@@ -29,7 +26,7 @@ namespace DPSF.ParticleSystems
 
         protected override void Initialize()
         {
-            PerformAutoInit(Feature.xEditor3dParticlesJustColor, Load, LoadEvents);
+            PerformAutoInit("RingTrailPS", "ring", LoadEvents);
         }
         /// <summary>
         /// For the first 20% of life the ring grows from EndSize to StartSize, then over the
@@ -76,6 +73,21 @@ namespace DPSF.ParticleSystems
             particle.StartColor = XEL.Rand.Color(op.StartColor, op.EndColor);
             particle.EndColor = XEL.Rand.Color(op.StartColor, op.EndColor);
             this.FinishInitializingEmitterFollowingParticle(particle);
+        }
+
+        /// <summary>
+        /// Rings move back along the trail while following the emitter, grow then shrink, change
+        /// colour and fade.
+        /// </summary>
+        public void LoadEvents()
+        {
+            this.ParticleInitializationFunction = InitializeRing;
+            this.ParticleEvents.RemoveAllEvents();
+            this.ParticleEvents.AddEveryTimeEvent(UpdateParticlePositionUsingVelocity);
+            this.ParticleEvents.AddEveryTimeEvent(this.KeepSteady);
+            this.ParticleEvents.AddEveryTimeEvent(UpdateRingSize);
+            this.ParticleEvents.AddEveryTimeEvent(UpdateParticleColorUsingLerp);
+            this.ParticleEvents.AddEveryTimeEvent(UpdateParticleTransparencyWithQuickFadeInAndQuickFadeOut, 100);
         }
 
         public override ParticleEmitter CreateEmitter(RingTrailPSOptions options)

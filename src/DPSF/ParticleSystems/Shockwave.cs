@@ -5,11 +5,7 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using XEL;
 using CoreClasses;
-using CoreClasses.Particles;
 using XelLib;
-using XelLib.EmitterPlugins;
-using YargsAddons;
-using Yarg;
 
 namespace DPSF.ParticleSystems
 {
@@ -121,7 +117,7 @@ namespace DPSF.ParticleSystems
         
         protected override void Initialize()
         {
-            PerformAutoInit(Feature.xEditor3dParticlesBasic, Load, LoadEvents);
+            PerformAutoInit("ShockwavePS", "ring", LoadEvents);
         }
         public void InitializeParticleShockwave(TexQuadParticle particle)
         {
@@ -148,6 +144,18 @@ namespace DPSF.ParticleSystems
 
             particle.StartColor = XEL.Rand.Color(op.Color, op.Color2);
             particle.EndColor = XEL.Rand.Color(op.Color, op.Color2);
+        }
+
+        /// <summary>
+        /// Each ring widens (or, for an implosion, narrows), changes colour and fades.
+        /// </summary>
+        public void LoadEvents()
+        {
+            this.ParticleInitializationFunction = InitializeParticleShockwave;
+            this.ParticleEvents.RemoveAllEvents();
+            this.ParticleEvents.AddEveryTimeEvent(UpdateParticleWidthAndHeightUsingLerp);
+            this.ParticleEvents.AddEveryTimeEvent(UpdateParticleColorUsingLerp);
+            this.ParticleEvents.AddEveryTimeEvent(UpdateParticleTransparencyWithQuickFadeInAndQuickFadeOut, 100);
         }
 
         public void Explode(Vector3 explosionLocation, Color color1, int size, float duration)

@@ -81,6 +81,21 @@ namespace DPSF.ParticleSystems
         /// Initializes particle properties for each individual particle.
         /// </summary>
         /// <param name="p">The particle to initialize.</param>
+        /// <summary>
+        /// Spiral arms fly outward while following the emitter, changing size and colour and
+        /// fading.
+        /// </summary>
+        public void LoadSpiralEvents()
+        {
+            this.ParticleInitializationFunction = InitializeSpiralParticle;
+            this.ParticleEvents.RemoveAllEvents();
+            this.ParticleEvents.AddEveryTimeEvent(UpdateParticlePositionUsingVelocity);
+            this.ParticleEvents.AddEveryTimeEvent(this.KeepSteady);
+            this.ParticleEvents.AddEveryTimeEvent(UpdateParticleWidthAndHeightUsingLerp);
+            this.ParticleEvents.AddEveryTimeEvent(UpdateParticleColorUsingLerp);
+            this.ParticleEvents.AddEveryTimeEvent(UpdateParticleTransparencyWithQuickFadeInAndQuickFadeOut, 100);
+        }
+
         public void InitializeSpiralParticle(SpriteParticle p)
         {
             var options = PHelp.SetUpParticle<SpiralPSOptions>(this, p);

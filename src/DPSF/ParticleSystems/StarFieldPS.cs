@@ -231,6 +231,22 @@ namespace DPSF.ParticleSystems
             cParticle.Color = Color.Lerp(start, dest, TwinkleFunction(cParticle));
         }
 
+        /// <summary>
+        /// Stars stay where they are created, turn slowly and twinkle in size and brightness;
+        /// stars whose emitter is gone, or beyond the wanted number, are removed.
+        /// </summary>
+        public void LoadStarField()
+        {
+            this.ParticleInitializationFunction = InitializeStar;
+            this.ParticleEvents.RemoveAllEvents();
+            this.ParticleEvents.AddEveryTimeEvent(UpdateParticleRotationUsingRotationalVelocity);
+            this.ParticleEvents.AddEveryTimeEvent(SizeBasedOnLifetime);
+            this.ParticleEvents.AddEveryTimeEvent(AlphaBasedOnLifetime);
+            this.ParticleEvents.AddEveryTimeEvent(DestroyUnowned);
+            // DestroyStar counts a star off, so it runs once, in the frame the star dies.
+            this.ParticleEvents.AddEveryTimeEvent((p, dt) => { if (p.NormalizedElapsedTime >= 1f) DestroyStar(p, dt); }, 200);
+        }
+
         protected static float TwinkleFunction(SpriteTexCoordsParticle p)
         {
             if (p == null) return 1;

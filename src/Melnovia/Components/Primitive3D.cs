@@ -6,6 +6,8 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using XEL;
 using System.Runtime.Serialization;
+using Yargis;
+using Yargis.Components;
 
 namespace Melnovia.Components
 {

@@ -1,6 +1,8 @@
 using Microsoft.Xna.Framework;
 using System.ComponentModel;
 using System.Linq;
+using Yargis;
+using Yargis.Components;
 
 namespace Melnovia.Components
 {

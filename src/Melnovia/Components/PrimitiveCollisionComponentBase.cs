@@ -2,6 +2,8 @@ using Microsoft.Xna.Framework;
 using System.ComponentModel;
 using System.Runtime.Serialization;
 using XEL;
+using Yargis;
+using Yargis.Components;
 
 namespace Melnovia.Components
 {

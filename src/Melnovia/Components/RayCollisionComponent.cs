@@ -1,6 +1,8 @@
 using Microsoft.Xna.Framework;
 using System.Runtime.Serialization;
 using XEL;
+using Yargis;
+using Yargis.Components;
 
 namespace Melnovia.Components
 {

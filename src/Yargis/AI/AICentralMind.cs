@@ -5,15 +5,10 @@ using System.Linq;
 using Microsoft.Xna.Framework;
 
 using XEL;
-using XEL.Advanced;
-using XEL.Helpers;
 
 using CoreClasses;
-using CoreClasses.Maths;
 
 using Yargis.Components;
-using Yargis.AI.LowLevel;
-using Yargis.Performance;
 
 namespace Yargis.AI
 {

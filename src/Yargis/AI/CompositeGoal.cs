@@ -7,7 +7,6 @@ using Microsoft.Xna.Framework;
 using XEL;
 
 using CoreClasses;
-using CoreClasses.Maths;
 
 using Yargis.Components;
 

@@ -5,7 +5,6 @@ using Microsoft.Xna.Framework;
 using XEL;
 
 using CoreClasses;
-using CoreClasses.Maths;
 
 using Yargis.Components;
 

@@ -3,7 +3,6 @@ using XEL;
 using Microsoft.Xna.Framework;
 using Yargis.Components;
 using System.ComponentModel;
-using Yargis.Internal;
 
 namespace Yargis.AI
 {

@@ -1,6 +1,5 @@
 using System.ComponentModel;
 using Yargis.Components;
-using Yargis.YargisWorld;
 
 namespace Yargis.AI
 {

@@ -23,9 +23,9 @@ namespace Yargis.Components
 			if (toCopy.CanTargetFilter != null)
 				this.CanTargetFilter = new EntitySelector(toCopy.CanTargetFilter);
 			if (toCopy.OnTargeted != null)
-				this.OnTargeted = new XEL.NLua.LuaRunner(toCopy.OnTargeted);
+				this.OnTargeted = new LuaRunner(toCopy.OnTargeted);
 			if (toCopy.OnUntargeted != null)
-				this.OnUntargeted = new XEL.NLua.LuaRunner(toCopy.OnUntargeted);
+				this.OnUntargeted = new LuaRunner(toCopy.OnUntargeted);
 		}
 
 		private float _TargetScore = 0;
@@ -36,13 +36,13 @@ namespace Yargis.Components
 		[Category("AI Target"), Description("Filter describing entities that can target this.")]
 		public EntitySelector CanTargetFilter { get { return _TargetFilter; } set { _TargetFilter = value; } }
 
-		private XEL.NLua.LuaRunner _OnTargeted = null;
+		private LuaRunner _OnTargeted = null;
 		[Category("Events"), Description("Fired when this is targeted by an AI. this() is set to the ship targetting the AI Target, target() is set to the AI Target component.")]
-		public XEL.NLua.LuaRunner OnTargeted { get { return _OnTargeted; } set { _OnTargeted = value; } }
+		public LuaRunner OnTargeted { get { return _OnTargeted; } set { _OnTargeted = value; } }
 
-		private XEL.NLua.LuaRunner _OnUntargeted = null;
+		private LuaRunner _OnUntargeted = null;
 		[Category("Events"), Description("Fired when this is untargeted by an AI. this() is set to the ship untargetting the AI Target, target() is set to the AI Target component.")]
-		public XEL.NLua.LuaRunner OnUntargeted { get { return _OnUntargeted; } set { _OnUntargeted = value; } }
+		public LuaRunner OnUntargeted { get { return _OnUntargeted; } set { _OnUntargeted = value; } }
 
 		/// <summary>
 		/// Returns true if no filter is set, or the filter returns true for the given ship.
@@ -102,12 +102,12 @@ namespace Yargis.Components
 			{
 				// The context is pushed so the script's this() and target() return the ship and
 				// this component, and finally always pops it, even when the script throws.
-				XEL.NLua.LuaRunner.PushContext(ship, this, Name + Resx.COLON + Owner.Name + Resx.COLON_SPACE + Terms.TARGETED);
+				LuaRunner.PushContext(ship, this, Name + Resx.COLON + Owner.Name + Resx.COLON_SPACE + Terms.TARGETED);
 
 				try
 				{ OnTargeted.Run(); }
 				finally
-				{ XEL.NLua.LuaRunner.PopContext(); }
+				{ LuaRunner.PopContext(); }
 			}
 		}
 
@@ -116,12 +116,12 @@ namespace Yargis.Components
 			if (OnUntargeted != null)
 			{
 				// The context label reuses the TARGETED term for untargeting as well.
-				XEL.NLua.LuaRunner.PushContext(ship, this, Name + Resx.COLON + Owner.Name + Resx.COLON_SPACE + Terms.TARGETED);
+				LuaRunner.PushContext(ship, this, Name + Resx.COLON + Owner.Name + Resx.COLON_SPACE + Terms.TARGETED);
 
 				try
 				{ OnUntargeted.Run(); }
 				finally
-				{ XEL.NLua.LuaRunner.PopContext(); }
+				{ LuaRunner.PopContext(); }
 			}
 		}
 

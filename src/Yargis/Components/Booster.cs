@@ -91,7 +91,7 @@ namespace Yargis.Components
 		{
 			if (Owner == null || Owner.Category != CategoryEnum.ship) return;
 			Ship ship = (Ship)Owner;
-			if (ship.status != ShipStatus.Alive) return;
+			if (ship.status != EntityStatus.alive) return;
 
 			WorldComponent world = ship.World;
 			SpeedComponent speed = ship.Speed;

@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Runtime.Serialization;
 using XEL;
 using Microsoft.Xna.Framework;
+using Melnovia.Components;
 
 #endregion
 

@@ -241,7 +241,7 @@ namespace Yargis.Components
             base.Update();
 
             // Inactive entities keep no grid entries; this forces their removal.
-            if (Owner.status != EntityStatus.Active && RegisteredAreas.Count > 0)
+            if (Owner.status != EntityStatus.alive && RegisteredAreas.Count > 0)
                 NeedsRegister = true;
         }
 
@@ -252,7 +252,7 @@ namespace Yargis.Components
         /// <param name="grid"></param>
         public void RegisterToGrid(GridMap grid)
         {
-            if (Owner.status == EntityStatus.Active)
+            if (Owner.status == EntityStatus.alive)
             {
                 if (NeedsRegister)
                 {

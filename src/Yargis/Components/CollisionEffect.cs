@@ -1,3 +1,4 @@
+using br=Yargis.ByteReplace;
 using System.Globalization;
 using Microsoft.Xna.Framework;
 
@@ -60,12 +61,12 @@ namespace Yargis.Components
             // Numbers use the invariant culture so a comma decimal separator in the current
             // culture cannot break the Lua call's argument list.
             var run =
-                StringTable.Get(1083421024) + f + StringTable.Get(1083421154) +
-                healingAmount.ToString(NumberFormatInfo.InvariantInfo) + StringTable.Get(1083376198) +
-                healingDuration.ToString(NumberFormatInfo.InvariantInfo) + StringTable.Get(1083376198) +
-                particleRate.ToString(NumberFormatInfo.InvariantInfo) + StringTable.Get(1083376198) +
-                hcolor + StringTable.Get(1083376198) +
-                rcolor + StringTable.Get(1083421078);
+                br.vc(1083421024) + f + br.vc(1083421154) +
+                healingAmount.ToString(NumberFormatInfo.InvariantInfo) + br.vc(1083376198) +
+                healingDuration.ToString(NumberFormatInfo.InvariantInfo) + br.vc(1083376198) +
+                particleRate.ToString(NumberFormatInfo.InvariantInfo) + br.vc(1083376198) +
+                hcolor + br.vc(1083376198) +
+                rcolor + br.vc(1083421078);
             CollisionEffect<int> eff = new CollisionEffect<int>()
             {
                 Effect = (LuaRunner)run,

@@ -15,6 +15,13 @@ namespace Yargis.Components
         public ComponentDescriptorAttribute()
         { }
 
+        public ComponentDescriptorAttribute(ComponentCategory category, string friendlyName, string description)
+        {
+            ComponentCategory = category;
+            FriendlyName = friendlyName;
+            Description = description;
+        }
+
         private ComponentCategory componentCategory;
         public ComponentCategory ComponentCategory
         {

@@ -3,7 +3,6 @@ using XEL;
 using System.ComponentModel;
 using System.Runtime.Serialization;
 using Yargis;
-using YargisFeedback;
 
 namespace Yargis.Components
 {
@@ -307,7 +306,7 @@ namespace Yargis.Components
                 Player killersPlayer = killer.Owner;
                 // Rewards go only to the player owning the killer, and only on the authority
                 // instance, so they are granted once per kill.
-                if (killersPlayer != null && Owner.NetLocation == InstanceLocation.Authority)
+                if (killersPlayer != null && Owner.NetLocation == NetLocation.Local)
                 {
                     // The achievement is awarded in respect of the killed entity's owner.
                     killersPlayer.Award(KillAchievement, Owner.Owner);

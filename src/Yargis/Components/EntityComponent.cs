@@ -4,7 +4,6 @@ using System.Diagnostics;
 using System.Runtime.Serialization;
 using Microsoft.Xna.Framework;
 using XEL;
-using XmlSerializerExtension.Xml;
 
 namespace Yargis.Components
 {

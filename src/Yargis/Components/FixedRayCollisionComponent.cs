@@ -2,6 +2,7 @@ using System.ComponentModel;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using XEL;
+using Melnovia.Components;
 
 namespace Yargis.Components
 {

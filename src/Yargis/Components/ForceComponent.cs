@@ -4,7 +4,6 @@ using System.Runtime.Serialization;
 using Microsoft.Xna.Framework;
 using NLua;
 using XEL;
-using XEL.Command;
 
 namespace Yargis.Components
 {

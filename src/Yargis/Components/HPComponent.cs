@@ -145,7 +145,7 @@ namespace Yargis.Components
                                     {
                                         LuaRunner.PopContext();
                                     }
-                                    if (SessionModSupport.isDontKill(Owner))
+                                    if (SessionModSupport.NotifySessionDeath(Owner))
                                         return;
                                 }
                                 Owner.status = EntityStatus.dead;
@@ -168,7 +168,7 @@ namespace Yargis.Components
                                             {
                                                 LuaRunner.PopContext();
                                             }
-                                            SessionModSupport.onKill(EffectorEntity, Owner);
+                                            SessionModSupport.NotifySessionKill(EffectorEntity, Owner);
                                         }
                                     }
                                 }
@@ -179,8 +179,8 @@ namespace Yargis.Components
 
                                 if (Global.Session != null
                                     && Owner.HasOwner
-                                    && Owner.Owner.PlayerType == PlayerType.ai
-                                    && Owner.Owner.Location == PlayerNetLocation.Local
+                                    && Owner.Owner.PlayerType == PlayerType.AI
+                                    && Owner.Owner.Location == NetLocation.Local
                                     && Owner.Owner.CurrentShipInSession == Owner
                                     && EffectorEntity != null
                                     && EffectorEntity.HasOwner)

@@ -320,8 +320,8 @@ namespace Yargis.Components
 
                 mHUD.Add(bar);
             }
-            if (ShowHPBar && Owner.NetLocation == Net_Location.Local && Owner.HasOwner &&
-                Owner.Owner.PlayerType == Player_Type.Human && !Global.Settings.UIAndroid)
+            if (ShowHPBar && Owner.NetLocation == NetLocation.Local && Owner.HasOwner &&
+                Owner.Owner.PlayerType == PlayerType.Human && !Global.Settings.UIAndroid)
             {
                 Control bar = GeneratePowerBar();
                 bar.Style.Y = yTot;
@@ -331,8 +331,8 @@ namespace Yargis.Components
             }
             if (ShowBoostAvailable || ShowHPBar)
             {
-                if (Owner.NetLocation == Net_Location.Local && Owner.HasOwner &&
-                    Owner.Owner.PlayerType == Player_Type.Human && !Global.Settings.UIAndroid)
+                if (Owner.NetLocation == NetLocation.Local && Owner.HasOwner &&
+                    Owner.Owner.PlayerType == PlayerType.Human && !Global.Settings.UIAndroid)
                 {
                     Control bar = GenerateBoostBar();
                     float yy = bar.Style.Y;
@@ -375,7 +375,7 @@ namespace Yargis.Components
 
             lock (mHUDLock)
             {
-                if (Owner.status != Entity_Status.Alive || Global.Game.DebugFlags[DebugFlag.NoHUD])
+                if (Owner.status != EntityStatus.alive || Global.Game.DebugFlags[DebugFlag.NoHUD])
                 {
                     if (mHUDGenerated) { DestroyUI(); }
                 }

@@ -150,7 +150,7 @@ namespace Yargis.Components
                             // When the parent lives on the server and holds this owner in a slot,
                             // the activation is also sent out by slot category and number. The
                             // local effect still fires either way.
-                            if (topEntity.NetLocation == Network.NetLocation.Server)
+                            if (topEntity.NetLocation == NetLocation.Local)
                             {
                                 // we are owned by an entity that is on the server
                                 SlotManager topManager = topEntity.GetComp<SlotManager>();

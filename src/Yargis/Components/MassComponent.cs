@@ -5,8 +5,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using DPSF.ParticleSystems;
 using XEL;
-using Yargis.Levels.Rules;
-using Yargis.Session;
 using System.ComponentModel;
 
 namespace Yargis.Components

@@ -1,3 +1,4 @@
+using br=Yargis.ByteReplace;
 using System;
 
 namespace Yargis.Components

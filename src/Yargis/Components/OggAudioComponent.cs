@@ -1,3 +1,4 @@
+using br=Yargis.ByteReplace;
 using System;
 using System.Linq;
 using System.Text;
@@ -354,7 +355,7 @@ namespace Yargis.Components
                         {
                             // Rewinds to the start when a looped clip ends, so the same fill
                             // continues with no gap.
-                            this.vorbisReader.DecodedPosition = 0;
+                            this.vorbisReader.SamplePosition = 0;
                             samplesRead = this.vorbisReader.ReadSamples(buf, 0, buf.Length);
                         }
                         if (samplesRead > 0)

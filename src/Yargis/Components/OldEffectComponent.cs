@@ -2,12 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing.Design;
-using Yargis.Entity.Components;
-using Yargis.Project.Generator;
-using Yargis.Project.Generator.Forms;
 using Microsoft.Xna.Framework;
-using Yargis.Project.Generator.CodeGeneration;
-using XEL.Structs;
 using System.Reflection;
 
 namespace Yargis.Components

@@ -1,11 +1,5 @@
 using System.ComponentModel;
-using Yargis.Entity;
-using Yargis.Entity.Components;
-using Yargis.Entity.Components.Particles;
-using Yargis.Project.Generator;
-using Yargis.Project.Generator.CodeGeneration;
 using Microsoft.Xna.Framework;
-using XEL.Structs;
 using Yargis.Network;
 
 
@@ -254,7 +248,7 @@ namespace Yargis.Components
 				{
 					// A player also has to be out of the match and have a ship template, otherwise
 					// they are skipped and the next candidate on the team is tried.
-					if(g.Players[p].Location == PlayerLocation.OutOfMatch && g.Players[p].CurrentShip != null)
+					if(g.Players[p].Location == NetLocation.Local && g.Players[p].CurrentShip != null)
 					 {
 						SpawnPlayer(g.Players[p], loc);
 						// Returning here limits this call to one spawned player per team.
@@ -285,7 +279,7 @@ namespace Yargis.Components
 				}
 			}
 
-			SessionModSupport.OnPlayerSpawn(p, p.CurrentShipInSession);
+			SessionModSupport.NotifySessionPlayerSpawn(p, p.CurrentShipInSession);
 
 			TransmitNetworkGame.SendPlayerSpawn(p, p.CurrentShipInSession);
 

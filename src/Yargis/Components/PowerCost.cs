@@ -1,8 +1,3 @@
-using Yargis.Entity.Components;
-using Yargis.Project.Generator;
-using Yargis.Project.Generator.CodeGeneration;
-using XEL.Structs;
-
 namespace Yargis.Components
 {
 	/// <summary>

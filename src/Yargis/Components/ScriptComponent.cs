@@ -1,6 +1,5 @@
 using System.ComponentModel;
 using NLua;
-using Fendalio.Plaz;
 
 namespace Yargis.Components
 {

@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Runtime.Serialization;
 using Microsoft.Xna.Framework;
 using XEL;
+using Melnovia.Components;
 
 namespace Yargis.Components
 {

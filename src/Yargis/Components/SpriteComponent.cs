@@ -6,7 +6,6 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using XEL;
 using XEL.IO;
-using XEL.SpecializedCollections;
 using System.IO;
 using System.Runtime.Serialization;
 using NLua;

@@ -1,6 +1,7 @@
 using System.Linq;
 using System.ComponentModel;
 using System.Xml.Serialization;
+using Melnovia.Components;
 
 namespace Yargis.Components
 {

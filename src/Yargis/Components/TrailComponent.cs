@@ -3,10 +3,8 @@ using System.ComponentModel;
 using Microsoft.Xna.Framework;
 using XEL;
 using XEL.Graphics;
-using XEL.Bases;
 using System.Runtime.Serialization;
 using CoreClasses;
-using VelreniaSharp;
 using Microsoft.Xna.Framework.Graphics;
 
 namespace Yargis.Components

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using CoreClasses;
 using XEL;
-using XEL.Bases;
 using System.Runtime.Serialization;
 using System.ComponentModel;
 

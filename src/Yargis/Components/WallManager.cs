@@ -1,12 +1,9 @@
 using System;
 using System.Collections.Generic;
-using XEL.Bases;
-using Velrenia.YargisFeedback;
 using XEL;
 using Microsoft.Xna.Framework;
-using Velrenia.VelreniaSharp;
-using Velrenia.VelreniaSharp.Physics;
 using System.Runtime.Serialization;
+using Melnovia.Components;
 
 namespace Yargis.Components
 {

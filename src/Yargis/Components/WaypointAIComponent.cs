@@ -3,10 +3,8 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using XEL;
-using Velrenia.VelreniaSharp;
 using CoreClasses;
 using Microsoft.Xna.Framework;
-using Velrenia.YargisFeedback;
 
 namespace Yargis.Components
 {

@@ -29,7 +29,7 @@ namespace Yargis.GUI {
 		}
 		
 		internal static void init(GUIManager gui) {
-			GUISkin.init(gui);
+			StyleDefinitions.ApplyTheme(gui);
 			
 			XEL.GUI.Debug.Draw.RePaint = false;
 			

@@ -17,7 +17,7 @@ namespace Yargis.GUI
 		public static bool CanRemapPlayerKeys(Player p)
 		{
 			// Only local non-AI players may have their keys remapped.
-			return p.Location == Locations.Local && p.PlayerType != PlayerType.AI;
+			return p.Location == NetLocation.Local && p.PlayerType != PlayerType.AI;
 		}
 		public static XEL.GUI.Controls.Window CreateKeyMapDialog(Player selPlayer)
 		{

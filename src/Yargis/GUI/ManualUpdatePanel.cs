@@ -70,7 +70,7 @@ namespace Yargis.GUI
                 Xel.Graphics.SpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend);
                 if (DEBUG_isUpdated)
                 {
-                    Xel.Graphics.DrawSprite(Xel.Graphics.BlankPixel, (Rectangle)DisplayRectangle, Debug.Draw.RePaintColor.ToXNA());
+                    Xel.Graphics.DrawSprite(Xel.Graphics.BlankPixel, (Rectangle)DisplayRectangle, XEL.GUI.Debug.Draw.RePaintColor.ToXNA());
                     DEBUG_isUpdated = false;
                 }
                 else

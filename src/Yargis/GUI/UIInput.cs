@@ -2,7 +2,6 @@ using Microsoft.Xna.Framework;
 using XEL;
 using XEL.GUI;
 using XEL.GUI.Controls;
-using Yargis.Screens;
 using Yargis.GUI.Screens;
 using Yargis.GUI;
 using XInput;

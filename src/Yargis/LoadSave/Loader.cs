@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.IO;
 using XEL;
+using Yargis.Wrappers;
 
 
 namespace Yargis.LoadSave
@@ -13,9 +14,9 @@ namespace Yargis.LoadSave
 	public class Loader
 	{
 		/// <summary>
-		/// Container opening and closing, and every read, go through this one XmlFile.
+		/// Container opening and closing, and every read, go through this one storage manager.
 		/// </summary>
-		private XmlFile xmlFile = new XmlFile();
+		private StorageDeviceManager xmlFile = new StorageDeviceManager();
 
 		public Loader()
 		{
@@ -54,12 +55,12 @@ namespace Yargis.LoadSave
 			// must already have it open.
 			if (alone)
 			{
-				xmlFile.ContainerOpen();
+				xmlFile.UpdateStorageDevice();
 			}
 			LoadPlayerDataFromStorage();
 			if (alone)
 			{
-				xmlFile.ContainerClose();
+				xmlFile.ClearDevice();
 			}
 		}
 
@@ -71,7 +72,7 @@ namespace Yargis.LoadSave
 		{
 			// Reads settings without CorrectData or the version check done in
 			// LoadPlayerDataFromStorage.
-			return xmlFile.ReadObject<GameSettings>(FileNames.Settings);
+			return xmlFile.ReadFromJSONFile<GameSettings>(FileNames.Settings);
 		}
 
 		/// <summary>
@@ -85,7 +86,7 @@ namespace Yargis.LoadSave
 			// the old ones.
 			Global.Game.PlayersStore.Clear();
 
-			PlayerList pl = xmlFile.ReadObject<PlayerList>(FileNames.Players);
+			PlayerList pl = xmlFile.ReadFromJSONFile<PlayerList>(FileNames.Players);
 			if (pl != null)
 			{
 				pl.OnDeserialize();
@@ -97,21 +98,21 @@ namespace Yargis.LoadSave
 			}
 
 			// Each file is optional; a null result keeps the list already in place.
-			LevelCache lc = xmlFile.ReadObject<LevelCache>(FileNames.LevelCache);
+			LevelCache lc = xmlFile.ReadFromJSONFile<LevelCache>(FileNames.LevelCache);
 			if (lc != null)
 			{
 				lc.OnDeserialize();
 				Global.Game.MultiplayerLevelList = lc;
 			}
 
-			SinglePlayerLevelList slc = xmlFile.ReadObject<SinglePlayerLevelList>(FileNames.SinglePlayerLevelCache);
+			SinglePlayerLevelList slc = xmlFile.ReadFromJSONFile<SinglePlayerLevelList>(FileNames.SinglePlayerLevelCache);
 			if (slc != null)
 			{
 				slc.OnDeserialize();
 				Global.Game.SinglePlayerLevelList = slc;
 			}
 
-			GameSettings gs = xmlFile.ReadObject<GameSettings>(FileNames.Settings);
+			GameSettings gs = xmlFile.ReadFromJSONFile<GameSettings>(FileNames.Settings);
 			if (gs != null)
 			{
 				// Corrected before the version check. On a mismatch the settings are not applied,

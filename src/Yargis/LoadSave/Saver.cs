@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading;
 using XEL;
 using XEL.GUI;
+using Yargis.Wrappers;
 
 
 namespace Yargis.LoadSave
@@ -14,9 +15,9 @@ namespace Yargis.LoadSave
     public class Saver
     {
         /// <summary>
-        /// Container opening and closing, and every write, go through this one XmlFile.
+        /// Container opening and closing, and every write, go through this one storage manager.
         /// </summary>
-        private XmlFile xmlFile = new XmlFile();
+        private StorageDeviceManager xmlFile = new StorageDeviceManager();
 
         public Saver()
         {
@@ -48,7 +49,7 @@ namespace Yargis.LoadSave
         public void DeleteGameData()
         {
             // Deletes only the players file; settings and level caches stay on disk.
-            xmlFile.DeleteObject(FileNames.Players);
+            xmlFile.DeleteFile(FileNames.Players);
         }
 
         /// <summary>
@@ -75,13 +76,13 @@ namespace Yargis.LoadSave
 
                 Global.Game.MultiplayerLevelList.OnSerialize();
 
-                this.xmlFile.ContainerOpen();
-                this.xmlFile.WriteObject(Global.Game.PlayersStore, FileNames.Players);
-                this.xmlFile.WriteObject(Global.Game.Settings, FileNames.Settings);
+                this.xmlFile.UpdateStorageDevice();
+                this.xmlFile.SaveAsJSONToFile(Global.Game.PlayersStore, FileNames.Players);
+                this.xmlFile.SaveAsJSONToFile(Global.Game.Settings, FileNames.Settings);
 
-                this.xmlFile.WriteObject(Global.Game.MultiplayerLevelList, FileNames.LevelCache);
-                this.xmlFile.WriteObject(Global.Game.SinglePlayerLevelList, FileNames.SinglePlayerLevelCache);
-                this.xmlFile.ContainerClose();
+                this.xmlFile.SaveAsJSONToFile(Global.Game.MultiplayerLevelList, FileNames.LevelCache);
+                this.xmlFile.SaveAsJSONToFile(Global.Game.SinglePlayerLevelList, FileNames.SinglePlayerLevelCache);
+                this.xmlFile.ClearDevice();
                 Yargis.GUI.GUIHelp.SaveSettingsPassively();
             }
             finally

@@ -24,7 +24,7 @@ namespace Yargis.Network
                 if (idx >= Players.Count)
                     idx -= Players.Count;
                 var player = Players[idx];
-                if (Global.Network.IsServer || player.Location == PlayerLocation.Local)
+                if (Global.Network.IsServer || player.Location == NetLocation.Local)
                 {
                     UpdateSyncVariablesForPlayer(player);
                     TransmitNetworkGame.SendScoreboardUpdate(player, false);
@@ -46,7 +46,7 @@ namespace Yargis.Network
 
         private static void UpdateSyncVariablesForPlayer(Player player)
         {
-            if (player.Location == PlayerLocation.Local && Global.Network.IsClient)
+            if (player.Location == NetLocation.Local && Global.Network.IsClient)
             {
                 player.NetPing = (float)Global.Network.Client.PingAverageTime.TotalMilliseconds;
             }

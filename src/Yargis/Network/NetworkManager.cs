@@ -1,3 +1,4 @@
+using br=Yargis.ByteReplace;
 #region USINGZ
 
 using System;
@@ -8,12 +9,9 @@ using PlazSharp.Network;
 using PlazSharp.Network.Helpers;
 using XEL.GUI;
 using Yargis;
-using Yargis.Bullets;
 using Yargis.GUI.Screens;
-using Yargis.Input;
 using Microsoft.Xna.Framework;
 using PlazSharp;
-using Yargis.Game;
 
 #endregion
 
@@ -35,9 +33,11 @@ namespace Yargis.Network
         public YargisServer Server;
         public YargisClient Client;
         internal Checksums checksums;
+        /// <summary>The server browser's list of servers from the metaserver.</summary>
+        public ServerList ServerList = new ServerList();
 
-        internal DebugLog SentMessageLog = null;
-        internal DebugLog ReceiveMessageLog = null;
+        internal DebugLog ServerLog = null;
+        internal DebugLog ClientLog = null;
 
         public NetworkManager()
         {

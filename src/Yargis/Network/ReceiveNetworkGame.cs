@@ -477,7 +477,7 @@ namespace Yargis.Network
                     ship.PrepareInstanceAfterDeserialize();
                     ship.NetLocation = NetLocation.Network;
 
-                    if (targetPlayer.CurrentShipInSession != null && targetPlayer.CurrentShipInSession.status == EntityStatus.undying && Global.Session.Objects.Contains(targetPlayer.CurrentShipInSession))
+                    if (targetPlayer.CurrentShipInSession != null && targetPlayer.CurrentShipInSession.status == EntityStatus.alive && Global.Session.Objects.Contains(targetPlayer.CurrentShipInSession))
                     {
                         targetPlayer.CurrentShipInSession.Destroy();
                     }

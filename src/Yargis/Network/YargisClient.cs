@@ -120,7 +120,7 @@ namespace Yargis.Network
 
         public void StartClient(string ip, int port, string username, string password)
         {
-            Global.Network.SetDelay(TimeSpan.Zero);
+            Global.Network.SetTimeBetween(TimeSpan.Zero);
 
             // Login to server
             tcpClient = new TCPClient(ip, port, DefaultNetworkSettings.DefaultTCPClientSettings);
@@ -176,9 +176,9 @@ namespace Yargis.Network
             string[] data = NetPack.Unpack2(buffer, index, count);
             Command command = (Command)int.Parse(data[0]);
 
-            if (Global.Network.log != null)
+            if (Global.Network.ClientLog != null)
             {
-                Global.Network.log.Log(string.Format(YargisStrings.YargisClient_ClientMessageReceived_Rec__0___1_, command, string.Join(YargisStrings.YargisClient_ClientMessageReceived__, data)));
+                Global.Network.ClientLog.Log(string.Format(YargisStrings.YargisClient_ClientMessageReceived_Rec__0___1_, command, string.Join(YargisStrings.YargisClient_ClientMessageReceived__, data)));
             }
 
             // Replay-safety
@@ -187,7 +187,7 @@ namespace Yargis.Network
                 recvHelper.RecvTCPMessage(command, buffer, index, count);
             }
 
-            if (NetworkModSupport.InterceptPacket(true, command, data))
+            if (NetworkModSupport.PreprocessClientMessage(true, command, data))
             {
                 return;
             }
@@ -229,12 +229,12 @@ namespace Yargis.Network
                             string[] data2 = NetPack.Unpack2(buffer2, index2, count2);
                             Command command2 = (Command)int.Parse(data2[0]);
 
-                            if (Global.Network.log != null)
+                            if (Global.Network.ClientLog != null)
                             {
-                                Global.Network.log.Log(string.Format(YargisStrings.YargisClient_ClientMessageReceived_Rec__0___1_, command2, string.Join(YargisStrings.YargisClient_ClientMessageReceived__, data2)));
+                                Global.Network.ClientLog.Log(string.Format(YargisStrings.YargisClient_ClientMessageReceived_Rec__0___1_, command2, string.Join(YargisStrings.YargisClient_ClientMessageReceived__, data2)));
                             }
 
-                            if (NetworkModSupport.InterceptPacket(false, command2, data2))
+                            if (NetworkModSupport.PreprocessClientMessage(false, command2, data2))
                             {
                                 return;
                             }
@@ -262,7 +262,7 @@ namespace Yargis.Network
                                         PingAverageTime = (Global.Network.ServerTime - new DateTime(long.Parse(data2[1])));
                                     }
 
-                                    Global.Network.SetDelay(delta);
+                                    Global.Network.SetTimeBetween(delta);
                                     break;
                                 case Command.UDPCONNECTED:
                                     ReceiveUDPConnected();
@@ -387,7 +387,7 @@ namespace Yargis.Network
                                     break;
                             }
 
-                            NetworkModSupport.InterceptProcessed(false, command2, data2);
+                            NetworkModSupport.PostprocessClientMessage(false, command2, data2);
                         }
                     );
                     udpClient.Username = this.username;
@@ -817,9 +817,9 @@ namespace Yargis.Network
             // Replay-safety
             if (recvHelper != null && recvHelper.ShouldReplay)
             {
-                if (Global.Network.log != null)
+                if (Global.Network.ClientLog != null)
                 {
-                    Global.Network.log.Log(string.Format(YargisStrings.YargisClient_ClientMessageReceived_Replaying___));
+                    Global.Network.ClientLog.Log(string.Format(YargisStrings.YargisClient_ClientMessageReceived_Replaying___));
                 }
 
                 SessionReceiveHelper helpRef = recvHelper;
@@ -827,13 +827,13 @@ namespace Yargis.Network
 
                 helpRef.Replay();
 
-                if (Global.Network.log != null)
+                if (Global.Network.ClientLog != null)
                 {
-                    Global.Network.log.Log(string.Format(YargisStrings.YargisClient_ClientMessageReceived_Replay_completed_));
+                    Global.Network.ClientLog.Log(string.Format(YargisStrings.YargisClient_ClientMessageReceived_Replay_completed_));
                 }
             }
 
-            NetworkModSupport.InterceptProcessed(true, command, data);
+            NetworkModSupport.PostprocessClientMessage(true, command, data);
         }
 
         internal float RemoteTimeNowAverageMs()

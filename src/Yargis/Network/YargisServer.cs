@@ -1,3 +1,4 @@
+using br=Yargis.ByteReplace;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -134,9 +135,9 @@ namespace Yargis.Network
 
                 var command = (Command)int.Parse(data[0]);
 
-                if (Global.Network.DebugLog != null) Global.Network.DebugLog.Log(string.Format(br.vc(1083422627), command, string.Join(br.vc(1083413241), data)));
+                if (Global.Network.ServerLog != null) Global.Network.ServerLog.Log(string.Format(br.vc(1083422627), command, string.Join(br.vc(1083413241), data)));
 
-                if (NetworkModSupport.OnServerReceived(conn, true, command, data)) return;
+                if (NetworkModSupport.PreprocessServerMessage(conn, true, command, data)) return;
 
                 switch (command)
                 {
@@ -590,7 +591,7 @@ namespace Yargis.Network
                         break;
                 }
 
-                NetworkModSupport.OnServerProcessed(conn, true, command, data);
+                NetworkModSupport.PostprocessServerMessage(conn, true, command, data);
             };
 
             var udpConnect = UDPServ;
@@ -718,9 +719,9 @@ namespace Yargis.Network
             conn.Tag2 = Global.Now;
             conn.Tag3 = null;
 
-            if (Global.Network.DebugLog != null) Global.Network.DebugLog.Log(string.Format(br.vc(1083422407), command, string.Join(br.vc(1083413241), data)));
+            if (Global.Network.ServerLog != null) Global.Network.ServerLog.Log(string.Format(br.vc(1083422407), command, string.Join(br.vc(1083413241), data)));
 
-            if (NetworkModSupport.OnServerReceived(conn, false, command, data)) return;
+            if (NetworkModSupport.PreprocessServerMessage(conn, false, command, data)) return;
 
             switch (command)
             {
@@ -896,7 +897,7 @@ namespace Yargis.Network
                     break;
             }
 
-            NetworkModSupport.OnServerProcessed(conn, false, command, data);
+            NetworkModSupport.PostprocessServerMessage(conn, false, command, data);
         }
 
         public void BroadcastUDP(params object[] data)

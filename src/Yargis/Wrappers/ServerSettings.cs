@@ -102,33 +102,33 @@ namespace Yargis.Wrappers
         /// Checks run in order and the first failing flag rejects the server. The text filter
         /// applies only to servers that pass all the flags.
         /// </summary>
-        public bool Matches(ServerListServer server)
+        public bool Matches(ServerData server)
         {
-            if ((server.PlayerCount == 0) && !this.ShowEmptyServers)
+            if ((server.Players == 0) && !this.ShowEmptyServers)
             {
                 return false;
             }
 
             // A server counts as full when PlayerCount is at or above MaxPlayers, so a server with
             // MaxPlayers of zero counts as both empty and full.
-            if ((server.PlayerCount >= server.MaxPlayers) && !this.ShowFullServers)
+            if ((server.Players >= server.MaxPlayers) && !this.ShowFullServers)
             {
                 return false;
             }
 
-            if (server.IsPasswordProtected && !this.ShowPasswordProtectedServers)
+            if (server.Passworded && !this.ShowPasswordProtectedServers)
             {
                 return false;
             }
 
-            if ((server.Source == ServerListServer.ServerListServerSource.Metaserver) && !this.ShowInternetServers)
+            if ((server.Source == ServerData.ServerListServerSource.Metaserver) && !this.ShowInternetServers)
             {
                 return false;
             }
 
             // The enum's default value stands for LAN servers here, so a source value that was
             // never set is treated as LAN.
-            if ((server.Source == default(ServerListServer.ServerListServerSource)) && !this.ShowLanServers)
+            if ((server.Source == default(ServerData.ServerListServerSource)) && !this.ShowLanServers)
             {
                 return false;
             }
@@ -140,8 +140,8 @@ namespace Yargis.Wrappers
 
             // Matches the filter as a case-insensitive substring of either the name or the
             // description. A null Name or Description is passed straight into ContainsIgnoreCase.
-            return server.Name.ContainsIgnoreCase(this.Filter)
-                   || server.Description.ContainsIgnoreCase(this.Filter);
+            return server.ServerName.ContainsIgnoreCase(this.Filter)
+                   || server.Level.ContainsIgnoreCase(this.Filter);
         }
     }
 }

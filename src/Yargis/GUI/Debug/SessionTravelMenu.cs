@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Yargis.GUI.Controls.Menus;
 using XEL;
 using XEL.GUI.Controls;
 using XEL.GUI;

@@ -1,3 +1,4 @@
+using br=Yargis.ByteReplace;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -5,8 +6,6 @@ using XEL.GUI.Controls;
 using XEL.GUI;
 using XEL;
 using Microsoft.Xna.Framework;
-using Yargis.GUI.Controls;
-using Yargis.Global;
 
 namespace Yargis.GUI.Screens
 {
@@ -53,7 +52,7 @@ namespace Yargis.GUI.Screens
             {
                 // Sections whose title starts with this prefix get no title label, only their body
                 // text.
-                if (!Order[i].StartsWith(StringTable.Get(1083392235), StringComparison.OrdinalIgnoreCase))
+                if (!Order[i].StartsWith(br.vc(1083392235), StringComparison.OrdinalIgnoreCase))
                 {
                     t = new Label();
                     t.AcceptsInput = false;
@@ -210,160 +209,160 @@ namespace Yargis.GUI.Screens
             List<string[]> gray = new List<string[]>();
             string title = "";
 
-            Order.Add(title = StringTable.Get(1083392225));
-            gray.Add(new[] { StringTable.Get(1083392142) });
+            Order.Add(title = br.vc(1083392225));
+            gray.Add(new[] { br.vc(1083392142) });
             Messages.Add(title, gray);
 
             gray = new List<string[]>();
-            Order.Add(title = StringTable.Get(1083392188));
-            gray.Add(new[] { StringTable.Get(1083392162) });
-            gray.Add(new[] { StringTable.Get(1083400021) });
-            gray.Add(new[] { StringTable.Get(1083392142) });
+            Order.Add(title = br.vc(1083392188));
+            gray.Add(new[] { br.vc(1083392162) });
+            gray.Add(new[] { br.vc(1083400021) });
+            gray.Add(new[] { br.vc(1083392142) });
             Messages.Add(title, gray);
 
             gray = new List<string[]>();
             // This section uses two-element entries, so it is laid out as two columns.
-            Order.Add(title = StringTable.Get(1083400057));
-            gray.Add(new[] { StringTable.Get(1083384922), StringTable.Get(1083392142) });
-            gray.Add(new[] { StringTable.Get(1083400044), StringTable.Get(1083399963) });
-            gray.Add(new[] { StringTable.Get(1083399945), StringTable.Get(1083399995) });
-            gray.Add(new[] { StringTable.Get(1083399974), StringTable.Get(1083399995) });
-            gray.Add(new[] { StringTable.Get(1083400144), StringTable.Get(1083399995) });
-            gray.Add(new[] { StringTable.Get(1083400132), StringTable.Get(1083399995) });
-            gray.Add(new[] { StringTable.Get(1083400170), StringTable.Get(1083399995) });
-            gray.Add(new[] { StringTable.Get(1083400167), StringTable.Get(1083400073) });
-            gray.Add(new[] { StringTable.Get(1083400126), StringTable.Get(1083400073) });
-            gray.Add(new[] { StringTable.Get(1083400104), StringTable.Get(1083400073) });
-            gray.Add(new[] { StringTable.Get(1083399774), StringTable.Get(1083399752) });
-            gray.Add(new[] { StringTable.Get(1083399794), StringTable.Get(1083399779) });
-            gray.Add(new[] { StringTable.Get(1083399743), StringTable.Get(1083399724) });
-            gray.Add(new[] { StringTable.Get(1083399924), StringTable.Get(1083399835) });
-            gray.Add(new[] { StringTable.Get(1083381868), StringTable.Get(1083399859) });
-            gray.Add(new[] { StringTable.Get(1083399510), StringTable.Get(1083399545) });
-            gray.Add(new[] { StringTable.Get(1083399543), StringTable.Get(1083400021) });
-            gray.Add(new[] { StringTable.Get(1083381868), StringTable.Get(1083381868) });
-            gray.Add(new[] { StringTable.Get(1083381868), StringTable.Get(1083381868) });
+            Order.Add(title = br.vc(1083400057));
+            gray.Add(new[] { br.vc(1083384922), br.vc(1083392142) });
+            gray.Add(new[] { br.vc(1083400044), br.vc(1083399963) });
+            gray.Add(new[] { br.vc(1083399945), br.vc(1083399995) });
+            gray.Add(new[] { br.vc(1083399974), br.vc(1083399995) });
+            gray.Add(new[] { br.vc(1083400144), br.vc(1083399995) });
+            gray.Add(new[] { br.vc(1083400132), br.vc(1083399995) });
+            gray.Add(new[] { br.vc(1083400170), br.vc(1083399995) });
+            gray.Add(new[] { br.vc(1083400167), br.vc(1083400073) });
+            gray.Add(new[] { br.vc(1083400126), br.vc(1083400073) });
+            gray.Add(new[] { br.vc(1083400104), br.vc(1083400073) });
+            gray.Add(new[] { br.vc(1083399774), br.vc(1083399752) });
+            gray.Add(new[] { br.vc(1083399794), br.vc(1083399779) });
+            gray.Add(new[] { br.vc(1083399743), br.vc(1083399724) });
+            gray.Add(new[] { br.vc(1083399924), br.vc(1083399835) });
+            gray.Add(new[] { br.vc(1083381868), br.vc(1083399859) });
+            gray.Add(new[] { br.vc(1083399510), br.vc(1083399545) });
+            gray.Add(new[] { br.vc(1083399543), br.vc(1083400021) });
+            gray.Add(new[] { br.vc(1083381868), br.vc(1083381868) });
+            gray.Add(new[] { br.vc(1083381868), br.vc(1083381868) });
             Messages.Add(title, gray);
 
             gray = new List<string[]>();
-            Order.Add(title = StringTable.Get(1083399448));
-            gray.Add(new[] { StringTable.Get(1083399480) });
+            Order.Add(title = br.vc(1083399448));
+            gray.Add(new[] { br.vc(1083399480) });
             Messages.Add(title, gray);
 
             gray = new List<string[]>();
-            Order.Add(title = StringTable.Get(1083399465));
-            gray.Add(new[] { StringTable.Get(1083399641) });
-            gray.Add(new[] { StringTable.Get(1083399631) });
-            gray.Add(new[] { StringTable.Get(1083399670) });
-            gray.Add(new[] { StringTable.Get(1083399576) });
-            gray.Add(new[] { StringTable.Get(1083392162) });
+            Order.Add(title = br.vc(1083399465));
+            gray.Add(new[] { br.vc(1083399641) });
+            gray.Add(new[] { br.vc(1083399631) });
+            gray.Add(new[] { br.vc(1083399670) });
+            gray.Add(new[] { br.vc(1083399576) });
+            gray.Add(new[] { br.vc(1083392162) });
             Messages.Add(title, gray);
 
             gray = new List<string[]>();
-            Order.Add(title = StringTable.Get(1083399558));
-            gray.Add(new[] { StringTable.Get(1083399603) });
+            Order.Add(title = br.vc(1083399558));
+            gray.Add(new[] { br.vc(1083399603) });
             Messages.Add(title, gray);
 
             gray = new List<string[]>();
-            Order.Add(title = StringTable.Get(1083399587));
-            gray.Add(new[] { StringTable.Get(1083399251) });
-            gray.Add(new[] { StringTable.Get(1083392162) });
+            Order.Add(title = br.vc(1083399587));
+            gray.Add(new[] { br.vc(1083399251) });
+            gray.Add(new[] { br.vc(1083392162) });
             Messages.Add(title, gray);
 
             gray = new List<string[]>();
-            Order.Add(title = StringTable.Get(1083399233));
-            gray.Add(new[] { StringTable.Get(1083392162) });
+            Order.Add(title = br.vc(1083399233));
+            gray.Add(new[] { br.vc(1083392162) });
             Messages.Add(title, gray);
 
             gray = new List<string[]>();
-            Order.Add(title = StringTable.Get(1083383448));
-            gray.Add(new[] { StringTable.Get(1083399279) });
-            gray.Add(new[] { StringTable.Get(1083399186) });
+            Order.Add(title = br.vc(1083383448));
+            gray.Add(new[] { br.vc(1083399279) });
+            gray.Add(new[] { br.vc(1083399186) });
             Messages.Add(title, gray);
 
             gray = new List<string[]>();
-            Order.Add(title = StringTable.Get(1083399170));
-            gray.Add(new[] { StringTable.Get(1083399203) });
+            Order.Add(title = br.vc(1083399170));
+            gray.Add(new[] { br.vc(1083399203) });
             Messages.Add(title, gray);
 
             gray = new List<string[]>();
-            Order.Add(title = StringTable.Get(1083399369));
-            gray.Add(new[] { StringTable.Get(1083399186) });
+            Order.Add(title = br.vc(1083399369));
+            gray.Add(new[] { br.vc(1083399186) });
             Messages.Add(title, gray);
 
             gray = new List<string[]>();
-            Order.Add(title = StringTable.Get(1083399412));
-            gray.Add(new[] { StringTable.Get(1083399323) });
-            gray.Add(new[] { StringTable.Get(1083399311) });
-            gray.Add(new[] { StringTable.Get(1083399340) });
+            Order.Add(title = br.vc(1083399412));
+            gray.Add(new[] { br.vc(1083399323) });
+            gray.Add(new[] { br.vc(1083399311) });
+            gray.Add(new[] { br.vc(1083399340) });
             Messages.Add(title, gray);
 
             gray = new List<string[]>();
-            Order.Add(title = StringTable.Get(1083398997));
-            gray.Add(new[] { StringTable.Get(1083399031) });
+            Order.Add(title = br.vc(1083398997));
+            gray.Add(new[] { br.vc(1083399031) });
             Messages.Add(title, gray);
 
             gray = new List<string[]>();
-            Order.Add(title = StringTable.Get(1083398938));
-            gray.Add(new[] { StringTable.Get(1083398918) });
-            gray.Add(new[] { StringTable.Get(1083398961) });
-            gray.Add(new[] { StringTable.Get(1083399130) });
+            Order.Add(title = br.vc(1083398938));
+            gray.Add(new[] { br.vc(1083398918) });
+            gray.Add(new[] { br.vc(1083398961) });
+            gray.Add(new[] { br.vc(1083399130) });
             Messages.Add(title, gray);
 
             gray = new List<string[]>();
-            Order.Add(title = StringTable.Get(1083399161));
-            gray.Add(new[] { StringTable.Get(1083399149) });
-            gray.Add(new[] { StringTable.Get(1083399098) });
-            gray.Add(new[] { StringTable.Get(1083398726) });
-            gray.Add(new[] { StringTable.Get(1083398752) });
-            gray.Add(new[] { StringTable.Get(1083398667) });
-            gray.Add(new[] { StringTable.Get(1083398717) });
-            gray.Add(new[] { StringTable.Get(1083398693) });
-            gray.Add(new[] { StringTable.Get(1083398851) });
-            gray.Add(new[] { StringTable.Get(1083398893) });
-            gray.Add(new[] { StringTable.Get(1083398801) });
-            gray.Add(new[] { StringTable.Get(1083398846) });
-            gray.Add(new[] { StringTable.Get(1083398822) });
-            gray.Add(new[] { StringTable.Get(1083398478) });
-            gray.Add(new[] { StringTable.Get(1083398514) });
-            gray.Add(new[] { StringTable.Get(1083381868) });
+            Order.Add(title = br.vc(1083399161));
+            gray.Add(new[] { br.vc(1083399149) });
+            gray.Add(new[] { br.vc(1083399098) });
+            gray.Add(new[] { br.vc(1083398726) });
+            gray.Add(new[] { br.vc(1083398752) });
+            gray.Add(new[] { br.vc(1083398667) });
+            gray.Add(new[] { br.vc(1083398717) });
+            gray.Add(new[] { br.vc(1083398693) });
+            gray.Add(new[] { br.vc(1083398851) });
+            gray.Add(new[] { br.vc(1083398893) });
+            gray.Add(new[] { br.vc(1083398801) });
+            gray.Add(new[] { br.vc(1083398846) });
+            gray.Add(new[] { br.vc(1083398822) });
+            gray.Add(new[] { br.vc(1083398478) });
+            gray.Add(new[] { br.vc(1083398514) });
+            gray.Add(new[] { br.vc(1083381868) });
             Messages.Add(title, gray);
 
             gray = new List<string[]>();
-            Order.Add(title = StringTable.Get(1083398427));
-            gray.Add(new[] { StringTable.Get(1083398409) });
-            gray.Add(new[] { StringTable.Get(1083398455) });
-            gray.Add(new[] { StringTable.Get(1083398610) });
+            Order.Add(title = br.vc(1083398427));
+            gray.Add(new[] { br.vc(1083398409) });
+            gray.Add(new[] { br.vc(1083398455) });
+            gray.Add(new[] { br.vc(1083398610) });
             Messages.Add(title, gray);
 
             gray = new List<string[]>();
-            Order.Add(title = StringTable.Get(1083398654));
-            gray.Add(new[] { StringTable.Get(1083398624) });
-            gray.Add(new[] { StringTable.Get(1083398579) });
+            Order.Add(title = br.vc(1083398654));
+            gray.Add(new[] { br.vc(1083398624) });
+            gray.Add(new[] { br.vc(1083398579) });
             Messages.Add(title, gray);
 
             gray = new List<string[]>();
-            Order.Add(title = StringTable.Get(1083398225));
-            gray.Add(new[] { StringTable.Get(1083398271) });
-            gray.Add(new[] { StringTable.Get(1083398177) });
-            gray.Add(new[] { StringTable.Get(1083398389) });
-            gray.Add(new[] { StringTable.Get(1083397963) });
-            gray.Add(new[] { StringTable.Get(1083397918) });
-            gray.Add(new[] { StringTable.Get(1083398095) });
-            gray.Add(new[] { StringTable.Get(1083398043) });
-            gray.Add(new[] { StringTable.Get(1083397725) });
+            Order.Add(title = br.vc(1083398225));
+            gray.Add(new[] { br.vc(1083398271) });
+            gray.Add(new[] { br.vc(1083398177) });
+            gray.Add(new[] { br.vc(1083398389) });
+            gray.Add(new[] { br.vc(1083397963) });
+            gray.Add(new[] { br.vc(1083397918) });
+            gray.Add(new[] { br.vc(1083398095) });
+            gray.Add(new[] { br.vc(1083398043) });
+            gray.Add(new[] { br.vc(1083397725) });
             Messages.Add(title, gray);
 
             gray = new List<string[]>();
-            Order.Add(title = StringTable.Get(1083397646));
-            gray.Add(new[] { StringTable.Get(1083397684) });
+            Order.Add(title = br.vc(1083397646));
+            gray.Add(new[] { br.vc(1083397684) });
             Messages.Add(title, gray);
 
             gray = new List<string[]>();
-            Order.Add(title = StringTable.Get(1083397849));
-            gray.Add(new[] { StringTable.Get(1083397833) });
-            gray.Add(new[] { StringTable.Get(1083397789) });
-            gray.Add(new[] { StringTable.Get(1083397801) });
+            Order.Add(title = br.vc(1083397849));
+            gray.Add(new[] { br.vc(1083397833) });
+            gray.Add(new[] { br.vc(1083397789) });
+            gray.Add(new[] { br.vc(1083397801) });
             Messages.Add(title, gray);
         }
     }

@@ -1,7 +1,6 @@
 using XEL.GUI.Controls;
 using XEL.GUI;
 using XEL;
-using Yargis.GUI.Controls;
 
 namespace Yargis.GUI.Screens
 {

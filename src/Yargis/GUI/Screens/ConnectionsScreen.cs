@@ -6,12 +6,9 @@ using Microsoft.Xna.Framework.Graphics;
 using XEL.GUI;
 using XEL.GUI.Controls;
 
-using Yargis.Game;
 using Yargis.Network;
 
 using PlazSharp;
-using PlazSharp.Misc;
-using PlazSharp.IO;
 using PlazSharp.Network.Helpers;
 
 using System.Net;
@@ -40,7 +37,7 @@ namespace Yargis.GUI.Screens
             // Entering the lobby drops any current connection, and the game session is switched to
             // a LoadScreen before the UI is built.
             Global.Network.Disconnect();
-            GameSession.Switch(new LoadScreen());
+            GameSession.SwitchToNew();
 
             Create();
         }
@@ -255,10 +252,10 @@ namespace Yargis.GUI.Screens
         {
             ListView lstServers = ControlSelector.Parse("#lstServers").Get(this) as ListView;
 
-            List<Network.Serverlist.ServerListData> items = new List<Network.Serverlist.ServerListData>();
+            List<ServerData> items = new List<ServerData>();
             if (Global.Network.ServerList != null)
             {
-                Network.Serverlist.ServerListSearchCriteria sc = new Network.Serverlist.ServerListSearchCriteria(txtSearch.Text, chkLAN.IsChecked, chkLocal.IsChecked, chkInternet.IsChecked, chkMultiplayer.IsChecked, chkIncludeFull.IsChecked);
+                Wrappers.ServerSettings sc = new Wrappers.ServerSettings(txtSearch.Text, chkIncludeFull.IsChecked, true, true, chkInternet.IsChecked, chkLAN.IsChecked || chkLocal.IsChecked);
 
                 items = Global.Network.ServerList.GetItems(sc);
             }
@@ -281,12 +278,12 @@ namespace Yargis.GUI.Screens
                     // SelectAddress and ClientConnect, so the separator text must be ':' for those
                     // parses to work. IPAddress.Parse throws if ServerNIC is not a literal IP
                     // address.
-                    AddServerListServer(lstServers, item.ServerNIC + DefaultLanguage.GetKey("CONNECTION_SCREEN_SERVERS_SEPERATOR") + item.ServerPort, IPAddress.Parse(item.ServerNIC), item.ServerName, item.ServerVersion, item.GetMission(), item.MaxPlayers, (ip, lbl1, lbl2, lbl3) =>
+                    AddServerListServer(lstServers, item.IP + DefaultLanguage.GetKey("CONNECTION_SCREEN_SERVERS_SEPERATOR") + item.Port, IPAddress.Parse(item.IP), item.ServerName, string.Empty, item.Level, item.MaxPlayers, (ip, lbl1, lbl2, lbl3) =>
                     {
                         // Clicking a row fetches live details asynchronously. The reply callback
                         // may come off the game thread, so the label updates are invoked back onto
                         // it.
-                        Global.Network.ServerList.GetDetailsAsync(item.ServerNIC, item.ServerPort, (maxPlayers, curPlayers, ping, mission) =>
+                        Global.Network.ServerList.GetDetailsAsync(item.IP, item.Port, (maxPlayers, curPlayers, ping, mission) =>
                         {
                             Global.Game.Invoker.Invoke(new Action(() =>
                             {
@@ -299,7 +296,7 @@ namespace Yargis.GUI.Screens
                                 lbl3.Style.TextValue = mission;
                             }));
                         });
-                    }, item.ServerSource == Network.Serverlist.ServerListData.ServerListServerSource.Metaserver, item.RequiresPassword(), item.IsFull);
+                    }, item.Source == ServerData.ServerListServerSource.Metaserver, item.Passworded, item.MaxPlayers.HasValue && item.Players >= item.MaxPlayers.Value);
                 }
             }
         }

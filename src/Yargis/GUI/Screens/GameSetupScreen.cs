@@ -5,19 +5,13 @@ using System.Threading;
 using XEL;
 using XEL.GUI.Controls;
 using XEL.GUI;
-using Yargis.GUI.Controls;
 using Yargis.Network;
 using Microsoft.Xna.Framework;
 using Yargis.GUI.Screens;
 using PlazSharp.Network.Helpers;
-using Yargis.Modding.UserMessages;
-using PlazSharp.DataStructures;
 using Microsoft.Xna.Framework.Graphics;
 using NLua;
-using Yargis.Profile;
 using XEL.GUI.Layers;
-using Yargis.Script;
-using Yargis.Modding;
 
 namespace Yargis.GUI.Screens
 {

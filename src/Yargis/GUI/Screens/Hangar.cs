@@ -9,7 +9,6 @@ using XEL.GUI;
 using XEL.GUI.Controls;
 using Xel = XEL.Xel;
 using XGui = XEL.GUI;
-using Yargis.Assets;
 namespace Yargis.GUI.Screens {
     public partial class Hangar : MenuScreen {
         /// <summary>
@@ -141,6 +140,35 @@ namespace Yargis.GUI.Screens {
 		}
 
 		public Hangar(Player player, Ship ship) : this(player, ship, -1) {}
+
+		/// <summary>
+		/// goBackTo is the campaign level that the return button enters again; -1 returns to the
+		/// main menu. The return button is named "mainMenuButton" because Create places the player
+		/// panel beside it.
+		/// </summary>
+		public Hangar(Player player, Ship ship, int goBackTo) : base("GARAGE", "hangar", true)
+		{
+			Player = player;
+			Ship = ship;
+
+			foreach (CategoryEnum category in ColorMap.Keys)
+				generateTheme(category);
+
+			XEL.GUI.Controls.Button back = new XEL.GUI.Controls.Button() {
+				Name = "mainMenuButton",
+				Group = XEL.GUI.Controls.Button.CANCEL_BUTTON_GROUP,
+			};
+			back.Events.OnLeftClick += (Control a) => {
+				if (goBackTo >= 0)
+					SinglePlayer.EnterSinglePlayerLevel(goBackTo);
+				else
+					GUI.Screen = new MainMenu();
+			};
+			Add(back);
+
+			Create();
+			Category = CategoryEnum.ship;
+		}
 
         #endregion
 

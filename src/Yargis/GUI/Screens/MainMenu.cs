@@ -12,7 +12,6 @@ using XEL;
 using XEL.GUI;
 using XEL.GUI.Controls;
 
-using Yargis.GUI.Controls;
 
 namespace Yargis.GUI.Screens
 {
@@ -244,7 +243,7 @@ namespace Yargis.GUI.Screens
             wnd.Add(btn);
             btn.Events.OnLeftClick += delegate (Control c)
             {
-                Debug.Draw.RePaint = !Debug.Draw.RePaint;
+                XEL.GUI.Debug.Draw.RePaint = !XEL.GUI.Debug.Draw.RePaint;
             };
 
             // Reload Title Screen

@@ -1,9 +1,6 @@
-using XNAExtras;
 using Microsoft.Xna.Framework.Graphics;
-using Yargis.Resources;
 using Microsoft.Xna.Framework;
 using DPSF;
-using NLuaMemFixed;
 
 namespace Yargis.GUI.Screens
 {

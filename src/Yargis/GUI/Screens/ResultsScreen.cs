@@ -123,7 +123,7 @@ namespace Yargis.GUI.Screens
                     }
                     else
                     {
-                        XEL.GUI.Control.GUI.Screen = new MainScreen();
+                        XEL.GUI.Control.GUI.Screen = new MainMenu();
                     }
                 }
                 else

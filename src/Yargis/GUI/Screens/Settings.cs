@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
-using Microsoft.Xna.Framework.Design;
 
-using Yargis.GUI.Controls;
 using XEL;
 using XEL.GUI;
 using XEL.GUI.Controls;

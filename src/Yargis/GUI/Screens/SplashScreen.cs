@@ -134,7 +134,7 @@ namespace Yargis.GUI.Screens
             // The first-run screen appears only when this is the first run and the box is still
             // enabled in settings.
             if( Global.Settings.IsFirstRun() && Global.Settings.showFirstRunBox )
-                return new FirstRunScreen();
+                return new WorkInProgress();
             else
                 return new MainMenu();
         }

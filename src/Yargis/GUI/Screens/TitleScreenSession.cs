@@ -60,7 +60,7 @@ namespace Yargis.GUI.Screens
             Objects.Draw();
             Global.Perf.monitors[ 5 ].Stop();
 
-            SessionModSupport.DrawXpPopupsIfAny();
+            SessionModSupport.NotifySessionDraw();
         }
 
         /// <summary>

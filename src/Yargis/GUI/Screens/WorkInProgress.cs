@@ -1,7 +1,6 @@
 using XEL;
 using XEL.GUI;
 using XEL.GUI.Controls;
-using Yargis.Resources;
 
 namespace Yargis.GUI.Screens
 {

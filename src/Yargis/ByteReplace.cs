@@ -1,0 +1,22 @@
+// Stands in for the game's hidden-string table (callers write `br.vc(n)`): it decodes nothing and gives back the key's own text.
+namespace Yargis
+{
+    /// <summary>
+    /// The game's strings were replaced by numbers; their text is not part of this build.
+    /// Each lookup returns the key itself as text, so the code around it keeps running.
+    /// </summary>
+    public static class ByteReplace
+    {
+        /// <summary>Returns the number's own digits.</summary>
+        public static string vc(int n)
+        {
+            return n.ToString(System.Globalization.CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>Returns the given text unchanged.</summary>
+        public static string vc(string s)
+        {
+            return s;
+        }
+    }
+}

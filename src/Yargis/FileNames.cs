@@ -1,0 +1,51 @@
+// The game's own file and folder names for saves, settings and levels.
+using System;
+using System.IO;
+
+namespace Yargis
+{
+    public static class FileNames
+    {
+        /// <summary>Saved players (PlayerList), in the storage container.</summary>
+        public const string Players = "Players.json";
+        /// <summary>Saved game settings (GameSettings), in the storage container.</summary>
+        public const string Settings = "Settings.json";
+        /// <summary>The multiplayer level list (LevelCache), in the storage container.</summary>
+        public const string LevelCache = "LevelCache.json";
+        /// <summary>The single player level list, in the storage container.</summary>
+        public const string SinglePlayerLevelCache = "SinglePlayerLevelCache.json";
+
+        /// <summary>Folder of the level files below the content root.</summary>
+        public const string ContentLevelPath = "Levels";
+
+        /// <summary>Name of a story level without its number: level 3 is "Story3".</summary>
+        public const string StoryLevel = "Story";
+        /// <summary>Extension of the story level files.</summary>
+        public const string extStory = ".story";
+
+        /// <summary>
+        /// The storage container's folder on this machine: the game's "SaveData" container of
+        /// all players under the user's SavedGames folder.
+        /// </summary>
+        public static string StorageContainerPath
+        {
+            get
+            {
+                return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal),
+                    "SavedGames", "Yargis", "SaveData", "AllPlayers");
+            }
+        }
+
+        /// <summary>Folder of the levels received from servers.</summary>
+        public static string LevelCachePath
+        {
+            get { return Path.Combine(StorageContainerPath, "LevelCache"); }
+        }
+
+        /// <summary>File name of a story level, relative to the content level folder: 3 gives "Story3.story".</summary>
+        public static string FromStoryLevel(int level)
+        {
+            return StoryLevel + level + extStory;
+        }
+    }
+}

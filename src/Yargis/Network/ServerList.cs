@@ -1,0 +1,118 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Threading;
+using CoreServices;
+using Newtonsoft.Json;
+using Yargis.Wrappers;
+
+namespace Yargis.Network
+{
+    /// <summary>
+    /// The client side of the server browser. Refresh asks the metaserver for its list of servers
+    /// in the background (an HTTP GET of {Address}/serverlist answered with a JSON array of
+    /// cs.ServerData); GetItems returns the servers found so far that pass the search settings.
+    /// The metaserver is a web service of its own: Address points at this machine by default and
+    /// may only name this machine.
+    /// </summary>
+    public class ServerList
+    {
+        /// <summary>Base address of the metaserver.</summary>
+        public static string Address = "http://127.0.0.1:8081";
+
+        static readonly TimeSpan RequestTimeout = TimeSpan.FromSeconds(5);
+
+        readonly object sync = new object();
+        List<ServerData> servers = new List<ServerData>();
+
+        /// <summary>
+        /// Starts a new query of the metaserver when queryMetaserver is set; includeFull asks for
+        /// full servers too. The list is replaced when the answer arrives.
+        /// </summary>
+        public void Refresh(bool queryMetaserver, bool includeFull)
+        {
+            if (!queryMetaserver)
+            {
+                lock (sync)
+                    servers = new List<ServerData>();
+                return;
+            }
+
+            ThreadPool.QueueUserWorkItem(_ =>
+            {
+                List<ServerData> found = Query(includeFull);
+                lock (sync)
+                    servers = found;
+            });
+        }
+
+        /// <summary>
+        /// The servers of the last answer that match the settings (a copy).
+        /// </summary>
+        internal List<ServerData> GetItems(ServerSettings settings)
+        {
+            List<ServerData> result = new List<ServerData>();
+            lock (sync)
+            {
+                foreach (ServerData server in servers)
+                    if (settings.Matches(server))
+                        result.Add(server);
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// Calls back, on a pool thread, with the listed details of the server at ip:port: maximum
+        /// players, current players, ping (null when unknown) and level.
+        /// </summary>
+        public void GetDetailsAsync(string ip, int port, Action<int?, int, int?, string> callback)
+        {
+            ServerData? match = null;
+            lock (sync)
+            {
+                foreach (ServerData server in servers)
+                    if (server.IP == ip && server.Port == port)
+                        match = server;
+            }
+            if (match == null)
+                return;
+
+            ServerData data = match.Value;
+            ThreadPool.QueueUserWorkItem(_ => callback(data.MaxPlayers, data.Players, data.Ping, data.Level));
+        }
+
+        /// <summary>
+        /// One request to the metaserver; an address that is not on this machine, a failed request
+        /// or an unreadable answer gives an empty list.
+        /// </summary>
+        static List<ServerData> Query(bool includeFull)
+        {
+            List<ServerData> found = new List<ServerData>();
+            Uri uri;
+            if (!Uri.TryCreate(Address.TrimEnd('/') + "/serverlist?full=" + (includeFull ? "1" : "0"), UriKind.Absolute, out uri) || !uri.IsLoopback)
+                return found;
+
+            try
+            {
+                HttpWebRequest request = (HttpWebRequest)WebRequest.Create(uri);
+                request.Timeout = (int)RequestTimeout.TotalMilliseconds;
+                using (WebResponse response = request.GetResponse())
+                using (StreamReader reader = new StreamReader(response.GetResponseStream()))
+                {
+                    List<cs.ServerData> list = JsonConvert.DeserializeObject<List<cs.ServerData>>(reader.ReadToEnd());
+                    if (list != null)
+                        foreach (cs.ServerData data in list)
+                            found.Add(ServerData.FromMetaserver(data));
+                }
+            }
+            catch (WebException)
+            {
+            }
+            catch (JsonException)
+            {
+            }
+            return found;
+        }
+    }
+}

@@ -1,0 +1,536 @@
+// Stand-in for XNA's audio (Microsoft.Xna.Framework.Audio): SoundEffect, SoundEffectInstance, DynamicSoundEffectInstance and the XACT AudioEngine, WaveBank, SoundBank, Cue, AudioCategory; silent, keeping their state.
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+
+namespace Microsoft.Xna.Framework.Audio
+{
+    public enum AudioChannels { Mono = 1, Stereo = 2 }
+
+    public enum SoundState { Playing, Paused, Stopped }
+
+    public enum AudioStopOptions { AsAuthored, Immediate }
+
+    public class NoAudioHardwareException : Exception
+    {
+        public NoAudioHardwareException() { }
+        public NoAudioHardwareException(string message) : base(message) { }
+        public NoAudioHardwareException(string message, Exception innerException) : base(message, innerException) { }
+    }
+
+    public class AudioListener
+    {
+        public AudioListener()
+        {
+            Forward = Vector3.Forward;
+            Up = Vector3.Up;
+        }
+
+        public Vector3 Position { get; set; }
+        public Vector3 Forward { get; set; }
+        public Vector3 Up { get; set; }
+        public Vector3 Velocity { get; set; }
+    }
+
+    public class AudioEmitter
+    {
+        public AudioEmitter()
+        {
+            Forward = Vector3.Forward;
+            Up = Vector3.Up;
+            DopplerScale = 1f;
+        }
+
+        public Vector3 Position { get; set; }
+        public Vector3 Forward { get; set; }
+        public Vector3 Up { get; set; }
+        public Vector3 Velocity { get; set; }
+        public float DopplerScale { get; set; }
+    }
+
+    /// <summary>A silent sound; Play and CreateInstance give instances that keep their state.</summary>
+    public sealed class SoundEffect : IDisposable
+    {
+        static float masterVolume = 1f;
+
+        internal SoundEffect(string name)
+        {
+            Name = name;
+        }
+
+        public SoundEffect(byte[] buffer, int sampleRate, AudioChannels channels)
+        {
+            if (buffer == null) throw new ArgumentNullException("buffer");
+            Duration = TimeSpan.FromSeconds(buffer.Length / (2.0 * (int)channels * sampleRate));
+        }
+
+        public static float MasterVolume
+        {
+            get { return masterVolume; }
+            set
+            {
+                if (value < 0f || value > 1f) throw new ArgumentOutOfRangeException("value");
+                masterVolume = value;
+            }
+        }
+
+        public static float DistanceScale { get; set; }
+        public static float DopplerScale { get; set; }
+        public static float SpeedOfSound { get; set; }
+
+        public string Name { get; set; }
+        public TimeSpan Duration { get; private set; }
+        public bool IsDisposed { get; private set; }
+
+        public SoundEffectInstance CreateInstance() { return new SoundEffectInstance(); }
+
+        public bool Play() { return Play(1f, 0f, 0f); }
+
+        public bool Play(float volume, float pitch, float pan)
+        {
+            SoundEffectInstance instance = CreateInstance();
+            instance.Volume = volume;
+            instance.Pitch = pitch;
+            instance.Pan = pan;
+            instance.Play();
+            return true;
+        }
+
+        public void Dispose() { IsDisposed = true; }
+    }
+
+    /// <summary>Keeps volume, pitch, pan, looping and the Playing / Paused / Stopped state.</summary>
+    public class SoundEffectInstance : IDisposable
+    {
+        float volume = 1f, pitch, pan;
+
+        internal SoundEffectInstance()
+        {
+            State = SoundState.Stopped;
+        }
+
+        public float Volume
+        {
+            get { return volume; }
+            set
+            {
+                if (value < 0f || value > 1f) throw new ArgumentOutOfRangeException("value");
+                volume = value;
+            }
+        }
+
+        public float Pitch
+        {
+            get { return pitch; }
+            set
+            {
+                if (value < -1f || value > 1f) throw new ArgumentOutOfRangeException("value");
+                pitch = value;
+            }
+        }
+
+        public float Pan
+        {
+            get { return pan; }
+            set
+            {
+                if (value < -1f || value > 1f) throw new ArgumentOutOfRangeException("value");
+                pan = value;
+            }
+        }
+
+        public virtual bool IsLooped { get; set; }
+        public SoundState State { get; protected set; }
+        public bool IsDisposed { get; private set; }
+
+        public virtual void Play()
+        {
+            CheckDisposed();
+            State = SoundState.Playing;
+        }
+
+        public virtual void Pause()
+        {
+            CheckDisposed();
+            if (State == SoundState.Playing) State = SoundState.Paused;
+        }
+
+        public virtual void Resume()
+        {
+            CheckDisposed();
+            if (State == SoundState.Paused) State = SoundState.Playing;
+        }
+
+        public virtual void Stop()
+        {
+            CheckDisposed();
+            State = SoundState.Stopped;
+        }
+
+        public void Stop(bool immediate) { Stop(); }
+
+        public void Apply3D(AudioListener listener, AudioEmitter emitter) { CheckDisposed(); }
+
+        protected void CheckDisposed()
+        {
+            if (IsDisposed) throw new ObjectDisposedException(GetType().Name);
+        }
+
+        public void Dispose()
+        {
+            Dispose(true);
+            GC.SuppressFinalize(this);
+        }
+
+        protected virtual void Dispose(bool disposing)
+        {
+            if (IsDisposed) return;
+            State = SoundState.Stopped;
+            IsDisposed = true;
+        }
+    }
+
+    /// <summary>
+    /// Keeps the buffers submitted to it. While playing they are used up at the rate of real
+    /// time (by their length in samples), and BufferNeeded is raised, from the game loop, whenever
+    /// fewer than three are left.
+    /// </summary>
+    public sealed class DynamicSoundEffectInstance : SoundEffectInstance
+    {
+        const int TargetPendingBufferCount = 3;
+
+        static readonly List<DynamicSoundEffectInstance> playing = new List<DynamicSoundEffectInstance>();
+
+        readonly object locker = new object();
+        readonly Queue<TimeSpan> pending = new Queue<TimeSpan>();
+        readonly Stopwatch clock = new Stopwatch();
+        TimeSpan consumedTime;
+        int submittedBufferCount;
+
+        public DynamicSoundEffectInstance(int sampleRate, AudioChannels channels)
+        {
+            if (sampleRate < 8000 || sampleRate > 48000) throw new ArgumentOutOfRangeException("sampleRate");
+            if (channels != AudioChannels.Mono && channels != AudioChannels.Stereo) throw new ArgumentOutOfRangeException("channels");
+            SampleRate = sampleRate;
+            Channels = channels;
+        }
+
+        public int SampleRate { get; private set; }
+        public AudioChannels Channels { get; private set; }
+
+        public event EventHandler<EventArgs> BufferNeeded;
+
+        public override bool IsLooped
+        {
+            get { return false; }
+            set { if (value) throw new InvalidOperationException("A DynamicSoundEffectInstance cannot loop."); }
+        }
+
+        public int PendingBufferCount
+        {
+            get
+            {
+                lock (locker)
+                {
+                    Consume();
+                    return pending.Count;
+                }
+            }
+        }
+
+        /// <summary>Total number of buffers ever submitted.</summary>
+        public int SubmittedBufferCount { get { lock (locker) return submittedBufferCount; } }
+
+        public TimeSpan GetSampleDuration(int sizeInBytes)
+        {
+            return TimeSpan.FromTicks((long)(sizeInBytes / (2.0 * (int)Channels) * TimeSpan.TicksPerSecond / SampleRate));
+        }
+
+        public int GetSampleSizeInBytes(TimeSpan duration)
+        {
+            return (int)(duration.TotalSeconds * SampleRate) * 2 * (int)Channels;
+        }
+
+        public void SubmitBuffer(byte[] buffer) { SubmitBuffer(buffer, 0, buffer == null ? 0 : buffer.Length); }
+
+        public void SubmitBuffer(byte[] buffer, int offset, int count)
+        {
+            CheckDisposed();
+            if (buffer == null || buffer.Length == 0) throw new ArgumentException("The buffer is empty.", "buffer");
+            if (offset < 0 || count <= 0 || offset + count > buffer.Length) throw new ArgumentOutOfRangeException("count");
+            if (count % (2 * (int)Channels) != 0) throw new ArgumentException("The count must hold whole samples.", "count");
+            lock (locker)
+            {
+                pending.Enqueue(GetSampleDuration(count));
+                submittedBufferCount++;
+            }
+        }
+
+        public override void Play()
+        {
+            base.Play();
+            lock (locker) clock.Start();
+            lock (playing) if (!playing.Contains(this)) playing.Add(this);
+        }
+
+        public override void Resume()
+        {
+            base.Resume();
+            lock (locker) if (State == SoundState.Playing) clock.Start();
+        }
+
+        public override void Pause()
+        {
+            base.Pause();
+            lock (locker)
+            {
+                Consume();
+                clock.Stop();
+            }
+        }
+
+        public override void Stop()
+        {
+            base.Stop();
+            lock (locker)
+            {
+                clock.Reset();
+                consumedTime = TimeSpan.Zero;
+                pending.Clear();
+            }
+            lock (playing) playing.Remove(this);
+        }
+
+        /// <summary>Drops the buffers whose time has been played.</summary>
+        void Consume()
+        {
+            while (pending.Count > 0 && clock.Elapsed - consumedTime >= pending.Peek())
+                consumedTime += pending.Dequeue();
+            if (pending.Count == 0)
+            {
+                // Nothing queued: playback waits (silence) until the next buffer comes.
+                clock.Reset();
+                consumedTime = TimeSpan.Zero;
+                if (State == SoundState.Playing) clock.Start();
+            }
+        }
+
+        void Update()
+        {
+            bool needed;
+            lock (locker)
+            {
+                if (State != SoundState.Playing) return;
+                Consume();
+                needed = pending.Count < TargetPendingBufferCount;
+            }
+            if (needed && BufferNeeded != null) BufferNeeded(this, EventArgs.Empty);
+        }
+
+        /// <summary>Called by the game loop each frame.</summary>
+        internal static void UpdateAll()
+        {
+            DynamicSoundEffectInstance[] instances;
+            lock (playing) instances = playing.ToArray();
+            foreach (DynamicSoundEffectInstance instance in instances) instance.Update();
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            lock (playing) playing.Remove(this);
+            base.Dispose(disposing);
+        }
+    }
+
+    /// <summary>An XACT engine; the settings file is not read (there is no audio to play).</summary>
+    public class AudioEngine : IDisposable
+    {
+        readonly Dictionary<string, AudioCategory> categories = new Dictionary<string, AudioCategory>();
+
+        public AudioEngine(string settingsFile)
+        {
+            if (string.IsNullOrEmpty(settingsFile)) throw new ArgumentNullException("settingsFile");
+            SettingsFile = settingsFile;
+        }
+
+        public string SettingsFile { get; private set; }
+        public bool IsDisposed { get; private set; }
+
+        public AudioCategory GetCategory(string name)
+        {
+            if (name == null) throw new ArgumentNullException("name");
+            AudioCategory category;
+            if (!categories.TryGetValue(name, out category))
+            {
+                category = new AudioCategory(name);
+                categories[name] = category;
+            }
+            return category;
+        }
+
+        public void Update() { }
+
+        public void Dispose() { IsDisposed = true; }
+    }
+
+    /// <summary>A named category; its volume is kept by name, shared by every copy.</summary>
+    public struct AudioCategory : IEquatable<AudioCategory>
+    {
+        sealed class Settings
+        {
+            internal float Volume = 1f;
+            internal bool Paused;
+        }
+
+        readonly Settings settings;
+
+        internal AudioCategory(string name)
+        {
+            Name = name;
+            settings = new Settings();
+        }
+
+        public string Name { get; private set; }
+
+        /// <summary>The last volume set (1 at first).</summary>
+        public float Volume { get { return settings == null ? 1f : settings.Volume; } }
+
+        public void SetVolume(float volume)
+        {
+            if (volume < 0f) throw new ArgumentOutOfRangeException("volume");
+            if (settings != null) settings.Volume = volume;
+        }
+
+        public void Pause() { if (settings != null) settings.Paused = true; }
+        public void Resume() { if (settings != null) settings.Paused = false; }
+        public void Stop(AudioStopOptions options) { }
+
+        public bool Equals(AudioCategory other) { return settings == other.settings; }
+        public override bool Equals(object obj) { return obj is AudioCategory && Equals((AudioCategory)obj); }
+        public override int GetHashCode() { return Name == null ? 0 : Name.GetHashCode(); }
+        public override string ToString() { return Name; }
+    }
+
+    public class WaveBank : IDisposable
+    {
+        public WaveBank(AudioEngine audioEngine, string nonStreamingWaveBankFilename)
+        {
+            if (audioEngine == null) throw new ArgumentNullException("audioEngine");
+            if (string.IsNullOrEmpty(nonStreamingWaveBankFilename)) throw new ArgumentNullException("nonStreamingWaveBankFilename");
+            FileName = nonStreamingWaveBankFilename;
+        }
+
+        public string FileName { get; private set; }
+        public bool IsPrepared { get { return true; } }
+        public bool IsDisposed { get; private set; }
+
+        public void Dispose() { IsDisposed = true; }
+    }
+
+    public class SoundBank : IDisposable
+    {
+        public SoundBank(AudioEngine audioEngine, string filename)
+        {
+            if (audioEngine == null) throw new ArgumentNullException("audioEngine");
+            if (string.IsNullOrEmpty(filename)) throw new ArgumentNullException("filename");
+            FileName = filename;
+        }
+
+        public string FileName { get; private set; }
+        public bool IsDisposed { get; private set; }
+
+        public Cue GetCue(string name)
+        {
+            if (IsDisposed) throw new ObjectDisposedException("SoundBank");
+            if (name == null) throw new ArgumentNullException("name");
+            return new Cue(name);
+        }
+
+        public void PlayCue(string name) { GetCue(name).Play(); }
+
+        public void Dispose() { IsDisposed = true; }
+    }
+
+    /// <summary>
+    /// A cue keeps its variables and its state: Play makes it playing until Stop (a silent cue has
+    /// no length of its own), Pause and Resume toggle paused.
+    /// </summary>
+    public class Cue : IDisposable
+    {
+        readonly Dictionary<string, float> variables = new Dictionary<string, float>();
+
+        internal Cue(string name)
+        {
+            Name = name;
+            IsPrepared = true;
+        }
+
+        public string Name { get; private set; }
+        public bool IsPrepared { get; private set; }
+        public bool IsPreparing { get { return false; } }
+        public bool IsPlaying { get; private set; }
+        public bool IsPaused { get; private set; }
+        public bool IsStopped { get; private set; }
+        public bool IsStopping { get { return false; } }
+        public bool IsCreated { get { return !IsPlaying && !IsStopped; } }
+        public bool IsDisposed { get; private set; }
+
+        public void Play()
+        {
+            CheckDisposed();
+            if (IsPlaying || IsStopped) throw new InvalidOperationException("A cue can be played only once.");
+            IsPlaying = true;
+        }
+
+        public void Pause()
+        {
+            CheckDisposed();
+            if (IsPlaying) IsPaused = true;
+        }
+
+        public void Resume()
+        {
+            CheckDisposed();
+            IsPaused = false;
+        }
+
+        public void Stop(AudioStopOptions options)
+        {
+            CheckDisposed();
+            IsPlaying = false;
+            IsPaused = false;
+            IsStopped = true;
+        }
+
+        public void Apply3D(AudioListener listener, AudioEmitter emitter)
+        {
+            CheckDisposed();
+            if (listener == null) throw new ArgumentNullException("listener");
+            if (emitter == null) throw new ArgumentNullException("emitter");
+        }
+
+        public float GetVariable(string name)
+        {
+            if (name == null) throw new ArgumentNullException("name");
+            float value;
+            return variables.TryGetValue(name, out value) ? value : 0f;
+        }
+
+        public void SetVariable(string name, float value)
+        {
+            if (name == null) throw new ArgumentNullException("name");
+            variables[name] = value;
+        }
+
+        void CheckDisposed()
+        {
+            if (IsDisposed) throw new ObjectDisposedException("Cue");
+        }
+
+        public void Dispose()
+        {
+            IsPlaying = false;
+            IsDisposed = true;
+        }
+    }
+}

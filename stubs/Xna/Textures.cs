@@ -1,0 +1,251 @@
+// Stand-in for XNA's Texture, Texture2D, RenderTarget2D and TextureCube (Microsoft.Xna.Framework.Graphics): keeps sizes and pixel data; images are read and written with System.Drawing.
+using System;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using System.Runtime.InteropServices;
+
+namespace Microsoft.Xna.Framework.Graphics
+{
+    public enum CubeMapFace { PositiveX, NegativeX, PositiveY, NegativeY, PositiveZ, NegativeZ }
+
+    public enum RenderTargetUsage { DiscardContents, PreserveContents, PlatformContents }
+
+    public abstract class Texture : GraphicsResource
+    {
+        public SurfaceFormat Format { get; protected set; }
+        public int LevelCount { get; protected set; }
+
+        internal static int BytesPerPixel(SurfaceFormat format)
+        {
+            switch (format)
+            {
+                case SurfaceFormat.Alpha8: return 1;
+                case SurfaceFormat.Bgr565:
+                case SurfaceFormat.Bgra5551:
+                case SurfaceFormat.Bgra4444:
+                case SurfaceFormat.NormalizedByte2:
+                case SurfaceFormat.HalfSingle: return 2;
+                case SurfaceFormat.Rg32:
+                case SurfaceFormat.Rgba64:
+                case SurfaceFormat.Vector2:
+                case SurfaceFormat.HalfVector4:
+                case SurfaceFormat.HdrBlendable: return 8;
+                case SurfaceFormat.Vector4: return 16;
+                default: return 4;
+            }
+        }
+
+        /// <summary>Copies count elements of data, from start, into the bytes at byteOffset.</summary>
+        internal static void CopyIn<T>(byte[] target, int byteOffset, T[] data, int start, int count) where T : struct
+        {
+            if (data == null) throw new ArgumentNullException("data");
+            int size = Marshal.SizeOf(typeof(T));
+            if (start < 0 || count < 0 || start + count > data.Length) throw new ArgumentOutOfRangeException("elementCount");
+            if (byteOffset + count * size > target.Length) throw new ArgumentException("The data is larger than the texture.");
+            GCHandle handle = GCHandle.Alloc(data, GCHandleType.Pinned);
+            try { Marshal.Copy(handle.AddrOfPinnedObject() + start * size, target, byteOffset, count * size); }
+            finally { handle.Free(); }
+        }
+
+        /// <summary>Copies bytes from byteOffset into count elements of data, from start.</summary>
+        internal static void CopyOut<T>(byte[] source, int byteOffset, T[] data, int start, int count) where T : struct
+        {
+            if (data == null) throw new ArgumentNullException("data");
+            int size = Marshal.SizeOf(typeof(T));
+            if (start < 0 || count < 0 || start + count > data.Length) throw new ArgumentOutOfRangeException("elementCount");
+            if (byteOffset + count * size > source.Length) throw new ArgumentException("The data is larger than the texture.");
+            GCHandle handle = GCHandle.Alloc(data, GCHandleType.Pinned);
+            try { Marshal.Copy(source, byteOffset, handle.AddrOfPinnedObject() + start * size, count * size); }
+            finally { handle.Free(); }
+        }
+    }
+
+    /// <summary>A 2D texture: Width x Height pixels of its format, all zero until SetData.</summary>
+    public class Texture2D : Texture
+    {
+        byte[] pixels;
+
+        public Texture2D(GraphicsDevice graphicsDevice, int width, int height)
+            : this(graphicsDevice, width, height, false, SurfaceFormat.Color) { }
+
+        public Texture2D(GraphicsDevice graphicsDevice, int width, int height, bool mipMap, SurfaceFormat format)
+        {
+            if (width <= 0) throw new ArgumentOutOfRangeException("width");
+            if (height <= 0) throw new ArgumentOutOfRangeException("height");
+            GraphicsDevice = graphicsDevice;
+            Width = width;
+            Height = height;
+            Format = format;
+            LevelCount = 1;
+            pixels = new byte[width * height * BytesPerPixel(format)];
+        }
+
+        public int Width { get; private set; }
+        public int Height { get; private set; }
+        public Rectangle Bounds { get { return new Rectangle(0, 0, Width, Height); } }
+
+        public void SetData<T>(T[] data) where T : struct
+        {
+            SetData(data, 0, data == null ? 0 : data.Length);
+        }
+
+        public void SetData<T>(T[] data, int startIndex, int elementCount) where T : struct
+        {
+            CopyIn(pixels, 0, data, startIndex, elementCount);
+        }
+
+        public void SetData<T>(int level, Rectangle? rect, T[] data, int startIndex, int elementCount) where T : struct
+        {
+            if (rect == null) { SetData(data, startIndex, elementCount); return; }
+            Rectangle r = rect.Value;
+            int bpp = BytesPerPixel(Format);
+            int size = Marshal.SizeOf(typeof(T));
+            int perRow = r.Width * bpp / size;
+            for (int row = 0; row < r.Height && row * perRow < elementCount; row++)
+                CopyIn(pixels, ((r.Y + row) * Width + r.X) * bpp, data, startIndex + row * perRow, Math.Min(perRow, elementCount - row * perRow));
+        }
+
+        public void GetData<T>(T[] data) where T : struct
+        {
+            GetData(data, 0, data == null ? 0 : data.Length);
+        }
+
+        public void GetData<T>(T[] data, int startIndex, int elementCount) where T : struct
+        {
+            CopyOut(pixels, 0, data, startIndex, elementCount);
+        }
+
+        public void GetData<T>(int level, Rectangle? rect, T[] data, int startIndex, int elementCount) where T : struct
+        {
+            if (rect == null) { GetData(data, startIndex, elementCount); return; }
+            Rectangle r = rect.Value;
+            int bpp = BytesPerPixel(Format);
+            int size = Marshal.SizeOf(typeof(T));
+            int perRow = r.Width * bpp / size;
+            for (int row = 0; row < r.Height && row * perRow < elementCount; row++)
+                CopyOut(pixels, ((r.Y + row) * Width + r.X) * bpp, data, startIndex + row * perRow, Math.Min(perRow, elementCount - row * perRow));
+        }
+
+        /// <summary>Decodes a PNG, JPEG, BMP or GIF image into a Color texture.</summary>
+        public static Texture2D FromStream(GraphicsDevice graphicsDevice, Stream stream)
+        {
+            if (stream == null) throw new ArgumentNullException("stream");
+            using (Bitmap bitmap = new Bitmap(stream))
+            {
+                Texture2D texture = new Texture2D(graphicsDevice, bitmap.Width, bitmap.Height);
+                BitmapData bits = bitmap.LockBits(new System.Drawing.Rectangle(0, 0, bitmap.Width, bitmap.Height), ImageLockMode.ReadOnly, PixelFormat.Format32bppArgb);
+                try
+                {
+                    byte[] bgra = new byte[bitmap.Width * 4];
+                    for (int y = 0; y < bitmap.Height; y++)
+                    {
+                        Marshal.Copy(bits.Scan0 + y * bits.Stride, bgra, 0, bgra.Length);
+                        int row = y * bitmap.Width * 4;
+                        for (int x = 0; x < bgra.Length; x += 4)
+                        {
+                            texture.pixels[row + x] = bgra[x + 2];
+                            texture.pixels[row + x + 1] = bgra[x + 1];
+                            texture.pixels[row + x + 2] = bgra[x];
+                            texture.pixels[row + x + 3] = bgra[x + 3];
+                        }
+                    }
+                }
+                finally { bitmap.UnlockBits(bits); }
+                return texture;
+            }
+        }
+
+        public void SaveAsPng(Stream stream, int width, int height) { Save(stream, width, height, ImageFormat.Png); }
+        public void SaveAsJpeg(Stream stream, int width, int height) { Save(stream, width, height, ImageFormat.Jpeg); }
+
+        void Save(Stream stream, int width, int height, ImageFormat format)
+        {
+            if (stream == null) throw new ArgumentNullException("stream");
+            if (Format != SurfaceFormat.Color) throw new InvalidOperationException("Only Color textures can be saved.");
+            using (Bitmap bitmap = new Bitmap(Width, Height, PixelFormat.Format32bppArgb))
+            {
+                BitmapData bits = bitmap.LockBits(new System.Drawing.Rectangle(0, 0, Width, Height), ImageLockMode.WriteOnly, PixelFormat.Format32bppArgb);
+                try
+                {
+                    byte[] bgra = new byte[Width * 4];
+                    for (int y = 0; y < Height; y++)
+                    {
+                        int row = y * Width * 4;
+                        for (int x = 0; x < bgra.Length; x += 4)
+                        {
+                            bgra[x] = pixels[row + x + 2];
+                            bgra[x + 1] = pixels[row + x + 1];
+                            bgra[x + 2] = pixels[row + x];
+                            bgra[x + 3] = pixels[row + x + 3];
+                        }
+                        Marshal.Copy(bgra, 0, bits.Scan0 + y * bits.Stride, bgra.Length);
+                    }
+                }
+                finally { bitmap.UnlockBits(bits); }
+
+                if (width == Width && height == Height)
+                {
+                    bitmap.Save(stream, format);
+                    return;
+                }
+                using (Bitmap scaled = new Bitmap(bitmap, width, height))
+                    scaled.Save(stream, format);
+            }
+        }
+    }
+
+    public class RenderTarget2D : Texture2D
+    {
+        public RenderTarget2D(GraphicsDevice graphicsDevice, int width, int height)
+            : this(graphicsDevice, width, height, false, SurfaceFormat.Color, DepthFormat.None) { }
+
+        public RenderTarget2D(GraphicsDevice graphicsDevice, int width, int height, bool mipMap, SurfaceFormat preferredFormat, DepthFormat preferredDepthFormat)
+            : this(graphicsDevice, width, height, mipMap, preferredFormat, preferredDepthFormat, 0, RenderTargetUsage.DiscardContents) { }
+
+        public RenderTarget2D(GraphicsDevice graphicsDevice, int width, int height, bool mipMap, SurfaceFormat preferredFormat, DepthFormat preferredDepthFormat, int preferredMultiSampleCount, RenderTargetUsage usage)
+            : base(graphicsDevice, width, height, mipMap, preferredFormat)
+        {
+            DepthStencilFormat = preferredDepthFormat;
+            MultiSampleCount = preferredMultiSampleCount;
+            RenderTargetUsage = usage;
+        }
+
+        public DepthFormat DepthStencilFormat { get; private set; }
+        public int MultiSampleCount { get; private set; }
+        public RenderTargetUsage RenderTargetUsage { get; private set; }
+
+        /// <summary>Contents are never lost: there is no real device to lose them.</summary>
+        public bool IsContentLost { get { return false; } }
+
+        public event EventHandler<EventArgs> ContentLost;
+    }
+
+    /// <summary>Six square faces of Size x Size pixels, each keeping its data.</summary>
+    public class TextureCube : Texture
+    {
+        readonly byte[][] faces = new byte[6][];
+
+        public TextureCube(GraphicsDevice graphicsDevice, int size, bool mipMap, SurfaceFormat format)
+        {
+            if (size <= 0) throw new ArgumentOutOfRangeException("size");
+            GraphicsDevice = graphicsDevice;
+            Size = size;
+            Format = format;
+            LevelCount = 1;
+            for (int i = 0; i < 6; i++) faces[i] = new byte[size * size * BytesPerPixel(format)];
+        }
+
+        public int Size { get; private set; }
+
+        public void SetData<T>(CubeMapFace cubeMapFace, T[] data) where T : struct
+        {
+            CopyIn(faces[(int)cubeMapFace], 0, data, 0, data == null ? 0 : data.Length);
+        }
+
+        public void GetData<T>(CubeMapFace cubeMapFace, T[] data) where T : struct
+        {
+            CopyOut(faces[(int)cubeMapFace], 0, data, 0, data == null ? 0 : data.Length);
+        }
+    }
+}
