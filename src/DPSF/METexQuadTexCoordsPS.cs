@@ -117,6 +117,19 @@ namespace DPSF
         }
 
         /// <summary>
+        /// Uses the Xel device and content; the texture name is put under "Particles/2D/", and the
+        /// events function, if any, runs last.
+        /// </summary>
+        protected virtual void PerformAutoInit(string psName, string texture, int iNumberOfParticlesToAllocateMemoryFor, int iMaxNumberOfParticlesToAllow, Action loadEventsFuntion)
+        {
+            this.Name = psName;
+            this.InitializeTexturedQuadParticleSystem(Xel.Graphics.Device, Xel.Assets.Content, iNumberOfParticlesToAllocateMemoryFor,
+                iMaxNumberOfParticlesToAllow, UpdateVertexProperties, "Particles/2D/" + texture);
+            if (loadEventsFuntion != null)
+                loadEventsFuntion();
+        }
+
+        /// <summary>
         /// Passes 1000 preallocated and 20000 maximum to the five-argument PerformAutoInit.
         /// </summary>
         protected virtual void PerformAutoInit(string psName, string texture, Action loadEventsFuntion)

@@ -22,10 +22,10 @@ namespace Yargis
             // sets the Defense+HP value that is applied to the parent's HP.
             Entity arm11 = new Entity(
                 name: "Iron Plating",
-                comps: new IEntityComponent[]
+                components: new IEntityComponent[]
                 {
                     new ValueComponent<float>(Components.CompNames.Defense + Components.CompNames.HP, 200),
-                    new Unlockable(2000, new Components.UnlockReqs(4)),
+                    new Unlockable(2000, new UnlockReqs(4)),
                     new UpgradePattern(
                         "Iron Hull",
                         new ComponentSelector(Components.CompNames.HP, typeof(Components.IValueComponent)),
@@ -42,7 +42,7 @@ namespace Yargis
                         Scalar.Parse("2")),
                     new UpgradePattern(
                         "Iron Plating Mass",
-                        new ComponentSelector(Components.CompNames.Mass, typeof(Components.IValueComponent)),
+                        new ComponentSelector(Components.CompNames.MASS, typeof(Components.IValueComponent)),
                         Scalar.Parse("1.05"),
                         5,
                         100,
@@ -79,10 +79,10 @@ namespace Yargis
             // carrying over.
             Entity arm12 = new Entity(
                 name: "Aluminium Plating",
-                comps: new IEntityComponent[]
+                components: new IEntityComponent[]
                 {
                     new ValueComponent<float>(Components.CompNames.Defense + Components.CompNames.HP, 150),
-                    new Unlockable(5000, new Components.UnlockReqs(12)),
+                    new Unlockable(5000, new UnlockReqs(12)),
                     new UpgradePattern(
                         "Iron Hull",
                         new ComponentSelector(Components.CompNames.HP, typeof(Components.IValueComponent)),
@@ -99,7 +99,7 @@ namespace Yargis
                         Scalar.Parse("2")),
                     new UpgradePattern(
                         "Iron Plating Mass",
-                        new ComponentSelector(Components.CompNames.Mass, typeof(Components.IValueComponent)),
+                        new ComponentSelector(Components.CompNames.MASS, typeof(Components.IValueComponent)),
                         Scalar.Parse("1.05"),
                         6,
                         600,
@@ -130,10 +130,10 @@ namespace Yargis
             // and a Defense+POWER value of 200.
             Entity arm13 = new Entity(
                 name: "Titanium Plating",
-                comps: new IEntityComponent[]
+                components: new IEntityComponent[]
                 {
                     new ValueComponent<float>(Components.CompNames.Defense + Components.CompNames.HP, 150),
-                    new Unlockable(5000, new Components.UnlockReqs(16)),
+                    new Unlockable(5000, new UnlockReqs(16)),
                     new UpgradePattern(
                         "Iron Hull",
                         new ComponentSelector(Components.CompNames.HP, typeof(Components.IValueComponent)),
@@ -157,7 +157,7 @@ namespace Yargis
                         Scalar.Parse("2")),
                     new UpgradePattern(
                         "Titanium Plating Mass",
-                        new ComponentSelector(Components.CompNames.Mass, typeof(Components.IValueComponent)),
+                        new ComponentSelector(Components.CompNames.MASS, typeof(Components.IValueComponent)),
                         Scalar.Parse("1.06"),
                         6,
                         600,
@@ -190,10 +190,10 @@ namespace Yargis
             // 10000 and needs 22 to unlock. Its interceptor multiplier is 0.15.
             Entity arm14 = new Entity(
                 name: "Steel Plating",
-                comps: new IEntityComponent[]
+                components: new IEntityComponent[]
                 {
                     new ValueComponent<float>(Components.CompNames.Defense + Components.CompNames.HP, 350),
-                    new Unlockable(10000, new Components.UnlockReqs(22)),
+                    new Unlockable(10000, new UnlockReqs(22)),
                     new UpgradePattern(
                         "Iron Hull",
                         new ComponentSelector(Components.CompNames.HP, typeof(Components.IValueComponent)),
@@ -210,7 +210,7 @@ namespace Yargis
                         Scalar.Parse("2")),
                     new UpgradePattern(
                         "Iron Plating Mass",
-                        new ComponentSelector(Components.CompNames.Mass, typeof(Components.IValueComponent)),
+                        new ComponentSelector(Components.CompNames.MASS, typeof(Components.IValueComponent)),
                         Scalar.Parse("1.05"),
                         5,
                         600,

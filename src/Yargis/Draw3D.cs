@@ -146,5 +146,50 @@ namespace Yargis
             batch.Draw(blank, point1, null, color, angle, Vector2.Zero,
                 new Vector2(length, width), SpriteEffects.None, 0);
         } 
+
+        /// <summary>A line from p1 to p2, drawn on the game's device.</summary>
+        public static void Line(Color c, Vector3 p1, Vector3 p2, Matrix view, Matrix projection)
+        {
+            float length = Vector3.Distance(p1, p2);
+            if (length == 0)
+                return;
+            RayRenderer.Render(new Ray(p1, (p2 - p1) / length), length, Xel.Game.GraphicsDevice, view, projection, c);
+        }
+
+        /// <summary>Three lines from -1 to 1 along the axes, placed by world.</summary>
+        public static void Cross(Color c, Matrix world, Matrix view, Matrix projection)
+        {
+            Line(c, Vector3.Transform(-Vector3.UnitX, world), Vector3.Transform(Vector3.UnitX, world), view, projection);
+            Line(c, Vector3.Transform(-Vector3.UnitY, world), Vector3.Transform(Vector3.UnitY, world), view, projection);
+            Line(c, Vector3.Transform(-Vector3.UnitZ, world), Vector3.Transform(Vector3.UnitZ, world), view, projection);
+        }
+
+        /// <summary>
+        /// A sphere of the radius around world's origin, drawn as its grid: slices meridians and
+        /// stacks circles of latitude (the stand-in device draws lines whether wireframe or not).
+        /// </summary>
+        public static void Sphere(Color c, int slices, int stacks, float radius, Matrix world, Matrix view, Matrix projection, bool wireframe)
+        {
+            for (int i = 0; i < slices; i++)
+            {
+                float lon0 = MathHelper.TwoPi * i / slices;
+                for (int j = 0; j < stacks; j++)
+                {
+                    float lat0 = MathHelper.Pi * j / stacks - MathHelper.PiOver2;
+                    float lat1 = MathHelper.Pi * (j + 1) / stacks - MathHelper.PiOver2;
+                    float lon1 = MathHelper.TwoPi * (i + 1) / slices;
+                    Vector3 p = SpherePoint(lat0, lon0, radius, world);
+                    Line(c, p, SpherePoint(lat1, lon0, radius, world), view, projection);
+                    Line(c, p, SpherePoint(lat0, lon1, radius, world), view, projection);
+                }
+            }
+        }
+
+        private static Vector3 SpherePoint(float latitude, float longitude, float radius, Matrix world)
+        {
+            float r = (float)Math.Cos(latitude) * radius;
+            var local = new Vector3(r * (float)Math.Cos(longitude), r * (float)Math.Sin(longitude), (float)Math.Sin(latitude) * radius);
+            return Vector3.Transform(local, world);
+        }
     }
 }

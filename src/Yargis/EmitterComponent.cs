@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using System.Linq;
 using System.Xml.Serialization;
 using System.Runtime.Serialization;
 using Microsoft.Xna.Framework;

@@ -219,6 +219,22 @@ namespace Yargis
 		[DefaultValue(default(EntityStatus))]
 		public EntityStatus status { get; set; }
 
+		/// <summary>
+		/// Sequence number of the last network update sent for this entity; it counts up with
+		/// every update (TransmitNetworkGame).
+		/// </summary>
+		[Browsable(false)]
+		[IgnoreDataMember]
+		public long NetSequence { get; set; }
+
+		/// <summary>
+		/// Sequence number of the last network update applied to this entity; updates with a
+		/// number not above it arrived out of order and are dropped (ReceiveNetworkGame).
+		/// </summary>
+		[Browsable(false)]
+		[IgnoreDataMember]
+		public long IsolatedNetQueueCount { get; set; }
+
 		/* ***************************************************************
 		 * 
 		 * Components 

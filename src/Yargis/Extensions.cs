@@ -30,6 +30,11 @@ namespace Yargis
             return a != 0 && b != 0 && Math.Abs(a - b) == 2;
         }
 
+        public static bool HasNaN(this Vector3 v)
+        {
+            return float.IsNaN(v.X) || float.IsNaN(v.Y) || float.IsNaN(v.Z);
+        }
+
         public static bool HasNaN(Vector4 v)
         {
             return float.IsNaN(v.X) || float.IsNaN(v.Y) || float.IsNaN(v.Z) || float.IsNaN(v.W);

@@ -1,6 +1,7 @@
 // The game's own file and folder names for saves, settings and levels.
 using System;
 using System.IO;
+using System.Reflection;
 
 namespace Yargis
 {
@@ -24,15 +25,18 @@ namespace Yargis
         public const string extStory = ".story";
 
         /// <summary>
-        /// The storage container's folder on this machine: the game's "SaveData" container of
-        /// all players under the user's SavedGames folder.
+        /// The folder of the storage container StorageDeviceManager opens ("SaveData"): it lies in
+        /// SavedGames/&lt;game title&gt; in the user's Personal folder, the title being the name of
+        /// the game's executable.
         /// </summary>
         public static string StorageContainerPath
         {
             get
             {
+                Assembly entry = Assembly.GetEntryAssembly();
+                string title = entry == null ? "Game" : entry.GetName().Name;
                 return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal),
-                    "SavedGames", "Yargis", "SaveData", "AllPlayers");
+                    "SavedGames", title, "SaveData");
             }
         }
 

@@ -165,7 +165,7 @@ namespace Yargis
 
             Ship ship = (Ship) player.CurrentShipInSession;
 
-            if (ship.status != Ship.Status.Living)
+            if (ship.status != EntityStatus.alive)
             {
                 return;
             }
@@ -249,7 +249,7 @@ namespace Yargis
 
             Ship ship = (Ship) player.CurrentShipInSession;
 
-            if (ship.status != Ship.Status.Living)
+            if (ship.status != EntityStatus.alive)
             {
                 return;
             }
@@ -411,7 +411,7 @@ namespace Yargis
                 GameplayHelp.ActivateSlot((Ship) b.CurrentShipInSession, 2, a);
             });
 
-            ActionMap.Add(GameplayAction.firePower, Action_FirePower);
+            ActionMap.Add(GameplayAction.fireWeapon4, Action_FirePower);
 
             ActionMap.Add(GameplayAction.rotateLeft, delegate(InputAction a, Player b, float c)
             {
@@ -429,8 +429,8 @@ namespace Yargis
 
             ActionMap.Add(GameplayAction.moveForward, Action_MoveForward);
             ActionMap.Add(GameplayAction.moveBackward, Action_MoveBackward);
-            ActionMap.Add(GameplayAction.strafeLeft, Action_StrafeLeft);
-            ActionMap.Add(GameplayAction.strafeRight, Action_StrafeRight);
+            ActionMap.Add(GameplayAction.moveLeft, Action_StrafeLeft);
+            ActionMap.Add(GameplayAction.moveRight, Action_StrafeRight);
             ActionMap.Add(GameplayAction.boost, Action_Boost);
             ActionMap.Add(GameplayAction.brake, Action_Brake);
             ActionMap.Add(GameplayAction.pause, PauseAction);

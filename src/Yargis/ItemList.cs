@@ -46,12 +46,12 @@ namespace Yargis
             var itemTarget = new AITargetComponent()
             {
                 TargetScore = 1,
-                CanTargetFilter = new EntitySelector(new LuaCriteria<Entity>(2163)) // canItemBeAttacked
+                CanTargetFilter = new EntitySelector(new LuaCriteria<Entity>(br.vc(2163))) // canItemBeAttacked
             };
 
             // One instance is handed to every pickup below. Any change to it applies to every item
             // that includes it, not just one.
-            var pickup = new CollisionEffect<float>(2161, null)
+            var pickup = new CollisionEffect<float>(br.vc(2161), null)
             {
                 Name = br.vc(2164), // pickup
 
@@ -68,7 +68,7 @@ namespace Yargis
                 // invincible
                 {
                     var invParticle = InvinParticle(110, Color.LightGreen);
-                    var invEff = new EffectComponent<float>(CompNames.SLOT_ACTIVATE, 0.3f, new LuaRunner(2160), EntitySelector.Parent);
+                    var invEff = new EffectComponent<float>(CompNames.SLOT_ACTIVATE, 0.3f, new LuaRunner(br.vc(2160)), EntitySelector.Parent);
 
                     var ent = new Entity(br.vc(2159), new IEntityComponent[]
                     {
@@ -106,7 +106,7 @@ namespace Yargis
                 }
                 // health
                 {
-                    var healthEff = new EffectComponent<float>(CompNames.SLOT_ACTIVATE, 0.3f, new LuaRunner(2166), EntitySelector.Parent);
+                    var healthEff = new EffectComponent<float>(CompNames.SLOT_ACTIVATE, 0.3f, new LuaRunner(br.vc(2166)), EntitySelector.Parent);
                     var healthParticle = InvinParticle(110, Color.Red);
                     var ent = new Entity(br.vc(2165), new IEntityComponent[]
                     {
@@ -144,7 +144,7 @@ namespace Yargis
                 }
                 // energy
                 {
-                    var energyEff = new EffectComponent<float>(CompNames.SLOT_ACTIVATE, 0.5f, new LuaRunner(2170), EntitySelector.Parent);
+                    var energyEff = new EffectComponent<float>(CompNames.SLOT_ACTIVATE, 0.5f, new LuaRunner(br.vc(2170)), EntitySelector.Parent);
                     var particle = InvinParticle(110, Color.LightBlue);
                     var ent = new Entity(br.vc(2169), new IEntityComponent[]
                     {
@@ -182,7 +182,7 @@ namespace Yargis
                 }
                 // RANDOM
                 {
-                    randomEffect = new EffectComponent<float>(CompNames.SLOT_ACTIVATE, 0.3f, new LuaRunner(2174), EntitySelector.Parent);
+                    randomEffect = new EffectComponent<float>(CompNames.SLOT_ACTIVATE, 0.3f, new LuaRunner(br.vc(2174)), EntitySelector.Parent);
                     var particle = InvinParticle(110, Color.Violet);
                     var ent = new Entity(br.vc(2173), new IEntityComponent[]
                     {
@@ -248,7 +248,7 @@ namespace Yargis
 
                         CompFactory.Mass(10),
 
-                        CompFactory.Sound(2179),
+                        CompFactory.Sound(br.vc(2179)),
 
                         particle
                     )
@@ -263,10 +263,10 @@ namespace Yargis
                 {
                     // This looks up the shot entity by Id 2178, so the "shooty bullets" block
                     // above must run first. Moving it below this line would break the lookup.
-                    var emitter = new EmitterComponent(list.Get(br.vc(2178)), CompFactory.PowerCostToParent(), 2180, 600, 0.35f)
+                    var emitter = new EmitterComponent(list.Get(br.vc(2178)), CompFactory.PowerCostToParent(), br.vc(2180), 600, 0.35f)
                     {
                         Name = CompNames.WEAPON_FIRE,
-                        PostFire = new LuaRunner(2181)
+                        PostFire = new LuaRunner(br.vc(2181))
                     };
                     var ent = new Entity(br.vc(2177),
                         new ImmovableComponent(),
@@ -327,7 +327,7 @@ namespace Yargis
                             Filter = new EntitySelector(new PropertyEqualCriteria<Entity>(br.vc(268), br.vc(268)) { Exclusion = true},
                                                         new HasComponentCriteria(CompNames.SPAWN_AS_ITEM) { Exclusion = true })
                         },
-                        CompFactory.Sound(2184),
+                        CompFactory.Sound(br.vc(2184)),
 
                         particle
                     )
@@ -340,7 +340,7 @@ namespace Yargis
 
                 // box cannon
                 {
-                    var effect = new EffectComponent<float>(CompNames.SLOT_ACTIVATE, 0.3f, new LuaRunner(2186), EntitySelector.Parent);
+                    var effect = new EffectComponent<float>(CompNames.SLOT_ACTIVATE, 0.3f, new LuaRunner(br.vc(2186)), EntitySelector.Parent);
                     // This looks up the auto bolt by Id 2182, so the auto bolt block must be added
                     // to the list before this one. The fire component starts disabled and is kept
                     // local to this machine. Nothing in this file turns it on.
@@ -382,7 +382,7 @@ namespace Yargis
             // BOUNCE WALL
             {
                 {
-                    var effect = new EffectComponent<float>(CompNames.SLOT_ACTIVATE, 0.3f, new LuaRunner(2190), EntitySelector.Parent);
+                    var effect = new EffectComponent<float>(CompNames.SLOT_ACTIVATE, 0.3f, new LuaRunner(br.vc(2190)), EntitySelector.Parent);
                     var particle = InvinParticle(110, Color.Gray);
 
                     var ent = new Entity(br.vc(2189),
@@ -424,17 +424,17 @@ namespace Yargis
             // ELECTRONET
             {
                 {
-                    var effect = new LuaRunner(2193);
+                    var effect = new LuaRunner(br.vc(2193));
                     // This is the number passed to DeathComponent, so the net removes itself after
                     // that long.
                     var lifetime = 5;
 
-                    var electroBallParticle = new ParticleTemplate(2192, typeof(SparkBallPS), new PlasmaBallOptions
+                    var electroBallParticle = new ParticleTemplate(br.vc(2192), typeof(SparkBallPS), new PlasmaBallOptions
                     {
                         Radius = 180
                     });
                     // This template is built but not attached to the entity below.
-                    var electroBoldParticle = new ParticleTemplate(2197, typeof(SparkBallPS), new PlasmaBallOptions
+                    var electroBoldParticle = new ParticleTemplate(br.vc(2197), typeof(SparkBallPS), new PlasmaBallOptions
                     {
                         Radius = 120
                     });
@@ -446,7 +446,7 @@ namespace Yargis
                         new ImmovableComponent(),
                         new WorldComponent(),
                         new CollisionEffect<float>() { Effect = effect },
-                        CompFactory.Sound(2195),
+                        CompFactory.Sound(br.vc(2195)),
                         new DeathComponent(lifetime),
                         new SphereCollisionComponent(120) { Filter = new EntitySelector(new PropertyEqualCriteria<Entity>(br.vc(612), typeEnum.ship)) },
 
@@ -464,7 +464,7 @@ namespace Yargis
             {
                 // Built outside the mine's scope but used only by the mine. It runs the Lua effect
                 // for ships and skips entities whose 276 property matches the mine's own.
-                var mineEffect = new CollisionEffect<float>(new LuaRunner(2206), new EntitySelector(new PropertyEqualCriteria<Entity>(br.vc(276), br.vc(276)) { Exclusion = true },
+                var mineEffect = new CollisionEffect<float>(new LuaRunner(br.vc(2206)), new EntitySelector(new PropertyEqualCriteria<Entity>(br.vc(276), br.vc(276)) { Exclusion = true },
                                                                                                     new PropertyEqualCriteria<Entity>(br.vc(612), typeEnum.ship)));
                 {
                     var mine = new Entity(br.vc(2204),
@@ -475,7 +475,7 @@ namespace Yargis
                         new DeathComponent() { KillAchievement = Achievement.DestroyMine, EmitOnDeath = new EmitterComponent(list[br.vc(2208)], 0, 0) { AddObjectSpeed = false } },
                         new SphereCollisionComponent(80),
                         new MinimapComponent() { Size = 40 },
-                        new ModelComponent(2209),
+                        new ModelComponent(br.vc(2209)),
                         new AITargetComponent()
                         {
                             CanTargetFilter = new EntitySelector(new PropertyEqualCriteria<Entity>() { UseObject = true, ObjectPropertyName = br.vc(276), PropertyName = br.vc(276), Exclusion = true }),
@@ -498,7 +498,7 @@ namespace Yargis
                 }
 
                 {
-                    var effect = new EffectComponent<float>(CompNames.SLOT_ACTIVATE, 0.3f, new LuaRunner(2215), EntitySelector.Parent);
+                    var effect = new EffectComponent<float>(CompNames.SLOT_ACTIVATE, 0.3f, new LuaRunner(br.vc(2215)), EntitySelector.Parent);
 
                     var ent = new Entity(br.vc(2214),
                         new ImmovableComponent(),
@@ -563,8 +563,8 @@ namespace Yargis
 
                     new FrictionComponent() { FrictionCoeff = 0.975f, RotationSpeedFriction = 0.975f, SpeedCutoff = 1 },
 
-                    new AITargetComponent() { Name = flagID, CanTargetFilter = new EntitySelector(new PropertyEqualCriteria<Entity>() { PropertyName = br.vc(276), EqualityCheck = Faction.ENEMY }, new LuaCriteria<Entity>() { Condition = new LuaRunner(2213) }) },
-                    new AITargetComponent() { Name = flagID, CanTargetFilter = new EntitySelector(new PropertyEqualCriteria<Entity>() { PropertyName = br.vc(276), EqualityCheck = Faction.PLAYER }, new LuaCriteria<Entity>() { Condition = new LuaRunner(2214) }) }
+                    new AITargetComponent() { Name = flagID, CanTargetFilter = new EntitySelector(new PropertyEqualCriteria<Entity>() { PropertyName = br.vc(276), EqualityCheck = Faction.ENEMY }, new LuaCriteria<Entity>() { Condition = new LuaRunner(br.vc(2213)) }) },
+                    new AITargetComponent() { Name = flagID, CanTargetFilter = new EntitySelector(new PropertyEqualCriteria<Entity>() { PropertyName = br.vc(276), EqualityCheck = Faction.PLAYER }, new LuaCriteria<Entity>() { Condition = new LuaRunner(br.vc(2214)) }) }
                 )
                 {
                     Category = CategoryEnum.Item,

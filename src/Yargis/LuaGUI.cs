@@ -76,7 +76,7 @@ namespace Yargis
 			{
 				Global.Session.Paused = false;
 				
-				LuaRunner.PushContext(dialogWindow.Response);
+				LuaRunner.PushContextCaller(dialogWindow.Response);
 
 				try
 				{

@@ -184,7 +184,7 @@ namespace Yargis
 			                              	                           	if(Global.Session != null
 			                              	                           	   && Global.Session.Round == round)
 			                              	                           	{
-			                              	                           		LuaRunner.PushContext(caller);
+			                              	                           		LuaRunner.PushContextCaller(caller);
 
 			                              	                           		try
 			                              	                           		{
@@ -242,7 +242,7 @@ namespace Yargis
 			                         	
 			                         	if (Global.Session.Round == round)
 			                         	{
-			                         		LuaRunner.PushContext(caller);
+			                         		LuaRunner.PushContextCaller(caller);
 
 			                         		try
 			                         		{

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Yargis.Components;
 using XEL;
+using Melnovia.Components;
 
 namespace Yargis
 {

@@ -50,7 +50,7 @@ namespace Yargis
 		{
 			base.Update();
 			// The effect is torn down once its owner leaves the normal state.
-			if(Owner.status != Yargis.Entity.Status.Normal)
+			if(Owner.status != EntityStatus.alive)
 			{
 				Destroy();
 			}

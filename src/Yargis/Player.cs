@@ -585,7 +585,7 @@ namespace Yargis
             float ypos = 0;
 
             // Floating text only shows when there is an active ship in the world to anchor it.
-            if (amount != 0 && CurrentShipInSession != null && CurrentShipInSession.status == entStatus.Active)
+            if (amount != 0 && CurrentShipInSession != null && CurrentShipInSession.status == EntityStatus.alive)
             {
                 string moneystr = "+";
                 Color c = Color.Gold;
@@ -610,7 +610,7 @@ namespace Yargis
 
             // exp
             amount = r.xp;
-            if (amount != 0 && CurrentShipInSession != null && CurrentShipInSession.status == entStatus.Active)
+            if (amount != 0 && CurrentShipInSession != null && CurrentShipInSession.status == EntityStatus.alive)
             {
                 string moneystr = "+";
                 Color c = Color.LightGreen;

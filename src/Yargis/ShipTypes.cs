@@ -33,7 +33,7 @@ namespace Yargis
             Entity Corpse = new Entity(corpseIdentifier,
                 CompFactory.World(),
                 ship.GetComp<ModelComponent>().Copy(),
-                new DeathComponent(1.0f) { EmitOnDeath = new EmitterComponent(_list["Effect.BoomLarge"]) { AddObjectSpeed = false, EmitAcrossNetwork = false } },
+                new DeathComponent(1.0f) { EmitOnDeath = new EmitterComponent(_list["Effect.BoomLarge"], 0, 0) { AddObjectSpeed = false, EmitAcrossNetwork = false } },
                 fire = CreateDamageFire((Ship)ship),
                 new ParticleTemplate("Corpse.Trail", typeof(SmokePS),
                     new SmokePSOptions() { Color = Color.White * 0.66f, ParticlesPerSecond = 50, SizeMax = 50, SizeMin = 15 }), 
@@ -69,8 +69,8 @@ namespace Yargis
         /// </summary>
         public static Ship CreateBasicShip(string name, float maxHP, float maxPower, float powerGen, float maxSpeed, float radius, float mass, float turnRate)
         {
-            const CategoryEnum category = CategoryEnum.Ship;
-            const typeEnum type = typeEnum.unknown;
+            const CategoryEnum category = CategoryEnum.ship;
+            const typeEnum type = typeEnum.ship;
             Ship ship = (Ship)new Entity(name, category, type,
                 CompFactory.World(),
                 CompFactory.Sphere(radius),
@@ -80,7 +80,7 @@ namespace Yargis
                 CompFactory.Speed(maxSpeed),
                 CompFactory.Slots(),
                 new Booster(),
-                new DeathComponent() { EmitOnDeath = new EmitterComponent(_list["Effect.BoomLarge"]) { AddObjectSpeed = false, EmitAcrossNetwork = false }, KillAchievement = Achievement.DestroyEnemyShip },
+                new DeathComponent() { EmitOnDeath = new EmitterComponent(_list["Effect.BoomLarge"], 0, 0) { AddObjectSpeed = false, EmitAcrossNetwork = false }, KillAchievement = Achievement.DestroyEnemyShip },
                 CompFactory.Mass(mass),
                 new RepulserComponent(),
                 CompFactory.TurnRate(turnRate)
@@ -129,7 +129,7 @@ namespace Yargis
         /// A scale of 0 fits and centers the model to the collision radius; any other value is used
         /// as a uniform scale as given.
         /// </summary>
-        public static void AddShipGraphics(Ship ship, string modelPath, Info3D modelTransform, Color c1, Color c2, float scale = 0)
+        public static void AddShipGraphics(Ship ship, string modelPath, Info3D modelTransform, IColor c1, IColor c2, float scale = 0)
         {
             var modelComp = new ModelComponent(modelPath) { Adjust = modelTransform };
             var radius = ((SphereCollisionComponent)ship.Collision).Radius;
@@ -168,7 +168,7 @@ namespace Yargis
             Ship ship;
             ship = CreateBasicShip("Ship.RedSteel", 210, 20, 5, 900, 70, 306605, turnRate: 1.0f);
             ship.Description = "Ship.RedSteel.Desc";
-            ship.Components.Add(new Unlockable(5000, level: 5));
+            ship.Components.Add(new Unlockable(5000, plyLv: 5));
             AddShipGraphics(ship, "Ship.RedSteel.Path", Info3D.FromRotationDegrees(90, 0, 0), HSL.Blue, HSL.Cyan, 0.331435132f);
             ship.Slots.Add(types["Depth1"].CreateInstance());
             ship.Slots.Add(types["PowerShield1"].CreateInstance());
@@ -176,7 +176,7 @@ namespace Yargis
 
             ship = CreateBasicShip("Ship.FlyingStingray", 200, 25, 5 + 2.50f, 950, 70, 306605, turnRate: 0.7f);
             ship.Description = "Ship.FlyingStingray.Desc";
-            ship.Components.Add(new Unlockable(14000, new UnlockReqs(level: 15)));
+            ship.Components.Add(new Unlockable(14000, new UnlockReqs(playerLv: 15)));
             AddShipGraphics(ship, "Ship.FlyingStingray.Path", Info3D.FromLocation(-28, 0, 0) + Info3D.FromRotationDegrees(180, 90, 90), HSL.Blue, HSL.Cyan, 0.1753881f);
             ship.Slots.Add(types["Shotgun1"].CreateInstance());
             ship.Slots.Add(types["PowerShield1"].CreateInstance());
@@ -184,7 +184,7 @@ namespace Yargis
 
             ship = CreateBasicShip("Ship.HiEnergySpike", 250, 30, 5, 900, 70, 306605, turnRate: 0.8f);
             ship.Description = "Ship.HiEnergySpike.Desc";
-            ship.Components.Add(new Unlockable(20000, new UnlockReqs(level: 15)));
+            ship.Components.Add(new Unlockable(20000, new UnlockReqs(playerLv: 15)));
             AddShipGraphics(ship, "Ship.HiEnergySpike.Path", Info3D.FromRotationDegrees(180, 270, -90), HSL.Red, HSL.Rose, 2.123275f);
             ship.Slots.Add(types["Shotgun1"].CreateInstance());
             ship.Slots.Add(types["PowerShield1"].CreateInstance());
@@ -192,7 +192,7 @@ namespace Yargis
 
             ship = CreateBasicShip("Ship.ScorpionStriker", 275, 22, 5, 900, 60, 356605, turnRate: 1.2f);
             ship.Description = "Ship.ScorpionStriker.Desc";
-            ship.Components.Add(new Unlockable(17000, new UnlockReqs(level: 8)));
+            ship.Components.Add(new Unlockable(17000, new UnlockReqs(playerLv: 8)));
             AddShipGraphics(ship, "Ship.ScorpionStriker.Path", Info3D.FromRotationDegrees(180, 270, -90), HSL.Red, HSL.Rose, 0.6472579f);
             ship.Slots.Add(types["FlakArtillery1"].CreateInstance());
             ship.Slots.Add(types["PowerShield1"].CreateInstance());
@@ -200,7 +200,7 @@ namespace Yargis
 
             ship = CreateBasicShip("Ship.GargoylePlane", 250, 20, 5, 900, 70, 306605, turnRate: 1.0f);
             ship.Description = "Ship.GargoylePlane.Desc";
-            ship.Components.Add(new Unlockable(22500, new UnlockReqs(level: 17)));
+            ship.Components.Add(new Unlockable(22500, new UnlockReqs(playerLv: 17)));
             AddShipGraphics(ship, "Ship.GargoylePlane.Path", Info3D.FromRotationDegrees(180, 270, -90), HSL.Blue, HSL.Cyan, 1.0025111f);
             ship.Slots.Add(types["Burstfire1"].CreateInstance());
             ship.Slots.Add(types["PowerShield1"].CreateInstance());
@@ -208,7 +208,7 @@ namespace Yargis
 
             ship = CreateBasicShip("Ship.Potato3", 200, 20, 5, 1100, 60, 306605, turnRate: 1.2f);
             ship.Description = "Ship.Potato3.Desc";
-            ship.Components.Add(new Unlockable(23000, new UnlockReqs(level: 23)));
+            ship.Components.Add(new Unlockable(23000, new UnlockReqs(playerLv: 23)));
             AddShipGraphics(ship, "Ship.Potato3.Path", Info3D.FromRotationDegrees(180, 270, -90), HSL.Blue, HSL.Cyan, 0.6188756f);
             ship.Slots.Add(types["FlakArtillery1"].CreateInstance());
             ship.Slots.Add(types["PowerShield1"].CreateInstance());
@@ -216,7 +216,7 @@ namespace Yargis
 
             ship = CreateBasicShip("Ship.BladedStriker", 250, 20, 5, 900, 70, 306605, turnRate: 1.0f);
             ship.Description = "Ship.BladedStriker.Desc";
-            ship.Components.Add(new Unlockable(12500, new UnlockReqs(level: 10)));
+            ship.Components.Add(new Unlockable(12500, new UnlockReqs(playerLv: 10)));
             AddShipGraphics(ship, "Ship.BladedStriker.Path", Info3D.FromRotationDegrees(180, 270, -90), HSL.Red, HSL.Rose, 0.7822229f);
             ship.Slots.Add(types["Autocannon"].CreateInstance());
             ship.Slots.Add(types["PowerShield1"].CreateInstance());
@@ -224,7 +224,7 @@ namespace Yargis
 
             ship = CreateBasicShip("Ship.ButchDart", 220, 22, 5, 900, 70, 306605, turnRate: 1.2f);
             ship.Description = "Ship.ButchDart.Desc";
-            ship.Components.Add(new Unlockable(12500, new UnlockReqs(level: 7)));
+            ship.Components.Add(new Unlockable(12500, new UnlockReqs(playerLv: 7)));
             AddShipGraphics(ship, "Ship.ButchDart.Path", Info3D.FromRotationDegrees(180, 270, -90), HSL.Red, HSL.Rose, 0.813313842f);
             ship.Slots.Add(types["FlakCannon1"].CreateInstance());
             ship.Slots.Add(types["PowerShield1"].CreateInstance());
@@ -232,7 +232,7 @@ namespace Yargis
 
             ship = CreateBasicShip("Ship.TorpedoClaw", 200, 20, 5 + 2.50f, 1200, 75, 200605, turnRate: 1.0f);
             ship.Description = "Ship.TorpedoClaw.Desc";
-            ship.Components.Add(new Unlockable(10000, new UnlockReqs(level: 5)));
+            ship.Components.Add(new Unlockable(10000, new UnlockReqs(playerLv: 5)));
             AddShipGraphics(ship, "Ship.TorpedoClaw.Path", Info3D.FromRotationDegrees(180, 0 - 90, 90), HSL.Blue, HSL.Cyan, 0.71005833f);
             ship.Slots.Add(types["FlakCannon1"].CreateInstance());
             ship.Slots.Add(types["PowerShield1"].CreateInstance());
@@ -240,7 +240,7 @@ namespace Yargis
 
             ship = CreateBasicShip("Ship.CrystalFly", 200, 20, 5 + 2.50f, 1200, 75, 200605, turnRate: 1.1f);
             ship.Description = "Ship.CrystalFly.Desc";
-            ship.Components.Add(new Unlockable(25000, new UnlockReqs(level: 40)));
+            ship.Components.Add(new Unlockable(25000, new UnlockReqs(playerLv: 40)));
             AddShipGraphics(ship, "Ship.CrystalFly.Path", Info3D.FromRotationDegrees(0, 0 + 90, 90), HSL.Blue, HSL.Cyan, 0.4879991f);
             // This overrides the scale passed just above, so the model ends at unit scale.
             ship.Components.Get<ModelComponent>().Adjust.Scale = Vector3.One;

@@ -23,6 +23,11 @@ namespace Yargis
 		internal string serverPassword;
 		internal int? serverPort;
 
+		// YargisGame reads the auto-connect values under these names.
+		internal string Connect { get { return serverHost; } set { serverHost = value; } }
+		internal string AutoPass { get { return serverPassword; } }
+		internal int? AutoPort { get { return serverPort; } }
+
 		// No-Switches
 
 		private bool noLoad;

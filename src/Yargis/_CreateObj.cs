@@ -4,6 +4,7 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using XEL;
 using Yargis.Components;
+using Melnovia.Components;
 
 namespace Yargis
 {
@@ -26,7 +27,7 @@ namespace Yargis
                 new Entity( br.vc( 1083376163 ),
                     CompFactory.World( ),
                     CompFactory.Death( 1 ),
-                    CompFactory.CollisionDamage( 25, true, true ),
+                    CompFactory.CollisionDamage( 25, true, true, null, null ),
                     new ImmovableComponent( ) { CollideWithImmovable = true },
                     new ForceComponent( ForceType.Away, 40, Vector3.Zero ) { CanWalk = true },
                     new SphereCollisionComponent( 400 ) { Filter = new EntitySelector( new HasComponentCriteria( typeof( ImmovableComponent ) ) { Exclusion = true } ), IgnoreWhenReprocessing = true },
@@ -42,7 +43,7 @@ namespace Yargis
                 new Entity( br.vc( 1083416076 ),
                     CompFactory.World( ),
                     CompFactory.Death( .5f ),
-                    CompFactory.CollisionDamage( 12.5f, true, true ),
+                    CompFactory.CollisionDamage( 12.5f, true, true, null, null ),
                     new ImmovableComponent( ) { CollideWithImmovable = true },
                     new ForceComponent( ForceType.Away, 20, Vector3.Zero ) { CanWalk = true },
                     new SphereCollisionComponent( 200 ) { Filter = new EntitySelector( new HasComponentCriteria( typeof( ImmovableComponent ) ) { Exclusion = true } ), IgnoreWhenReprocessing = true },
@@ -233,7 +234,7 @@ namespace Yargis
                     CompFactory.Mass( 4.1e20, true, false ),
                     CompFactory.HP( 500 ),
                     new SphereCollisionComponent( 302.82065f ) { Filter = new EntitySelector( new PropertyEqualCriteria<Entity>( br.vc( 1083377859 ), typeEnum.planet ) { Exclusion = true }, new PropertyEqualCriteria<Entity>( br.vc( 1083377859 ), typeEnum.wall ) { Exclusion = true } ) },
-                    CompFactory.CollisionDamage( 100, true, true ),
+                    CompFactory.CollisionDamage( 100, true, true, null, null ),
                     new ForceComponent( ForceType.AwayHard ),
                     new DeathComponent( ) { EmitOnDeath = new EmitterComponent( entities[ br.vc( 1083376163 ) ], 0, 0 ) { AddObjectSpeed = false, EmitAcrossNetwork = false }, KillAchievement = Achievement.DestroyPlanet },
                     new SpriteComponent( bc4 ),
@@ -253,7 +254,7 @@ namespace Yargis
                     CompFactory.Mass( 4.1e20, true, false ),
                     CompFactory.HP( 500 ),
                     new SphereCollisionComponent( 302.82065f ) { Filter = new EntitySelector( new PropertyEqualCriteria<Entity>( br.vc( 1083377859 ), typeEnum.planet ) { Exclusion = true }, new PropertyEqualCriteria<Entity>( br.vc( 1083377859 ), typeEnum.wall ) { Exclusion = true } ) },
-                    CompFactory.CollisionDamage( 100, true, true ),
+                    CompFactory.CollisionDamage( 100, true, true, null, null ),
                     new ForceComponent( ForceType.AwayHard ),
                     new DeathComponent( ) { EmitOnDeath = new EmitterComponent( entities[ br.vc( 1083376163 ) ], 0, 0 ) { AddObjectSpeed = false, EmitAcrossNetwork = false }, KillAchievement = Achievement.DestroyPlanet },
                     new SpriteComponent( bc3 ),
@@ -273,7 +274,7 @@ namespace Yargis
                     CompFactory.Mass( 4.1e20, true, false ),
                     CompFactory.HP( 500 ),
                     new SphereCollisionComponent( 302.82065f ) { Filter = new EntitySelector( new PropertyEqualCriteria<Entity>( br.vc( 1083377859 ), typeEnum.planet ) { Exclusion = true }, new PropertyEqualCriteria<Entity>( br.vc( 1083377859 ), typeEnum.wall ) { Exclusion = true } ) },
-                    CompFactory.CollisionDamage( 100, true, true ),
+                    CompFactory.CollisionDamage( 100, true, true, null, null ),
                     new ForceComponent( ForceType.AwayHard ),
                     new DeathComponent( ) { EmitOnDeath = new EmitterComponent( entities[ br.vc( 1083376163 ) ], 0, 0 ) { AddObjectSpeed = false, EmitAcrossNetwork = false }, KillAchievement = Achievement.DestroyPlanet },
                     new SpriteComponent( bc4 ),
@@ -301,7 +302,7 @@ namespace Yargis
                     CompFactory.Mass( 2e20, true, false ),
                     CompFactory.HP( 400 ),
                     new SphereCollisionComponent( 131.22227f ) { Filter = new EntitySelector( new PropertyEqualCriteria<Entity>( br.vc( 1083377859 ), typeEnum.planet ) { Exclusion = true }, new PropertyEqualCriteria<Entity>( br.vc( 1083377859 ), typeEnum.wall ) { Exclusion = true } ) },
-                    CompFactory.CollisionDamage( 50, true, true ),
+                    CompFactory.CollisionDamage( 50, true, true, null, null ),
                     new ForceComponent( ForceType.AwayHard ),
                     new DeathComponent( ) { EmitOnDeath = new EmitterComponent( entities[ br.vc( 1083376163 ) ], 0, 0 ) { AddObjectSpeed = false, EmitAcrossNetwork = false }, KillAchievement = Achievement.DestroyPlanet },
                     fd
@@ -320,7 +321,7 @@ namespace Yargis
                     CompFactory.World( ),
                     CompFactory.Mass( 3.5e22, true, false ),
                     CompFactory.Sphere( 350 ),
-                    CompFactory.CollisionDamage( 50, true, true ),
+                    CompFactory.CollisionDamage( 50, true, true, null, null ),
                     new ForceComponent( ForceType.AwayHard ),
                     new ParticleTemplate( typeof( BlackHolePS ), new BlackHoleOptions( ) { Radius = 2800 } ) { Name = br.vc( 1083417383 ) },
                     new ParticleTemplate( typeof( BlackHoleCenterPS ), new BlackHoleOptions( ) { Radius = 2800 } ) { Name = br.vc( 1083417552 ) }
@@ -341,7 +342,7 @@ namespace Yargis
                     CompFactory.Speed( 100 ),
                     new BozoAIComponent( ) { MinSpeed = 100, AccelerateIgnoreRotation = true },
                     new BoundsComponent( ) { Effect = (LuaRunner)br.vc( 1083417596 ) },
-                    CompFactory.CollisionDamage( 50, true, true ),
+                    CompFactory.CollisionDamage( 50, true, true, null, null ),
                     new DeathComponent( ) { EmitOnDeath = new EmitterComponent( entities[ br.vc( 1083416076 ) ], 0, 0 ) { AddObjectSpeed = false, EmitAcrossNetwork = false }, KillAchievement = Achievement.DestroyAsteroid },
                     new ModelComponent( br.vc( 1083417512 ) ) { Adjust = Info3D.FromScale( .016f ), SettingsCustom = new RenderSettings( ) { Blend = BlendStateEnum.Alpha, Depth = DepthStencilEnum.Default }, Alpha = 1 },
                     new ParticleTemplate( typeof( IceTrailPS ), new IceTrailPSOptions( ) { Radius = 38, MaxLife = 1f } ),
@@ -362,7 +363,7 @@ namespace Yargis
                     new SphereCollisionComponent( 270 ) { PerformCollisions = false },
                     new SphereCollisionComponent( 196 ) { Offset = new Vector3( -70, -50, 0 ), PerformCulling = false, Filter = new EntitySelector( new PropertyEqualCriteria<Entity>( br.vc( 1083377859 ), typeEnum.planet ) { Exclusion = true }, new PropertyEqualCriteria<Entity>( br.vc( 1083377859 ), typeEnum.wall ) { Exclusion = true } ) },
                     new SphereCollisionComponent( 195 ) { Offset = new Vector3( 80, 34, 0 ), PerformCulling = false, Filter = new EntitySelector( new PropertyEqualCriteria<Entity>( br.vc( 1083377859 ), typeEnum.planet ) { Exclusion = true }, new PropertyEqualCriteria<Entity>( br.vc( 1083377859 ), typeEnum.wall ) { Exclusion = true } ) },
-                    CompFactory.CollisionDamage( 75, true, true ),
+                    CompFactory.CollisionDamage( 75, true, true, null, null ),
                     new ForceComponent( ForceType.AwayHard ),
                     new DeathComponent( ) { EmitOnDeath = new EmitterComponent( entities[ br.vc( 1083376163 ) ], 0, 0 ) { AddObjectSpeed = false, EmitAcrossNetwork = false } },
                     new ModelComponent( br.vc( 1083417512 ) ) { Adjust = Info3D.FromScale( .16f ) + Info3D.FromLocation( 0, -50, 0 ), SettingsCustom = new RenderSettings( ) { Blend = BlendStateEnum.Alpha, Depth = DepthStencilEnum.Default }, Alpha = 1 },
@@ -379,7 +380,7 @@ namespace Yargis
                     CompFactory.World( ),
                     CompFactory.HP( 5000 ),
                     new SphereCollisionComponent( 196 ) { Filter = new EntitySelector( new PropertyEqualCriteria<Entity>( br.vc( 1083377859 ), typeEnum.planet ) { Exclusion = true }, new PropertyEqualCriteria<Entity>( br.vc( 1083377859 ), typeEnum.wall ) { Exclusion = true } ) },
-                    CompFactory.CollisionDamage( 75, true, true ),
+                    CompFactory.CollisionDamage( 75, true, true, null, null ),
                     new ForceComponent( ForceType.AwayHard ),
                     new DeathComponent( ) { EmitOnDeath = new EmitterComponent( entities[ br.vc( 1083376163 ) ], 0, 0 ) { AddObjectSpeed = false, EmitAcrossNetwork = false } },
                     new ModelComponent( br.vc( 1083417110 ) ) { Adjust = Info3D.FromLocation( 20, -20, 0 ), SettingsCustom = new RenderSettings( ) { Blend = BlendStateEnum.Alpha, Depth = DepthStencilEnum.Default }, Alpha = 1 },
@@ -399,7 +400,7 @@ namespace Yargis
                     new SphereCollisionComponent( 270 ) { PerformCollisions = false },
                     new SphereCollisionComponent( 206 ) { Offset = new Vector3( -70, -50, 0 ), PerformCulling = false },
                     new SphereCollisionComponent( 205 ) { Offset = new Vector3( 80, 34, 0 ), PerformCulling = false },
-                    CompFactory.CollisionDamage( 1, true, true ),
+                    CompFactory.CollisionDamage( 1, true, true, null, null ),
                     new RepulserComponent( ) { RepulseForce = 10f, RepulseRemoteForce = .1f },
                     new DeathComponent( ) { KillAchievement = Achievement.DestroyAsteroid, EmitOnDeath = new EmitterComponent( entities[ br.vc( 1083376163 ) ], 0, 0 ) { AddObjectSpeed = false, EmitAcrossNetwork = false } },
                     new ModelComponent( br.vc( 1083417512 ) ) { Adjust = Info3D.FromScale( .16f ) + Info3D.FromLocation( 0, -50, 0 ), SettingsCustom = new RenderSettings( ) { Blend = BlendStateEnum.Alpha, Depth = DepthStencilEnum.Default }, Alpha = 1 },

@@ -36,7 +36,7 @@ namespace Yargis
             // follows the ship it is mounted on rather than the part itself.
             var shieldRadius = new EffectComponent<float>("ShieldRadius", 25f, //m
                                                           (LuaRunner) "CollRadiusIncrease.lua", EntitySelector.Parent,
-                                                          synced: true);
+                                                          true);
 
             //then it will initiate the shield
             var shieldInterceptor = new LuaInterceptorComponent<float>("Outside", .8f, //v

@@ -1,4 +1,5 @@
 using br=Yargis.ByteReplace;
+using XEL;
 namespace Yargis
 {
     using DPSF.ParticleSystems;
@@ -62,7 +63,7 @@ namespace Yargis
     new ImmovableComponent(),
     CompFactory.World(),
     #region sphere collision
-    CompFactory.Mass(4.1e18, true),
+    CompFactory.Mass(4.1e18, true, false),
     CompFactory.HP(75),
     (scc = new SphereCollisionComponent(300) { PerformCollisions = false }),
     (sccMiddle = new SphereCollisionComponent(190)
@@ -104,7 +105,7 @@ namespace Yargis
             entity.type = typeEnum.building;
             entity.Category = CategoryEnum.spaceBody;
             entity.NetSync = Network.NetSync.Ocassionally;
-            DefaultEntity placeholder = entity as DefaultEntity;
+            DefaultEntity placeholder = (DefaultEntity)entity;
             // Restores HP after construction so the rock starts at its full 75.
             placeholder.HP.Restore();
             list.Add(placeholder);
@@ -139,7 +140,7 @@ namespace Yargis
     modelcomp as IEntityComponent,
     new ImmovableComponent(),
     CompFactory.World(),
-    CompFactory.Mass(4.1e18, true),
+    CompFactory.Mass(4.1e18, true, false),
      CompFactory.HP(75),
     (scc_anim2 = new SphereCollisionComponent(400)
     {
@@ -156,7 +157,7 @@ namespace Yargis
             entity2.type = typeEnum.building;
             entity2.Category = CategoryEnum.spaceBody;
             entity2.NetSync = Network.NetSync.Ocassionally;
-            placeholder = entity2 as DefaultEntity;
+            placeholder = (DefaultEntity)entity2;
             placeholder.HP.Restore();
             list.Add(placeholder);
 
@@ -182,7 +183,7 @@ namespace Yargis
     new ImmovableComponent(),
     CompFactory.World(),
     #region sphere collision
-    CompFactory.Mass(4.1e18, true),
+    CompFactory.Mass(4.1e18, true, false),
     CompFactory.HP(75),
     (scc3_sphere = new SphereCollisionComponent(370)
     {
@@ -220,7 +221,7 @@ namespace Yargis
             entity3.type = typeEnum.building;
             entity3.Category = CategoryEnum.spaceBody;
             entity3.NetSync = Network.NetSync.Ocassionally;
-            placeholder = entity3 as DefaultEntity;
+            placeholder = (DefaultEntity)entity3;
             placeholder.HP.Restore();
             list.Add(placeholder);
 
@@ -245,7 +246,7 @@ namespace Yargis
     modelcomp as IEntityComponent,
     new ImmovableComponent(),
     CompFactory.World(),
-    CompFactory.Mass(4.1e18, true),
+    CompFactory.Mass(4.1e18, true, false),
     CompFactory.HP(75),
     (scc_bottom_anim = new SphereCollisionComponent(600)
     {
@@ -262,7 +263,7 @@ namespace Yargis
             entity_anim_money.type = typeEnum.building;
             entity_anim_money.Category = CategoryEnum.spaceBody;
             // Unlike the other rocks, this one sets no NetSync here.
-            placeholder = entity_anim_money as DefaultEntity;
+            placeholder = (DefaultEntity)entity_anim_money;
             placeholder.HP.Restore();
             list.Add(placeholder);
 
@@ -296,7 +297,7 @@ namespace Yargis
             // Typed as a wall so fleetFilter on the other obstacles ignores it.
             wall.type = typeEnum.wall;
             wall.Category = CategoryEnum.spaceBody;
-            placeholder = wall as DefaultEntity;
+            placeholder = (DefaultEntity)wall;
             list.Add(placeholder);
 
             #region model
@@ -322,7 +323,7 @@ namespace Yargis
                );
             wall1.type = typeEnum.wall;
             wall1.Category = CategoryEnum.spaceBody;
-            placeholder = wall1 as DefaultEntity;
+            placeholder = (DefaultEntity)wall1;
             list.Add(placeholder);
 
             #region model
@@ -351,7 +352,7 @@ namespace Yargis
            );
             utilEnt.type = typeEnum.wall;
             utilEnt.Category = CategoryEnum.graphics;
-            placeholder = utilEnt as DefaultEntity;
+            placeholder = (DefaultEntity)utilEnt;
             list.Add(placeholder);
 
             #endregion

@@ -1,5 +1,4 @@
-// Stand-in for DPSF's generic particle system base DPSF<Particle, Vertex>: particles are really
-// emitted, initialised, aged, updated by events and removed; drawing draws nothing.
+// Stand-in for DPSF's DPSF<Particle, Vertex> base: particles really emitted, aged, updated, removed; draws nothing.
 using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
@@ -32,6 +31,8 @@ namespace DPSF
         private UpdateVertexDelegate _vertexUpdateFunction;
 
         private ParticleEmitter _emitter;
+        // The emitter made at initialisation; it is not in Emitters and emits only while it is Emitter.
+        private ParticleEmitter _defaultEmitter;
         private readonly ParticleEmitterCollection _emitters = new ParticleEmitterCollection();
         private readonly RandomNumbers _randomNumber = new RandomNumbers();
         private RenderProperties _renderProperties = new RenderProperties();
@@ -144,7 +145,8 @@ namespace DPSF
 
         /// <summary>
         /// The current emitter. While particles are being emitted it is the emitter emitting them, so
-        /// initialisation functions can read it. Setting an emitter adds it to Emitters.
+        /// initialisation functions can read it. Setting an emitter adds it to Emitters. Initialisation
+        /// makes a default emitter that is not in Emitters and emits only while it is the current one.
         /// </summary>
         public ParticleEmitter Emitter
         {
@@ -157,7 +159,7 @@ namespace DPSF
             }
         }
 
-        /// <summary>All the emitters that emit into this system on each update.</summary>
+        /// <summary>The emitters that emit into this system on each update (with the default emitter while it is Emitter).</summary>
         public ParticleEmitterCollection Emitters
         {
             get { return _emitters; }
@@ -242,7 +244,7 @@ namespace DPSF
                 _inactiveParticles.Push(new Particle());
 
             if (_emitter == null)
-                Emitter = new ParticleEmitter();
+                _emitter = _defaultEmitter = new ParticleEmitter();
 
             InitializeRenderProperties();
             if (sTexture != null)
@@ -411,8 +413,9 @@ namespace DPSF
         private void EmitParticles(float elapsed)
         {
             ParticleEmitter current = _emitter;
-            ParticleEmitter[] emitters = new ParticleEmitter[_emitters.Count];
-            _emitters.Emitters.CopyTo(emitters, 0);
+            List<ParticleEmitter> emitters = new List<ParticleEmitter>(_emitters.Emitters);
+            if (current != null && current == _defaultEmitter && !_emitters.Contains(current))
+                emitters.Add(current);
 
             foreach (ParticleEmitter emitter in emitters)
             {
@@ -462,7 +465,7 @@ namespace DPSF
             RemoveAllParticles();
             _inactiveParticles.Clear();
             _emitters.RemoveAll();
-            _emitter = null;
+            _emitter = _defaultEmitter = null;
             _texture = null;
             _isInitialized = false;
             AfterDestroy();

@@ -1,5 +1,4 @@
-// Stand-in for DPSF's default particle systems: initial properties (random within min/max),
-// the default update functions, magnets and camera facing; nothing is drawn.
+// Stand-in for DPSF's default particle systems: initial properties, default update functions, magnets; draws nothing.
 using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 

@@ -1,5 +1,4 @@
 // Stand-in for DPSF's particle classes: real data, ageing and copying; nothing is drawn.
-using System;
 using Microsoft.Xna.Framework;
 
 namespace DPSF

@@ -99,7 +99,7 @@ namespace XEL
 
         public Color ToXNA() { return ToRGB().ToXNA(); }
 
-        public static explicit operator Color(HSL c) { return c.ToXNA(); }
+        public static implicit operator Color(HSL c) { return c.ToXNA(); }
 
         IColor IColor.Lighten(float amount) { return Lighten(amount); }
         IColor IColor.Saturate(float amount) { return Saturate(amount); }
@@ -173,7 +173,7 @@ namespace XEL
         public RGB Lerp(IColor other, float amount) { return ToHSL().Lerp(other, amount).ToRGB(); }
         public RGB Average(IColor other) { return Lerp(other, 0.5f); }
 
-        public static explicit operator Color(RGB c) { return c.ToXNA(); }
+        public static implicit operator Color(RGB c) { return c.ToXNA(); }
 
         IColor IColor.Lighten(float amount) { return Lighten(amount); }
         IColor IColor.Saturate(float amount) { return Saturate(amount); }

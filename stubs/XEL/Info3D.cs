@@ -1,8 +1,9 @@
 // Stand-in for XEL's 3D placement value (the engine library XEL can't be had): location, orientation,
 // scale, velocity and rotation speed of an object, with its world matrix and per-frame movement (real math);
-// packs itself into a short text for network messages.
+// packs itself into a short text for network messages. Saved (JSON) through its fields only.
 using System;
 using System.Globalization;
+using System.Runtime.Serialization;
 using Microsoft.Xna.Framework;
 
 namespace XEL
@@ -32,20 +33,26 @@ namespace XEL
         /// <summary>A new placement that changes nothing: at the origin, unrotated, scale 1, still.</summary>
         public static Info3D Zero { get { return new Info3D(); } }
 
+        [IgnoreDataMember]
         public Vector3 Location { get { return location; } set { location = value; } }
 
+        [IgnoreDataMember]
         public Quaternion Orientation { get { return orientation; } set { orientation = value; } }
 
+        [IgnoreDataMember]
         public Vector3 Scale { get { return scale; } set { scale = value; } }
 
+        [IgnoreDataMember]
         public Vector3 Velocity { get { return velocity; } set { velocity = value; } }
 
+        [IgnoreDataMember]
         public Vector3 RotationSpeed { get { return rotationSpeed; } set { rotationSpeed = value; } }
 
         /// <summary>
         /// The orientation as angles in radians about the X (pitch), Y (yaw) and Z (roll) axes, as in
         /// Quaternion.CreateFromYawPitchRoll(Y, X, Z).
         /// </summary>
+        [IgnoreDataMember]
         public Vector3 Rotation
         {
             get
@@ -60,6 +67,7 @@ namespace XEL
         }
 
         /// <summary>Rotation in degrees.</summary>
+        [IgnoreDataMember]
         public Vector3 RotationInDegrees
         {
             get
@@ -71,6 +79,7 @@ namespace XEL
         }
 
         /// <summary>Length of the velocity. Setting it keeps the direction (or, when still, moves along the facing +X).</summary>
+        [IgnoreDataMember]
         public float Speed
         {
             get { return velocity.Length(); }
@@ -81,9 +90,11 @@ namespace XEL
             }
         }
 
+        [IgnoreDataMember]
         public bool SpeedIsZero { get { return velocity == Vector3.Zero; } }
 
         /// <summary>Scale, then rotation, then translation.</summary>
+        [IgnoreDataMember]
         public Matrix Matrix
         {
             get { return Matrix.CreateScale(scale) * Matrix.CreateFromQuaternion(orientation) * Matrix.CreateTranslation(location); }

@@ -68,8 +68,6 @@ namespace XEL
             return Vector3.Zero;
         }
 
-        public static bool HasNaN(this Vector3 v) { return float.IsNaN(v.X) || float.IsNaN(v.Y) || float.IsNaN(v.Z); }
-
         public static Matrix ToMatrix(this Quaternion q) { return Matrix.CreateFromQuaternion(q); }
 
         /// <summary>The rotation part of a matrix.</summary>

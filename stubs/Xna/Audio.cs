@@ -48,53 +48,21 @@ namespace Microsoft.Xna.Framework.Audio
         public float DopplerScale { get; set; }
     }
 
-    /// <summary>A silent sound; Play and CreateInstance give instances that keep their state.</summary>
+    /// <summary>A silent sound; CreateInstance gives instances that keep their state.</summary>
     public sealed class SoundEffect : IDisposable
     {
-        static float masterVolume = 1f;
-
         internal SoundEffect(string name)
         {
             Name = name;
         }
 
-        public SoundEffect(byte[] buffer, int sampleRate, AudioChannels channels)
-        {
-            if (buffer == null) throw new ArgumentNullException("buffer");
-            Duration = TimeSpan.FromSeconds(buffer.Length / (2.0 * (int)channels * sampleRate));
-        }
-
-        public static float MasterVolume
-        {
-            get { return masterVolume; }
-            set
-            {
-                if (value < 0f || value > 1f) throw new ArgumentOutOfRangeException("value");
-                masterVolume = value;
-            }
-        }
-
         public static float DistanceScale { get; set; }
         public static float DopplerScale { get; set; }
-        public static float SpeedOfSound { get; set; }
 
         public string Name { get; set; }
-        public TimeSpan Duration { get; private set; }
         public bool IsDisposed { get; private set; }
 
         public SoundEffectInstance CreateInstance() { return new SoundEffectInstance(); }
-
-        public bool Play() { return Play(1f, 0f, 0f); }
-
-        public bool Play(float volume, float pitch, float pan)
-        {
-            SoundEffectInstance instance = CreateInstance();
-            instance.Volume = volume;
-            instance.Pitch = pitch;
-            instance.Pan = pan;
-            instance.Play();
-            return true;
-        }
 
         public void Dispose() { IsDisposed = true; }
     }
@@ -167,9 +135,6 @@ namespace Microsoft.Xna.Framework.Audio
             State = SoundState.Stopped;
         }
 
-        public void Stop(bool immediate) { Stop(); }
-
-        public void Apply3D(AudioListener listener, AudioEmitter emitter) { CheckDisposed(); }
 
         protected void CheckDisposed()
         {
@@ -205,7 +170,6 @@ namespace Microsoft.Xna.Framework.Audio
         readonly Queue<TimeSpan> pending = new Queue<TimeSpan>();
         readonly Stopwatch clock = new Stopwatch();
         TimeSpan consumedTime;
-        int submittedBufferCount;
 
         public DynamicSoundEffectInstance(int sampleRate, AudioChannels channels)
         {
@@ -238,17 +202,10 @@ namespace Microsoft.Xna.Framework.Audio
             }
         }
 
-        /// <summary>Total number of buffers ever submitted.</summary>
-        public int SubmittedBufferCount { get { lock (locker) return submittedBufferCount; } }
-
-        public TimeSpan GetSampleDuration(int sizeInBytes)
+        /// <summary>Play time of 16-bit samples.</summary>
+        TimeSpan GetSampleDuration(int sizeInBytes)
         {
             return TimeSpan.FromTicks((long)(sizeInBytes / (2.0 * (int)Channels) * TimeSpan.TicksPerSecond / SampleRate));
-        }
-
-        public int GetSampleSizeInBytes(TimeSpan duration)
-        {
-            return (int)(duration.TotalSeconds * SampleRate) * 2 * (int)Channels;
         }
 
         public void SubmitBuffer(byte[] buffer) { SubmitBuffer(buffer, 0, buffer == null ? 0 : buffer.Length); }
@@ -262,7 +219,6 @@ namespace Microsoft.Xna.Framework.Audio
             lock (locker)
             {
                 pending.Enqueue(GetSampleDuration(count));
-                submittedBufferCount++;
             }
         }
 
@@ -350,10 +306,8 @@ namespace Microsoft.Xna.Framework.Audio
         public AudioEngine(string settingsFile)
         {
             if (string.IsNullOrEmpty(settingsFile)) throw new ArgumentNullException("settingsFile");
-            SettingsFile = settingsFile;
         }
 
-        public string SettingsFile { get; private set; }
         public bool IsDisposed { get; private set; }
 
         public AudioCategory GetCategory(string name)
@@ -368,8 +322,6 @@ namespace Microsoft.Xna.Framework.Audio
             return category;
         }
 
-        public void Update() { }
-
         public void Dispose() { IsDisposed = true; }
     }
 
@@ -379,7 +331,6 @@ namespace Microsoft.Xna.Framework.Audio
         sealed class Settings
         {
             internal float Volume = 1f;
-            internal bool Paused;
         }
 
         readonly Settings settings;
@@ -401,9 +352,6 @@ namespace Microsoft.Xna.Framework.Audio
             if (settings != null) settings.Volume = volume;
         }
 
-        public void Pause() { if (settings != null) settings.Paused = true; }
-        public void Resume() { if (settings != null) settings.Paused = false; }
-        public void Stop(AudioStopOptions options) { }
 
         public bool Equals(AudioCategory other) { return settings == other.settings; }
         public override bool Equals(object obj) { return obj is AudioCategory && Equals((AudioCategory)obj); }
@@ -421,7 +369,6 @@ namespace Microsoft.Xna.Framework.Audio
         }
 
         public string FileName { get; private set; }
-        public bool IsPrepared { get { return true; } }
         public bool IsDisposed { get; private set; }
 
         public void Dispose() { IsDisposed = true; }
@@ -446,8 +393,6 @@ namespace Microsoft.Xna.Framework.Audio
             return new Cue(name);
         }
 
-        public void PlayCue(string name) { GetCue(name).Play(); }
-
         public void Dispose() { IsDisposed = true; }
     }
 
@@ -462,17 +407,12 @@ namespace Microsoft.Xna.Framework.Audio
         internal Cue(string name)
         {
             Name = name;
-            IsPrepared = true;
         }
 
         public string Name { get; private set; }
-        public bool IsPrepared { get; private set; }
-        public bool IsPreparing { get { return false; } }
         public bool IsPlaying { get; private set; }
         public bool IsPaused { get; private set; }
         public bool IsStopped { get; private set; }
-        public bool IsStopping { get { return false; } }
-        public bool IsCreated { get { return !IsPlaying && !IsStopped; } }
         public bool IsDisposed { get; private set; }
 
         public void Play()

@@ -73,13 +73,8 @@ namespace Microsoft.Xna.Framework.Graphics
         public void SetValue(Vector2 value) { this.value = value; }
         public void SetValue(Vector2[] value) { this.value = Copy(value); }
         public void SetValue(Vector3 value) { this.value = value; }
-        public void SetValue(Vector3[] value) { this.value = Copy(value); }
         public void SetValue(Vector4 value) { this.value = value; }
-        public void SetValue(Vector4[] value) { this.value = Copy(value); }
         public void SetValue(Matrix value) { this.value = value; }
-        public void SetValue(Matrix[] value) { this.value = Copy(value); }
-        public void SetValue(Quaternion value) { this.value = value; }
-        public void SetValue(string value) { this.value = value; }
         public void SetValue(Texture value) { this.value = value; }
 
         static T[] Copy<T>(T[] value) { return value == null ? null : (T[])value.Clone(); }
@@ -91,18 +86,10 @@ namespace Microsoft.Xna.Framework.Graphics
             throw new InvalidCastException("The parameter " + Name + " holds a " + value.GetType().Name + ".");
         }
 
-        public bool GetValueBoolean() { return Get<bool>(); }
-        public int GetValueInt32() { return Get<int>(); }
         public float GetValueSingle() { return Get<float>(); }
-        public float[] GetValueSingleArray(int count) { return Get<float[]>(); }
-        public Vector2 GetValueVector2() { return Get<Vector2>(); }
         public Vector3 GetValueVector3() { return Get<Vector3>(); }
-        public Vector4 GetValueVector4() { return Get<Vector4>(); }
         public Matrix GetValueMatrix() { return Get<Matrix>(); }
-        public Quaternion GetValueQuaternion() { return Get<Quaternion>(); }
-        public string GetValueString() { return Get<string>(); }
         public Texture2D GetValueTexture2D() { return value as Texture2D; }
-        public TextureCube GetValueTextureCube() { return value as TextureCube; }
     }
 
     /// <summary>Parameters by name; a name asked for the first time gets a new, empty parameter.</summary>
@@ -165,7 +152,6 @@ namespace Microsoft.Xna.Framework.Graphics
 
         public int Count { get { return passes.Count; } }
         public EffectPass this[int index] { get { return passes[index]; } }
-        public EffectPass this[string name] { get { return passes.Find(p => p.Name == name); } }
 
         public IEnumerator<EffectPass> GetEnumerator() { return passes.GetEnumerator(); }
         IEnumerator IEnumerable.GetEnumerator() { return passes.GetEnumerator(); }
@@ -195,7 +181,6 @@ namespace Microsoft.Xna.Framework.Graphics
             techniques.Add(new EffectTechnique(effect, "Default"));
         }
 
-        public int Count { get { return techniques.Count; } }
         public EffectTechnique this[int index] { get { return techniques[index]; } }
 
         public EffectTechnique this[string name]

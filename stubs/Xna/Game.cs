@@ -28,15 +28,8 @@ namespace Microsoft.Xna.Framework
             ElapsedGameTime = elapsedGameTime;
         }
 
-        public GameTime(TimeSpan totalGameTime, TimeSpan elapsedGameTime, bool isRunningSlowly)
-            : this(totalGameTime, elapsedGameTime)
-        {
-            IsRunningSlowly = isRunningSlowly;
-        }
-
         public TimeSpan TotalGameTime { get; set; }
         public TimeSpan ElapsedGameTime { get; set; }
-        public bool IsRunningSlowly { get; set; }
     }
 
     /// <summary>Services by type, handed to content managers.</summary>
@@ -45,7 +38,6 @@ namespace Microsoft.Xna.Framework
         readonly Dictionary<Type, object> services = new Dictionary<Type, object>();
 
         public void AddService(Type type, object provider) { services.Add(type, provider); }
-        public void RemoveService(Type type) { services.Remove(type); }
 
         public object GetService(Type serviceType)
         {
@@ -60,7 +52,6 @@ namespace Microsoft.Xna.Framework
         public abstract IntPtr Handle { get; }
         public abstract Rectangle ClientBounds { get; }
         public abstract bool AllowUserResizing { get; set; }
-        public abstract string ScreenDeviceName { get; }
 
         public string Title
         {
@@ -115,7 +106,6 @@ namespace Microsoft.Xna.Framework
 
             // Creates the native window now, so Handle is valid from the game's constructor on.
             IntPtr handle = Form.Handle;
-            Mouse.WindowHandle = handle;
         }
 
         string CurrentScreenName()
@@ -145,8 +135,6 @@ namespace Microsoft.Xna.Framework
                 Form.MaximizeBox = value;
             }
         }
-
-        public override string ScreenDeviceName { get { return screenDeviceName; } }
 
         /// <summary>Full screen is a borderless window at the screen's corner.</summary>
         internal void SetFullScreen(bool fullScreen)
@@ -268,7 +256,7 @@ namespace Microsoft.Xna.Framework
                         pending -= TargetElapsedTime;
                         total += TargetElapsedTime;
                         steps++;
-                        gameTime = new GameTime(total, TargetElapsedTime, pending >= TargetElapsedTime);
+                        gameTime = new GameTime(total, TargetElapsedTime);
                         Update(gameTime);
                     }
                     if (pending >= TargetElapsedTime) pending = TimeSpan.Zero;
@@ -285,10 +273,10 @@ namespace Microsoft.Xna.Framework
                 {
                     suppressDraw = false;
                 }
-                else if (BeginDraw())
+                else
                 {
                     Draw(gameTime);
-                    EndDraw();
+                    if (GraphicsDevice != null) GraphicsDevice.Present();
                 }
             }
 
@@ -310,14 +298,6 @@ namespace Microsoft.Xna.Framework
         protected virtual void UnloadContent() { }
         protected virtual void Update(GameTime gameTime) { }
         protected virtual void Draw(GameTime gameTime) { }
-        protected virtual bool BeginDraw() { return true; }
-
-        protected virtual void EndDraw()
-        {
-            GraphicsDevice device = GraphicsDevice;
-            if (device != null) device.Present();
-        }
-
         public void Dispose()
         {
             Dispose(true);

@@ -35,10 +35,7 @@ namespace Microsoft.Xna.Framework.Graphics
 
         public GraphicsDevice GraphicsDevice { get; internal set; }
         public string Name { get; set; }
-        public object Tag { get; set; }
         public bool IsDisposed { get; private set; }
-
-        public event EventHandler<EventArgs> Disposing;
 
         public void Dispose()
         {
@@ -48,8 +45,6 @@ namespace Microsoft.Xna.Framework.Graphics
 
         protected virtual void Dispose(bool disposing)
         {
-            if (IsDisposed) return;
-            if (disposing && Disposing != null) Disposing(this, EventArgs.Empty);
             IsDisposed = true;
         }
 
@@ -72,8 +67,6 @@ namespace Microsoft.Xna.Framework.Graphics
             maxDepth = 1f;
         }
 
-        public Viewport(Rectangle bounds) : this(bounds.X, bounds.Y, bounds.Width, bounds.Height) { }
-
         public int X { get { return x; } set { x = value; } }
         public int Y { get { return y; } set { y = value; } }
         public int Width { get { return width; } set { width = value; } }
@@ -86,8 +79,6 @@ namespace Microsoft.Xna.Framework.Graphics
             get { return new Rectangle(x, y, width, height); }
             set { x = value.X; y = value.Y; width = value.Width; height = value.Height; }
         }
-
-        public Rectangle TitleSafeArea { get { return Bounds; } }
 
         public float AspectRatio
         {
@@ -134,20 +125,16 @@ namespace Microsoft.Xna.Framework.Graphics
             BackBufferWidth = GraphicsDeviceManager.DefaultBackBufferWidth;
             BackBufferHeight = GraphicsDeviceManager.DefaultBackBufferHeight;
             BackBufferFormat = SurfaceFormat.Color;
-            DepthStencilFormat = DepthFormat.None;
             PresentationInterval = PresentInterval.Default;
         }
 
         public int BackBufferWidth { get; set; }
         public int BackBufferHeight { get; set; }
         public SurfaceFormat BackBufferFormat { get; set; }
-        public DepthFormat DepthStencilFormat { get; set; }
         public IntPtr DeviceWindowHandle { get; set; }
         public bool IsFullScreen { get; set; }
         public int MultiSampleCount { get; set; }
         public PresentInterval PresentationInterval { get; set; }
-
-        public Rectangle Bounds { get { return new Rectangle(0, 0, BackBufferWidth, BackBufferHeight); } }
 
         public PresentationParameters Clone() { return (PresentationParameters)MemberwiseClone(); }
     }
@@ -165,7 +152,6 @@ namespace Microsoft.Xna.Framework.Graphics
         public int Height { get; private set; }
         public SurfaceFormat Format { get; private set; }
         public float AspectRatio { get { return (float)Width / Height; } }
-        public Rectangle TitleSafeArea { get { return new Rectangle(0, 0, Width, Height); } }
 
         public static bool operator ==(DisplayMode a, DisplayMode b)
         {
@@ -261,13 +247,12 @@ namespace Microsoft.Xna.Framework.Graphics
     }
 
     /// <summary>
-    /// Keeps its presentation parameters, viewport, render target, states and textures; the draw
+    /// Keeps its presentation parameters, viewport, states and textures; the draw
     /// calls check their arguments and draw nothing.
     /// </summary>
     public class GraphicsDevice : IDisposable
     {
         PresentationParameters presentationParameters;
-        RenderTarget2D renderTarget;
 
         public GraphicsDevice(GraphicsAdapter adapter, GraphicsProfile graphicsProfile, PresentationParameters presentationParameters)
         {
@@ -294,29 +279,17 @@ namespace Microsoft.Xna.Framework.Graphics
         public RasterizerState RasterizerState { get; set; }
         public SamplerStateCollection SamplerStates { get; private set; }
         public TextureCollection Textures { get; private set; }
-        public Color BlendFactor { get; set; }
         public bool IsDisposed { get; private set; }
-
-        public event EventHandler<EventArgs> DeviceReset;
-        public event EventHandler<EventArgs> DeviceResetting;
-        public event EventHandler<EventArgs> Disposing;
-
-        /// <summary>Number of frames presented so far.</summary>
-        internal long PresentCount { get; private set; }
 
         public void Clear(Color color) { }
         public void Clear(ClearOptions options, Color color, float depth, int stencil) { }
-        public void Clear(ClearOptions options, Vector4 color, float depth, int stencil) { }
 
         public void SetRenderTarget(RenderTarget2D renderTarget)
         {
-            this.renderTarget = renderTarget;
             Viewport = renderTarget == null
                 ? new Viewport(0, 0, presentationParameters.BackBufferWidth, presentationParameters.BackBufferHeight)
                 : new Viewport(0, 0, renderTarget.Width, renderTarget.Height);
         }
-
-        internal RenderTarget2D RenderTarget { get { return renderTarget; } }
 
         public void DrawUserPrimitives<T>(PrimitiveType primitiveType, T[] vertexData, int vertexOffset, int primitiveCount) where T : struct
         {
@@ -353,24 +326,14 @@ namespace Microsoft.Xna.Framework.Graphics
             }
         }
 
-        public void Present() { PresentCount++; }
-
-        public void Reset() { Reset(presentationParameters); }
+        public void Present() { }
 
         public void Reset(PresentationParameters presentationParameters)
         {
-            if (DeviceResetting != null) DeviceResetting(this, EventArgs.Empty);
             this.presentationParameters = presentationParameters;
-            renderTarget = null;
             Viewport = new Viewport(0, 0, presentationParameters.BackBufferWidth, presentationParameters.BackBufferHeight);
-            if (DeviceReset != null) DeviceReset(this, EventArgs.Empty);
         }
 
-        public void Dispose()
-        {
-            if (IsDisposed) return;
-            if (Disposing != null) Disposing(this, EventArgs.Empty);
-            IsDisposed = true;
-        }
+        public void Dispose() { IsDisposed = true; }
     }
 }

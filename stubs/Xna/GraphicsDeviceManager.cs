@@ -40,11 +40,25 @@ namespace Microsoft.Xna.Framework
             PreferredBackBufferWidth = DefaultBackBufferWidth;
             PreferredBackBufferHeight = DefaultBackBufferHeight;
             PreferredBackBufferFormat = SurfaceFormat.Color;
-            PreferredDepthStencilFormat = DepthFormat.Depth24;
             SynchronizeWithVerticalRetrace = true;
             GraphicsProfile = GraphicsProfile.Reach;
             game.graphicsDeviceManager = this;
             game.Services.AddService(typeof(IGraphicsDeviceService), this);
+            game.Window.ClientSizeChanged += (o, e) => FollowWindowSize();
+        }
+
+        /// <summary>A windowed back buffer takes the window's new client size (as when the user resizes it).</summary>
+        void FollowWindowSize()
+        {
+            if (device == null || IsFullScreen) return;
+            PresentationParameters pp = device.PresentationParameters;
+            Rectangle client = game.Window.ClientBounds;
+            if (pp.DeviceWindowHandle != game.Window.Handle || client.Width <= 0 || client.Height <= 0) return;
+            if (client.Width == pp.BackBufferWidth && client.Height == pp.BackBufferHeight) return;
+            PresentationParameters resized = pp.Clone();
+            resized.BackBufferWidth = client.Width;
+            resized.BackBufferHeight = client.Height;
+            device.Reset(resized);
         }
 
         public GraphicsDevice GraphicsDevice { get { return device; } }
@@ -54,12 +68,9 @@ namespace Microsoft.Xna.Framework
         public int PreferredBackBufferWidth { get; set; }
         public int PreferredBackBufferHeight { get; set; }
         public SurfaceFormat PreferredBackBufferFormat { get; set; }
-        public DepthFormat PreferredDepthStencilFormat { get; set; }
         public bool SynchronizeWithVerticalRetrace { get; set; }
 
         public event EventHandler<PreparingDeviceSettingsEventArgs> PreparingDeviceSettings;
-        public event EventHandler<EventArgs> DeviceCreated;
-        public event EventHandler<EventArgs> DeviceReset;
 
         PresentationParameters MakePresentationParameters()
         {
@@ -67,7 +78,6 @@ namespace Microsoft.Xna.Framework
             pp.BackBufferWidth = PreferredBackBufferWidth;
             pp.BackBufferHeight = PreferredBackBufferHeight;
             pp.BackBufferFormat = PreferredBackBufferFormat;
-            pp.DepthStencilFormat = PreferredDepthStencilFormat;
             pp.DeviceWindowHandle = game.Window.Handle;
             pp.IsFullScreen = IsFullScreen;
             pp.MultiSampleCount = PreferMultiSampling ? 4 : 0;
@@ -92,7 +102,6 @@ namespace Microsoft.Xna.Framework
             GraphicsDeviceInformation info = Prepare();
             device = new GraphicsDevice(info.Adapter, info.GraphicsProfile, info.PresentationParameters);
             SizeWindow(info.PresentationParameters);
-            if (DeviceCreated != null) DeviceCreated(this, EventArgs.Empty);
         }
 
         /// <summary>Makes the device on first call, afterwards resets it with the current preferences.</summary>
@@ -106,13 +115,6 @@ namespace Microsoft.Xna.Framework
             GraphicsDeviceInformation info = Prepare();
             device.Reset(info.PresentationParameters);
             SizeWindow(info.PresentationParameters);
-            if (DeviceReset != null) DeviceReset(this, EventArgs.Empty);
-        }
-
-        public void ToggleFullScreen()
-        {
-            IsFullScreen = !IsFullScreen;
-            ApplyChanges();
         }
 
         void SizeWindow(PresentationParameters pp)

@@ -171,8 +171,6 @@ namespace Microsoft.Xna.Framework.Input
         OemClear = 254
     }
 
-    public enum KeyState { Up, Down }
-
     public enum ButtonState { Released, Pressed }
 
     [Flags]
@@ -291,10 +289,7 @@ namespace Microsoft.Xna.Framework.Input
             this.keys = keys == null ? new Keys[0] : (Keys[])keys.Clone();
         }
 
-        public KeyState this[Keys key] { get { return IsKeyDown(key) ? KeyState.Down : KeyState.Up; } }
-
         public bool IsKeyDown(Keys key) { return keys != null && Array.IndexOf(keys, key) >= 0; }
-        public bool IsKeyUp(Keys key) { return !IsKeyDown(key); }
         public Keys[] GetPressedKeys() { return keys == null ? new Keys[0] : (Keys[])keys.Clone(); }
 
         public static bool operator ==(KeyboardState a, KeyboardState b)
@@ -319,7 +314,6 @@ namespace Microsoft.Xna.Framework.Input
     public static class Keyboard
     {
         public static KeyboardState GetState() { return new KeyboardState(InputState.PressedKeys()); }
-        public static KeyboardState GetState(PlayerIndex playerIndex) { return GetState(); }
     }
 
     public struct MouseState
@@ -360,8 +354,6 @@ namespace Microsoft.Xna.Framework.Input
     /// <summary>Mouse position relative to the game window's client area, from its events.</summary>
     public static class Mouse
     {
-        public static IntPtr WindowHandle { get; set; }
-
         public static MouseState GetState()
         {
             return new MouseState(InputState.MouseX, InputState.MouseY, InputState.Wheel,
@@ -369,60 +361,26 @@ namespace Microsoft.Xna.Framework.Input
                 Button(InputState.XButton1), Button(InputState.XButton2));
         }
 
-        /// <summary>Moves the reported position (and the system cursor, when the window exists).</summary>
-        public static void SetPosition(int x, int y)
-        {
-            InputState.MouseMove(x, y);
-            System.Windows.Forms.Control control = System.Windows.Forms.Control.FromHandle(WindowHandle);
-            if (control != null)
-            {
-                try { System.Windows.Forms.Cursor.Position = control.PointToScreen(new System.Drawing.Point(x, y)); }
-                catch (Exception) { }
-            }
-        }
-
         static ButtonState Button(bool down) { return down ? ButtonState.Pressed : ButtonState.Released; }
     }
 
     public struct GamePadThumbSticks
     {
-        public GamePadThumbSticks(Vector2 leftThumbstick, Vector2 rightThumbstick) : this()
-        {
-            Left = leftThumbstick;
-            Right = rightThumbstick;
-        }
-
         public Vector2 Left { get; private set; }
         public Vector2 Right { get; private set; }
-    }
-
-    public struct GamePadTriggers
-    {
-        public GamePadTriggers(float leftTrigger, float rightTrigger) : this()
-        {
-            Left = leftTrigger;
-            Right = rightTrigger;
-        }
-
-        public float Left { get; private set; }
-        public float Right { get; private set; }
     }
 
     /// <summary>The state of a pad; the stand-in's pads are never connected, so everything is released.</summary>
     public struct GamePadState
     {
         public bool IsConnected { get; private set; }
-        public int PacketNumber { get; private set; }
         public GamePadThumbSticks ThumbSticks { get { return new GamePadThumbSticks(); } }
-        public GamePadTriggers Triggers { get { return new GamePadTriggers(); } }
 
         public bool IsButtonDown(Buttons button) { return false; }
-        public bool IsButtonUp(Buttons button) { return true; }
     }
 
     public static class GamePad
     {
         public static GamePadState GetState(PlayerIndex playerIndex) { return new GamePadState(); }
-        public static bool SetVibration(PlayerIndex playerIndex, float leftMotor, float rightMotor) { return false; }
     }
 }

@@ -19,8 +19,6 @@ namespace Microsoft.Xna.Framework.Media
             Duration = duration;
         }
 
-        public static Song FromUri(string name, Uri uri) { return new Song(name); }
-
         public string Name { get; private set; }
         public TimeSpan Duration { get; private set; }
         public bool IsDisposed { get; private set; }
@@ -57,9 +55,6 @@ namespace Microsoft.Xna.Framework.Media
 
         public static bool GameHasControl { get { return true; } }
         public static bool IsRepeating { get; set; }
-        public static bool IsShuffled { get; set; }
-        public static bool IsMuted { get; set; }
-        public static bool IsVisualizationEnabled { get { return false; } }
 
         public static float Volume
         {

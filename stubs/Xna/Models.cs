@@ -38,10 +38,7 @@ namespace Microsoft.Xna.Framework.Graphics
             }
         }
 
-        public int NumVertices { get; internal set; }
         public int PrimitiveCount { get; internal set; }
-        public int StartIndex { get; internal set; }
-        public int VertexOffset { get; internal set; }
         public object Tag { get; set; }
     }
 

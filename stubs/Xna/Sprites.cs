@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using System.Text;
 
 namespace Microsoft.Xna.Framework.Graphics
 {
@@ -21,24 +20,13 @@ namespace Microsoft.Xna.Framework.Graphics
 
         public void Begin() { }
         public void Begin(SpriteSortMode sortMode, BlendState blendState) { }
-        public void Begin(SpriteSortMode sortMode, BlendState blendState, SamplerState samplerState, DepthStencilState depthStencilState, RasterizerState rasterizerState) { }
         public void Begin(SpriteSortMode sortMode, BlendState blendState, SamplerState samplerState, DepthStencilState depthStencilState, RasterizerState rasterizerState, Effect effect) { }
-        public void Begin(SpriteSortMode sortMode, BlendState blendState, SamplerState samplerState, DepthStencilState depthStencilState, RasterizerState rasterizerState, Effect effect, Matrix transformMatrix) { }
 
         public void Draw(Texture2D texture, Rectangle destinationRectangle, Color color) { }
-        public void Draw(Texture2D texture, Rectangle destinationRectangle, Rectangle? sourceRectangle, Color color) { }
-        public void Draw(Texture2D texture, Rectangle destinationRectangle, Rectangle? sourceRectangle, Color color, float rotation, Vector2 origin, SpriteEffects effects, float layerDepth) { }
         public void Draw(Texture2D texture, Vector2 position, Color color) { }
-        public void Draw(Texture2D texture, Vector2 position, Rectangle? sourceRectangle, Color color) { }
-        public void Draw(Texture2D texture, Vector2 position, Rectangle? sourceRectangle, Color color, float rotation, Vector2 origin, float scale, SpriteEffects effects, float layerDepth) { }
         public void Draw(Texture2D texture, Vector2 position, Rectangle? sourceRectangle, Color color, float rotation, Vector2 origin, Vector2 scale, SpriteEffects effects, float layerDepth) { }
 
         public void DrawString(SpriteFont spriteFont, string text, Vector2 position, Color color) { }
-        public void DrawString(SpriteFont spriteFont, string text, Vector2 position, Color color, float rotation, Vector2 origin, float scale, SpriteEffects effects, float layerDepth) { }
-        public void DrawString(SpriteFont spriteFont, string text, Vector2 position, Color color, float rotation, Vector2 origin, Vector2 scale, SpriteEffects effects, float layerDepth) { }
-        public void DrawString(SpriteFont spriteFont, StringBuilder text, Vector2 position, Color color) { }
-        public void DrawString(SpriteFont spriteFont, StringBuilder text, Vector2 position, Color color, float rotation, Vector2 origin, float scale, SpriteEffects effects, float layerDepth) { }
-        public void DrawString(SpriteFont spriteFont, StringBuilder text, Vector2 position, Color color, float rotation, Vector2 origin, Vector2 scale, SpriteEffects effects, float layerDepth) { }
 
         public void End() { }
     }
@@ -88,12 +76,6 @@ namespace Microsoft.Xna.Framework.Graphics
             }
             float width = widest * GlyphWidth + Math.Max(0, widest - 1) * Spacing;
             return new Vector2(width, lines * LineSpacing);
-        }
-
-        public Vector2 MeasureString(StringBuilder text)
-        {
-            if (text == null) throw new ArgumentNullException("text");
-            return MeasureString(text.ToString());
         }
     }
 }

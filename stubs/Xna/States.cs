@@ -11,14 +11,6 @@ namespace Microsoft.Xna.Framework.Graphics
 
     public enum CullMode { None, CullClockwiseFace, CullCounterClockwiseFace }
 
-    public enum FillMode { Solid, WireFrame }
-
-    public enum CompareFunction { Always, Never, Less, LessEqual, Equal, GreaterEqual, Greater, NotEqual }
-
-    public enum TextureFilter { Linear, Point, Anisotropic, LinearMipPoint, PointMipLinear, MinLinearMagPointMipLinear, MinLinearMagPointMipPoint, MinPointMagLinearMipLinear, MinPointMagLinearMipPoint }
-
-    public enum TextureAddressMode { Wrap, Clamp, Mirror }
-
     public class BlendState : GraphicsResource
     {
         public static readonly BlendState Additive = new BlendState("BlendState.Additive", Blend.SourceAlpha, Blend.One);
@@ -32,9 +24,7 @@ namespace Microsoft.Xna.Framework.Graphics
             AlphaSourceBlend = Blend.One;
             ColorDestinationBlend = Blend.Zero;
             AlphaDestinationBlend = Blend.Zero;
-            ColorBlendFunction = BlendFunction.Add;
             AlphaBlendFunction = BlendFunction.Add;
-            BlendFactor = Color.White;
         }
 
         BlendState(string name, Blend source, Blend destination) : this()
@@ -48,11 +38,9 @@ namespace Microsoft.Xna.Framework.Graphics
 
         public Blend ColorSourceBlend { get; set; }
         public Blend ColorDestinationBlend { get; set; }
-        public BlendFunction ColorBlendFunction { get; set; }
         public Blend AlphaSourceBlend { get; set; }
         public Blend AlphaDestinationBlend { get; set; }
         public BlendFunction AlphaBlendFunction { get; set; }
-        public Color BlendFactor { get; set; }
     }
 
     public class DepthStencilState : GraphicsResource
@@ -65,7 +53,6 @@ namespace Microsoft.Xna.Framework.Graphics
         {
             DepthBufferEnable = true;
             DepthBufferWriteEnable = true;
-            DepthBufferFunction = CompareFunction.LessEqual;
         }
 
         DepthStencilState(string name, bool enable, bool write) : this()
@@ -77,8 +64,6 @@ namespace Microsoft.Xna.Framework.Graphics
 
         public bool DepthBufferEnable { get; set; }
         public bool DepthBufferWriteEnable { get; set; }
-        public CompareFunction DepthBufferFunction { get; set; }
-        public bool StencilEnable { get; set; }
     }
 
     public class RasterizerState : GraphicsResource
@@ -90,8 +75,6 @@ namespace Microsoft.Xna.Framework.Graphics
         public RasterizerState()
         {
             CullMode = CullMode.CullCounterClockwiseFace;
-            FillMode = FillMode.Solid;
-            MultiSampleAntiAlias = true;
         }
 
         RasterizerState(string name, CullMode cullMode) : this()
@@ -101,41 +84,12 @@ namespace Microsoft.Xna.Framework.Graphics
         }
 
         public CullMode CullMode { get; set; }
-        public FillMode FillMode { get; set; }
-        public bool MultiSampleAntiAlias { get; set; }
-        public bool ScissorTestEnable { get; set; }
-        public float DepthBias { get; set; }
-        public float SlopeScaleDepthBias { get; set; }
     }
 
+    /// <summary>Sampler states are told apart by name only: the stand-in samples nothing.</summary>
     public class SamplerState : GraphicsResource
     {
-        public static readonly SamplerState LinearClamp = new SamplerState("SamplerState.LinearClamp", TextureFilter.Linear, TextureAddressMode.Clamp);
-        public static readonly SamplerState LinearWrap = new SamplerState("SamplerState.LinearWrap", TextureFilter.Linear, TextureAddressMode.Wrap);
-        public static readonly SamplerState PointClamp = new SamplerState("SamplerState.PointClamp", TextureFilter.Point, TextureAddressMode.Clamp);
-        public static readonly SamplerState PointWrap = new SamplerState("SamplerState.PointWrap", TextureFilter.Point, TextureAddressMode.Wrap);
-        public static readonly SamplerState AnisotropicClamp = new SamplerState("SamplerState.AnisotropicClamp", TextureFilter.Anisotropic, TextureAddressMode.Clamp);
-        public static readonly SamplerState AnisotropicWrap = new SamplerState("SamplerState.AnisotropicWrap", TextureFilter.Anisotropic, TextureAddressMode.Wrap);
-
-        public SamplerState()
-        {
-            Filter = TextureFilter.Linear;
-            MaxAnisotropy = 4;
-        }
-
-        SamplerState(string name, TextureFilter filter, TextureAddressMode address) : this()
-        {
-            Name = name;
-            Filter = filter;
-            AddressU = address;
-            AddressV = address;
-            AddressW = address;
-        }
-
-        public TextureFilter Filter { get; set; }
-        public TextureAddressMode AddressU { get; set; }
-        public TextureAddressMode AddressV { get; set; }
-        public TextureAddressMode AddressW { get; set; }
-        public int MaxAnisotropy { get; set; }
+        public static readonly SamplerState LinearClamp = new SamplerState { Name = "SamplerState.LinearClamp" };
+        public static readonly SamplerState LinearWrap = new SamplerState { Name = "SamplerState.LinearWrap" };
     }
 }

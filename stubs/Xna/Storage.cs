@@ -46,34 +46,11 @@ namespace Microsoft.Xna.Framework.Storage
 
         public bool IsConnected { get { return true; } }
 
-        public long FreeSpace
-        {
-            get
-            {
-                try { return new DriveInfo(Path.GetPathRoot(Path.GetFullPath(root))).AvailableFreeSpace; }
-                catch (Exception) { return long.MaxValue; }
-            }
-        }
-
-        public long TotalSpace
-        {
-            get
-            {
-                try { return new DriveInfo(Path.GetPathRoot(Path.GetFullPath(root))).TotalSize; }
-                catch (Exception) { return long.MaxValue; }
-            }
-        }
-
         public static IAsyncResult BeginShowSelector(AsyncCallback callback, object state)
         {
             IAsyncResult result = new CompletedResult(state, new StorageDevice(SavedGamesRoot));
             if (callback != null) callback(result);
             return result;
-        }
-
-        public static IAsyncResult BeginShowSelector(PlayerIndex player, AsyncCallback callback, object state)
-        {
-            return BeginShowSelector(callback, state);
         }
 
         public static StorageDevice EndShowSelector(IAsyncResult result)
@@ -97,12 +74,6 @@ namespace Microsoft.Xna.Framework.Storage
             CompletedResult completed = result as CompletedResult;
             if (completed == null) throw new ArgumentException("Not a result of BeginOpenContainer.", "result");
             return completed.Value as StorageContainer;
-        }
-
-        public void DeleteContainer(string titleName)
-        {
-            string path = Path.Combine(root, titleName);
-            if (Directory.Exists(path)) Directory.Delete(path, true);
         }
     }
 
@@ -135,22 +106,10 @@ namespace Microsoft.Xna.Framework.Storage
 
         public Stream CreateFile(string file) { return File.Create(Full(file)); }
 
-        public Stream OpenFile(string file, FileMode fileMode) { return File.Open(Full(file), fileMode); }
-        public Stream OpenFile(string file, FileMode fileMode, FileAccess fileAccess) { return File.Open(Full(file), fileMode, fileAccess); }
         public Stream OpenFile(string file, FileMode fileMode, FileAccess fileAccess, FileShare fileShare) { return File.Open(Full(file), fileMode, fileAccess, fileShare); }
 
         public bool FileExists(string file) { return File.Exists(Full(file)); }
         public void DeleteFile(string file) { File.Delete(Full(file)); }
-
-        public void CreateDirectory(string directory) { Directory.CreateDirectory(Full(directory)); }
-        public bool DirectoryExists(string directory) { return Directory.Exists(Full(directory)); }
-        public void DeleteDirectory(string directory) { Directory.Delete(Full(directory)); }
-
-        public string[] GetFileNames()
-        {
-            if (IsDisposed) throw new ObjectDisposedException("StorageContainer");
-            return Array.ConvertAll(Directory.GetFiles(path), Path.GetFileName);
-        }
 
         public void Dispose() { IsDisposed = true; }
     }

@@ -9,12 +9,9 @@ namespace Microsoft.Xna.Framework.Graphics
 {
     public enum CubeMapFace { PositiveX, NegativeX, PositiveY, NegativeY, PositiveZ, NegativeZ }
 
-    public enum RenderTargetUsage { DiscardContents, PreserveContents, PlatformContents }
-
     public abstract class Texture : GraphicsResource
     {
         public SurfaceFormat Format { get; protected set; }
-        public int LevelCount { get; protected set; }
 
         internal static int BytesPerPixel(SurfaceFormat format)
         {
@@ -77,7 +74,6 @@ namespace Microsoft.Xna.Framework.Graphics
             Width = width;
             Height = height;
             Format = format;
-            LevelCount = 1;
             pixels = new byte[width * height * BytesPerPixel(format)];
         }
 
@@ -87,44 +83,12 @@ namespace Microsoft.Xna.Framework.Graphics
 
         public void SetData<T>(T[] data) where T : struct
         {
-            SetData(data, 0, data == null ? 0 : data.Length);
-        }
-
-        public void SetData<T>(T[] data, int startIndex, int elementCount) where T : struct
-        {
-            CopyIn(pixels, 0, data, startIndex, elementCount);
-        }
-
-        public void SetData<T>(int level, Rectangle? rect, T[] data, int startIndex, int elementCount) where T : struct
-        {
-            if (rect == null) { SetData(data, startIndex, elementCount); return; }
-            Rectangle r = rect.Value;
-            int bpp = BytesPerPixel(Format);
-            int size = Marshal.SizeOf(typeof(T));
-            int perRow = r.Width * bpp / size;
-            for (int row = 0; row < r.Height && row * perRow < elementCount; row++)
-                CopyIn(pixels, ((r.Y + row) * Width + r.X) * bpp, data, startIndex + row * perRow, Math.Min(perRow, elementCount - row * perRow));
+            CopyIn(pixels, 0, data, 0, data == null ? 0 : data.Length);
         }
 
         public void GetData<T>(T[] data) where T : struct
         {
-            GetData(data, 0, data == null ? 0 : data.Length);
-        }
-
-        public void GetData<T>(T[] data, int startIndex, int elementCount) where T : struct
-        {
-            CopyOut(pixels, 0, data, startIndex, elementCount);
-        }
-
-        public void GetData<T>(int level, Rectangle? rect, T[] data, int startIndex, int elementCount) where T : struct
-        {
-            if (rect == null) { GetData(data, startIndex, elementCount); return; }
-            Rectangle r = rect.Value;
-            int bpp = BytesPerPixel(Format);
-            int size = Marshal.SizeOf(typeof(T));
-            int perRow = r.Width * bpp / size;
-            for (int row = 0; row < r.Height && row * perRow < elementCount; row++)
-                CopyOut(pixels, ((r.Y + row) * Width + r.X) * bpp, data, startIndex + row * perRow, Math.Min(perRow, elementCount - row * perRow));
+            CopyOut(pixels, 0, data, 0, data == null ? 0 : data.Length);
         }
 
         /// <summary>Decodes a PNG, JPEG, BMP or GIF image into a Color texture.</summary>
@@ -198,27 +162,13 @@ namespace Microsoft.Xna.Framework.Graphics
     public class RenderTarget2D : Texture2D
     {
         public RenderTarget2D(GraphicsDevice graphicsDevice, int width, int height)
-            : this(graphicsDevice, width, height, false, SurfaceFormat.Color, DepthFormat.None) { }
+            : base(graphicsDevice, width, height) { }
 
         public RenderTarget2D(GraphicsDevice graphicsDevice, int width, int height, bool mipMap, SurfaceFormat preferredFormat, DepthFormat preferredDepthFormat)
-            : this(graphicsDevice, width, height, mipMap, preferredFormat, preferredDepthFormat, 0, RenderTargetUsage.DiscardContents) { }
-
-        public RenderTarget2D(GraphicsDevice graphicsDevice, int width, int height, bool mipMap, SurfaceFormat preferredFormat, DepthFormat preferredDepthFormat, int preferredMultiSampleCount, RenderTargetUsage usage)
-            : base(graphicsDevice, width, height, mipMap, preferredFormat)
-        {
-            DepthStencilFormat = preferredDepthFormat;
-            MultiSampleCount = preferredMultiSampleCount;
-            RenderTargetUsage = usage;
-        }
-
-        public DepthFormat DepthStencilFormat { get; private set; }
-        public int MultiSampleCount { get; private set; }
-        public RenderTargetUsage RenderTargetUsage { get; private set; }
+            : base(graphicsDevice, width, height, mipMap, preferredFormat) { }
 
         /// <summary>Contents are never lost: there is no real device to lose them.</summary>
         public bool IsContentLost { get { return false; } }
-
-        public event EventHandler<EventArgs> ContentLost;
     }
 
     /// <summary>Six square faces of Size x Size pixels, each keeping its data.</summary>
@@ -232,7 +182,6 @@ namespace Microsoft.Xna.Framework.Graphics
             GraphicsDevice = graphicsDevice;
             Size = size;
             Format = format;
-            LevelCount = 1;
             for (int i = 0; i < 6; i++) faces[i] = new byte[size * size * BytesPerPixel(format)];
         }
 
@@ -241,11 +190,6 @@ namespace Microsoft.Xna.Framework.Graphics
         public void SetData<T>(CubeMapFace cubeMapFace, T[] data) where T : struct
         {
             CopyIn(faces[(int)cubeMapFace], 0, data, 0, data == null ? 0 : data.Length);
-        }
-
-        public void GetData<T>(CubeMapFace cubeMapFace, T[] data) where T : struct
-        {
-            CopyOut(faces[(int)cubeMapFace], 0, data, 0, data == null ? 0 : data.Length);
         }
     }
 }

@@ -41,7 +41,7 @@ namespace DPSF.ParticleSystems
         public void InitializeParticleTrail(SpriteTexCoordsParticle p)
         {
             this.pnum++;
-            BlackHoleOptions ops = PHelp.SetUpParticle(this, p);
+            BlackHoleOptions ops = PHelp.SetUpParticle<BlackHoleOptions>(this, p);
             if (PHelp.EndOptionlessParticle(this, p, ops)) return;
 
             // Set on every spawn, so it replaces the 20 per second given in CreateEmitter once

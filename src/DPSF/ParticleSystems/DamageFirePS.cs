@@ -32,7 +32,7 @@ namespace DPSF.ParticleSystems
         public void InitializeParticleFire(TexQuadParticle cParticle)
         {
             
-            DamageFirePSOptions ops = PHelp.SetUpParticle(this, cParticle);
+            DamageFirePSOptions ops = PHelp.SetUpParticle<DamageFirePSOptions>(this, cParticle);
             if (PHelp.EndOptionlessParticle(this, cParticle, ops)) return;
 
             // Sums two random directions, the second allowing z up to 3, which tilts the fire

@@ -65,7 +65,7 @@ namespace DPSF.ParticleSystems
         
         public void InitializeParticleTrail(TexQuadParticle p)
         {
-            EngineTrailPSOptions ops = PHelp.SetUpParticle(this, p);
+            EngineTrailPSOptions ops = PHelp.SetUpParticle<EngineTrailPSOptions>(this, p);
             if (PHelp.EndOptionlessParticle(this, p, ops)) return;
 
             bool boost = false;

@@ -15,7 +15,7 @@ namespace DPSF.ParticleSystems
 
         public void InitializeParticleExplosion(TexQuadTexCoordsParticle particle)
         {
-            ExplosionPartOptions options = PHelp.SetUpParticle(this, particle);
+            ExplosionPartOptions options = PHelp.SetUpParticle<ExplosionPartOptions>(this, particle);
             if (PHelp.EndOptionlessParticle(this, particle, options)) return;
             
             particle.Lifetime = options.Duration * Rand.Float(0.5f, 1f);

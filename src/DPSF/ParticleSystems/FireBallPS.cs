@@ -48,7 +48,7 @@ namespace DPSF.ParticleSystems
         //----------------------------------------------------------------------------------------------------
         public void InitializeParticleFire(SpriteParticle p)
         {
-            FireBallPSOptions cOptions = PHelp.SetUpParticle(this, p);
+            FireBallPSOptions cOptions = PHelp.SetUpParticle<FireBallPSOptions>(this, p);
             if (PHelp.EndOptionlessParticle(this, p, cOptions)) return;
             //----------------------------------------------------------------------------------------------------
             // Get the parameters from the pre-defined options

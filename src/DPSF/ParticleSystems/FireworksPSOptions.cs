@@ -55,7 +55,7 @@ namespace DPSF.ParticleSystems
             explosionProperties.RotationMin = Microsoft.Xna.Framework.Vector3.Zero;
             // A random start angle of 0 to 2π around Z keeps burst quads from all facing the same
             // way.
-            explosionProperties.RotationMax = new Microsoft.Xna.Framework.Vector3(0, 0, (float)(System.Math.PI * 2.0f));
+            explosionProperties.RotationMax = new Microsoft.Xna.Framework.Vector3(0, 0, (float)(global::System.Math.PI * 2.0f));
             explosionProperties.VelocityMin = new Microsoft.Xna.Framework.Vector3(-50, -50, -50);
             explosionProperties.VelocityMax = new Microsoft.Xna.Framework.Vector3(50, 50, 50);
             explosionProperties.AccelerationMin = Microsoft.Xna.Framework.Vector3.Zero;
@@ -85,14 +85,14 @@ namespace DPSF.ParticleSystems
             smokeProperties.EndColorMin = Microsoft.Xna.Framework.Color.Red;
             smokeProperties.EndColorMax = Microsoft.Xna.Framework.Color.DarkBlue;
             smokeProperties.RotationMin = Microsoft.Xna.Framework.Vector3.Zero;
-            smokeProperties.RotationMax = new Microsoft.Xna.Framework.Vector3(0, 0, (float)(System.Math.PI * 2.0f));
+            smokeProperties.RotationMax = new Microsoft.Xna.Framework.Vector3(0, 0, (float)(global::System.Math.PI * 2.0f));
             smokeProperties.VelocityMin = new Microsoft.Xna.Framework.Vector3(-5, -5, -5);
             smokeProperties.VelocityMax = new Microsoft.Xna.Framework.Vector3(5, 5, 5);
             smokeProperties.AccelerationMin = Microsoft.Xna.Framework.Vector3.Zero;
             smokeProperties.AccelerationMax = Microsoft.Xna.Framework.Vector3.Zero;
             // Smoke spins at up to one full turn per second in either direction.
-            smokeProperties.RotationalVelocityMin = new Microsoft.Xna.Framework.Vector3(0, 0, -(float)(System.Math.PI * 2.0f));
-            smokeProperties.RotationalVelocityMax = new Microsoft.Xna.Framework.Vector3(0, 0, (float)(System.Math.PI * 2.0f));
+            smokeProperties.RotationalVelocityMin = new Microsoft.Xna.Framework.Vector3(0, 0, -(float)(global::System.Math.PI * 2.0f));
+            smokeProperties.RotationalVelocityMax = new Microsoft.Xna.Framework.Vector3(0, 0, (float)(global::System.Math.PI * 2.0f));
             smokeProperties.ExternalForceMin = new Microsoft.Xna.Framework.Vector3(-5, 0, 2);
             smokeProperties.ExternalForceMax = new Microsoft.Xna.Framework.Vector3(-10, 0, 7);
             SmokeProperties = smokeProperties;

@@ -29,7 +29,7 @@ namespace DPSF.ParticleSystems
         public void InitializeParticleFlash(SpriteParticle p)
         {
             // Attaches the emitter's options to the particle.
-            FlashingLightPSOptions or = PHelp.SetUpParticle(this, p);
+            FlashingLightPSOptions or = PHelp.SetUpParticle<FlashingLightPSOptions>(this, p);
 
             // A particle without options is ended here and gets none of the settings below.
             if (PHelp.EndOptionlessParticle(this, p, or))

@@ -51,7 +51,7 @@ namespace DPSF.ParticleSystems
 
         public void InitializeParticleGlow(SpriteParticle p)
 		{
-			var ops = PHelp.SetUpParticle(this, p);
+			var ops = PHelp.SetUpParticle<GlowPSOptions>(this, p);
 			if (PHelp.EndOptionlessParticle(this, p, ops)) return;
 
 			var i = Rand.Int(20);

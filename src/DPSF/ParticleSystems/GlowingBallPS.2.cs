@@ -192,7 +192,7 @@ namespace DPSF.ParticleSystems
         /// </summary>
         public void InitializeParticleGlow(TexQuadParticle p)
         {
-            GlowingBallOptions ops = PHelp.SetUpParticle(this, p);
+            GlowingBallOptions ops = PHelp.SetUpParticle<GlowingBallOptions>(this, p);
             // Particles whose emitter has no options are ended here, and nothing below runs for
             // them.
             if (PHelp.EndOptionlessParticle(this, p, ops)) return;

@@ -89,7 +89,7 @@ namespace DPSF.ParticleSystems
         /// </summary>
         public void InitializeParticleTrail(SpriteTexCoordsParticle p)
         {
-            IceTrailPSOptions ops = PHelp.SetUpParticle(this, p);
+            IceTrailPSOptions ops = PHelp.SetUpParticle<IceTrailPSOptions>(this, p);
             if (PHelp.EndOptionlessParticle(this, p, ops)) return;
 
             // Half the time any table entry is picked; otherwise entry 4 is used.

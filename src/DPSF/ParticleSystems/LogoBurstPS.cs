@@ -195,7 +195,7 @@ namespace DPSF.ParticleSystems
         /// </summary>
         public void InitParticleUnderLogo(SpriteTexCoordsParticle cParticle)
         {
-            LogoBurstOptions ops = PHelp.SetUpParticle(this, cParticle);
+            LogoBurstOptions ops = PHelp.SetUpParticle<LogoBurstOptions>(this, cParticle);
             if (PHelp.EndOptionlessParticle(this, cParticle, ops)) return;
 
             cParticle.StartColor = Rand.Color(Color.Cyan, Rand.Color(Color.Blue, Color.AliceBlue));

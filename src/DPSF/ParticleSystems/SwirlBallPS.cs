@@ -59,6 +59,19 @@ namespace DPSF.ParticleSystems
             this.InitializeRenderProperties();
         }
 
+        /// <summary>
+        /// Particles ride along their ring on the sphere around their emitter, shrinking and
+        /// fading.
+        /// </summary>
+        public void InitializeParticleProperties()
+        {
+            this.ParticleInitializationFunction = InitializeParticleBall;
+            this.ParticleEvents.RemoveAllEvents();
+            this.ParticleEvents.AddEveryTimeEvent(MoveParticleAlongSphere);
+            this.ParticleEvents.AddEveryTimeEvent(UpdateParticleWidthAndHeightUsingLerp);
+            this.ParticleEvents.AddEveryTimeEvent(UpdateParticleTransparencyWithQuickFadeInAndQuickFadeOut, 100);
+        }
+
         public void InitializeParticleBall(SwirlBallParticle p)
         {
             // When the current emitter has no options, the particle is finished here and none of

@@ -105,6 +105,21 @@ namespace Yargis.Components
 
         public static readonly string TRAIL = "Trail";
 
+        public static readonly string MODEL = "Graphics - Model";
+
+        public static readonly string HUD = "Graphics - HUD";
+
+        public static readonly string MINIMAP = "Graphics - Minimap";
+
+        public static readonly string EDITOROVERLAY = "Graphics - Editor Overlay";
+
+        public static readonly string EFFECT = "Effect";
+
+        public static readonly string SCRIPT = "Script";
+
+        /// <summary>Prefix of an armor's defense value component: Defense + HP is "Defense Health".</summary>
+        public static readonly string Defense = "Defense ";
+
         #endregion
     }
 }

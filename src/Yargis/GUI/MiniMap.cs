@@ -5,6 +5,8 @@ using Microsoft.Xna.Framework.Graphics;
 using XEL;
 using XEL.GUI;
 using Yargis.Components;
+using Melnovia.Components;
+using XEL.GUI.Controls;
 
 namespace Yargis.GUI
 {

@@ -117,7 +117,7 @@ namespace Yargis.LoadSave
 			{
 				// Corrected before the version check. On a mismatch the settings are not applied,
 				// but players and level lists have already been replaced.
-				gs.CorrectData(this);
+				LoaderExtension.DoCompatibilityOperations(gs, this);
 				if (gs.GameVersion!=Global.Settings.GameVersion)
 					throw new IncompatibleSaveFileException("The game version of this save file is incompatible with the executing version.");
 				Global.Game.Settings = gs;

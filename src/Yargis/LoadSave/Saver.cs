@@ -83,7 +83,7 @@ namespace Yargis.LoadSave
                 this.xmlFile.SaveAsJSONToFile(Global.Game.MultiplayerLevelList, FileNames.LevelCache);
                 this.xmlFile.SaveAsJSONToFile(Global.Game.SinglePlayerLevelList, FileNames.SinglePlayerLevelCache);
                 this.xmlFile.ClearDevice();
-                Yargis.GUI.GUIHelp.SaveSettingsPassively();
+                Yargis.GUI.GUIHelp.OnGameSaved();
             }
             finally
             {

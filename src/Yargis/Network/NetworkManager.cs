@@ -276,7 +276,7 @@ namespace Yargis.Network
             }
 
             // Dispose client that closed
-            if (Client != null && Client.LoginServer != null)
+            if (Client != null && Client.tcpClient != null)
             {
                 // Checks run in priority order: cheats first, then a login pong older than
                 // NetPingTimeoutMs, then a dropped login connection; only the first match decides
@@ -284,10 +284,10 @@ namespace Yargis.Network
                 // apply.
                 if (Global.Game.DebugFlags.HasCheatsEnabled())
                     Disconnect(br.vc(1083423415));
-                else if (Client.LastPongLogin != DateTime.MinValue &&
-                         DateTime.UtcNow > Client.LastPongLogin.AddMilliseconds(Global.Settings.NetPingTimeoutMs))
+                else if (Client.LastUdpMessage != DateTime.MinValue &&
+                         DateTime.UtcNow > Client.LastUdpMessage.AddMilliseconds(Global.Settings.NetPingTimeoutMs))
                     Disconnect(br.vc(1083423048));
-                else if (!Client.LoginServer.Connected)
+                else if (!Client.tcpClient.Connected)
                     Disconnect();
 
                 // Any of the disconnects above sets Client to null, which is how a closed session

@@ -324,7 +324,7 @@ namespace Yargis.Network
                         }
 
                         // trigger game start
-                        (Global.Session as ClientSession).ClientGameStart();
+                        Global.Session.StartSession();
                         Global.GUI.Screen = new CombatScreen();
                     }
                 }
@@ -396,7 +396,7 @@ namespace Yargis.Network
                         {
                             if (Global.Network.IsClient)
                             {
-                                Global.Network.Client.ReceivedSerialPackets++;
+                                Global.Network.Client.UdpMessagesExpired++;
                                 return;
                             }
                             if (Global.Network.IsServer)
@@ -441,7 +441,7 @@ namespace Yargis.Network
                         {
                             if (Global.Network.IsClient)
                             {
-                                Global.Network.Client.ReceivedSerialPackets++;
+                                Global.Network.Client.UdpMessagesExpired++;
                                 return;
                             }
                             if (Global.Network.IsServer)
@@ -613,7 +613,7 @@ namespace Yargis.Network
             smooth.smoothTimeMs = Global.Network.ShipSyncDelayMs * Global.Network.SmoothClientObjsCoeff;
             smooth.preserveMode = true;
             smooth.preserveModeType = RateType.Radial_Deg;
-            worldComp.bnd = smooth;
+            worldComp.smoother = smooth;
             worldComp.SetNetAbsolute(backup, 0);
         }
 
@@ -1020,10 +1020,10 @@ namespace Yargis.Network
                     WorldComponent entityWorld = entity.GetComp<WorldComponent>();
 
                     NetSmootherBase oldWorldPredictor = null;
-                    if (entityWorld != null && entityWorld.bnd != null)
+                    if (entityWorld != null && entityWorld.smoother != null)
                     {
-                        oldWorldPredictor = entityWorld.bnd;
-                        entityWorld.bnd = new NetSmoother2(entityLocation);
+                        oldWorldPredictor = entityWorld.smoother;
+                        entityWorld.smoother = new NetSmoother2(entityLocation);
                     }
 
                     SlotManager slotManager = entity.GetComp<SlotManager>();
@@ -1040,16 +1040,16 @@ namespace Yargis.Network
 
                     InputDirector weaponInput = activatedSlot.Link.GetComp<InputDirector>();
                     WorldComponent equipWorld = activatedSlot.Link.GetComp<WorldComponent>();
-                    if (equipWorld != null && equipWorld.bnd != null)
+                    if (equipWorld != null && equipWorld.smoother != null)
                     {
-                        equipWorld.bnd.JumpTo(entityLocation);
+                        equipWorld.smoother.JumpTo(entityLocation);
                     }
 
                     weaponInput.NetActivate();
 
                     if (entityWorld != null)
                     {
-                        entityWorld.bnd = oldWorldPredictor;
+                        entityWorld.smoother = oldWorldPredictor;
                     }
                 }
             });

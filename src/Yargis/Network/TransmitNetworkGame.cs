@@ -10,6 +10,7 @@ using PlazSharp.Network.Server;
 using Yargis.GUI;
 using Yargis.GUI.Screens;
 using Yargis.Components;
+using XEL;
 
 namespace Yargis.Network
 {
@@ -56,7 +57,7 @@ namespace Yargis.Network
             }
             else if (Client() != null)
             {
-                Client().myUDP.SendData(
+                Client().udpClient.SendData(
                     NetPack.Pack2(Command.DRAWTIMEDCENTERTEXT, text, time.Ticks, loc));
             }
         }
@@ -229,7 +230,7 @@ namespace Yargis.Network
                 }
                 else if (Client() != null)
                 {
-                    Client().myUDP.SendData(NetPack.Pack2(Command.ENTITYUPDATE,
+                    Client().udpClient.SendData(NetPack.Pack2(Command.ENTITYUPDATE,
                         Global.Now.Ticks,
                         e.NetSequence,
                         e.ID,
@@ -262,7 +263,7 @@ namespace Yargis.Network
                     }
                     else
                     {
-                        Client().myUDP.SendData(NetPack.Pack2(Command.ENTITYTELEPORT,
+                        Client().udpClient.SendData(NetPack.Pack2(Command.ENTITYTELEPORT,
                             Global.Now.Ticks,
                             e.NetSequence,
                             e.ID,
@@ -347,16 +348,16 @@ namespace Yargis.Network
                         parent.ID,
                         wc.World,
                         compression, bulletString,
-                        wc.DeltaMovementTime);
+                        wc.netTime);
                 }
                 else
                 {
-                    Client().myTCP.SendData(NetPack.Pack2(Command.WEAPONFIRE,
+                    Client().tcpClient.SendData(NetPack.Pack2(Command.WEAPONFIRE,
                         Global.Now.Ticks,
                         parent.ID,
                         wc.World,
                         compression, bulletString,
-                        wc.DeltaMovementTime));
+                        wc.netTime));
                 }
 
                 //Re-add removed items.
@@ -364,7 +365,7 @@ namespace Yargis.Network
                     newBullet.Components.Add(cachedComps[i]);
 
                 // The movement time is reset after it has been sent so it is not sent twice.
-                wc.DeltaMovementTime = 0.0f;
+                wc.netTime = 0.0f;
             }
         }
 
@@ -392,20 +393,20 @@ namespace Yargis.Network
                         wc.World,
                         weapon.ID,
                         bullet.ID,
-                        wc.DeltaMovementTime);
+                        wc.netTime);
                 }
                 else
                 {
-                    Client().myUDP.SendData(NetPack.Pack2(Command.WEAPONFIRE2,
+                    Client().udpClient.SendData(NetPack.Pack2(Command.WEAPONFIRE2,
                         Global.Now.Ticks,
                         parent.ID,
                         wc.World,
                         weapon.ID,
                         bullet.ID,
-                        wc.DeltaMovementTime));
+                        wc.netTime));
                 }
 
-                wc.DeltaMovementTime = 0.0f;
+                wc.netTime = 0.0f;
             }
         }
 
@@ -462,9 +463,9 @@ namespace Yargis.Network
                 else
                 {
                     if (tcp)
-                        Client().myTCP.SendData(data);
+                        Client().tcpClient.SendData(data);
                     else //UDP
-                        Client().myUDP.SendData(data);
+                        Client().udpClient.SendData(data);
                 }
             }
         }
@@ -561,12 +562,12 @@ namespace Yargis.Network
                 {
                     if (Global.Settings.NetDamageOverUDP)
                     {
-                        Client().myUDP.SendData(pack);
+                        Client().udpClient.SendData(pack);
                         return;
                     }
                     else
                     {
-                        Client().myTCP.SendData(pack);
+                        Client().tcpClient.SendData(pack);
                         return;
                     }
                 }
@@ -699,7 +700,7 @@ namespace Yargis.Network
             }
             else if(Client() != null)
             {
-                Client().myTCP.SendData(MakePickupPacket(pickup));
+                Client().tcpClient.SendData(MakePickupPacket(pickup));
             }
         }
 
@@ -750,7 +751,7 @@ namespace Yargis.Network
             }
             else if (Client() != null)
             {
-                Client().myTCP.SendData(MakePickupCreatePacket(pickup));
+                Client().tcpClient.SendData(MakePickupCreatePacket(pickup));
             }
         }
 

@@ -20,6 +20,8 @@ namespace Yargis.Network
         PlayerList Disconnected = new PlayerList();
 
         internal HashSet<IServerConnection> Admins = new HashSet<IServerConnection>();
+        /// <summary>Connections that have connected but not logged in yet; NetworkManager drops the closed ones.</summary>
+        internal List<IServerConnection> NonLoggedInClients = new List<IServerConnection>();
 
         public YargisServer(int tcpPort, int udpPort, string serverName, string password)
         {
@@ -63,7 +65,9 @@ namespace Yargis.Network
             set { idleKickAdmins = value; }
         }
 
-        public string AdminPassword { set { ax.qi(value); } }
+        // Admin login is enabled only when a password is set.
+        string adminPassword;
+        public string AdminPassword { set { adminPassword = value; } }
 
         bool adminRemoteConsole;
         public bool AdminRemoteConsole
@@ -158,7 +162,8 @@ namespace Yargis.Network
                             }
                             else
                             {
-                                SendToClient(conn, Command.LOGINOK, NetworkManager.ProtocolVersion, NetworkManager.SoftwareVersion, ServerName, UDPServ.Port, TCPServ.IndexOfClient(conn), Global.Settings.NetMOTD, ax.qj(), conn.Tag3);
+                                NonLoggedInClients.Remove(conn);
+                                SendToClient(conn, Command.LOGINOK, NetworkManager.ProtocolVersion, NetworkManager.SoftwareVersion, ServerName, UDPServ.Port, TCPServ.IndexOfClient(conn), Global.Settings.NetMOTD, !string.IsNullOrEmpty(adminPassword), conn.Tag3);
                                 SendToClient(conn, Command.SETSYNCRATE, 1000f / Global.Network.ShipSyncDelayMs, Global.Settings.NetServerPingTimeMs, Global.Network.SmoothCoeff, Global.Network.SmoothClientObjsCoeff);
                             }
                         }
@@ -435,7 +440,7 @@ namespace Yargis.Network
                                 else
                                 {
                                     var entity = Global.Session.Objects.DeepGet(Guid.Parse(data[2]));
-                                    if (entity != null) conn.SendData(TransmitNetworkGame.EncodeUncompressed(entity), false);
+                                    if (entity != null) conn.SendData(TransmitNetworkGame.MakePickupPacket(entity), false);
                                 }
                             });
                         }
@@ -471,7 +476,7 @@ namespace Yargis.Network
 
                     case Command.ADMINLOGIN:
                         {
-                            if (ax.qk(data[1]))
+                            if (!string.IsNullOrEmpty(adminPassword) && data[1] == adminPassword)
                             {
                                 Admins.Add(conn);
                                 SendToClient(conn, Command.ADMINOK, AdminRemoteConsole);
@@ -668,6 +673,7 @@ namespace Yargis.Network
             if (!string.IsNullOrEmpty(Password) && string.IsNullOrEmpty(conn.Password)) SendToClientAndDisconnect(conn, Command.DISCONNECT, br.vc(1083422200));
             else if (!string.IsNullOrEmpty(Password) && conn.Password != Password) SendToClientAndDisconnect(conn, Command.DISCONNECT, br.vc(1083405909));
             conn.Tag1 = Global.Now;
+            NonLoggedInClients.Add(conn);
         }
 
         int droppedPackets;
@@ -853,7 +859,7 @@ namespace Yargis.Network
                             else
                             {
                                 var entity = Global.Session.Objects.DeepGet(Guid.Parse(data[2]));
-                                if (entity != null) conn.SendData(TransmitNetworkGame.EncodeUncompressed(entity), false);
+                                if (entity != null) conn.SendData(TransmitNetworkGame.MakePickupPacket(entity), false);
                             }
                         });
                     }

@@ -11,7 +11,7 @@ namespace XEL.GUI
 {
     public delegate void ControlEventHandler(Control sender);
 
-    /// <summary>Where the mouse is with a control: over it with the left button down, or not.</summary>
+    /// <summary>Where the mouse is with a control: away, over it, or pressing it with the left button.</summary>
     public enum ClickState { NotClicked, MouseOver, MouseDown }
 
     public class Control
@@ -107,7 +107,7 @@ namespace XEL.GUI
         public bool Visible { get; set; }
         public bool AcceptsInput { get; set; }
 
-        /// <summary>Selected (in a list), hovered, checked ... : the states selectors name after ':'.</summary>
+        /// <summary>Selected in its list (selectors name it ":selected").</summary>
         internal bool IsSelected { get; private set; }
 
         /// <summary>Vertical scroll of the children, in pixels.</summary>
@@ -190,9 +190,14 @@ namespace XEL.GUI
         /// <summary>The selector of the path from the top of the tree to this control.</summary>
         public ControlSelector GetFullSelector()
         {
-            var parts = new List<string>();
-            for (Control c = this; c != null; c = c.Parent) parts.Insert(0, ControlSelector.PartFor(c));
-            return ControlSelector.Parse(string.Join(Interchange, parts));
+            ControlSelector path = null;
+            var chain = new List<Control>();
+            for (Control c = this; c != null; c = c.Parent) chain.Insert(0, c);
+            foreach (Control c in chain)
+            {
+                path = new ControlSelector { Ancestor = path, Type = c.GetType().Name, Name = string.IsNullOrEmpty(c.Name) ? null : c.Name };
+            }
+            return path;
         }
 
         public void Focus()
@@ -226,9 +231,32 @@ namespace XEL.GUI
             foreach (Control child in Children) child.Deselect();
         }
 
-        public void ScrollY(float pixels)
+        /// <summary>Scrolls the children to a share of the way down: 0 is the top, 1 the bottom.</summary>
+        public void ScrollY(float share)
         {
-            ScrollOffsetY = Math.Max(0, ScrollOffsetY + pixels);
+            ScrollOffsetY = Math.Max(0, Math.Min(1, share)) * MaxScrollY;
+        }
+
+        /// <summary>Scrolls the children by pixels (the mouse wheel), within their extent.</summary>
+        internal void ScrollByPixels(float pixels)
+        {
+            ScrollOffsetY = Math.Max(0, Math.Min(MaxScrollY, ScrollOffsetY + pixels));
+        }
+
+        /// <summary>How far the children reach below the content rectangle.</summary>
+        private float MaxScrollY
+        {
+            get
+            {
+                float height = ContentRectangle.Height, bottom = 0;
+                foreach (Control child in Children)
+                {
+                    if (!child.Visible) continue;
+                    Style s = child.CascadedStyle;
+                    bottom = Math.Max(bottom, s.Y.ToFloat(height) + s.Height.ToFloat(height));
+                }
+                return Math.Max(0, bottom - height);
+            }
         }
 
         /// <summary>Layout and styles are resolved on demand; these mark them to be read again.</summary>

@@ -173,12 +173,6 @@ namespace XEL.GUI
             }
         }
 
-        /// <summary>The selector part naming one control: "Type#Name".</summary>
-        internal static string PartFor(Control c)
-        {
-            return string.IsNullOrEmpty(c.Name) ? c.GetType().Name : c.GetType().Name + "#" + c.Name;
-        }
-
         public override string ToString()
         {
             var sb = new StringBuilder();

@@ -54,7 +54,10 @@ namespace XEL.GUI
         /// <summary>The control being dragged (set by the game in OnStartDrag to drag a stand-in icon).</summary>
         public Control DragTarget { get; set; }
 
-        /// <summary>The control the keyboard goes to; OnUnFocus is raised on the one losing it.</summary>
+        /// <summary>
+        /// The control the keyboard goes to (a left press gives it to the control pressed). The one
+        /// losing it gets OnUnFocus with the new holder (or null) as the argument.
+        /// </summary>
         public Control FocusHolder
         {
             get { return focus; }
@@ -64,7 +67,11 @@ namespace XEL.GUI
                 Control old = focus;
                 focus = value;
                 ControlSelector.TreeVersion++;
-                if (old != null) Raise("UnFocus", old);
+                if (old != null)
+                {
+                    old.Events.Invoke("UnFocus", value);
+                    if (GlobalEvents != null) GlobalEvents.Invoke("UnFocus", value);
+                }
             }
         }
 
@@ -215,7 +222,7 @@ namespace XEL.GUI
                     ControlSelector.TreeVersion++;
                     Raise("MouseLeftDown", over);
                 }
-                FocusHolder = over != null && (over.CascadedStyle.Focusable || over is TextBox) ? over : null;
+                FocusHolder = over;
             }
 
             if (pressed != null && !dragging && mouse.IsDown(XEL.Input.MouseButtons.Left)
@@ -231,7 +238,7 @@ namespace XEL.GUI
                     if (DragTarget != null)
                     {
                         ScalarRectangle r = DragTarget.DisplayRectangle;
-                        dragOffset = new Vector2(r.X - p.X, r.Y - p.Y);
+                        dragOffset = new Vector2(r.X - pressPoint.X, r.Y - pressPoint.Y);
                     }
                 }
             }
@@ -275,7 +282,7 @@ namespace XEL.GUI
                 for (Control c = over; c != null; c = c.Parent)
                 {
                     OverflowMode y = c.CascadedStyle.OverflowY;
-                    if (y == OverflowMode.Scroll || y == OverflowMode.Auto) { c.ScrollY(-wheel / 4f); break; }
+                    if (y == OverflowMode.Scroll || y == OverflowMode.Auto) { c.ScrollByPixels(-wheel / 4f); break; }
                 }
             }
         }

@@ -92,7 +92,7 @@ namespace XEL.GUI
         public Scalar4 Margin { get { return Rule("margin", Scalar4.Zero); } set { Set("margin", value); } }
         public int ScrollY { get { return Rule("scroll-y", 0); } set { Set("scroll-y", value); } }
 
-        /// <summary>An OverflowMode for both axes (or the game's pair of them).</summary>
+        /// <summary>The overflow of both axes: an OverflowMode, or a Pair of them (X, Y).</summary>
         public object Overflow
         {
             get { return Get("overflow"); }
@@ -100,6 +100,8 @@ namespace XEL.GUI
             {
                 Set("overflow", value);
                 if (value is OverflowMode) { OverflowX = (OverflowMode)value; OverflowY = (OverflowMode)value; }
+                Pair<OverflowMode> pair = value as Pair<OverflowMode>;
+                if (pair != null) { OverflowX = pair.X; OverflowY = pair.Y; }
             }
         }
         public OverflowMode OverflowX { get { return Rule("overflow-x", OverflowMode.Visible); } set { Set("overflow-x", value); } }
@@ -167,6 +169,15 @@ namespace XEL.GUI
         }
     }
 
+    /// <summary>One value for each axis.</summary>
+    public class Pair<T>
+    {
+        public Pair(T both) : this(both, both) { }
+        public Pair(T x, T y) { X = x; Y = y; }
+        public T X { get; private set; }
+        public T Y { get; private set; }
+    }
+
     public enum HorizontalAlign { Left, Center, Right }
 
     public enum VerticalAlign { Top, Middle, Bottom, Center = Middle, Below }
@@ -186,7 +197,6 @@ namespace XEL.GUI
     public class Border
     {
         public Border(int width, IColor color) { Width = width; Color = color; }
-        public Border(int width, Color color) : this(width, (IColor)new RGB(color)) { }
 
         public static Border None { get { return new Border(0, (IColor)HSL.Transparent); } }
 

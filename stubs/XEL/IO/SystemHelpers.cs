@@ -60,9 +60,9 @@ namespace XEL.IO
 
         public static void SetVRAMLowMemory(ulong threshold) { vramLowMemory = threshold; }
 
-        public static ulong GetVRAMLowMemory() { return vramLowMemory; }
+        public static long GetVRAMLowMemory() { return (long)vramLowMemory; }
 
-        public static ulong GetVRAMAvailMemory() { return vramAvailMemory; }
+        public static long GetVRAMAvailMemory() { return (long)vramAvailMemory; }
 
         /// <summary>Measures again the video memory left on the monitor's adapter (the stand-in's stays the same).</summary>
         public static void UpdateVRAMAvailMemory(IntPtr monitorHandle)
@@ -73,11 +73,19 @@ namespace XEL.IO
 
     public static class WindowHelper
     {
-        /// <summary>The handle of the application's active form, or zero when none of its forms is active.</summary>
+        /// <summary>
+        /// The handle of the application's active form. When Windows Forms reports none (as under X
+        /// without a window manager), the game's window while XNA counts the game active, else zero.
+        /// </summary>
         public static IntPtr GetActiveWindow()
         {
             var form = System.Windows.Forms.Form.ActiveForm;
-            return form != null ? form.Handle : IntPtr.Zero;
+            if (form != null)
+            {
+                return form.Handle;
+            }
+            var game = Xel.Game;
+            return game != null && game.IsActive ? game.Window.Handle : IntPtr.Zero;
         }
     }
 

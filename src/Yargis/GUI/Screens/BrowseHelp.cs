@@ -193,7 +193,7 @@ namespace Yargis.GUI.Screens
         {
             // Restores the game mouse cursor hidden while the help was showing; on Android it
             // shows only when the cursor setting is on.
-            Xel.Graphics.ShowGameMouse = !Settings.UIAndroid || Settings.UIAndroidShowCursor;
+            Xel.Graphics.ShowGameMouse = !Global.Settings.UIAndroid || Global.Settings.UIAndroidShowCursor;
             GUI.Screen = new MainMenu();
         }
 

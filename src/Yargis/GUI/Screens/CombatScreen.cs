@@ -195,7 +195,7 @@ namespace Yargis.GUI.Screens
                                 for (int i = 0; i < Global.Session.Players.Count; i++) 
                                 {
                                     Player player = Global.Session.Players[i];
-                                    if (player.Location == LocationState.in_session && player.PlayerType.ShouldProcessInput())
+                                    if (player.Location == NetLocation.Local && player.PlayerType.ShouldProcessInput())
                                     {
                                         GameplayHelp.ActivateSlotOverride((Ship)player.CurrentShipInSession, 0);
                                         overrideControlsShown = true;
@@ -223,7 +223,7 @@ namespace Yargis.GUI.Screens
                                 for (int i = 0; i < Global.Session.Players.Count; i++) 
                                 {
                                     Player player = Global.Session.Players[i];
-                                    if (player.Location == LocationState.in_session && player.PlayerType.ShouldProcessInput())
+                                    if (player.Location == NetLocation.Local && player.PlayerType.ShouldProcessInput())
                                     {
                                         GameplayHelp.ActivateSlotOverride((Ship)player.CurrentShipInSession, 1);
                                         overrideControlsShown = true;
@@ -251,7 +251,7 @@ namespace Yargis.GUI.Screens
                                 for (int i = 0; i < Global.Session.Players.Count; i++) 
                                 {
                                     Player player = Global.Session.Players[i];
-                                    if (player.Location == LocationState.in_session && player.PlayerType.ShouldProcessInput())
+                                    if (player.Location == NetLocation.Local && player.PlayerType.ShouldProcessInput())
                                     {
                                         GameplayHelp.ActivateSlotOverride((Ship)player.CurrentShipInSession, 2);
                                         overrideControlsShown = true;
@@ -279,7 +279,7 @@ namespace Yargis.GUI.Screens
                                 for (int i = 0; i < Global.Session.Players.Count; i++) 
                                 {
                                     Player player = Global.Session.Players[i];
-                                    if (player.Location == LocationState.in_session && player.PlayerType.ShouldProcessInput())
+                                    if (player.Location == NetLocation.Local && player.PlayerType.ShouldProcessInput())
                                     {
                                         GameplayHelp.ActivateSlotOverride((Ship)player.CurrentShipInSession, 3);
                                         overrideControlsShown = true;
@@ -908,7 +908,7 @@ namespace Yargis.GUI.Screens
                             for (int i = 0; i < Global.Session.Players.Count; i++)
                             {
                                 if (Global.Session.Players[i].PlayerType.ShouldProcessInput() &&
-                                    Global.Session.Players[i].Location == LocationState.in_session &&
+                                    Global.Session.Players[i].Location == NetLocation.Local &&
                                     Global.Session.Players[i].InputByMouse)
                                 {
                                     inGame = true;

@@ -744,7 +744,7 @@ namespace Yargis.GUI.Screens {
 				// one would make slot null and throw.
 				Slot slot = a.Style["slot"] as Slot;
 				if(slot.IsFilled){
-					SelectObject(SelectionType.Ship, slot.Link as DefaultEntity);
+					SelectObject(SelectionType.Ship, (DefaultEntity)slot.Link);
 				}
 			};
 
@@ -915,8 +915,8 @@ namespace Yargis.GUI.Screens {
 			bk.Style.Draggable = true;
 			bk.Events.OnStartDrag += a => {
 				if(thisSlot.IsFilled){
-					SelectObject(SelectionType.Ship, thisSlot.Link as DefaultEntity);
-					SetupDragIcon(thisSlot.Link as DefaultEntity, SelectionType.Ship);
+					SelectObject(SelectionType.Ship, (DefaultEntity)thisSlot.Link);
+					SetupDragIcon((DefaultEntity)thisSlot.Link, SelectionType.Ship);
 				}
 			};
 

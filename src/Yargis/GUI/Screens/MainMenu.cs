@@ -775,7 +775,7 @@ namespace Yargis.GUI.Screens
                     {
                         UpdateVar.UpdateRequiredState = UpdateState.Running;
 
-                        Global.updater.PerformUpdate("Downloading update", (string description, double progress) =>
+                        Program.updater.PerformUpdate("Downloading update", (string description, double progress) =>
                         {
                             // Copies are taken so the queued delegate uses this call's values. The
                             // updater reports from another context, so GUI changes are sent
@@ -793,7 +793,7 @@ namespace Yargis.GUI.Screens
                                     {
                                         // A progress value of 0 cannot give a time estimate, so
                                         // "(Unknown)" is shown instead.
-                                        string percent = "Progress: " + (_progress != 0 ? String.Format("({0}s remaining)", Global.updater.GetTimeRemaining(_progress)) : "(Unknown)");
+                                        string percent = "Progress: " + (_progress != 0 ? String.Format("({0}s remaining)", Program.updater.GetTimeRemaining(_progress)) : "(Unknown)");
 
                                         label.Text = _description + ", " + percent + ", don't close Yargis, " + api;
                                     }
@@ -806,10 +806,10 @@ namespace Yargis.GUI.Screens
 
             // NewsLastShown is advanced before the content is checked, so a news version with
             // empty or blank text is still marked as seen and is never shown.
-            if (Global.updater != null && Global.updater.updateInfo.newsVersion > Global.Settings.NewsLastShown)
+            if (Program.updater != null && Program.updater.updateInfo.newsVersion > Global.Settings.NewsLastShown)
             {
-                Global.Settings.NewsLastShown = Global.updater.updateInfo.newsVersion;
-                string content = Global.updater.updateInfo.news ?? string.Empty;
+                Global.Settings.NewsLastShown = Program.updater.updateInfo.newsVersion;
+                string content = Program.updater.updateInfo.news ?? string.Empty;
                 // Stored news marks line breaks with the "[line]" token, which is turned into
                 // newlines here.
                 content = content.Replace("[line]", "\n");
@@ -847,7 +847,7 @@ namespace Yargis.GUI.Screens
             {
                 if (window.ResponseBool == true)
                 {
-                    Global.updater.RunDownloadedUpdate();
+                    Program.updater.RunDownloadedUpdate();
                 }
             });
 

@@ -871,7 +871,7 @@ namespace Yargis.GUI.Screens
 
         private void btnModifyShip_OnLeftClick(Control a)
         {
-            Control.GUI.Screen = new Hangar(this.Player, (this.Ship as Ship));
+            Control.GUI.Screen = new Hangar(this.Player, (Ship)this.Ship);
         }
 
         private void btnSellShip_onLeftClick(Control a)

@@ -21,7 +21,7 @@ namespace Yargis.GUI.Screens
             // items. This only happens when storage saving is on and graphics are enabled.
             if (Global.Settings.saveStorage && !Global.NoGraphics)
             {
-                new LoadSave.Saver().SavePlayerData(saveResultsScreenItems: true);
+                new LoadSave.Saver().SavePlayerData(true, false);
             }
 		}
 
@@ -33,7 +33,7 @@ namespace Yargis.GUI.Screens
 			
 			if (Global.Network.IsClient)
 			{
-				Add(Chat.CreateChatBox(c.Style.X, c.Style.Y + c.Style.Height + 20, new Scalar(0.5f, 0f), new Scalar(0.3f, -12)));
+				Add(Chat.CreateChatBox(c.Style.X, c.Style.Y + c.Style.Height + 20, new Scalar(0.5f, 0f), new Scalar(0.3f, -12), false));
 			}
 
 			if (Global.Session != null && Global.Session.Level.SinglePlayer == true)
@@ -129,7 +129,7 @@ namespace Yargis.GUI.Screens
                 else
                 {
 				    // The screen is switched before the multiplayer game is sent.
-				    XEL.GUI.Control.GUI.Screen = new GameSetupScreen(restartSession: false);
+				    XEL.GUI.Control.GUI.Screen = new GameSetupScreen(newSession: false);
 				    TransmitNetworkGame.SendMultiplayer();
                 }
 			};
@@ -179,7 +179,7 @@ namespace Yargis.GUI.Screens
 			panel.Group = "Level";
 			if (!offset) panel.Text = string.Empty;
 
-			var overview = new ToggleButton(),
+			ToggleButton overview = new ToggleButton(),
 				teams = new ToggleButton(),
 				players = new ToggleButton();
 

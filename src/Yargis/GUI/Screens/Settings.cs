@@ -99,7 +99,7 @@ namespace Yargis.GUI.Screens
                 Global.Game.Settings = new GameSettings();
                 Global.Game.Settings.SetVersionNumber();
                 Global.Game.Settings.SetHighestResolution(Global.Game.GraphicsDevice);
-                Global.Game.Settings.ApplyGraphicsSettings();
+                Global.Game.Settings.ApplyGraphicsSettings(false);
                 Global.Game.Settings.ApplyXELSettings();
                 Global.Game.Settings.ApplyPlazSharpSettings();
                 Global.Game.MultiplayerLevelList.Reset();
@@ -609,7 +609,7 @@ namespace Yargis.GUI.Screens
                     fullscreen.Events.OnCheckChanged += delegate(Control a)
                     {
                         Global.Settings.GraphicsFullScreen = ((CheckBox)a).IsChecked;
-                        Global.Settings.ApplyGraphicsSettings();
+                        Global.Settings.ApplyGraphicsSettings(false);
                     };
                     last = pnl.Add(fullscreen);
 
@@ -1235,7 +1235,7 @@ namespace Yargis.GUI.Screens
                 // The graphics settings are applied first, then the screen is rebuilt at the new
                 // size, and only then is the confirm dialog queued. With a different order the
                 // dialog would sit on a screen that is being replaced.
-                Global.Settings.ApplyGraphicsSettings();
+                Global.Settings.ApplyGraphicsSettings(false);
                 XEL.GUI.Control.GUI.SwitchToScreenNoHistory(new  Settings(inGame));
                 ShowResolutionOkDialog(oldWidth, oldHeight, oldFormat);
             };
@@ -1296,7 +1296,7 @@ namespace Yargis.GUI.Screens
                         Global.Settings.GraphicsWidth = oldWidth;
                         Global.Settings.GraphicsHeight = oldHeight;
                         Global.Settings.GraphicsFormat = oldFormat;
-                        Global.Settings.ApplyGraphicsSettings();
+                        Global.Settings.ApplyGraphicsSettings(false);
                         (XEL.GUI.Control.GUI.Screen as Settings).Reset();
                     }
                 };

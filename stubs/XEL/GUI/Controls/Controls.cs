@@ -33,11 +33,6 @@ namespace XEL.GUI.Controls
     {
         private bool allSelected;
 
-        public TextBox()
-        {
-            Style.Focusable = true;
-        }
-
         /// <summary>The longest text typing may make; 0 is no limit.</summary>
         public int MaxLength { get; set; }
 
