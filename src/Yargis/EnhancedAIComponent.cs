@@ -337,7 +337,7 @@ namespace Yargis
 							attack = true;
 						
 						if (TargetLocation != null)
-							backingUp = cl.xm(_grid, Owner, TargetLocation.Value);
+							backingUp = GridMapControl.IsEmptyAbove(_grid, Owner, TargetLocation.Value);
 					}
 					if (attack && !backingUp)
 					{

@@ -761,11 +761,11 @@ namespace Yargis
 					RayRenderer.Render(r, length, Global.Game.GraphicsDevice, Global.Camera.View, Global.Camera.Projection, Color.MediumVioletRed);
 				}
 
-				if (enhai.DesiredEndCell != null)
+				if (enhai.CurrentPath != null)
 				{
-					float length = Vector3.Distance(world.Location, enhai.DesiredEndCell.Area.Location);
+					float length = Vector3.Distance(world.Location, enhai.CurrentPath.Area.Location);
 
-					Ray r = new Ray(world.Location, Vector3.Normalize(enhai.DesiredEndCell.Area.Location - world.Location));
+					Ray r = new Ray(world.Location, Vector3.Normalize(enhai.CurrentPath.Area.Location - world.Location));
 					RayRenderer.Render(r, length, Global.Game.GraphicsDevice, Global.Camera.View, Global.Camera.Projection, Color.MediumSeaGreen);
 				}
 

@@ -20,11 +20,11 @@ namespace Yargis
             }
             if (component != null)
             {
-                ba search = component.bae;
-                PathFindingNode bestNode = component.baf;
+                TimeSlicedAStarSearch search = component.EntitySearch;
+                PathFindingNode bestNode = component.CurrentPath;
                 if (search != null)
                 {
-                    foreach (var area in search.qq().Keys)
+                    foreach (var area in search.VisitedSet.Keys)
                     {
                         if (!Global.Settings.GraphicsPerformCulling || Global.Session.Camera.Frustum.Intersects(area.Box))
                         {
@@ -37,7 +37,7 @@ namespace Yargis
                             {
                                 color = Color.Lerp(Color.Green, Color.LightGreen, node.Cost / 64f);
                             }
-                            else if (search.qq().TryGetValue(area, out node))
+                            else if (search.VisitedSet.TryGetValue(area, out node))
                             {
                                 color = Color.Lerp(Color.White, Color.Black, node.Cost / 255f);
                             }

@@ -21,6 +21,9 @@ namespace Yargis
         static EntityList _list;
 
         #region Basic Ship Types
+        /// <summary>The death script of a ship: the explosion where its model is (as AddShipGraphics appends it).</summary>
+        public static readonly string DeathScript = @"Yargis.ShipExplosionScript(self.Graphics.ModelInstance.World.Translation, self);";
+
         /// <summary> works with any ship radius, positions the damage fire so that it begins burning shortly after the player is spawned </summary>
         public static readonly string HPChangeScriptDamageFire = "self.Powers.damageFire.currentSlots = math.floor(10 * (1 - self.HP.Ratio));";
 

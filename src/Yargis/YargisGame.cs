@@ -769,7 +769,7 @@ namespace Yargis
                 {
                     Window.Title = "Server - " + DEFAULT_TITLE;
                 }
-                else if (Global.Network != null && Global.Network.Client != null && Global.Network.Client.Connection.Connected)
+                else if (Global.Network != null && Global.Network.Client != null && Global.Network.Client.tcpClient.Connected)
                 {
                     Window.Title = "Multiplayer - " + DEFAULT_TITLE;
                 }
@@ -1124,7 +1124,7 @@ namespace Yargis
                         String.Format("ping: {0} and std. deviation {1}; last delta {2};"
                             , net.Client.PingAverageTime.TotalMilliseconds,
                         Math.Round(net.Client.PingCurrentDeviation, Settings.PerformanceResolution), 
-                        Math.Round(net.Client.GetLastDelta(), Settings.PerformanceResolution)), 
+                        Math.Round(net.TimeBetween().TotalMilliseconds, Settings.PerformanceResolution)), 
                         drawHeight += 15f * Vector2.UnitY, Color.White);
 
                     Xel.Graphics.SpriteBatch.DrawString(Global.DefaultFont, "time: " + net.ServerTime,
@@ -1134,7 +1134,7 @@ namespace Yargis
                         String.Format("Rx: {0}, Tx {1} [{2} / sec]", 
                             net.Client.lastReceivedByteCount, 
                             net.Client.lastSentByteCount, 
-                            net.Client.recPerSecond),
+                            net.Client.UdpMessagesReceived),
                         drawHeight += 15f * Vector2.UnitY, Color.White);
 
                     Xel.Graphics.SpriteBatch.DrawString(Global.DefaultFont,
@@ -1159,7 +1159,7 @@ namespace Yargis
                     }
                     // This per-second receive counter is reset only when the network overlay is
                     // drawn, so its value counts what arrived since the overlay last drew.
-                    net.Client.recPerSecond = 0;
+                    net.Client.UdpMessagesReceived = 0;
                 }
             }
             if (DebugFlags[DebugFlag.DisplaySessionDiagnostics] && Session != null)

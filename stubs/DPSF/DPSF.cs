@@ -31,7 +31,7 @@ namespace DPSF
         private UpdateVertexDelegate _vertexUpdateFunction;
 
         private ParticleEmitter _emitter;
-        // The emitter made at initialisation; it is not in Emitters and emits only while it is Emitter.
+        // The emitter every system starts with; it is not in Emitters and emits only while it is Emitter.
         private ParticleEmitter _defaultEmitter;
         private readonly ParticleEmitterCollection _emitters = new ParticleEmitterCollection();
         private readonly RandomNumbers _randomNumber = new RandomNumbers();
@@ -49,6 +49,7 @@ namespace DPSF
         protected DPSF(Game cGame)
         {
             _game = cGame;
+            _emitter = _defaultEmitter = new ParticleEmitter();
         }
 
         #region Properties
@@ -145,8 +146,8 @@ namespace DPSF
 
         /// <summary>
         /// The current emitter. While particles are being emitted it is the emitter emitting them, so
-        /// initialisation functions can read it. Setting an emitter adds it to Emitters. Initialisation
-        /// makes a default emitter that is not in Emitters and emits only while it is the current one.
+        /// initialisation functions can read it. Setting an emitter adds it to Emitters. A system starts
+        /// with a default emitter that is not in Emitters and emits only while it is the current one.
         /// </summary>
         public ParticleEmitter Emitter
         {
@@ -242,9 +243,6 @@ namespace DPSF
             int toAllocate = System.Math.Min(iNumberOfParticlesToAllocateMemoryFor, iMaxNumberOfParticlesToAllow);
             while (_inactiveParticles.Count < toAllocate)
                 _inactiveParticles.Push(new Particle());
-
-            if (_emitter == null)
-                _emitter = _defaultEmitter = new ParticleEmitter();
 
             InitializeRenderProperties();
             if (sTexture != null)
@@ -422,21 +420,23 @@ namespace DPSF
                 int count = emitter.TakeNumberOfParticlesToEmit(elapsed);
                 if (count > 0)
                 {
+                    // While lerping, each particle sees the emitter at its place along the way moved.
+                    bool lerp = emitter.LerpsThisUpdate;
                     Vector3 position = emitter.PositionData.Position;
                     Quaternion orientation = emitter.OrientationData.Orientation;
                     _emitter = emitter;
                     for (int i = 0; i < count; i++)
                     {
-                        Vector3 placePosition;
-                        Quaternion placeOrientation;
-                        emitter.GetEmitPlace(i, count, out placePosition, out placeOrientation);
-                        emitter.PositionData.Position = placePosition;
-                        emitter.OrientationData.Orientation = placeOrientation;
+                        if (lerp)
+                            emitter.MoveToEmitPlace(i, count, position, orientation);
                         if (!AddParticle())
                             break;
                     }
-                    emitter.PositionData.Position = position;
-                    emitter.OrientationData.Orientation = orientation;
+                    if (lerp)
+                    {
+                        emitter.PositionData.Position = position;
+                        emitter.OrientationData.Orientation = orientation;
+                    }
                     _emitter = current;
                 }
                 emitter.FinishUpdate();
@@ -459,13 +459,16 @@ namespace DPSF
         {
         }
 
-        /// <summary>Drops all particles and emitters; the system must be initialised again to be used.</summary>
+        /// <summary>
+        /// Drops all particles and emitters (Emitter becomes a new default emitter); the system must be
+        /// initialised again to be used.
+        /// </summary>
         public void Destroy()
         {
             RemoveAllParticles();
             _inactiveParticles.Clear();
             _emitters.RemoveAll();
-            _emitter = _defaultEmitter = null;
+            _emitter = _defaultEmitter = new ParticleEmitter();
             _texture = null;
             _isInitialized = false;
             AfterDestroy();

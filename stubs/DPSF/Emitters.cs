@@ -167,20 +167,18 @@ namespace DPSF
             return count;
         }
 
-        /// <summary>
-        /// Where the emitter stands for the index-th of count particles of this update: between its
-        /// last and current place when lerping, else its current place.
-        /// </summary>
-        internal void GetEmitPlace(int index, int count, out Vector3 position, out Quaternion orientation)
+        /// <summary>True when this update's particles are spread along the way the emitter moved.</summary>
+        internal bool LerpsThisUpdate
         {
-            position = _positionData.Position;
-            orientation = _orientationData.Orientation;
-            if (_hasLast && _lerp && _lerpOnNextUpdate && count > 0)
-            {
-                float amount = (index + 1f) / count;
-                position = Vector3.Lerp(_lastPosition, position, amount);
-                orientation = DPSFHelper.BlendOrientations(_lastOrientation, orientation, amount);
-            }
+            get { return _hasLast && _lerp && _lerpOnNextUpdate; }
+        }
+
+        /// <summary>Puts the emitter where it was for the index-th of count particles, between its last and given place.</summary>
+        internal void MoveToEmitPlace(int index, int count, Vector3 position, Quaternion orientation)
+        {
+            float amount = (index + 1f) / count;
+            _positionData.Position = Vector3.Lerp(_lastPosition, position, amount);
+            _orientationData.Orientation = DPSFHelper.BlendOrientations(_lastOrientation, orientation, amount);
         }
 
         /// <summary>Remembers the current place for the next update.</summary>

@@ -38,14 +38,12 @@ namespace Microsoft.Xna.Framework.Audio
         {
             Forward = Vector3.Forward;
             Up = Vector3.Up;
-            DopplerScale = 1f;
         }
 
         public Vector3 Position { get; set; }
         public Vector3 Forward { get; set; }
         public Vector3 Up { get; set; }
         public Vector3 Velocity { get; set; }
-        public float DopplerScale { get; set; }
     }
 
     /// <summary>A silent sound; CreateInstance gives instances that keep their state.</summary>
@@ -67,7 +65,7 @@ namespace Microsoft.Xna.Framework.Audio
         public void Dispose() { IsDisposed = true; }
     }
 
-    /// <summary>Keeps volume, pitch, pan, looping and the Playing / Paused / Stopped state.</summary>
+    /// <summary>Keeps volume, pitch, pan and the Playing / Paused / Stopped state.</summary>
     public class SoundEffectInstance : IDisposable
     {
         float volume = 1f, pitch, pan;
@@ -107,7 +105,6 @@ namespace Microsoft.Xna.Framework.Audio
             }
         }
 
-        public virtual bool IsLooped { get; set; }
         public SoundState State { get; protected set; }
         public bool IsDisposed { get; private set; }
 
@@ -135,21 +132,13 @@ namespace Microsoft.Xna.Framework.Audio
             State = SoundState.Stopped;
         }
 
-
         protected void CheckDisposed()
         {
             if (IsDisposed) throw new ObjectDisposedException(GetType().Name);
         }
 
-        public void Dispose()
+        public virtual void Dispose()
         {
-            Dispose(true);
-            GC.SuppressFinalize(this);
-        }
-
-        protected virtual void Dispose(bool disposing)
-        {
-            if (IsDisposed) return;
             State = SoundState.Stopped;
             IsDisposed = true;
         }
@@ -169,26 +158,19 @@ namespace Microsoft.Xna.Framework.Audio
         readonly object locker = new object();
         readonly Queue<TimeSpan> pending = new Queue<TimeSpan>();
         readonly Stopwatch clock = new Stopwatch();
+        readonly int sampleRate;
+        readonly AudioChannels channels;
         TimeSpan consumedTime;
 
         public DynamicSoundEffectInstance(int sampleRate, AudioChannels channels)
         {
             if (sampleRate < 8000 || sampleRate > 48000) throw new ArgumentOutOfRangeException("sampleRate");
             if (channels != AudioChannels.Mono && channels != AudioChannels.Stereo) throw new ArgumentOutOfRangeException("channels");
-            SampleRate = sampleRate;
-            Channels = channels;
+            this.sampleRate = sampleRate;
+            this.channels = channels;
         }
-
-        public int SampleRate { get; private set; }
-        public AudioChannels Channels { get; private set; }
 
         public event EventHandler<EventArgs> BufferNeeded;
-
-        public override bool IsLooped
-        {
-            get { return false; }
-            set { if (value) throw new InvalidOperationException("A DynamicSoundEffectInstance cannot loop."); }
-        }
 
         public int PendingBufferCount
         {
@@ -205,17 +187,15 @@ namespace Microsoft.Xna.Framework.Audio
         /// <summary>Play time of 16-bit samples.</summary>
         TimeSpan GetSampleDuration(int sizeInBytes)
         {
-            return TimeSpan.FromTicks((long)(sizeInBytes / (2.0 * (int)Channels) * TimeSpan.TicksPerSecond / SampleRate));
+            return TimeSpan.FromTicks((long)(sizeInBytes / (2.0 * (int)channels) * TimeSpan.TicksPerSecond / sampleRate));
         }
-
-        public void SubmitBuffer(byte[] buffer) { SubmitBuffer(buffer, 0, buffer == null ? 0 : buffer.Length); }
 
         public void SubmitBuffer(byte[] buffer, int offset, int count)
         {
             CheckDisposed();
             if (buffer == null || buffer.Length == 0) throw new ArgumentException("The buffer is empty.", "buffer");
             if (offset < 0 || count <= 0 || offset + count > buffer.Length) throw new ArgumentOutOfRangeException("count");
-            if (count % (2 * (int)Channels) != 0) throw new ArgumentException("The count must hold whole samples.", "count");
+            if (count % (2 * (int)channels) != 0) throw new ArgumentException("The count must hold whole samples.", "count");
             lock (locker)
             {
                 pending.Enqueue(GetSampleDuration(count));
@@ -291,10 +271,10 @@ namespace Microsoft.Xna.Framework.Audio
             foreach (DynamicSoundEffectInstance instance in instances) instance.Update();
         }
 
-        protected override void Dispose(bool disposing)
+        public override void Dispose()
         {
             lock (playing) playing.Remove(this);
-            base.Dispose(disposing);
+            base.Dispose();
         }
     }
 
@@ -352,7 +332,6 @@ namespace Microsoft.Xna.Framework.Audio
             if (settings != null) settings.Volume = volume;
         }
 
-
         public bool Equals(AudioCategory other) { return settings == other.settings; }
         public override bool Equals(object obj) { return obj is AudioCategory && Equals((AudioCategory)obj); }
         public override int GetHashCode() { return Name == null ? 0 : Name.GetHashCode(); }
@@ -365,13 +344,9 @@ namespace Microsoft.Xna.Framework.Audio
         {
             if (audioEngine == null) throw new ArgumentNullException("audioEngine");
             if (string.IsNullOrEmpty(nonStreamingWaveBankFilename)) throw new ArgumentNullException("nonStreamingWaveBankFilename");
-            FileName = nonStreamingWaveBankFilename;
         }
 
-        public string FileName { get; private set; }
-        public bool IsDisposed { get; private set; }
-
-        public void Dispose() { IsDisposed = true; }
+        public void Dispose() { }
     }
 
     public class SoundBank : IDisposable
@@ -380,10 +355,8 @@ namespace Microsoft.Xna.Framework.Audio
         {
             if (audioEngine == null) throw new ArgumentNullException("audioEngine");
             if (string.IsNullOrEmpty(filename)) throw new ArgumentNullException("filename");
-            FileName = filename;
         }
 
-        public string FileName { get; private set; }
         public bool IsDisposed { get; private set; }
 
         public Cue GetCue(string name)
@@ -398,11 +371,12 @@ namespace Microsoft.Xna.Framework.Audio
 
     /// <summary>
     /// A cue keeps its variables and its state: Play makes it playing until Stop (a silent cue has
-    /// no length of its own), Pause and Resume toggle paused.
+    /// no length of its own); a cue plays once.
     /// </summary>
     public class Cue : IDisposable
     {
         readonly Dictionary<string, float> variables = new Dictionary<string, float>();
+        bool stopped;
 
         internal Cue(string name)
         {
@@ -411,35 +385,20 @@ namespace Microsoft.Xna.Framework.Audio
 
         public string Name { get; private set; }
         public bool IsPlaying { get; private set; }
-        public bool IsPaused { get; private set; }
-        public bool IsStopped { get; private set; }
         public bool IsDisposed { get; private set; }
 
         public void Play()
         {
             CheckDisposed();
-            if (IsPlaying || IsStopped) throw new InvalidOperationException("A cue can be played only once.");
+            if (IsPlaying || stopped) throw new InvalidOperationException("A cue can be played only once.");
             IsPlaying = true;
-        }
-
-        public void Pause()
-        {
-            CheckDisposed();
-            if (IsPlaying) IsPaused = true;
-        }
-
-        public void Resume()
-        {
-            CheckDisposed();
-            IsPaused = false;
         }
 
         public void Stop(AudioStopOptions options)
         {
             CheckDisposed();
             IsPlaying = false;
-            IsPaused = false;
-            IsStopped = true;
+            stopped = true;
         }
 
         public void Apply3D(AudioListener listener, AudioEmitter emitter)

@@ -31,20 +31,22 @@ namespace Microsoft.Xna.Framework.Graphics
     }
 
     /// <summary>
-    /// A named value slot. Whatever is set is kept and read back by the GetValue methods; array
-    /// values are also reachable one by one through Elements.
+    /// A named value slot. The last value set of each type is kept and read back by the GetValue
+    /// methods (a value never set reads as zero): without the shader, a parameter has no fixed type.
+    /// The last array set is also reachable one element at a time through Elements.
     /// </summary>
     public sealed class EffectParameter
     {
-        object value;
-        EffectParameterCollection elements;
+        readonly Dictionary<Type, object> values = new Dictionary<Type, object>();
+        Array array;
 
         internal EffectParameter(string name) { Name = name; }
 
         internal EffectParameter(EffectParameter source)
         {
             Name = source.Name;
-            value = source.value is Array ? ((Array)source.value).Clone() : source.value;
+            foreach (KeyValuePair<Type, object> pair in source.values) values[pair.Key] = pair.Value;
+            array = source.array;
         }
 
         public string Name { get; private set; }
@@ -53,43 +55,46 @@ namespace Microsoft.Xna.Framework.Graphics
         {
             get
             {
-                if (elements == null) elements = new EffectParameterCollection();
-                Array array = value as Array;
-                if (array != null)
+                EffectParameterCollection elements = new EffectParameterCollection();
+                for (int i = 0; array != null && i < array.Length; i++)
                 {
-                    for (int i = elements.Count; i < array.Length; i++)
-                        elements.Add(new EffectParameter(Name + "[" + i + "]"));
-                    for (int i = 0; i < array.Length; i++)
-                        elements[i].value = array.GetValue(i);
+                    EffectParameter element = new EffectParameter(Name + "[" + i + "]");
+                    element.values[array.GetType().GetElementType()] = array.GetValue(i);
+                    elements.Add(element);
                 }
                 return elements;
             }
         }
 
-        public void SetValue(bool value) { this.value = value; }
-        public void SetValue(int value) { this.value = value; }
-        public void SetValue(float value) { this.value = value; }
-        public void SetValue(float[] value) { this.value = Copy(value); }
-        public void SetValue(Vector2 value) { this.value = value; }
-        public void SetValue(Vector2[] value) { this.value = Copy(value); }
-        public void SetValue(Vector3 value) { this.value = value; }
-        public void SetValue(Vector4 value) { this.value = value; }
-        public void SetValue(Matrix value) { this.value = value; }
-        public void SetValue(Texture value) { this.value = value; }
+        void Set<T>(T value) { values[typeof(T)] = value; }
 
-        static T[] Copy<T>(T[] value) { return value == null ? null : (T[])value.Clone(); }
+        void SetArray<T>(T[] value)
+        {
+            array = value == null ? null : (T[])value.Clone();
+            values[typeof(T[])] = array;
+        }
 
         T Get<T>()
         {
-            if (value is T) return (T)value;
-            if (value == null) return default(T);
-            throw new InvalidCastException("The parameter " + Name + " holds a " + value.GetType().Name + ".");
+            object value;
+            return values.TryGetValue(typeof(T), out value) ? (T)value : default(T);
         }
+
+        public void SetValue(bool value) { Set(value); }
+        public void SetValue(int value) { Set(value); }
+        public void SetValue(float value) { Set(value); }
+        public void SetValue(float[] value) { SetArray(value); }
+        public void SetValue(Vector2 value) { Set(value); }
+        public void SetValue(Vector2[] value) { SetArray(value); }
+        public void SetValue(Vector3 value) { Set(value); }
+        public void SetValue(Vector4 value) { Set(value); }
+        public void SetValue(Matrix value) { Set(value); }
+        public void SetValue(Texture value) { Set(value); }
 
         public float GetValueSingle() { return Get<float>(); }
         public Vector3 GetValueVector3() { return Get<Vector3>(); }
         public Matrix GetValueMatrix() { return Get<Matrix>(); }
-        public Texture2D GetValueTexture2D() { return value as Texture2D; }
+        public Texture2D GetValueTexture2D() { return Get<Texture>() as Texture2D; }
     }
 
     /// <summary>Parameters by name; a name asked for the first time gets a new, empty parameter.</summary>

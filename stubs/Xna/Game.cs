@@ -53,14 +53,7 @@ namespace Microsoft.Xna.Framework
         public abstract Rectangle ClientBounds { get; }
         public abstract bool AllowUserResizing { get; set; }
 
-        public string Title
-        {
-            get { return GetTitle(); }
-            set { SetTitle(value); }
-        }
-
-        protected abstract string GetTitle();
-        protected abstract void SetTitle(string title);
+        public abstract string Title { get; set; }
 
         public event EventHandler<EventArgs> ClientSizeChanged;
         public event EventHandler<EventArgs> ScreenDeviceNameChanged;
@@ -150,8 +143,11 @@ namespace Microsoft.Xna.Framework
             }
         }
 
-        protected override string GetTitle() { return Form.Text; }
-        protected override void SetTitle(string title) { Form.Text = title; }
+        public override string Title
+        {
+            get { return Form.Text; }
+            set { Form.Text = value; }
+        }
     }
 
     /// <summary>
@@ -168,7 +164,6 @@ namespace Microsoft.Xna.Framework
         volatile bool exitRequested;
         bool suppressDraw;
         bool isActive = true;
-        bool isMouseVisible;
         bool isDisposed;
 
         public Game()
@@ -181,8 +176,6 @@ namespace Microsoft.Xna.Framework
             IsFixedTimeStep = true;
             TargetElapsedTime = TimeSpan.FromTicks(TimeSpan.TicksPerSecond / 60);
         }
-
-        ~Game() { Dispose(false); }
 
         public GameWindow Window { get { return window; } }
         public GameServiceContainer Services { get { return services; } }
@@ -210,11 +203,7 @@ namespace Microsoft.Xna.Framework
         public bool IsFixedTimeStep { get; set; }
         public TimeSpan TargetElapsedTime { get; set; }
 
-        public bool IsMouseVisible
-        {
-            get { return isMouseVisible; }
-            set { isMouseVisible = value; }
-        }
+        public bool IsMouseVisible { get; set; }
 
         public void Run()
         {
@@ -276,7 +265,6 @@ namespace Microsoft.Xna.Framework
                 else
                 {
                     Draw(gameTime);
-                    if (GraphicsDevice != null) GraphicsDevice.Present();
                 }
             }
 
@@ -298,22 +286,14 @@ namespace Microsoft.Xna.Framework
         protected virtual void UnloadContent() { }
         protected virtual void Update(GameTime gameTime) { }
         protected virtual void Draw(GameTime gameTime) { }
-        public void Dispose()
-        {
-            Dispose(true);
-            GC.SuppressFinalize(this);
-        }
 
-        protected virtual void Dispose(bool disposing)
+        public void Dispose()
         {
             if (isDisposed) return;
             isDisposed = true;
-            if (disposing)
-            {
-                content.Dispose();
-                if (graphicsDeviceManager != null) graphicsDeviceManager.Dispose();
-                if (!window.Form.IsDisposed) window.Form.Dispose();
-            }
+            content.Dispose();
+            if (graphicsDeviceManager != null) graphicsDeviceManager.Dispose();
+            if (!window.Form.IsDisposed) window.Form.Dispose();
         }
     }
 }

@@ -39,23 +39,10 @@ namespace Microsoft.Xna.Framework
 
         public Rectangle(int x, int y, int width, int height) { X = x; Y = y; Width = width; Height = height; }
 
-        public static Rectangle Empty { get { return new Rectangle(); } }
-
         public int Left { get { return X; } }
-        public int Right { get { return X + Width; } }
         public int Top { get { return Y; } }
+        public int Right { get { return X + Width; } }
         public int Bottom { get { return Y + Height; } }
-        public Point Location { get { return new Point(X, Y); } set { X = value.X; Y = value.Y; } }
-        public Point Center { get { return new Point(X + Width / 2, Y + Height / 2); } }
-        public bool IsEmpty { get { return Width == 0 && Height == 0 && X == 0 && Y == 0; } }
-
-        public bool Contains(int x, int y) { return x >= X && x < Right && y >= Y && y < Bottom; }
-        public bool Contains(Point value) { return Contains(value.X, value.Y); }
-
-        public bool Intersects(Rectangle value)
-        {
-            return value.X < Right && X < value.Right && value.Y < Bottom && Y < value.Bottom;
-        }
 
         public static bool operator ==(Rectangle a, Rectangle b) { return a.X == b.X && a.Y == b.Y && a.Width == b.Width && a.Height == b.Height; }
         public static bool operator !=(Rectangle a, Rectangle b) { return !(a == b); }
@@ -71,8 +58,7 @@ namespace Microsoft.Xna.Framework
         public Vector3 Normal;
         public float D;
 
-        public Plane(Vector3 normal, float d) { Normal = normal; D = d; }
-        public Plane(float a, float b, float c, float d) { Normal = new Vector3(a, b, c); D = d; }
+        internal Plane(float a, float b, float c, float d) { Normal = new Vector3(a, b, c); D = d; }
 
         /// <summary>The plane through three points, normal by the winding point1, point2, point3.</summary>
         public Plane(Vector3 point1, Vector3 point2, Vector3 point3)
@@ -81,9 +67,9 @@ namespace Microsoft.Xna.Framework
             D = -Vector3.Dot(Normal, point1);
         }
 
-        public float DotCoordinate(Vector3 value) { return Vector3.Dot(Normal, value) + D; }
+        internal float DotCoordinate(Vector3 value) { return Vector3.Dot(Normal, value) + D; }
 
-        public void Normalize()
+        internal void Normalize()
         {
             float len = Normal.Length();
             Normal /= len;
@@ -172,23 +158,10 @@ namespace Microsoft.Xna.Framework
     [Serializable]
     public struct BoundingBox : IEquatable<BoundingBox>
     {
-        public const int CornerCount = 8;
-
         public Vector3 Min;
         public Vector3 Max;
 
         public BoundingBox(Vector3 min, Vector3 max) { Min = min; Max = max; }
-
-        public Vector3[] GetCorners()
-        {
-            return new[]
-            {
-                new Vector3(Min.X, Max.Y, Max.Z), new Vector3(Max.X, Max.Y, Max.Z),
-                new Vector3(Max.X, Min.Y, Max.Z), new Vector3(Min.X, Min.Y, Max.Z),
-                new Vector3(Min.X, Max.Y, Min.Z), new Vector3(Max.X, Max.Y, Min.Z),
-                new Vector3(Max.X, Min.Y, Min.Z), new Vector3(Min.X, Min.Y, Min.Z)
-            };
-        }
 
         public static BoundingBox CreateFromPoints(IEnumerable<Vector3> points)
         {
@@ -253,8 +226,6 @@ namespace Microsoft.Xna.Framework
 
         public bool Intersects(BoundingBox box) { return box.Intersects(this); }
 
-        public float? Intersects(Ray ray) { return ray.Intersects(this); }
-
         /// <summary>The sphere moved by the matrix, its radius grown by the matrix's largest axis scale.</summary>
         public BoundingSphere Transform(Matrix matrix)
         {
@@ -274,12 +245,6 @@ namespace Microsoft.Xna.Framework
             return new BoundingSphere(center, radius);
         }
 
-        public ContainmentType Contains(Vector3 point)
-        {
-            float d = Vector3.DistanceSquared(point, Center), r = Radius * Radius;
-            return d < r ? ContainmentType.Contains : d == r ? ContainmentType.Intersects : ContainmentType.Disjoint;
-        }
-
         public static bool operator ==(BoundingSphere a, BoundingSphere b) { return a.Center == b.Center && a.Radius == b.Radius; }
         public static bool operator !=(BoundingSphere a, BoundingSphere b) { return !(a == b); }
         public bool Equals(BoundingSphere other) { return this == other; }
@@ -295,8 +260,6 @@ namespace Microsoft.Xna.Framework
     [Serializable]
     public class BoundingFrustum : IEquatable<BoundingFrustum>
     {
-        public const int CornerCount = 8;
-
         Matrix matrix;
         readonly Plane[] planes = new Plane[6];
         readonly Vector3[] corners = new Vector3[8];
@@ -330,13 +293,6 @@ namespace Microsoft.Xna.Framework
             }
         }
 
-        public Plane Near { get { return planes[0]; } }
-        public Plane Far { get { return planes[1]; } }
-        public Plane Left { get { return planes[2]; } }
-        public Plane Right { get { return planes[3]; } }
-        public Plane Top { get { return planes[4]; } }
-        public Plane Bottom { get { return planes[5]; } }
-
         static Vector3 Meet(Plane a, Plane b, Plane c)
         {
             Vector3 bc = Vector3.Cross(b.Normal, c.Normal);
@@ -345,18 +301,6 @@ namespace Microsoft.Xna.Framework
         }
 
         public Vector3[] GetCorners() { return (Vector3[])corners.Clone(); }
-
-        public ContainmentType Contains(Vector3 point)
-        {
-            bool onEdge = false;
-            foreach (Plane p in planes)
-            {
-                float d = p.DotCoordinate(point);
-                if (d > 0f) return ContainmentType.Disjoint;
-                if (d == 0f) onEdge = true;
-            }
-            return onEdge ? ContainmentType.Intersects : ContainmentType.Contains;
-        }
 
         public bool Intersects(BoundingSphere sphere)
         {
@@ -403,6 +347,6 @@ namespace Microsoft.Xna.Framework
         public bool Equals(BoundingFrustum other) { return other != null && matrix == other.matrix; }
         public override bool Equals(object obj) { return Equals(obj as BoundingFrustum); }
         public override int GetHashCode() { return matrix.GetHashCode(); }
-        public override string ToString() { return string.Format("{{Near:{0} Far:{1}}}", Near, Far); }
+        public override string ToString() { return string.Format("{{Matrix:{0}}}", matrix); }
     }
 }

@@ -28,7 +28,7 @@ namespace Microsoft.Xna.Framework.Graphics
         GraphicsDevice GraphicsDevice { get; }
     }
 
-    /// <summary>Base of everything made on a device; keeps its device, name, tag and disposed flag.</summary>
+    /// <summary>Base of everything made on a device; keeps its device, name and disposed flag.</summary>
     public abstract class GraphicsResource : IDisposable
     {
         protected GraphicsResource() { }
@@ -37,18 +37,7 @@ namespace Microsoft.Xna.Framework.Graphics
         public string Name { get; set; }
         public bool IsDisposed { get; private set; }
 
-        public void Dispose()
-        {
-            Dispose(true);
-            GC.SuppressFinalize(this);
-        }
-
-        protected virtual void Dispose(bool disposing)
-        {
-            IsDisposed = true;
-        }
-
-        public override string ToString() { return string.IsNullOrEmpty(Name) ? base.ToString() : Name; }
+        public void Dispose() { IsDisposed = true; }
     }
 
     [Serializable]
@@ -325,8 +314,6 @@ namespace Microsoft.Xna.Framework.Graphics
                 default: return primitiveCount * 3;
             }
         }
-
-        public void Present() { }
 
         public void Reset(PresentationParameters presentationParameters)
         {

@@ -52,9 +52,5 @@ namespace Microsoft.Xna.Framework
             else if (a > Math.PI) a -= Math.PI * 2;
             return (float)a;
         }
-
-        public static float Max(float value1, float value2) { return Math.Max(value1, value2); }
-        public static float Min(float value1, float value2) { return Math.Min(value1, value2); }
-        public static float Distance(float value1, float value2) { return Math.Abs(value1 - value2); }
     }
 }

@@ -76,11 +76,6 @@ namespace Microsoft.Xna.Framework
             return m;
         }
 
-        public static Matrix CreateTranslation(float x, float y, float z)
-        {
-            return CreateTranslation(new Vector3(x, y, z));
-        }
-
         public static Matrix CreateScale(float x, float y, float z)
         {
             Matrix m = Identity;
@@ -230,15 +225,6 @@ namespace Microsoft.Xna.Framework
         public static void Transpose(ref Matrix matrix, out Matrix result)
         {
             result = Transpose(matrix);
-        }
-
-        public float Determinant()
-        {
-            float s0 = M11 * M22 - M21 * M12, s1 = M11 * M23 - M21 * M13, s2 = M11 * M24 - M21 * M14;
-            float s3 = M12 * M23 - M22 * M13, s4 = M12 * M24 - M22 * M14, s5 = M13 * M24 - M23 * M14;
-            float c5 = M33 * M44 - M43 * M34, c4 = M32 * M44 - M42 * M34, c3 = M32 * M43 - M42 * M33;
-            float c2 = M31 * M44 - M41 * M34, c1 = M31 * M43 - M41 * M33, c0 = M31 * M42 - M41 * M32;
-            return s0 * c5 - s1 * c4 + s2 * c3 + s3 * c2 - s4 * c1 + s5 * c0;
         }
 
         /// <summary>Inverse by the adjugate (2x2 sub-determinant expansion).</summary>

@@ -33,27 +33,25 @@ namespace Microsoft.Xna.Framework.Graphics
             }
         }
 
-        /// <summary>Copies count elements of data, from start, into the bytes at byteOffset.</summary>
-        internal static void CopyIn<T>(byte[] target, int byteOffset, T[] data, int start, int count) where T : struct
+        /// <summary>Copies the elements of data, as raw bytes, to the start of target.</summary>
+        internal static void CopyIn<T>(byte[] target, T[] data) where T : struct
         {
             if (data == null) throw new ArgumentNullException("data");
-            int size = Marshal.SizeOf(typeof(T));
-            if (start < 0 || count < 0 || start + count > data.Length) throw new ArgumentOutOfRangeException("elementCount");
-            if (byteOffset + count * size > target.Length) throw new ArgumentException("The data is larger than the texture.");
+            int size = data.Length * Marshal.SizeOf(typeof(T));
+            if (size > target.Length) throw new ArgumentException("The data is larger than the texture.", "data");
             GCHandle handle = GCHandle.Alloc(data, GCHandleType.Pinned);
-            try { Marshal.Copy(handle.AddrOfPinnedObject() + start * size, target, byteOffset, count * size); }
+            try { Marshal.Copy(handle.AddrOfPinnedObject(), target, 0, size); }
             finally { handle.Free(); }
         }
 
-        /// <summary>Copies bytes from byteOffset into count elements of data, from start.</summary>
-        internal static void CopyOut<T>(byte[] source, int byteOffset, T[] data, int start, int count) where T : struct
+        /// <summary>Fills data with the raw bytes at the start of source.</summary>
+        internal static void CopyOut<T>(byte[] source, T[] data) where T : struct
         {
             if (data == null) throw new ArgumentNullException("data");
-            int size = Marshal.SizeOf(typeof(T));
-            if (start < 0 || count < 0 || start + count > data.Length) throw new ArgumentOutOfRangeException("elementCount");
-            if (byteOffset + count * size > source.Length) throw new ArgumentException("The data is larger than the texture.");
+            int size = data.Length * Marshal.SizeOf(typeof(T));
+            if (size > source.Length) throw new ArgumentException("The data is larger than the texture.", "data");
             GCHandle handle = GCHandle.Alloc(data, GCHandleType.Pinned);
-            try { Marshal.Copy(source, byteOffset, handle.AddrOfPinnedObject() + start * size, count * size); }
+            try { Marshal.Copy(source, 0, handle.AddrOfPinnedObject(), size); }
             finally { handle.Free(); }
         }
     }
@@ -61,7 +59,7 @@ namespace Microsoft.Xna.Framework.Graphics
     /// <summary>A 2D texture: Width x Height pixels of its format, all zero until SetData.</summary>
     public class Texture2D : Texture
     {
-        byte[] pixels;
+        readonly byte[] pixels;
 
         public Texture2D(GraphicsDevice graphicsDevice, int width, int height)
             : this(graphicsDevice, width, height, false, SurfaceFormat.Color) { }
@@ -83,12 +81,12 @@ namespace Microsoft.Xna.Framework.Graphics
 
         public void SetData<T>(T[] data) where T : struct
         {
-            CopyIn(pixels, 0, data, 0, data == null ? 0 : data.Length);
+            CopyIn(pixels, data);
         }
 
         public void GetData<T>(T[] data) where T : struct
         {
-            CopyOut(pixels, 0, data, 0, data == null ? 0 : data.Length);
+            CopyOut(pixels, data);
         }
 
         /// <summary>Decodes a PNG, JPEG, BMP or GIF image into a Color texture.</summary>
@@ -189,7 +187,7 @@ namespace Microsoft.Xna.Framework.Graphics
 
         public void SetData<T>(CubeMapFace cubeMapFace, T[] data) where T : struct
         {
-            CopyIn(faces[(int)cubeMapFace], 0, data, 0, data == null ? 0 : data.Length);
+            CopyIn(faces[(int)cubeMapFace], data);
         }
     }
 }

@@ -14,12 +14,8 @@ namespace Microsoft.Xna.Framework
         public Vector4(float x, float y, float z, float w) { X = x; Y = y; Z = z; W = w; }
         public Vector4(float value) { X = value; Y = value; Z = value; W = value; }
         public Vector4(Vector3 value, float w) { X = value.X; Y = value.Y; Z = value.Z; W = w; }
-        public Vector4(Vector2 value, float z, float w) { X = value.X; Y = value.Y; Z = z; W = w; }
 
         public static Vector4 Zero { get { return new Vector4(0f); } }
-        public static Vector4 One { get { return new Vector4(1f); } }
-
-        public float Length() { return (float)Math.Sqrt(X * X + Y * Y + Z * Z + W * W); }
 
         public static Vector4 Lerp(Vector4 a, Vector4 b, float amount)
         {
@@ -42,21 +38,9 @@ namespace Microsoft.Xna.Framework
                 MathHelper.CatmullRom(v1.W, v2.W, v3.W, v4.W, amount));
         }
 
-        /// <summary>Transforms a four-component vector by a matrix (row vector times matrix).</summary>
-        public static Vector4 Transform(Vector4 v, Matrix m)
-        {
-            return new Vector4(
-                v.X * m.M11 + v.Y * m.M21 + v.Z * m.M31 + v.W * m.M41,
-                v.X * m.M12 + v.Y * m.M22 + v.Z * m.M32 + v.W * m.M42,
-                v.X * m.M13 + v.Y * m.M23 + v.Z * m.M33 + v.W * m.M43,
-                v.X * m.M14 + v.Y * m.M24 + v.Z * m.M34 + v.W * m.M44);
-        }
-
         public static Vector4 operator +(Vector4 a, Vector4 b) { return new Vector4(a.X + b.X, a.Y + b.Y, a.Z + b.Z, a.W + b.W); }
         public static Vector4 operator -(Vector4 a, Vector4 b) { return new Vector4(a.X - b.X, a.Y - b.Y, a.Z - b.Z, a.W - b.W); }
-        public static Vector4 operator -(Vector4 v) { return new Vector4(-v.X, -v.Y, -v.Z, -v.W); }
         public static Vector4 operator *(Vector4 a, Vector4 b) { return new Vector4(a.X * b.X, a.Y * b.Y, a.Z * b.Z, a.W * b.W); }
-        public static Vector4 operator *(Vector4 v, float s) { return new Vector4(v.X * s, v.Y * s, v.Z * s, v.W * s); }
         public static Vector4 operator *(float s, Vector4 v) { return new Vector4(v.X * s, v.Y * s, v.Z * s, v.W * s); }
         public static Vector4 operator /(Vector4 a, Vector4 b) { return new Vector4(a.X / b.X, a.Y / b.Y, a.Z / b.Z, a.W / b.W); }
         public static Vector4 operator /(Vector4 v, float d) { return new Vector4(v.X / d, v.Y / d, v.Z / d, v.W / d); }

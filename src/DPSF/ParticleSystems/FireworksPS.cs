@@ -127,12 +127,13 @@ namespace DPSF.ParticleSystems
         }
 
         /// <summary>
-        /// A shell at the end of its life is queued to burst where it is.
+        /// A shell in its last update (less than this update's time left to live) is queued to
+        /// burst where it is.
         /// </summary>
         public void DetectBurnedOutShell(TexQuadParticle p, float elapsed)
         {
             FireworkTag tag = p.Tag as FireworkTag;
-            if (tag == null || tag.Kind != Kind.Shell || p.NormalizedElapsedTime < 1f)
+            if (tag == null || tag.Kind != Kind.Shell || p.Lifetime - p.ElapsedTime > elapsed)
                 return;
 
             tag.Kind = Kind.Explosion;

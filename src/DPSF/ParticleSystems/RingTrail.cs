@@ -3,7 +3,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using XEL;
 using CoreClasses;
-using XelLib;
 
 namespace DPSF.ParticleSystems
 {

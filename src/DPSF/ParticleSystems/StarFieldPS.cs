@@ -243,8 +243,8 @@ namespace DPSF.ParticleSystems
             this.ParticleEvents.AddEveryTimeEvent(SizeBasedOnLifetime);
             this.ParticleEvents.AddEveryTimeEvent(AlphaBasedOnLifetime);
             this.ParticleEvents.AddEveryTimeEvent(DestroyUnowned);
-            // DestroyStar counts a star off, so it runs once, in the frame the star dies.
-            this.ParticleEvents.AddEveryTimeEvent((p, dt) => { if (p.NormalizedElapsedTime >= 1f) DestroyStar(p, dt); }, 200);
+            // DestroyStar counts a star off, so it runs once, in the last update of the star's life.
+            this.ParticleEvents.AddEveryTimeEvent((p, dt) => { if (p.NormalizedElapsedTime >= 1f || p.Lifetime - p.ElapsedTime <= dt) DestroyStar(p, dt); }, 200);
         }
 
         protected static float TwinkleFunction(SpriteTexCoordsParticle p)

@@ -35,6 +35,9 @@ namespace Yargis.Network
         // Network info
         internal int UdpMessagesReceived;
         internal DateTime LastUdpMessage = DateTime.MinValue;
+        /// <summary>Sizes in bytes of the last message received from and sent to the server (TCP).</summary>
+        internal int lastReceivedByteCount;
+        internal int lastSentByteCount;
         internal int UdpMessagesExpired;
         internal int UdpMessagesReplayed;
 
@@ -173,6 +176,7 @@ namespace Yargis.Network
 
         private void tcp_MessageReceived(byte[] buffer, int index, int count)
         {
+            lastReceivedByteCount = count;
             string[] data = NetPack.Unpack2(buffer, index, count);
             Command command = (Command)int.Parse(data[0]);
 
@@ -943,7 +947,9 @@ namespace Yargis.Network
 
         public void SendToServer(params object[] data)
         {
-            tcpClient.SendData(NetPack.Pack2(data));
+            byte[] packed = NetPack.Pack2(data);
+            lastSentByteCount = packed.Length;
+            tcpClient.SendData(packed);
         }
     }
 }

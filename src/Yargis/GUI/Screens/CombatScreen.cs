@@ -770,7 +770,7 @@ namespace Yargis.GUI.Screens
                 {
                     Name = "talk-button",
                     Style = { Location = new Scalar2(0.5f, -buttonWidth / 2, currentY), Size = new Scalar2(buttonWidth, 30), TextValue = "pause_talk" },
-                    Events = { OnLeftClick = (sender) => { Add(TalkWindow.Create()); } }
+                    Events = { OnLeftClick = (sender) => { Add(Chat.CreateChatBox(new Scalar(0.25f, 0f), new Scalar(0.6f, 0f), new Scalar(0.5f, 0f), new Scalar(0.3f, 0f), false)); } }
                 });
                 currentY += 40;
             }
