@@ -6,7 +6,6 @@ using XEL.GUI.Controls;
 using Yargis;
 using Yargis.Network;
 using Gui = XEL.GUI;
-using Keyboard = XEL.Xel.Input.Keyboard;
 
 internal static class ServerWindow
 {
@@ -179,7 +178,7 @@ internal static class ServerWindow
             // gives 1000 / 50 = 20. The division is in float, so a zero delay gives infinity
             // rather than an exception. The last value is filled only when this machine is the
             // server.
-            string text = string.Format(br.vc(1083406121).Replace(br.vc(1083387365), br.vc(1083383825)), Yargis.Global.Network.Client.dre(), Yargis.Global.Network.Client.drf(), 1000f / (float)Yargis.Global.Network.ShipSyncDelayMs, Math.Round(Yargis.Global.Network.Client.PingAverageTime.TotalMilliseconds, 2), Math.Round((double)Yargis.Global.Network.Client.PingCurrentDeviation, 2), Yargis.Global.Network.Client.RemoteVersion, Yargis.Global.Network.IsServer ? br.vc(1083406224) : string.Empty);
+            string text = string.Format(br.vc(1083406121).Replace(br.vc(1083387365), br.vc(1083383825)), Yargis.Global.Network.Client.RemoteHost(), Yargis.Global.Network.Client.RemotePort(), 1000f / (float)Yargis.Global.Network.ShipSyncDelayMs, Math.Round(Yargis.Global.Network.Client.PingAverageTime.TotalMilliseconds, 2), Math.Round((double)Yargis.Global.Network.Client.PingCurrentDeviation, 2), Yargis.Global.Network.Client.RemoteVersion, Yargis.Global.Network.IsServer ? br.vc(1083406224) : string.Empty);
             text += br.vc(1083394707);
             // The text is rebuilt on every update, so joins, leaves and ping changes appear live.
             for (int i = 0; i < Yargis.Global.Session.Players.Count; i++)
@@ -218,7 +217,7 @@ internal static class ServerWindow
             button.Style.Location = new Gui.Scalar2((Scalar)10f, new Scalar(1f, -40f));
             button.Events.OnLeftClick += delegate
             {
-                Yargis.Global.Network.Client.drm();
+                Yargis.Global.Network.Client.UdpPing();
             };
             panel2.Add(button);
         }
@@ -334,7 +333,7 @@ internal static class ServerWindow
             // key press from also being handled as game input.
             textBox.Events.OnKeyPress += delegate
             {
-                if (Keyboard.Current.IsDown(Keys.Enter))
+                if (XEL.Xel.Input.Keyboard.Current.IsDown(Keys.Enter))
                 {
                     button.Events.Invoke(br.vc(1083383916), textBox);
                     Yargis.GUI.UIInput.SkipUIInput = true;
@@ -414,7 +413,7 @@ internal static class ServerWindow
         panel2.Add(button2);
         textBox2.Events.OnKeyPress += delegate
         {
-            if (Keyboard.Current.IsDown(Keys.Enter))
+            if (XEL.Xel.Input.Keyboard.Current.IsDown(Keys.Enter))
             {
                 button2.Events.Invoke(br.vc(1083383916), textBox2);
                 Yargis.GUI.UIInput.SkipUIInput = true;
@@ -477,7 +476,7 @@ internal static class ServerWindow
         panel2.Add(button4);
         textBox3.Events.OnKeyPress += delegate
         {
-            if (Keyboard.Current.IsDown(Keys.Enter))
+            if (XEL.Xel.Input.Keyboard.Current.IsDown(Keys.Enter))
             {
                 button4.Events.Invoke(br.vc(1083383916), textBox3);
                 Yargis.GUI.UIInput.SkipUIInput = true;
@@ -515,7 +514,7 @@ internal static class ServerWindow
         panel2.Add(button5);
         textBox4.Events.OnKeyPress += delegate
         {
-            if (Keyboard.Current.IsDown(Keys.Enter))
+            if (XEL.Xel.Input.Keyboard.Current.IsDown(Keys.Enter))
             {
                 button5.Events.Invoke(br.vc(1083383916), textBox4);
                 Yargis.GUI.UIInput.SkipUIInput = true;

@@ -143,6 +143,27 @@ namespace Yargis
 			return new Components.WorldComponent() { Location = loc };
 		}
 
+		/// <summary>
+		/// A geometric trail that narrows from startHeight to endHeight over length points and
+		/// fades from startColor to endColor; the start colour is kept, not the team colour.
+		/// </summary>
+		public static Components.TrailComponent Trail(float startHeight, float endHeight, int length, Color startColor, Color endColor)
+		{
+			return Trail(startHeight, endHeight, length, startColor, endColor, false);
+		}
+
+		/// <summary>
+		/// With useTeamStartColor true the trail starts in its owner's team colour instead.
+		/// </summary>
+		public static Components.TrailComponent Trail(float startHeight, float endHeight, int length, Color startColor, Color endColor, bool useTeamStartColor)
+		{
+			return new Components.TrailComponent()
+			{
+				Trail = new XEL.Graphics.Trail() { StartColor = startColor.ToRGB(), EndColor = endColor.ToRGB(), StartHeight = startHeight, EndHeight = endHeight, Length = length },
+				UseTeamStartColor = useTeamStartColor
+			};
+		}
+
 	
 
 		#endregion

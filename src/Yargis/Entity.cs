@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Runtime.Serialization;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
-using PlazSharp.Collection;
 using PlazSharp.Serialization;
 using XEL;
 using Yargis.AI;
@@ -571,12 +570,12 @@ namespace Yargis
 				WorldComponent temp = GetComp<WorldComponent>();
 				if (temp != null)
 				{
-					NetDataFrame B = temp.netSmoothing;
+					NetSmootherBase B = temp.smoother;
 					if (B != null)
 					{
-						Draw3D.DrawCross3D(Global.Camera, Global.Game.GraphicsDevice, Microsoft.Xna.Framework.Color.Cyan, B.LocalFrameT.location, 100.0f);
-						Draw3D.DrawCross3D(Global.Camera, Global.Game.GraphicsDevice, Microsoft.Xna.Framework.Color.Green, B.NetFrameT0.location, 100.0f);
-						Draw3D.DrawCross3D(Global.Camera, Global.Game.GraphicsDevice, Microsoft.Xna.Framework.Color.Orange, B.NetFrameT1.location, 100.0f);
+						Draw3D.DrawCross3D(Global.Camera, Global.Game.GraphicsDevice, Microsoft.Xna.Framework.Color.Cyan, B.lastFrame.location, 100.0f);
+						Draw3D.DrawCross3D(Global.Camera, Global.Game.GraphicsDevice, Microsoft.Xna.Framework.Color.Green, B.CurrentFrame2.location, 100.0f);
+						Draw3D.DrawCross3D(Global.Camera, Global.Game.GraphicsDevice, Microsoft.Xna.Framework.Color.Orange, B.goalFrame.location, 100.0f);
 						Draw3D.DrawCross3D(Global.Camera, Global.Game.GraphicsDevice, Microsoft.Xna.Framework.Color.White, B.CurrentFrame.location, 75.0f);
 					}
 				}

@@ -351,7 +351,7 @@ namespace Yargis
         /// </summary>
         public void Destroy()
         {
-            for (int i = 0; i < Count; i++)
+            for (int i = Count - 1; i > -1; i--)
             {
                 this[i].DestroyNow();
             }

@@ -203,7 +203,7 @@ namespace Yargis
                     new object[]{GC.GetTotalMemory(false), GC.CollectionCount(0),
                                  GC.CollectionCount(1), GC.CollectionCount(2),
                                  System.Runtime.GCSettings.LatencyMode,
-                                 Memory.djf, Memory.GCSwitchMode});
+                                 Memory.firing, Memory.GCSwitchMode});
             }
             catch { }
             return str;

@@ -1389,10 +1389,10 @@ namespace Yargis
 
                 // Each of these is only told about the new settings when it exists. The second
                 // receives the GUI variants of the SMAA mode and post-process level.
-                if (Global.Game.efi != null)
-                    Global.Game.efi.ApplyNewSettings(GraphicsWidth, GraphicsHeight, GraphicsSMAA, GraphicsSMAAPreset, GraphicsPostProcess);
-                if (Global.Game.efj != null)
-                    Global.Game.efj.ApplyNewSettings(GraphicsWidth, GraphicsHeight, GraphicsSMAAGUIMode, GraphicsSMAAPreset, GraphicsPostProcessGUI);
+                if (Global.Game.worldChain != null)
+                    Global.Game.worldChain.ApplyNewSettings(GraphicsWidth, GraphicsHeight, GraphicsSMAA, GraphicsSMAAPreset, GraphicsPostProcess);
+                if (Global.Game.guiChain != null)
+                    Global.Game.guiChain.ApplyNewSettings(GraphicsWidth, GraphicsHeight, GraphicsSMAAGUIMode, GraphicsSMAAPreset, GraphicsPostProcessGUI);
             }
             catch { }
         }

@@ -75,5 +75,9 @@ namespace Yargis
         public static NetworkManager Network { get { return _netManager; } set { _netManager = value; } }
         private static bool noGraphics = false;
         public static bool NoGraphics { get => noGraphics; set { noGraphics = value; } }
+        /// <summary>
+        /// The name the add-player prompt starts with; left empty, PlayerSetup picks the user's own name.
+        /// </summary>
+        public static string Option_DefaultPlayerName = string.Empty;
     }
 }

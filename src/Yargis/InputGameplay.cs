@@ -130,7 +130,7 @@ namespace Yargis
                 {
                     for (int x = 0; x < map.Events.Count; x++)
                     {
-                        if (map.Events[x].Conditions.Contains(Buttons.LeftThumbstickDown) || map.Events[x].Conditions.Contains(Buttons.LeftThumbstickLeft) || map.Events[x].Conditions.Contains(Buttons.LeftThumbstickUp) || map.Events[x].Conditions.Contains(Buttons.LeftThumbstickRight))
+                        if (map.Events[x].Conditions.Contains((ButtonCondition)Buttons.LeftThumbstickDown) || map.Events[x].Conditions.Contains((ButtonCondition)Buttons.LeftThumbstickLeft) || map.Events[x].Conditions.Contains((ButtonCondition)Buttons.LeftThumbstickUp) || map.Events[x].Conditions.Contains((ButtonCondition)Buttons.LeftThumbstickRight))
                         {
                             removelist.Add(map.Events[x]);
                         }
@@ -140,7 +140,7 @@ namespace Yargis
                 {
                     for (int x = 0; x < map.Events.Count; x++)
                     {
-                        if (map.Events[x].Conditions.Contains(Buttons.RightThumbstickDown) || map.Events[x].Conditions.Contains(Buttons.RightThumbstickLeft) || map.Events[x].Conditions.Contains(Buttons.RightThumbstickUp) || map.Events[x].Conditions.Contains(Buttons.RightThumbstickRight))
+                        if (map.Events[x].Conditions.Contains((ButtonCondition)Buttons.RightThumbstickDown) || map.Events[x].Conditions.Contains((ButtonCondition)Buttons.RightThumbstickLeft) || map.Events[x].Conditions.Contains((ButtonCondition)Buttons.RightThumbstickUp) || map.Events[x].Conditions.Contains((ButtonCondition)Buttons.RightThumbstickRight))
                         {
                             removelist.Add(map.Events[x]);
                         }

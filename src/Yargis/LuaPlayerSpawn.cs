@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using NLua;
 using Yargis.Components;
 using Yargis.Network;
-using Ship = Yargis.Entities.Ship;
 using IOPath = System.IO.Path;
 using XEL;
 using Microsoft.Xna.Framework;
@@ -194,7 +193,7 @@ namespace Yargis
         public static void PreRespawn(Player player, Entity ship, Vector3 where, SpawnFacing facing)
         {
             if(player.PlayerType == PlayerType.Observer)
-                ((Ship)ship).SetInvisible();
+                ShipGhost.MakeGhost((Ship)ship);
             player.CurrentShipInSession = ship;
             ship.Owner = player;
             ship.Team = player.Team;

@@ -9,7 +9,6 @@ using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Storage;
 
 
-using XEL.Rendering;
 
 using Xel = XEL.Xel;
 

@@ -19,7 +19,8 @@ namespace Yargis
             TextureCube cube = new TextureCube(Xel.Graphics.Device, tex.Width, true, tex.Format);
 
             // Get the colors of the Texture2D
-            var colors = tex.GetData();
+            var colors = new Color[tex.Width * tex.Height];
+            tex.GetData(colors);
 
             // Apply the colors to each side of the cube
             cube.SetData(CubeMapFace.PositiveX, colors);

@@ -2,6 +2,8 @@ using System;
 
 using Microsoft.Xna.Framework.Audio;
 
+using XEL;
+
 namespace Yargis
 {
     /// <summary>

@@ -10,5 +10,7 @@ namespace Yargis
         public const string EVENT_ON_UPDATE = "OnUpdate";
         /// <summary>Style value marking a key button that is waiting for a key while pressed again.</summary>
         public const string STR_INTERNAL_IS_COMPARING = "internal-is-comparing";
+        /// <summary>Message of an error that should never happen, e.g. a selection point index that does not exist.</summary>
+        public const string BIGERROR = "Unexpected error: this should never happen.";
     }
 }

@@ -103,19 +103,19 @@ namespace Yargis
             // left to its resting spot.
             WorldAnimation animation = new WorldAnimation();
             animation.Animation.Add(
-                new AnimationFrame(new Vector3(0f, 0f, -1200f)),
+                new AnimationFrame(new Vector3(0f, 0f, -1200f), Vector3.Zero, Vector3.One),
                 3f);
             animation.Animation.Add(
-                new AnimationFrame(new Vector3(0f, 0f, -400f)),
+                new AnimationFrame(new Vector3(0f, 0f, -400f), Vector3.Zero, Vector3.One),
                 3f);
             animation.Animation.Add(
-                new AnimationFrame(new Vector3(0f, 0f, 60f)),
+                new AnimationFrame(new Vector3(0f, 0f, 60f), Vector3.Zero, Vector3.One),
                 2f);
             animation.Animation.Add(
-                new AnimationFrame(new Vector3(0f, 0f, 120f)),
+                new AnimationFrame(new Vector3(0f, 0f, 120f), Vector3.Zero, Vector3.One),
                 2f);
             animation.Animation.Add(
-                new AnimationFrame(new Vector3(-75f, 140f, 60f)),
+                new AnimationFrame(new Vector3(-75f, 140f, 60f), Vector3.Zero, Vector3.One),
                 2f);
 
             Entity logoE = new Entity("title-logo",
@@ -127,7 +127,7 @@ namespace Yargis
             // Music starts only on the first showing, or when the session is not a title screen
             // session; otherwise the flares fire at once because the intro has already played.
             if (titleScreen == null || !titleScreen.IntroAnimationShown)
-                s.Invoker.Invoke(() => LuaGamePlay.GameTimedCallback(null, "StartIntroMusic", 2000f));
+                s.Invoker.Invoke(() => LuaGamePlay.GameTimedCallback(null, "StartIntroMusic", 2000f, 1));
             else
                 LuaGamePlay.FlareAllTemplates(logoE);
             return logoE;
@@ -160,10 +160,10 @@ namespace Yargis
             // The planets wait 15 seconds far off at -1000 on each axis, then move in over 2
             // seconds.
             animation.Animation.Add(
-                new AnimationFrame(new Vector3(-1000f, -1000f, -1000f)),
+                new AnimationFrame(new Vector3(-1000f, -1000f, -1000f), Vector3.Zero, Vector3.One),
                 15f);
             animation.Animation.Add(
-                new AnimationFrame(new Vector3(-100f, -100f, 20f)),
+                new AnimationFrame(new Vector3(-100f, -100f, 20f), Vector3.Zero, Vector3.One),
                 2f);
 
             Entity planetE = new Entity("yargis-title-planets",

@@ -11,7 +11,7 @@ using Yargis.GUI;
 using Yargis.GUI.Screens;
 using System.IO;
 using Yargis.Components;
-using Ship = Yargis.Components.Ship;
+using Ship = Yargis.Ship;
 using Yargis.Network;
 using System.Reflection;
 using XEL;
@@ -38,6 +38,8 @@ namespace Yargis
         public static readonly string DEFAULT_TITLE = "Yargis Tenno: Protocol 2087";
 
 		public FrameCounter FrameCounter { get; protected set; }
+		/// <summary> The specific platform the game reports running on; None when no specific one. </summary>
+		public GamePlatform CurrentPlatform { get; protected set; }
         public DebugSwitcher DebugFlags = new DebugSwitcher();
         public SkyBox Skybox = new SkyBox();
         public TimedTaskManager TimedActions = new TimedTaskManager();
@@ -525,6 +527,15 @@ namespace Yargis
             Console.WriteLine("Done loading game");
 		}
 
+        /// <summary>
+        /// Tags the data about to be saved with the running game's version, so the saved settings
+        /// carry the version the loader compares against.
+        /// </summary>
+        public void TagXmlData()
+        {
+            Settings.SetVersionNumber();
+        }
+
         public void SetWindowsLoadStatus(string message)
         {
             // The splash form may be absent or of another type; in that case the status message is
@@ -842,7 +853,7 @@ namespace Yargis
                     this.performanceLog.WriteLine("CurrentScreen,MouseOverControl");
                 }
 
-                this.performanceLog.Write("{0},", DateTime.Now.ToString(DebugLog.FRIENDLY_DATE_TIME_FORMAT));
+                this.performanceLog.Write("{0},", DateTime.Now.ToString(DebugLog.TIME_FORMAT));
                 
                 Global.Perf.WriteToPerformanceLog(this.performanceLog);
                 Global.GUI.Performance.WriteToPerformanceLog(this.performanceLog);
@@ -1506,17 +1517,17 @@ namespace Yargis
                         drawHeight += 15f * Vector2.UnitY, Color.White);
 
                     Xel.Graphics.SpriteBatch.DrawString(Global.DefaultFont, string.Format("Media Player: Queued {0}",
-                        (this.Music.queuedSong != null? this.Music.queuedSong.Name : "None")),
+                        (this.Music.NextSong != null? this.Music.NextSong.Name : "None")),
                         drawHeight += 15f * Vector2.UnitY, Color.White);
 
                     Xel.Graphics.SpriteBatch.DrawString(Global.DefaultFont, string.Format("Media Player: Current {0} [{1} and {2} left]",
-                        (this.Music.currentSong != null? this.Music.currentSong.Name : "None"), 
+                        (this.Music.CurrentSong != null? this.Music.CurrentSong.Name : "None"), 
                         this.Music.PlayedSoFar.ToString("m'm 's's'"),
                         this.Music.TimeLeftOnSong.ToString("m'm 's's'")),
                         drawHeight += 15f * Vector2.UnitY, Color.White);
 
                     Xel.Graphics.SpriteBatch.DrawString(Global.DefaultFont, string.Format("Media Player: Priority {0}",
-                        (this.Music.priority != null? this.Music.priority.Name : "None")),
+                        (this.Music.PrevSong != null? this.Music.PrevSong.Name : "None")),
                         drawHeight += 15f * Vector2.UnitY, Color.White);
                 }
 
@@ -1529,8 +1540,8 @@ namespace Yargis
                         {
                             Xel.Graphics.SpriteBatch.DrawString(Global.DefaultFont, string.Format("Sound FX: '{0}' [GC  {1} | MG {2}]",
                                 ac.SoundEffectName,
-                                Math.Round(ac.SoundEffectVolume, 2),
-                                Math.Round(ac.GetMediaPlayerVolume(), 2)),
+                                Math.Round(ac.appliedVolumeFadeoutFactor, 2),
+                                Math.Round(ac.GetInstanceVolumeVariable(), 2)),
                                 drawHeight += 15f * Vector2.UnitY, Color.White);
                         }
                     }
@@ -1565,7 +1576,7 @@ namespace Yargis
                     }
 
                     Xel.Graphics.SpriteBatch.DrawString(Global.DefaultFont,
-                        string.Format("target: {0}; mode: {1}", t, ai.CurrentMode),
+                        string.Format("target: {0}; mode: {1}", t, ai.Goal),
                         drawHeight += 15f * Vector2.UnitY, Color.White);
 
                     Xel.Graphics.SpriteBatch.DrawString(Global.DefaultFont,
@@ -1584,10 +1595,10 @@ namespace Yargis
                             drawHeight += 15f * Vector2.UnitY, Color.White);
                     }
 
-                    if (ai.RecentTravel != null && Session != null && Session.Physics != null)
+                    if (ai.EntitySearch != null && Session != null && Session.Physics != null)
                     {
                         Xel.Graphics.SpriteBatch.DrawString(Global.DefaultFont,
-                            string.Format("coveredArea: {0} %", Math.Round((100f * ai.RecentTravel.GetOverallAreas().Count /
+                            string.Format("coveredArea: {0} %", Math.Round((100f * ai.EntitySearch.VisitedSet.Count /
                                 Session.Physics.Grid.Spaces.Length), 2)),
                             drawHeight += 15f * Vector2.UnitY, Color.White);
                     }

@@ -108,6 +108,9 @@ namespace XEL
         /// <summary>Wraps value into [min, max).</summary>
         public static float Wrap(this float value, int min, int max) { return XELMath.Wrap(value, min, max); }
 
+        /// <summary>The width and height of the rectangle as a vector.</summary>
+        public static Vector2 Size(this Rectangle r) { return new Vector2(r.Width, r.Height); }
+
         public static float Distance(this Point a, Point b)
         {
             float dx = a.X - b.X, dy = a.Y - b.Y;

@@ -1,4 +1,5 @@
 using Microsoft.Xna.Framework;
+using XEL;
 using System.ComponentModel;
 using System.Linq;
 using Yargis;

@@ -4,7 +4,6 @@ using System.ComponentModel;
 
 using Microsoft.Xna.Framework;
 using XEL;
-using XEL.Xna;
 using Yargis.Components;
 
 namespace Yargis.AI
@@ -173,7 +172,7 @@ namespace Yargis.AI
 				if (LastTargetDistance2 < EngageDistance * EngageDistance)
 				{
 					/* Check for obstruction. */
-					bool blocked = (map != null && MapHelp.IsLineObstructed(map, Owner, targ));
+					bool blocked = (map != null && GridMapControl.IsEmptyAbove(map, Owner, targ));
 
 					// Tracking, firing and rotation control happen only with a clear line. With a
 					// null map nothing counts as blocked.

@@ -309,7 +309,7 @@ namespace Yargis.Components
                 if (killersPlayer != null && Owner.NetLocation == NetLocation.Local)
                 {
                     // The achievement is awarded in respect of the killed entity's owner.
-                    killersPlayer.Award(KillAchievement, Owner.Owner);
+                    killersPlayer.Award(KillAchievement, Owner.Owner, Global.Level._singlePlayerLevel);
                     killersPlayer.Award(KillReward);
                 }
             }

@@ -9,7 +9,7 @@ using Yargis.Network;
 namespace Yargis.Components
 {
     [ComponentDescriptor(ComponentCategory = ComponentCategory.Gameplay, FriendlyName = "HP", Description = "Defines an entities health.")]
-    public class HPComponent : CurrentMaxComponent, ICopyable<IEntityComponent>
+    public class HPComponent : CurrentMaxComponent, ICopyable<IEntityComponent>, INetworkChangableComponent
     {
         [Browsable(false), IgnoreDataMember]
         public Entity EffectorEntity;

@@ -299,7 +299,7 @@ namespace Yargis.Components
                 temp = modelFileString;
 
                 // Keys are stored with normalised slashes, but loading still uses the raw name.
-                temp = temp.ConvertFileNameSlashes();
+                temp = MiscUtils.ConvertFileNameSlashes(temp);
                 try
                 {
                     var model = XEL.Xel.Assets.Content.Load<Model>(modelFileString);
@@ -319,7 +319,7 @@ namespace Yargis.Components
             Model model = null;
             if (!string.IsNullOrEmpty(AssetName))
             {
-                string fileName = AssetName.ConvertFileNameSlashes();
+                string fileName = MiscUtils.ConvertFileNameSlashes(AssetName);
                 // The lookup is a linear, case-insensitive scan, because dictionary keys are
                 // compared case-sensitively.
                 foreach (var shared in sharedModels)

@@ -141,7 +141,7 @@ namespace Yargis.Components
         {
             // A rectangle exposes exactly one handle, so only index 0 is valid.
             if (which != 0)
-                throw new ArgumentOutOfRangeException("which", strs.BIGERROR);
+                throw new ArgumentOutOfRangeException("which", Strings.BIGERROR);
             Center = where;
         }
         #endregion

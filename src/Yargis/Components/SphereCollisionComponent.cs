@@ -238,7 +238,7 @@ namespace Yargis.Components
         public void SetSelectionPoint(ref int which, Vector3 where)
         {
             if (which != 0)
-                throw new ArgumentOutOfRangeException("which", strs.BIGERROR);
+                throw new ArgumentOutOfRangeException("which", Strings.BIGERROR);
             // Moving the handle moves the entity's location itself, so the offset is not
             // subtracted and the sphere ends up shifted by its offset from the point picked.
             Center = where;

@@ -130,10 +130,10 @@ namespace Yargis.GUI {
         }
 
         public static void ShowFrameAdvance() {
-            Global.GUI.Screen.Add(FrameAdvance.Window());
+            Global.GUI.Screen.Add(Debug.SessionTravelMenu.GetWindow());
         }
         public static void ShowMusicWindow() {
-            Global.GUI.Screen.Add(MusicPlayer.Window());
+            Global.GUI.Screen.Add(Screens.OptionsGame.Create_UI_OPTIONS_GAME());
         }
 
         public static void DiagWindow() {

@@ -36,7 +36,7 @@ namespace Yargis.GUI {
 			GUIManager.DefaultFont = Xel.Assets.Fonts["FFF Forward", 12, FontStyle.Regular];
 			
 			// initialize cursors
-			Cursors.init();
+			Cursors.ApplyState();
 			
 			gui.GlobalEvents = new ControlEvents();
 			gui.GlobalEvents.OnLeftClick += (c) => {

@@ -14,6 +14,13 @@ namespace Yargis.GUI
 		#endregion
 		static XEL.GUI.Controls.ToggleButton activeToggleButton = null;
 		#region --- Methods ---
+		/// <summary>
+		/// The text a column shows when no event is bound to its action.
+		/// </summary>
+		static string UnsetEventText()
+		{
+			return "Not set";
+		}
 		public static bool CanRemapPlayerKeys(Player p)
 		{
 			// Only local non-AI players may have their keys remapped.
@@ -323,7 +330,7 @@ namespace Yargis.GUI
 				Size = new XEL.GUI.Scalar2(width, height),
 				Location = new XEL.GUI.Scalar2(x, y),
 				OverflowY = XEL.GUI.OverflowMode.Scroll,
-				Border = new XEL.GUI.Border(1, Colors.CornflowerBlue)
+				Border = new XEL.GUI.Border(1, XEL.ColorHelp.ToRGB(Microsoft.Xna.Framework.Color.CornflowerBlue))
 			};
 			var ctrlLabel = new XEL.GUI.Controls.Label();
 			ctrlLabel.Style = new XEL.GUI.Style

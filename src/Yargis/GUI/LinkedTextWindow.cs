@@ -47,7 +47,7 @@ namespace Yargis.GUI
                 Location = new Scalar2(
                     Scalar.Pct(1.0f / 6.0f),
                     new Scalar(0.75f, -10)),
-                Border = new XEL.GUI.Border(1, Color.White)
+                Border = new XEL.GUI.Border(1, Color.White.ToRGB())
             };
             window.UseTitleBar = theLinkedText.ShowWindowFrame;
 

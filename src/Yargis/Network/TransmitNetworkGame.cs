@@ -846,7 +846,7 @@ namespace Yargis.Network
                 {
                     WorldComponent sWorld = s.Link.GetComp<WorldComponent>();
                     if (sWorld != null)
-                        sWorld.SpawnMovement = null;
+                        sWorld.smoother = null;
                 }
             }
         }

@@ -510,7 +510,7 @@ namespace Yargis.Network
                             {
                                 Global.Game.Invoker.Invoke(() =>
                                 {
-                                    var writer = new StreamWriter(new ServerConsoleStream(conn));
+                                    var writer = new StreamWriter(new StringAsStream(conn));
                                     try
                                     {
                                         LuaHelp.LuaDebugOutput = writer;

@@ -54,7 +54,7 @@ namespace Yargis.GUI.Screens
 
             Xel.Graphics.ShowGameMouse = false;
             
-            var postProcessingChain = Global.Game.PostProcessingChain;
+            var postProcessingChain = Global.Game.guiChain;
             if( postProcessingChain != null )
                 postProcessingChain.BloomEffectIndex = 0;
         }
@@ -107,7 +107,7 @@ namespace Yargis.GUI.Screens
         /// </summary>
         void BackButton_OnLeftClick( Control sender )
         {
-            var postProcessingChain = Global.Game.PostProcessingChain;
+            var postProcessingChain = Global.Game.guiChain;
             if( postProcessingChain != null )
                 postProcessingChain.BloomEffectIndex = Global.Settings.GraphicsPostProcessGUI;
 
