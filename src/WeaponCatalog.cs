@@ -38,7 +38,7 @@ static class WeaponCatalog
 		// SPAWN_AS_ITEM component or in the Zone category are ignored. Changing it changes
 		// collisions for every projectile at once.
 		EntitySelector bulletFilter = new EntitySelector(new ICriteria<Entity>[] { new PropertyEqualCriteria<Entity>(br.vc(1083410448), br.vc(1083410448)){Exclusion=true}, new HasComponentCriteria(CompNames.SPAWN_AS_ITEM){Exclusion=true}, new PropertyEqualCriteria<Entity>(br.vc(1083417895), CategoryEnum.Zone){Exclusion=true} });
-		components = new IEntityComponent[] { CompFactory.Death(3), CompFactory.CollisionDamage(5), CompFactory.Trail(45, 1, 10, Microsoft.Xna.Framework.Color.IndianRed * .8F, Microsoft.Xna.Framework.Color.Magenta * .8F), bp.un(), CompFactory.WorldUpdatedDirectionToVelocity(), CompFactory.PlasmaBoltBlaster(10, Microsoft.Xna.Framework.Color.Red, (Microsoft.Xna.Framework.Color)XEL.HSL.Violet), new SphereCollisionComponent(10){Filter=bulletFilter}, CompFactory.Mass(8*massScale), CompFactory.Sound(br.vc(1083430488)) };
+		components = new IEntityComponent[] { CompFactory.Death(3), CompFactory.CollisionDamage(5), CompFactory.Trail(45, 1, 10, Microsoft.Xna.Framework.Color.IndianRed * .8F, Microsoft.Xna.Framework.Color.Magenta * .8F), new BoundsComponent(), CompFactory.WorldUpdatedDirectionToVelocity(), CompFactory.PlasmaBoltBlaster(10, Microsoft.Xna.Framework.Color.Red, (Microsoft.Xna.Framework.Color)XEL.HSL.Violet), new SphereCollisionComponent(10){Filter=bulletFilter}, CompFactory.Mass(8*massScale), CompFactory.Sound(br.vc(1083430488)) };
 		{
 			Entity created;
 			// The projectile entity must exist before the next line, because WeaponFire is
@@ -74,7 +74,7 @@ static class WeaponCatalog
 			model.Adjust.RotationInDegrees = Microsoft.Xna.Framework.Vector3.Zero;
 		}
 		list.Add(entity);
-		components = new IEntityComponent[] { CompFactory.Death(4), CompFactory.CollisionDamage(15), CompFactory.Trail(45, 1, 10, Microsoft.Xna.Framework.Color.Magenta * .8F, Microsoft.Xna.Framework.Color.IndianRed * .8F), bp.un(), CompFactory.WorldUpdatedDirectionToVelocity(), CompFactory.PlasmaBoltBlaster(22.5F, Microsoft.Xna.Framework.Color.Green, Microsoft.Xna.Framework.Color.Cyan), new SphereCollisionComponent(15){Filter=bulletFilter}, CompFactory.Mass(8*massScale), CompFactory.Sound(br.vc(1083430400)) };
+		components = new IEntityComponent[] { CompFactory.Death(4), CompFactory.CollisionDamage(15), CompFactory.Trail(45, 1, 10, Microsoft.Xna.Framework.Color.Magenta * .8F, Microsoft.Xna.Framework.Color.IndianRed * .8F), new BoundsComponent(), CompFactory.WorldUpdatedDirectionToVelocity(), CompFactory.PlasmaBoltBlaster(22.5F, Microsoft.Xna.Framework.Color.Green, Microsoft.Xna.Framework.Color.Cyan), new SphereCollisionComponent(15){Filter=bulletFilter}, CompFactory.Mass(8*massScale), CompFactory.Sound(br.vc(1083430400)) };
 		{
 			Entity created;
 			created = new Entity(br.vc(1083378601), components);
@@ -104,7 +104,7 @@ static class WeaponCatalog
 		// The flashing light sits at Right*43, and the engine trail and smoke sit at Left*44.
 		// These offsets are in model space and line up with the scale of 2.316201 set below, so
 		// change them together.
-		components = new IEntityComponent[] { new DeathComponent(6), CompFactory.CollisionDamage(30), CompFactory.Trail(25, 1, 10, Microsoft.Xna.Framework.Color.OrangeRed * .8F, Microsoft.Xna.Framework.Color.Orange * .8F), bp.un(), CompFactory.WorldUpdatedDirectionToVelocity(), new SphereCollisionComponent(50){Filter=bulletFilter}, CompFactory.Mass(20*massScale), new ModelComponent(br.vc(1083430654)), new ParticleTemplate(typeof(DPSF.ParticleSystems.FlashingLightPS), new FlashingLightPSOptions(){ParticlesPerSecond=3,Life=.33F,Size=400,Color=Microsoft.Xna.Framework.Color.Red}){Adjust=Info3D.FromLocation(Microsoft.Xna.Framework.Vector3.Right*43)}, new ParticleTemplate(typeof(DPSF.ParticleSystems.EngineTrailPS), new EngineTrailPSOptions(){RevertToIdle=false,State=DPSF.ParticleSystems.EngineState.Active,StreamDirection=Microsoft.Xna.Framework.Vector3.Left,StartColor=Microsoft.Xna.Framework.Color.Red,EndColor=Microsoft.Xna.Framework.Color.Yellow,MaxSize=25}){Adjust=Info3D.FromLocation(Microsoft.Xna.Framework.Vector3.Left*44)}, new ParticleTemplate(typeof(DPSF.ParticleSystems.SmokePS), new SmokePSOptions(){VelocityMax=new Microsoft.Xna.Framework.Vector3(5),VelocityMin=new Microsoft.Xna.Framework.Vector3(-5),LifetimeMax=3.33F,LifetimeMin=1,SizeMax=30,SizeMin=15,ParticlesPerSecond=150}){Adjust=Info3D.FromLocation(Microsoft.Xna.Framework.Vector3.Left*44)}, CompFactory.Sound(br.vc(1083430557)) };
+		components = new IEntityComponent[] { new DeathComponent(6), CompFactory.CollisionDamage(30), CompFactory.Trail(25, 1, 10, Microsoft.Xna.Framework.Color.OrangeRed * .8F, Microsoft.Xna.Framework.Color.Orange * .8F), new BoundsComponent(), CompFactory.WorldUpdatedDirectionToVelocity(), new SphereCollisionComponent(50){Filter=bulletFilter}, CompFactory.Mass(20*massScale), new ModelComponent(br.vc(1083430654)), new ParticleTemplate(typeof(DPSF.ParticleSystems.FlashingLightPS), new FlashingLightPSOptions(){ParticlesPerSecond=3,Life=.33F,Size=400,Color=Microsoft.Xna.Framework.Color.Red}){Adjust=Info3D.FromLocation(Microsoft.Xna.Framework.Vector3.Right*43)}, new ParticleTemplate(typeof(DPSF.ParticleSystems.EngineTrailPS), new EngineTrailPSOptions(){RevertToIdle=false,State=DPSF.ParticleSystems.EngineState.Active,StreamDirection=Microsoft.Xna.Framework.Vector3.Left,StartColor=Microsoft.Xna.Framework.Color.Red,EndColor=Microsoft.Xna.Framework.Color.Yellow,MaxSize=25}){Adjust=Info3D.FromLocation(Microsoft.Xna.Framework.Vector3.Left*44)}, new ParticleTemplate(typeof(DPSF.ParticleSystems.SmokePS), new SmokePSOptions(){VelocityMax=new Microsoft.Xna.Framework.Vector3(5),VelocityMin=new Microsoft.Xna.Framework.Vector3(-5),LifetimeMax=3.33F,LifetimeMin=1,SizeMax=30,SizeMin=15,ParticlesPerSecond=150}){Adjust=Info3D.FromLocation(Microsoft.Xna.Framework.Vector3.Left*44)}, CompFactory.Sound(br.vc(1083430557)) };
 		{
 			Entity created;
 			created = new Entity(br.vc(1083430604), components);
@@ -143,7 +143,7 @@ static class WeaponCatalog
 		list.Add(entity);
 		// This projectile uses CompFactory.World rather than the direction-to-velocity variant
 		// used by the plasma bolts.
-		components = new IEntityComponent[] { CompFactory.Death(8), CompFactory.CollisionDamage(8), CompFactory.Trail(45, 1, 10, Microsoft.Xna.Framework.Color.Orange * .8F, Microsoft.Xna.Framework.Color.DarkOrange * .8F), bp.un(), CompFactory.World(), new SphereCollisionComponent(5){Filter=bulletFilter}, CompFactory.Mass(10*massScale), new ModelComponent(br.vc(1083430145)), CompFactory.Sound(br.vc(1083430183)), new ParticleTemplate(typeof(DPSF.ParticleSystems.SmokePS), new SmokePSOptions(){VelocityMax=new Microsoft.Xna.Framework.Vector3(5),VelocityMin=new Microsoft.Xna.Framework.Vector3(-5),LifetimeMax=.23F,LifetimeMin=.13F,SizeMax=15,SizeMin=7,ParticlesPerSecond=50,Color=Microsoft.Xna.Framework.Color.White}){Adjust=Info3D.FromLocation(Microsoft.Xna.Framework.Vector3.Left*6)} };
+		components = new IEntityComponent[] { CompFactory.Death(8), CompFactory.CollisionDamage(8), CompFactory.Trail(45, 1, 10, Microsoft.Xna.Framework.Color.Orange * .8F, Microsoft.Xna.Framework.Color.DarkOrange * .8F), new BoundsComponent(), CompFactory.World(), new SphereCollisionComponent(5){Filter=bulletFilter}, CompFactory.Mass(10*massScale), new ModelComponent(br.vc(1083430145)), CompFactory.Sound(br.vc(1083430183)), new ParticleTemplate(typeof(DPSF.ParticleSystems.SmokePS), new SmokePSOptions(){VelocityMax=new Microsoft.Xna.Framework.Vector3(5),VelocityMin=new Microsoft.Xna.Framework.Vector3(-5),LifetimeMax=.23F,LifetimeMin=.13F,SizeMax=15,SizeMin=7,ParticlesPerSecond=50,Color=Microsoft.Xna.Framework.Color.White}){Adjust=Info3D.FromLocation(Microsoft.Xna.Framework.Vector3.Left*6)} };
 		{
 			Entity created;
 			created = new Entity(br.vc(1083430173), components);
@@ -178,7 +178,7 @@ static class WeaponCatalog
 		list.Add(entity);
 		// The FireBallPS radius of 75 is larger than the collision sphere of 50, so the visible
 		// fireball extends beyond the hit area.
-		components = new IEntityComponent[] { CompFactory.Death(4), CompFactory.CollisionDamage(60), CompFactory.Trail(45, 1, 10, Microsoft.Xna.Framework.Color.OrangeRed * .8F, Microsoft.Xna.Framework.Color.Orange * .8F), bp.un(), CompFactory.WorldUpdatedDirectionToVelocity(), new SphereCollisionComponent(50){Filter=bulletFilter}, CompFactory.Mass(10*massScale), CompFactory.Sound(br.vc(1083429974)), new ParticleTemplate(typeof(DPSF.ParticleSystems.FireBallPS), new FireBallPSOptions(){Radius=75}) };
+		components = new IEntityComponent[] { CompFactory.Death(4), CompFactory.CollisionDamage(60), CompFactory.Trail(45, 1, 10, Microsoft.Xna.Framework.Color.OrangeRed * .8F, Microsoft.Xna.Framework.Color.Orange * .8F), new BoundsComponent(), CompFactory.WorldUpdatedDirectionToVelocity(), new SphereCollisionComponent(50){Filter=bulletFilter}, CompFactory.Mass(10*massScale), CompFactory.Sound(br.vc(1083429974)), new ParticleTemplate(typeof(DPSF.ParticleSystems.FireBallPS), new FireBallPSOptions(){Radius=75}) };
 		{
 			Entity created;
 			created = new Entity(br.vc(1083430304), components);
@@ -207,7 +207,7 @@ static class WeaponCatalog
 		list.Add(entity);
 		// This entry matches the missile entry above except for damage, lifetime, mass, light
 		// colour and the added SeekingComponent. Its type is pulse, not missile.
-		components = new IEntityComponent[] { new DeathComponent(10), CompFactory.CollisionDamage(25), CompFactory.Trail(25, 1, 10, Microsoft.Xna.Framework.Color.OrangeRed * .8F, Microsoft.Xna.Framework.Color.Orange * .8F), bp.un(), CompFactory.WorldUpdatedDirectionToVelocity(), new SphereCollisionComponent(50){Filter=bulletFilter}, CompFactory.Mass(11*massScale), new ModelComponent(br.vc(1083430654)), CompFactory.Sound(br.vc(1083430557)), new ParticleTemplate(typeof(DPSF.ParticleSystems.FlashingLightPS), new FlashingLightPSOptions(){ParticlesPerSecond=3,Life=.33F,Size=400,Color=Microsoft.Xna.Framework.Color.Green}){Adjust=Info3D.FromLocation(Microsoft.Xna.Framework.Vector3.Right*43)}, new ParticleTemplate(typeof(DPSF.ParticleSystems.EngineTrailPS), new EngineTrailPSOptions(){RevertToIdle=false,State=DPSF.ParticleSystems.EngineState.Active,StreamDirection=Microsoft.Xna.Framework.Vector3.Left,StartColor=Microsoft.Xna.Framework.Color.Red,EndColor=Microsoft.Xna.Framework.Color.Yellow,MaxSize=25}){Adjust=Info3D.FromLocation(Microsoft.Xna.Framework.Vector3.Left*44)}, new ParticleTemplate(typeof(DPSF.ParticleSystems.SmokePS), new SmokePSOptions(){VelocityMax=new Microsoft.Xna.Framework.Vector3(5),VelocityMin=new Microsoft.Xna.Framework.Vector3(-5),LifetimeMax=3.33F,LifetimeMin=1,SizeMax=30,SizeMin=15,ParticlesPerSecond=150}){Adjust=Info3D.FromLocation(Microsoft.Xna.Framework.Vector3.Left*44)}, new SeekingComponent() };
+		components = new IEntityComponent[] { new DeathComponent(10), CompFactory.CollisionDamage(25), CompFactory.Trail(25, 1, 10, Microsoft.Xna.Framework.Color.OrangeRed * .8F, Microsoft.Xna.Framework.Color.Orange * .8F), new BoundsComponent(), CompFactory.WorldUpdatedDirectionToVelocity(), new SphereCollisionComponent(50){Filter=bulletFilter}, CompFactory.Mass(11*massScale), new ModelComponent(br.vc(1083430654)), CompFactory.Sound(br.vc(1083430557)), new ParticleTemplate(typeof(DPSF.ParticleSystems.FlashingLightPS), new FlashingLightPSOptions(){ParticlesPerSecond=3,Life=.33F,Size=400,Color=Microsoft.Xna.Framework.Color.Green}){Adjust=Info3D.FromLocation(Microsoft.Xna.Framework.Vector3.Right*43)}, new ParticleTemplate(typeof(DPSF.ParticleSystems.EngineTrailPS), new EngineTrailPSOptions(){RevertToIdle=false,State=DPSF.ParticleSystems.EngineState.Active,StreamDirection=Microsoft.Xna.Framework.Vector3.Left,StartColor=Microsoft.Xna.Framework.Color.Red,EndColor=Microsoft.Xna.Framework.Color.Yellow,MaxSize=25}){Adjust=Info3D.FromLocation(Microsoft.Xna.Framework.Vector3.Left*44)}, new ParticleTemplate(typeof(DPSF.ParticleSystems.SmokePS), new SmokePSOptions(){VelocityMax=new Microsoft.Xna.Framework.Vector3(5),VelocityMin=new Microsoft.Xna.Framework.Vector3(-5),LifetimeMax=3.33F,LifetimeMin=1,SizeMax=30,SizeMin=15,ParticlesPerSecond=150}){Adjust=Info3D.FromLocation(Microsoft.Xna.Framework.Vector3.Left*44)}, new SeekingComponent() };
 		{
 			Entity created;
 			created = new Entity(br.vc(1083430142), components);
@@ -240,7 +240,7 @@ static class WeaponCatalog
 			model.Adjust.RotationInDegrees = new Microsoft.Xna.Framework.Vector3(0, 0, -90);
 		}
 		list.Add(entity);
-		components = new IEntityComponent[] { CompFactory.Death(5), CompFactory.CollisionDamage(45), CompFactory.Trail(45, 1, 10, Microsoft.Xna.Framework.Color.Yellow * .8F, Microsoft.Xna.Framework.Color.Cyan * .8F), bp.un(), CompFactory.WorldUpdatedDirectionToVelocity(), new SphereCollisionComponent(40){Filter=bulletFilter}, CompFactory.Mass(5*massScale), CompFactory.Sound(br.vc(1083429749)), new ParticleTemplate(typeof(DPSF.ParticleSystems.PlasmaBallPS), new PlasmaBallOptions(){Radius=60,MinColor=Microsoft.Xna.Framework.Color.Yellow,MaxColor=Microsoft.Xna.Framework.Color.Cyan}) };
+		components = new IEntityComponent[] { CompFactory.Death(5), CompFactory.CollisionDamage(45), CompFactory.Trail(45, 1, 10, Microsoft.Xna.Framework.Color.Yellow * .8F, Microsoft.Xna.Framework.Color.Cyan * .8F), new BoundsComponent(), CompFactory.WorldUpdatedDirectionToVelocity(), new SphereCollisionComponent(40){Filter=bulletFilter}, CompFactory.Mass(5*massScale), CompFactory.Sound(br.vc(1083429749)), new ParticleTemplate(typeof(DPSF.ParticleSystems.PlasmaBallPS), new PlasmaBallOptions(){Radius=60,MinColor=Microsoft.Xna.Framework.Color.Yellow,MaxColor=Microsoft.Xna.Framework.Color.Cyan}) };
 		{
 			Entity created;
 			created = new Entity(br.vc(1083429702), components);
@@ -374,7 +374,7 @@ static class WeaponCatalog
 			model.OverrideColor = Microsoft.Xna.Framework.Color.Pink.ToRGB();
 		}
 		list.Add(entity);
-		components = new IEntityComponent[] { CompFactory.Death(5), CompFactory.CollisionDamage(20), CompFactory.Trail(45, 1, 10, Microsoft.Xna.Framework.Color.DeepPink * .8F, Microsoft.Xna.Framework.Color.Blue * .8F), bp.un(), CompFactory.WorldUpdatedDirectionToVelocity(), CompFactory.PlasmaBoltBlaster(22.5F, Microsoft.Xna.Framework.Color.DeepPink, Microsoft.Xna.Framework.Color.Blue), new SphereCollisionComponent(15){Filter=bulletFilter}, CompFactory.Mass(8*massScale), CompFactory.Sound(br.vc(1083429240)) };
+		components = new IEntityComponent[] { CompFactory.Death(5), CompFactory.CollisionDamage(20), CompFactory.Trail(45, 1, 10, Microsoft.Xna.Framework.Color.DeepPink * .8F, Microsoft.Xna.Framework.Color.Blue * .8F), new BoundsComponent(), CompFactory.WorldUpdatedDirectionToVelocity(), CompFactory.PlasmaBoltBlaster(22.5F, Microsoft.Xna.Framework.Color.DeepPink, Microsoft.Xna.Framework.Color.Blue), new SphereCollisionComponent(15){Filter=bulletFilter}, CompFactory.Mass(8*massScale), CompFactory.Sound(br.vc(1083429240)) };
 		{
 			Entity created;
 			created = new Entity(br.vc(1083429205), components);
@@ -404,7 +404,7 @@ static class WeaponCatalog
 			model.OverrideColor = Microsoft.Xna.Framework.Color.MediumPurple.ToRGB();
 		}
 		list.Add(entity);
-		components = new IEntityComponent[] { CompFactory.Death(2), CompFactory.CollisionDamage(10), CompFactory.Trail(45, 1, 10, Microsoft.Xna.Framework.Color.Orange * .8F, Microsoft.Xna.Framework.Color.DarkOrange * .8F), bp.un(), CompFactory.WorldUpdatedDirectionToVelocity(), CompFactory.PlasmaBoltBlaster(22.5F, Microsoft.Xna.Framework.Color.Orange, Microsoft.Xna.Framework.Color.DarkOrange, 2, false, true), new SphereCollisionComponent(15){Filter=bulletFilter}, CompFactory.Mass(8*massScale), CompFactory.Sound(br.vc(1083429333)) };
+		components = new IEntityComponent[] { CompFactory.Death(2), CompFactory.CollisionDamage(10), CompFactory.Trail(45, 1, 10, Microsoft.Xna.Framework.Color.Orange * .8F, Microsoft.Xna.Framework.Color.DarkOrange * .8F), new BoundsComponent(), CompFactory.WorldUpdatedDirectionToVelocity(), CompFactory.PlasmaBoltBlaster(22.5F, Microsoft.Xna.Framework.Color.Orange, Microsoft.Xna.Framework.Color.DarkOrange, 2, false, true), new SphereCollisionComponent(15){Filter=bulletFilter}, CompFactory.Mass(8*massScale), CompFactory.Sound(br.vc(1083429333)) };
 		{
 			Entity created;
 			created = new Entity(br.vc(1083429165), components);
@@ -434,7 +434,7 @@ static class WeaponCatalog
 			model.OverrideColor = Microsoft.Xna.Framework.Color.Orange.ToRGB();
 		}
 		list.Add(entity);
-		components = new IEntityComponent[] { CompFactory.Death(4), CompFactory.CollisionDamage(10), CompFactory.Trail(45, 1, 10, Microsoft.Xna.Framework.Color.Blue * .8F, Microsoft.Xna.Framework.Color.LightBlue * .8F), bp.un(), CompFactory.WorldUpdatedDirectionToVelocity(), CompFactory.PlasmaBoltBlaster(22.5F, Microsoft.Xna.Framework.Color.Blue, Microsoft.Xna.Framework.Color.LightBlue), new SphereCollisionComponent(15){Filter=bulletFilter}, CompFactory.Mass(8*massScale), CompFactory.Sound(br.vc(1083428946)) };
+		components = new IEntityComponent[] { CompFactory.Death(4), CompFactory.CollisionDamage(10), CompFactory.Trail(45, 1, 10, Microsoft.Xna.Framework.Color.Blue * .8F, Microsoft.Xna.Framework.Color.LightBlue * .8F), new BoundsComponent(), CompFactory.WorldUpdatedDirectionToVelocity(), CompFactory.PlasmaBoltBlaster(22.5F, Microsoft.Xna.Framework.Color.Blue, Microsoft.Xna.Framework.Color.LightBlue), new SphereCollisionComponent(15){Filter=bulletFilter}, CompFactory.Mass(8*massScale), CompFactory.Sound(br.vc(1083428946)) };
 		{
 			Entity created;
 			created = new Entity(br.vc(1083429295), components);
@@ -466,7 +466,7 @@ static class WeaponCatalog
 		list.Add(entity);
 		// The FrictionComponent coefficient of .96 slows this fast bolt after launch. The range is
 		// set mostly by the fire speed of 1800 and this coefficient.
-		components = new IEntityComponent[] { CompFactory.Death(5), CompFactory.CollisionDamage(7), CompFactory.Trail(45, 1, 10, Microsoft.Xna.Framework.Color.Yellow * .8F, Microsoft.Xna.Framework.Color.ForestGreen * .8F), bp.un(), CompFactory.World(), CompFactory.PlasmaBoltBlaster(45, Microsoft.Xna.Framework.Color.DarkGreen, Microsoft.Xna.Framework.Color.Green, 2, false, true), new SphereCollisionComponent(30){Filter=bulletFilter}, CompFactory.Mass(8*massScale), CompFactory.Sound(br.vc(1083428908)), new FrictionComponent(){FrictionCoeff=.96F} };
+		components = new IEntityComponent[] { CompFactory.Death(5), CompFactory.CollisionDamage(7), CompFactory.Trail(45, 1, 10, Microsoft.Xna.Framework.Color.Yellow * .8F, Microsoft.Xna.Framework.Color.ForestGreen * .8F), new BoundsComponent(), CompFactory.World(), CompFactory.PlasmaBoltBlaster(45, Microsoft.Xna.Framework.Color.DarkGreen, Microsoft.Xna.Framework.Color.Green, 2, false, true), new SphereCollisionComponent(30){Filter=bulletFilter}, CompFactory.Mass(8*massScale), CompFactory.Sound(br.vc(1083428908)), new FrictionComponent(){FrictionCoeff=.96F} };
 		{
 			Entity created;
 			created = new Entity(br.vc(1083428927), components);
@@ -496,7 +496,7 @@ static class WeaponCatalog
 		list.Add(entity);
 		// This entry has a slightly lower friction of .95 and passes 5 as the fourth
 		// PlasmaBoltBlaster argument, where the green bolt uses 2.
-		components = new IEntityComponent[] { CompFactory.Death(2), CompFactory.CollisionDamage(13), CompFactory.Trail(45, 1, 10, Microsoft.Xna.Framework.Color.Yellow * .8F, Microsoft.Xna.Framework.Color.IndianRed * .8F), bp.un(), CompFactory.World(), CompFactory.PlasmaBoltBlaster(45, Microsoft.Xna.Framework.Color.Red, Microsoft.Xna.Framework.Color.Orange, 5, false, false), new SphereCollisionComponent(30){Filter=bulletFilter}, CompFactory.Mass(8*massScale), CompFactory.Sound(br.vc(1083429039)), new FrictionComponent(){FrictionCoeff=.95F} };
+		components = new IEntityComponent[] { CompFactory.Death(2), CompFactory.CollisionDamage(13), CompFactory.Trail(45, 1, 10, Microsoft.Xna.Framework.Color.Yellow * .8F, Microsoft.Xna.Framework.Color.IndianRed * .8F), new BoundsComponent(), CompFactory.World(), CompFactory.PlasmaBoltBlaster(45, Microsoft.Xna.Framework.Color.Red, Microsoft.Xna.Framework.Color.Orange, 5, false, false), new SphereCollisionComponent(30){Filter=bulletFilter}, CompFactory.Mass(8*massScale), CompFactory.Sound(br.vc(1083429039)), new FrictionComponent(){FrictionCoeff=.95F} };
 		{
 			Entity created;
 			created = new Entity(br.vc(1083429054), components);
@@ -524,7 +524,7 @@ static class WeaponCatalog
 			model.OverrideColor = Microsoft.Xna.Framework.Color.DarkRed.ToRGB();
 		}
 		list.Add(entity);
-		components = new IEntityComponent[] { CompFactory.Death(2), CompFactory.CollisionDamage(5), CompFactory.Trail(45, 1, 10, Microsoft.Xna.Framework.Color.Purple * .8F, Microsoft.Xna.Framework.Color.MediumPurple * .8F), bp.un(), CompFactory.World(), CompFactory.PlasmaBoltBlaster(22.5F, Microsoft.Xna.Framework.Color.Purple, Microsoft.Xna.Framework.Color.DarkGray, 1, false, true), new SphereCollisionComponent(15){Filter=bulletFilter}, CompFactory.Mass(8*massScale), CompFactory.Sound(br.vc(1083436857)) };
+		components = new IEntityComponent[] { CompFactory.Death(2), CompFactory.CollisionDamage(5), CompFactory.Trail(45, 1, 10, Microsoft.Xna.Framework.Color.Purple * .8F, Microsoft.Xna.Framework.Color.MediumPurple * .8F), new BoundsComponent(), CompFactory.World(), CompFactory.PlasmaBoltBlaster(22.5F, Microsoft.Xna.Framework.Color.Purple, Microsoft.Xna.Framework.Color.DarkGray, 1, false, true), new SphereCollisionComponent(15){Filter=bulletFilter}, CompFactory.Mass(8*massScale), CompFactory.Sound(br.vc(1083436857)) };
 		{
 			Entity created;
 			created = new Entity(br.vc(1083436809), components);

@@ -226,6 +226,22 @@ namespace Yargis
 			return new Components.SpeedComponent(maxSpeed);
 		}
 
+		/// <summary>
+		/// A shot's lifetime as a current/max value that starts full.
+		/// </summary>
+		public static Components.CurrentMaxComponent Lifetime(float max)
+		{
+			return CurrentMax("Lifetime", max);
+		}
+
+		/// <summary>
+		/// The turn rate a turning shot steers with: one full turn per second.
+		/// </summary>
+		public static Components.ValueComponent<float> Rotate()
+		{
+			return TurnRate(GameplayHelp.TURN_RATE);
+		}
+
 		public static Components.FrictionComponent SlowDownFriction()
 		{
 			// Each update keeps 97.5% of speed and turn speed, so 100 units drops to 97.5 and then

@@ -238,6 +238,9 @@ namespace Yargis
 		 * 
 		 * Components 
 		 */
+		[Browsable(false)]
+		public EntityStats Stats { get { return new EntityStats(this); } }
+
 		[Description("A collection of components that define how this entity appears, how it behaves, and how it interacts.")]
 		[MergableProperty(false)]
 		public ComponentManager Components

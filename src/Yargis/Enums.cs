@@ -225,7 +225,7 @@ namespace Yargis
     }
 
     /// <summary>
-    /// Bit flags: All = 7 is Constant | Speed | Acceleration.
+    /// Bit flags: All = 7 is Constant | Speed | Acceleration; Radial_Deg stands for the rotation.
     /// </summary>
     public enum RateType
     {
@@ -234,6 +234,8 @@ namespace Yargis
         Speed = 2,
         Acceleration = 4,
         All = 7,
+        /// <summary>The rotation (orientation and rotation speed).</summary>
+        Radial_Deg = 8,
     }
 
     public enum RelationshipType

@@ -10,6 +10,24 @@ namespace Yargis
     public static class Extensions
     {
         /// <summary>
+        /// Copies from other the parts named by the linear and radial rate types: Constant the
+        /// location, Speed the velocity, Radial_Deg the orientation and rotation speed.
+        /// </summary>
+        public static void CopyFrom(this XEL.Info3D info, XEL.Info3D other, RateType linear, RateType radial)
+        {
+            var parts = linear | radial;
+            if ((parts & RateType.Constant) != 0)
+                info.location = other.location;
+            if ((parts & RateType.Speed) != 0)
+                info.velocity = other.velocity;
+            if ((parts & RateType.Radial_Deg) != 0)
+            {
+                info.orientation = other.orientation;
+                info.rotationSpeed = other.rotationSpeed;
+            }
+        }
+
+        /// <summary>
         /// The 2D quadrant (X, Y) in which 'to' lies seen from 'from': 1 = +X+Y, 2 = -X+Y,
         /// 3 = -X-Y, 4 = +X-Y. A point on an axis counts to the positive side.
         /// </summary>

@@ -263,7 +263,7 @@ namespace Yargis
                 {
                     // This looks up the shot entity by Id 2178, so the "shooty bullets" block
                     // above must run first. Moving it below this line would break the lookup.
-                    var emitter = new EmitterComponent(list.Get(br.vc(2178)), CompFactory.PowerCostToParent(), br.vc(2180), 600, 0.35f)
+                    var emitter = new EmitterComponent(list.Get(br.vc(2178)), CompFactory.PowerCostToParent(10, false), br.vc(2180), 600, 0.35f)
                     {
                         Name = CompNames.WEAPON_FIRE,
                         PostFire = new LuaRunner(br.vc(2181))
