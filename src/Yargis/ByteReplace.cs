@@ -1,4 +1,4 @@
-// Stands in for the game's hidden-string table (callers write `br.vc(n)`): it decodes nothing and gives back the key's own text.
+// Stands in for the game's hidden-string table (callers write `br.vc(n)`): it decodes nothing and gives back the key's own digits behind a Lua comment mark.
 namespace Yargis
 {
     /// <summary>
@@ -7,10 +7,10 @@ namespace Yargis
     /// </summary>
     public static class ByteReplace
     {
-        /// <summary>Returns the number's own digits.</summary>
+        /// <summary>Returns "--" and the number's own digits, e.g. "--2163".</summary>
         public static string vc(int n)
         {
-            return n.ToString(System.Globalization.CultureInfo.InvariantCulture);
+            return "--" + n.ToString(System.Globalization.CultureInfo.InvariantCulture);
         }
 
         /// <summary>Returns the given text unchanged.</summary>

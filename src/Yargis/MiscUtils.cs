@@ -104,7 +104,7 @@ namespace Yargis
         public static Dictionary< string, T > LoadFileTreeUnpreservePath<T>( this ContentManager contentManager, Game game, string contentFolder)
         {
             Dictionary<string, T> files = new Dictionary<string, T>();
-            DirectoryInfo dir = new DirectoryInfo( contentManager.RootDirectory + @"\" + contentFolder );
+            DirectoryInfo dir = new DirectoryInfo( Path.Combine(contentManager.RootDirectory, contentFolder) );
             if (!dir.Exists)
                 throw new DirectoryNotFoundException();
             recursiveLoadFilesUnpreservePath<T>(contentManager, game, files, dir, String.Empty, contentFolder);
@@ -165,7 +165,7 @@ namespace Yargis
         public static Dictionary<string, T> LoadFileTreePreservePath<T>(this ContentManager content, Game game, string contentFolder)
         {
             Dictionary<string, T> dict;
-            DirectoryInfo dir = new DirectoryInfo(content.RootDirectory + @"\" + contentFolder);
+            DirectoryInfo dir = new DirectoryInfo(Path.Combine(content.RootDirectory, contentFolder));
             if (!dir.Exists)
                 throw new DirectoryNotFoundException();
 

@@ -308,6 +308,15 @@ namespace Yargis
             ship.Slots.Add(types["PowerShield1"].CreateInstance());
             types.Add(ship);
 
+            // The ship a new player starts with (PlayerSetup.CreateDefaultShip): free from level 1,
+            // with the stats and gear of the other starting ship.
+            ship = CreateBasicShip("Arcas", 200, 20, 5, 900, 70, 250605, turnRate: 1.2f);
+            ship.Components.Add(new Unlockable(0, 1));
+            AddShipGraphics(ship, "Arcas", Info3D.FromRotationDegrees(0, 0 + 0, 0), HSL.Blue, HSL.Cyan, 1f);
+            ship.Slots.Add(types["Burstfire2"].CreateInstance());
+            ship.Slots.Add(types["PowerShield1"].CreateInstance());
+            types.Add(ship);
+
             return types;
         }
         #endregion

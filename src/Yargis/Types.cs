@@ -44,6 +44,7 @@ namespace Yargis
             ArmorTypes.AddArmorTree(L);
             EngineStore.CreateDragonStore(L);
             comps.defaults(L);
+            Weapons.Create(L);
             ShipTypes.Create(L);
             _CreateObj.CreateTurrets(L);
 

@@ -380,7 +380,9 @@ namespace Yargis
                     }
                 }
                 // Graphics arguments are applied here, after stored settings and first-run
-                // defaults. That way command-line values override both.
+                // defaults. That way command-line values override both. The load overrides are
+                // applied again for the same reason: loaded settings start with saving on.
+                arguments.ApplyLoadOverrides();
                 arguments.ApplyGraphicsOverrides();
 
                 if (Settings.loadStorage)

@@ -1,5 +1,5 @@
 // Stand-in for XEL's game base class (the engine library XEL can't be had): an XNA Game that owns the
-// graphics device manager, sets up the Xel statics in LoadContent, reads input and measures frame timing.
+// graphics device manager, roots its content in the "Content" folder, sets up the Xel statics in LoadContent, reads input and measures frame timing.
 using System.Diagnostics;
 using Microsoft.Xna.Framework;
 using XEL.Input;
@@ -17,6 +17,7 @@ namespace XEL
         public XELGame()
         {
             this.GDM = new GraphicsDeviceManager(this);
+            this.Content.RootDirectory = "Content";
             this.TargetFPS = 60f;
         }
 

@@ -18,7 +18,8 @@ namespace Microsoft.Xna.Framework.Content
     /// Load&lt;T&gt; returns the same object for the same name. Placeholders: Texture2D is
     /// PlaceholderTextureSize square and white, TextureCube the same per face, Model has only a
     /// root bone and no meshes, Effect has no code, SpriteFont is the fixed-width font, SoundEffect
-    /// and Song are silent; any other type with a parameterless constructor is made new.
+    /// and Song are silent; an array holds one default element (e.g. a point list of one point at
+    /// the origin); any other type with a parameterless constructor is made new.
     /// </summary>
     public class ContentManager : IDisposable
     {
@@ -100,6 +101,7 @@ namespace Microsoft.Xna.Framework.Content
             if (type == typeof(SpriteFont)) return new SpriteFont();
             if (type == typeof(SoundEffect)) return new SoundEffect(name);
             if (type == typeof(Song)) return new Song(name);
+            if (type.IsArray) return Array.CreateInstance(type.GetElementType(), 1);
             if (type.IsValueType || type.GetConstructor(Type.EmptyTypes) != null) return Activator.CreateInstance(type);
             throw new ContentLoadException("No placeholder for the asset " + assetName + " of type " + type.Name + ".");
         }

@@ -33,7 +33,8 @@ namespace Microsoft.Xna.Framework.Graphics
     /// <summary>
     /// A named value slot. The last value set of each type is kept and read back by the GetValue
     /// methods (a value never set reads as zero): without the shader, a parameter has no fixed type.
-    /// The last array set is also reachable one element at a time through Elements.
+    /// The last array set is also reachable one element at a time through Elements (before any
+    /// array is set, Elements holds the one value).
     /// </summary>
     public sealed class EffectParameter
     {
@@ -51,12 +52,21 @@ namespace Microsoft.Xna.Framework.Graphics
 
         public string Name { get; private set; }
 
+        /// <summary>
+        /// The elements of the last array set. Before any array is set, the shader would give the
+        /// length; without it the parameter counts as one element holding its single value.
+        /// </summary>
         public EffectParameterCollection Elements
         {
             get
             {
                 EffectParameterCollection elements = new EffectParameterCollection();
-                for (int i = 0; array != null && i < array.Length; i++)
+                if (array == null)
+                {
+                    elements.Add(new EffectParameter(this) { Name = Name + "[0]" });
+                    return elements;
+                }
+                for (int i = 0; i < array.Length; i++)
                 {
                     EffectParameter element = new EffectParameter(Name + "[" + i + "]");
                     element.values[array.GetType().GetElementType()] = array.GetValue(i);

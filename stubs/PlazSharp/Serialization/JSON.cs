@@ -13,7 +13,8 @@ namespace PlazSharp.Serialization
     /// <summary>
     /// JSON text and streams through Json.NET. Type names are written where the declared type is
     /// not the actual one (TypeNameHandling.Auto), so lists of derived objects come back as
-    /// they went in. Properties marked [ReadOnly(true)] are left out unless they also carry
+    /// they went in. Read-only properties, as a property grid sees them (marked [ReadOnly(true)]
+    /// or without a public setter, e.g. a computed copy), are left out unless they also carry
     /// [SerializeIgnoreReadOnly]. Streams are left open.
     /// </summary>
     public static class JSON
@@ -60,7 +61,8 @@ namespace PlazSharp.Serialization
         }
 
         /// <summary>
-        /// Leaves out [ReadOnly(true)] properties that lack [SerializeIgnoreReadOnly], and writes
+        /// Leaves out read-only properties ([ReadOnly(true)] or not writable) that lack
+        /// [SerializeIgnoreReadOnly], and writes
         /// types carrying the game's JsonNoToString marker (matched by name, as the game adds it
         /// through TypeDescriptor) as objects with their members instead of a converter string.
         /// </summary>
@@ -70,7 +72,8 @@ namespace PlazSharp.Serialization
             {
                 JsonProperty property = base.CreateProperty(member, memberSerialization);
                 var readOnly = (ReadOnlyAttribute)Attribute.GetCustomAttribute(member, typeof(ReadOnlyAttribute), true);
-                if (readOnly != null && readOnly.IsReadOnly && !Attribute.IsDefined(member, typeof(SerializeIgnoreReadOnlyAttribute), true))
+                bool isReadOnly = (readOnly != null && readOnly.IsReadOnly) || !property.Writable;
+                if (isReadOnly && !Attribute.IsDefined(member, typeof(SerializeIgnoreReadOnlyAttribute), true))
                     property.Ignored = true;
                 return property;
             }

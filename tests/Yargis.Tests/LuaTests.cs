@@ -1,0 +1,71 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using NLua;
+using XEL;
+using Xunit;
+
+namespace Yargis.Tests
+{
+    // Issues 6/14 (Lua): the game's own Lua set-up (YargisGame.LoadLua: LuaHelp, LuaGamePlay, LuaGUI,
+    // LuaRunner registrations, the CLR imports, then the removal of the dangerous functions) on NLua.
+    public class LuaTests
+    {
+        static void WithGameLua(Action<Lua> body)
+        {
+            YargisGame game = TestGame.Get();
+            Lua oldLua = Global.Lua;
+            List<IYargisMod> oldMods = game.Mods;
+            StreamWriter oldOutput = LuaHelp.LuaDebugOutput;
+            game.Mods = new List<IYargisMod>();
+            try
+            {
+                typeof(YargisGame).GetMethod("LoadLua", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(game, null);
+                body(Global.Lua);
+            }
+            finally
+            {
+                if (Global.Lua != null && Global.Lua != oldLua) Global.Lua.Dispose();
+                Global.Lua = oldLua;
+                LuaHelp.LuaDebugOutput = oldOutput;
+                game.Mods = oldMods;
+            }
+        }
+
+        [Fact]
+        public void ScriptsCallTheGameFunctionsButNotTheRemovedOnes()
+        {
+            WithGameLua(lua =>
+            {
+                lua["items"] = new List<object> { "a", "b", "c" };
+                // ForEach runs a Lua function per element and stops when it returns true;
+                // a string script is run through LuaRunner for every element.
+                LuaRunner.Execute("count = 0 ForEach(items, function() count = count + 1 return count == 2 end)");
+                Assert.Equal(2.0, Convert.ToDouble(lua["count"]));
+                LuaRunner.Execute("ForEach(items, 'count = count + 10')");
+                Assert.Equal(32.0, Convert.ToDouble(lua["count"]));
+
+                object[] removed = LuaRunner.Execute("return os.execute == nil, io == nil, dofile == nil, os.time ~= nil");
+                Assert.Equal(new object[] { true, true, true, true }, removed);
+            });
+        }
+
+        [Fact]
+        public void ScriptErrorIsReportedToTheLuaOutputAndNotThrown()
+        {
+            WithGameLua(lua =>
+            {
+                var text = new MemoryStream();
+                LuaHelp.LuaDebugOutput = new StreamWriter(text) { AutoFlush = true };
+                var runner = new LuaRunner("x = = 1");
+
+                Assert.Null(runner.Run());
+                Assert.True(runner.IsDisposed);
+                string report = System.Text.Encoding.UTF8.GetString(text.ToArray());
+                Assert.StartsWith("Exception in Lua code: ", report);
+                Assert.Contains("x = = 1", report); // the chunk is named after its code
+            });
+        }
+    }
+}
