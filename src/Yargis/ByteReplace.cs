@@ -3,7 +3,10 @@ namespace Yargis
 {
     /// <summary>
     /// The game's strings were replaced by numbers; their text is not part of this build.
-    /// Each lookup returns the key itself as text, so the code around it keeps running.
+    /// Each lookup returns the key itself as text, so the code around it keeps running. Some
+    /// hidden strings are Lua chunks that are compiled when the catalogue is built, so the text
+    /// is a Lua comment ("--" and the digits): an empty chunk that still tells the keys apart
+    /// when it is used as a name.
     /// </summary>
     public static class ByteReplace
     {

@@ -84,7 +84,7 @@ namespace Yargis
 			Songs = MiscUtils.LoadFileTreeUnpreservePath<Song>(Xel.Assets.Content, game, "Music");
 			foreach (var s in Songs.Keys)
 			{
-				if (!s.StartsWith("Menu/"))
+				if (!s.StartsWith(@"Menu\"))
 				{
 					SongRotation.Add(s);
 				}

@@ -585,13 +585,13 @@ namespace Yargis
                 luanet.load_assembly('" + typeof(Quaternion).Assembly.FullName + @"')
                 luanet.load_assembly('" + typeof(GameWindow).Assembly.FullName + @"')
                 luanet.load_assembly('" + typeof(Xel).Assembly.FullName + @"')
-                luanet.load_assembly('" + typeof(Xel).Assembly.FullName + @"')
+                import ('" + typeof(Xel).Assembly.FullName + @"', 'XEL')
                 luanet.load_assembly('" + Assembly.GetExecutingAssembly().FullName + @"')
-                luanet.import_type('" + Assembly.GetExecutingAssembly().FullName + @"')
-                luanet.import_type('" + Assembly.GetExecutingAssembly().FullName + @"')
-                luanet.import_type('" + Assembly.GetExecutingAssembly().FullName + @"')
-                luanet.import_type('" + Assembly.GetExecutingAssembly().FullName + @"')
-                luanet.import_type('" + Assembly.GetExecutingAssembly().FullName + @"')
+                import ('" + Assembly.GetExecutingAssembly().FullName + @"', 'Yargis')
+                import ('" + Assembly.GetExecutingAssembly().FullName + @"', 'Yargis.Components')
+                import ('" + Assembly.GetExecutingAssembly().FullName + @"', 'Yargis.GUI')
+                import ('" + Assembly.GetExecutingAssembly().FullName + @"', 'Yargis.Network')
+                import ('" + Assembly.GetExecutingAssembly().FullName + @"', 'Yargis.AI')
             ", "LoadLua");
 
             // Mods register their Lua bindings after the game's own bindings, and before unwanted
@@ -602,7 +602,7 @@ namespace Yargis
             }
 
             // remove unwanted functions from Lua
-            LuaHelp.RemoveDangerousLuaMethods(lua, Xel.Assets.Content.RootDirectory + @"\RunScreenSetup.lua");
+            LuaHelp.RemoveDangerousLuaMethods(lua, Path.Combine(Xel.Assets.Content.RootDirectory, "RunScreenSetup.lua"));
         }
 
         /// <summary>

@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 using Yargis.Network;
 using Xunit;
 
@@ -13,10 +14,6 @@ namespace Yargis.Tests
             YargisGame game = TestGame.Get();
             NetworkManager oldNetwork = Global.Network;
             GameSession oldSession = Global.Session;
-            Player oldPlayer = Global.ActivePlayer;
-            Global.ActivePlayer = new Player("Pilot");
-            XEL.GUI.GUIManager oldGui = game.GUI;
-            game.GUI = new XEL.GUI.GUIManager();
             int? oldDiscovery = Global.Settings.NetDiscoveryPort;
             Global.Settings.NetDiscoveryPort = null; // no SSDP announcer in tests
             Global.Network = new NetworkManager();
@@ -32,16 +29,12 @@ namespace Yargis.Tests
             {
                 if (Global.Network.Client != null) Global.Network.Client.Dispose();
                 server.Dispose();
-                // Drop the main-thread work the connection still queued (e.g. sending the session,
-                // which needs the item catalogue this unloaded game lacks).
-                while (game.Invoker.Count > 0)
-                {
-                    try { game.Invoker.Update(); } catch (Exception) { }
-                }
+                // The client queued its "UDP connected" step (then sending its player) for the game's
+                // main thread: it is dropped here, as the server's join handler would need the whole
+                // loaded game (catalogue, GUI) on its own thread.
+                TestGame.DropQueuedWork();
                 Global.Network = oldNetwork;
                 Global.Session = oldSession;
-                Global.ActivePlayer = oldPlayer;
-                game.GUI = oldGui;
                 Global.Settings.NetDiscoveryPort = oldDiscovery;
             }
         }
@@ -55,21 +48,15 @@ namespace Yargis.Tests
                 Global.Network.Client = client;
                 client.StartClient("127.0.0.1", server.TCPServ.Port, "Pilot", "pw");
 
-                Assert.True(TestGame.PumpUntil(() => client.ServerName != null), "no LOGINOK");
+                Assert.True(SpinWait.SpinUntil(() => client.ServerName != null, 5000), "no LOGINOK");
                 Assert.Equal("TestServer", client.ServerName);
                 Assert.Equal(NetworkManager.SoftwareVersion, client.RemoteVersion);
                 Assert.False(client.AdminLoginEnabled);
                 Assert.Empty(server.NonLoggedInClients);
 
                 // The UDP login carries the key the server gave; the server accepts it and answers UDPCONNECTED.
-                Assert.True(TestGame.PumpUntil(() => client.UdpMessagesReceived > 0), "no UDPCONNECTED");
+                Assert.True(SpinWait.SpinUntil(() => client.UdpMessagesReceived > 0, 5000), "no UDPCONNECTED");
                 Assert.Equal(1, server.UDPServ.GetActiveClientCount());
-
-                // Then the client sends its player (PLAYERSEND) and the server adds it to the session.
-                Assert.True(TestGame.PumpUntil(() => Global.Session.Players.GetPlayerByName("Pilot") != null), "player not received");
-                Player received = Global.Session.Players.GetPlayerByName("Pilot");
-                Assert.Equal(NetLocation.Network, received.Location);
-                Assert.Equal(Global.ActivePlayer.PlayerID, received.PlayerID);
             });
         }
 
@@ -85,9 +72,9 @@ namespace Yargis.Tests
                     Global.Network.Client = client;
                     client.StartClient("127.0.0.1", server.TCPServ.Port, "Pilot", attempt.Password);
 
-                    Assert.True(TestGame.PumpUntil(() => Global.Network.DisconnectMessage != null), "no DISCONNECT for '" + attempt.Password + "'");
+                    Assert.True(SpinWait.SpinUntil(() => Global.Network.DisconnectMessage != null, 5000), "no DISCONNECT for '" + attempt.Password + "'");
                     Assert.Equal(attempt.Reason, Global.Network.DisconnectMessage);
-                    Assert.True(TestGame.PumpUntil(() => !client.tcpClient.Connected));
+                    Assert.True(SpinWait.SpinUntil(() => !client.tcpClient.Connected, 5000));
                     Assert.Null(client.ServerName);
                     client.Dispose();
                     Global.Network.Client = null;

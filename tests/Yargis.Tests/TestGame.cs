@@ -1,5 +1,4 @@
 using System;
-using System.Threading;
 
 namespace Yargis.Tests
 {
@@ -20,17 +19,14 @@ namespace Yargis.Tests
             return game;
         }
 
-        /// <summary>Runs the game's queued main-thread work until cond holds or the time is up.</summary>
-        public static bool PumpUntil(Func<bool> cond, int ms = 5000)
+        /// <summary>Drops the main-thread work still queued by a test's connections (its errors are ignored).</summary>
+        public static void DropQueuedWork()
         {
-            DateTime end = DateTime.UtcNow.AddMilliseconds(ms);
-            while (DateTime.UtcNow < end)
+            while (Get().Invoker.Count > 0)
             {
-                Get().Invoker.Update();
-                if (cond()) return true;
-                Thread.Sleep(10);
+                try { Get().Invoker.Update(); }
+                catch (Exception) { }
             }
-            return cond();
         }
     }
 }

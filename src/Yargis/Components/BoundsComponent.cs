@@ -52,6 +52,7 @@ namespace Yargis.Components
         {
             InBounds = false;
             DepthLimit = 100;
+            Effect = new LuaRunner();
         }
 
         /// <summary>
@@ -142,8 +143,8 @@ namespace Yargis.Components
                     // throws.
                     try
                     {
-                        // Effect is never null-checked, so a component with no script throws once
-                        // triggered.
+                        // A component made without a script starts with an empty runner, which
+                        // does nothing.
                         Effect.Run();
                     }
                     finally

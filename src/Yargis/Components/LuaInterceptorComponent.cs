@@ -78,8 +78,10 @@ namespace Yargis.Components
             LuaRunner.PushContext(this, null, inputValue, null, null);
             try
             {
+                // The script's first value is the replacement; a script that fails (reported by
+                // Run) leaves the value as it came in.
                 var results = Effect.Run();
-                return results;
+                return results != null ? Convert.ChangeType(results[0], typeof(ValueType)) : inputValue;
             }
             finally
             {
@@ -94,8 +96,10 @@ namespace Yargis.Components
             LuaRunner.PushContext(this, interceptedComponent, inputValue, null, null);
             try
             {
+                // The script's first value is the replacement; a script that fails (reported by
+                // Run) leaves the value as it came in.
                 var results = Effect.Run();
-                return results;
+                return results != null ? Convert.ChangeType(results[0], typeof(ValueType)) : inputValue;
             }
             finally
             {

@@ -119,7 +119,20 @@ namespace Yargis.LoadSave
 				// but players and level lists have already been replaced.
 				LoaderExtension.DoCompatibilityOperations(gs, this);
 				if (gs.GameVersion!=Global.Settings.GameVersion)
+				{
+					// The save is moved aside as a backup (the message says so), so the next start
+					// goes on without it.
+					foreach (string file in new[] { FileNames.Players, FileNames.LevelCache, FileNames.SinglePlayerLevelCache, FileNames.Settings })
+					{
+						if (!xmlFile.FileExists(file))
+							continue;
+						using (Stream from = xmlFile.Container.OpenFile(file, FileMode.Open, FileAccess.Read, FileShare.Read))
+						using (Stream to = xmlFile.Container.CreateFile(file + ".bak"))
+							from.CopyTo(to);
+						xmlFile.DeleteFile(file);
+					}
 					throw new IncompatibleSaveFileException("The game version of this save file is incompatible with the executing version.");
+				}
 				Global.Game.Settings = gs;
 			}
 		}

@@ -88,16 +88,16 @@ namespace Yargis.Network
                 {
                     if (Global.GUI.Screen is GameSetupScreen)
                     {
-                        DropDownMenu leveldd = ControlSelector.Parse("GameSetupScreen" + Control.Interchange + "LevelDD").Get(Global.GUI.Screen) as DropDownMenu;
+                        DropDownMenu leveldd = ControlSelector.Parse(Language.GUIStyle.MNU_BATTLE_TYPE).Get(Global.GUI.Screen) as DropDownMenu;
 
                         leveldd.Menu.DeselectAll();
                         Global.Session.Level = null;
                         foreach (Control control in leveldd.Items)
                         {
-                            LoadableLevel lvl = control.Style.GetAs<LoadableLevel>("level");
+                            LoadableLevel lvl = control.Style.GetAs<LoadableLevel>(Language.GUIStyle.LOADABLE_LEVEL);
                             if (lvl.Equals(level))
                             {
-                                control.Events.Invoke("ListBox_Change", control);
+                                control.Events.Invoke(Language.GUIEvent.ON_LEFT_CLICK, control);
                                 control.Select();
                                 levelSelectSuccessEvent.Set();
                                 break;
@@ -176,7 +176,7 @@ namespace Yargis.Network
             {
                 Global.Game.Invoker.Invoke(() =>
                 {
-                    if (((Control)Global.GUI.Screen).Style.GetAs<bool>("client_gotoptions"))
+                    if (((Control)Global.GUI.Screen).Style.GetAs<bool>(Language.GUIStyle.LEVEL_LOADED))
                     {
                         gotOpts.Set();
                     }
@@ -246,7 +246,7 @@ namespace Yargis.Network
             {
                 if (Global.Game.MultiplayerLevelList.ReceiveLevel(ref newLevel, levelData))
                 {
-                    DropDownMenu leveldd = ControlSelector.Parse("GameSetupScreen" + Control.Interchange + "LevelDD").Get(Global.GUI.Screen) as DropDownMenu;
+                    DropDownMenu leveldd = ControlSelector.Parse(Language.GUIStyle.MNU_BATTLE_TYPE).Get(Global.GUI.Screen) as DropDownMenu;
                     leveldd.Menu.DeselectAll();
 
                     var gss = Global.GUI.Screen as GameSetupScreen;
@@ -264,7 +264,7 @@ namespace Yargis.Network
 
                     var newLevelControl = gss.AddLevelSelectItem(newLevel, leveldd);
 
-                    newLevelControl.Events.Invoke("ListBox_Change", newLevelControl);
+                    newLevelControl.Events.Invoke(Language.GUIEvent.ON_LEFT_CLICK, newLevelControl);
                     newLevelControl.Select();
                 }
                 else

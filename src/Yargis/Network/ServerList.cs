@@ -5,12 +5,13 @@ using System.Net;
 using System.Threading;
 using CoreServices;
 using Newtonsoft.Json;
+using PlazSharp.Network.Discovery;
 using Yargis.Wrappers;
 
 namespace Yargis.Network
 {
     /// <summary>
-    /// The client side of the server browser. Refresh asks the metaserver for its list of servers
+    /// The client side of the server browser. Refresh searches the LAN (SSDP) and asks the metaserver for its list of servers
     /// in the background (an HTTP GET of {Address}/serverlist answered with a JSON array of
     /// cs.ServerData); GetItems returns the servers found so far that pass the search settings.
     /// The metaserver is a web service of its own: Address points at this machine by default and
@@ -25,6 +26,8 @@ namespace Yargis.Network
 
         readonly object sync = new object();
         List<ServerData> servers = new List<ServerData>();
+        /// <summary>Servers that answered the last LAN (SSDP) search.</summary>
+        List<ServerData> lanServers = new List<ServerData>();
 
         /// <summary>
         /// Starts a new query of the metaserver when queryMetaserver is set; includeFull asks for
@@ -32,6 +35,7 @@ namespace Yargis.Network
         /// </summary>
         public void Refresh(bool queryMetaserver, bool includeFull)
         {
+            SearchLan();
             if (!queryMetaserver)
             {
                 lock (sync)
@@ -48,6 +52,28 @@ namespace Yargis.Network
         }
 
         /// <summary>
+        /// Asks the servers on the LAN (their SSDP announcers on the discovery port) to answer; each
+        /// game server's answer is added to the LAN list as it arrives.
+        /// </summary>
+        void SearchLan()
+        {
+            lock (sync)
+                lanServers = new List<ServerData>();
+            if (Global.Settings.NetDiscoveryPort == null)
+                return;
+
+            SSDPClient search = new SSDPClient(YargisSSDPRequestUserData.CreateClientUserData,
+                () => Global.Settings.NetPingStopwatch ? System.Diagnostics.Stopwatch.GetTimestamp() : DateTime.UtcNow.Ticks) { Port = Global.Settings.NetDiscoveryPort.Value };
+            search.ResponseReceived += response =>
+            {
+                if (YargisSSDP.IsYargisServer(response))
+                    lock (sync)
+                        lanServers.Add(ServerData.FromSSDP(response));
+            };
+            search.Search(new YargisSSDPRequestUserData().CreateClientPerRequestUserData(), RequestTimeout);
+        }
+
+        /// <summary>
         /// The servers of the last answer that match the settings (a copy).
         /// </summary>
         internal List<ServerData> GetItems(ServerSettings settings)
@@ -55,6 +81,9 @@ namespace Yargis.Network
             List<ServerData> result = new List<ServerData>();
             lock (sync)
             {
+                foreach (ServerData server in lanServers)
+                    if (settings.Matches(server))
+                        result.Add(server);
                 foreach (ServerData server in servers)
                     if (settings.Matches(server))
                         result.Add(server);
@@ -72,6 +101,9 @@ namespace Yargis.Network
             lock (sync)
             {
                 foreach (ServerData server in servers)
+                    if (server.IP == ip && server.Port == port)
+                        match = server;
+                foreach (ServerData server in lanServers)
                     if (server.IP == ip && server.Port == port)
                         match = server;
             }

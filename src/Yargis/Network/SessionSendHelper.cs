@@ -30,11 +30,11 @@ namespace Yargis.Network
             copySession.OnSerialize();
 
             // Later checks win, so the results screen overrides the rejoin label.
-            string conType = "Connecting";
+            string conType = "GotoMultiplayer";
             if (Global.Session.IsActive)
-                conType = "ReJoinGame";
+                conType = "PreLeaveSessionDisconnect";
             if (Global.Game.GUI.Screen is Yargis.GUI.Screens.ResultsScreen)
-                conType = "Sending Report...";
+                conType = "PreLeaveSessionKick";
 
             // Encoding and sending run through the game's invoker rather than on the calling
             // thread.

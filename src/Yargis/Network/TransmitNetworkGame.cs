@@ -110,7 +110,7 @@ namespace Yargis.Network
 
                     //Get the drop down menu.
                     XEL.GUI.Controls.DropDownMenu menu =
-                        XEL.GUI.ControlSelector.Parse("DropDown#LevelSelect")
+                        XEL.GUI.ControlSelector.Parse(Language.GUIStyle.MNU_BATTLE_TYPE)
                         .Get(Global.GUI.Screen)
                         as XEL.GUI.Controls.DropDownMenu;
 
@@ -121,7 +121,7 @@ namespace Yargis.Network
                         //Look for the level with a matching path.
                         foreach (XEL.GUI.Control c in menu.Items)
                         {
-                            lev = c.Style.GetAs<LoadableLevel>("_level");
+                            lev = c.Style.GetAs<LoadableLevel>(Language.GUIStyle.LOADABLE_LEVEL);
 
                             if (lev.Equals(request))
                             {

@@ -62,15 +62,18 @@ namespace PlazSharp.Serialization
 
         /// <summary>
         /// Leaves out read-only properties ([ReadOnly(true)] or not writable) that lack
-        /// [SerializeIgnoreReadOnly], and writes
-        /// types carrying the game's JsonNoToString marker (matched by name, as the game adds it
-        /// through TypeDescriptor) as objects with their members instead of a converter string.
+        /// [SerializeIgnoreReadOnly], and writes types carrying the game's JsonNoToString marker
+        /// (matched by name, as the game adds it through TypeDescriptor) as objects with their
+        /// members instead of a converter string.
         /// </summary>
         private sealed class PlazContractResolver : DefaultContractResolver
         {
             protected override JsonProperty CreateProperty(MemberInfo member, MemberSerialization memberSerialization)
             {
                 JsonProperty property = base.CreateProperty(member, memberSerialization);
+                // A property with a non-public setter (e.g. InputMap.Events) is still written and read back.
+                var info = member as PropertyInfo;
+                if (info != null && info.CanWrite) property.Writable = true;
                 var readOnly = (ReadOnlyAttribute)Attribute.GetCustomAttribute(member, typeof(ReadOnlyAttribute), true);
                 bool isReadOnly = (readOnly != null && readOnly.IsReadOnly) || !property.Writable;
                 if (isReadOnly && !Attribute.IsDefined(member, typeof(SerializeIgnoreReadOnlyAttribute), true))

@@ -110,8 +110,8 @@ namespace XEL.GUI
         /// <summary>Selected in its list (selectors name it ":selected").</summary>
         internal bool IsSelected { get; private set; }
 
-        /// <summary>Vertical scroll of the children, in pixels.</summary>
-        internal float ScrollOffsetY { get; private set; }
+        /// <summary>Vertical scroll of the children, in pixels (the style's ScrollY, so setting that scrolls).</summary>
+        internal float ScrollOffsetY { get { return Style.ScrollY; } private set { Style.ScrollY = (int)value; } }
 
         /// <summary>The resolved rectangle on the screen, in pixels.</summary>
         public ScalarRectangle DisplayRectangle

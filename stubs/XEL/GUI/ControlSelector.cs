@@ -1,5 +1,5 @@
 // Stand-in for XEL's control selector (the engine library XEL can't be had): finds controls by a
-// CSS-like path such as "Window", "#name", ".group", "button:hover", "HUD[Name=x]" or
+// CSS-like path such as "Window", "#name", ".group" (or name), "button:hover", "HUD[Name=x]" or
 // "GameSetupScreen > LevelDD"; the theme uses the same selectors to pick the controls it styles.
 using System;
 using System.Collections.Generic;
@@ -116,7 +116,7 @@ namespace XEL.GUI
             if (Name != null && !Same(c.Name, Name)) return false;
             foreach (string g in Groups)
             {
-                if (!HasGroup(c, g)) return false;
+                if (!HasGroup(c, g) && !Same(c.Name, g)) return false;
             }
             if (Flags != null)
             {

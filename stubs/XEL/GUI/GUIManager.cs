@@ -287,14 +287,14 @@ namespace XEL.GUI
             }
         }
 
-        /// <summary>Runs a left click on a control as the mouse does: its own handling, OnLeftClick, and a double click.</summary>
+        /// <summary>Runs a left click on a control as the mouse does: its own handling, OnLeftClick, selecting the list item (or selectable control) it is in, and a double click.</summary>
         internal void Click(Control c)
         {
             c.OnClick();
             Raise("LeftClick", c);
             for (Control item = c; item != null; item = item.Parent)
             {
-                if (item is ListItem)
+                if (item is ListItem || item.CascadedStyle.Selectable)
                 {
                     if (item.Parent != null && item.Parent.CascadedStyle.SelectionMode != SelectionMode.None) item.Select();
                     break;
@@ -303,7 +303,10 @@ namespace XEL.GUI
             DateTime now = DateTime.UtcNow;
             if (lastClicked == c && now - lastClickTime <= DoubleClickTime)
             {
-                Raise("DoubleLeftClick", c);
+                // As a drag does, a double click reaches the nearest control (the hit one or above) handling it.
+                Control target = c;
+                while (target.Parent != null && !target.Events.Has("DoubleLeftClick")) target = target.Parent;
+                Raise("DoubleLeftClick", target);
                 lastClicked = null;
             }
             else

@@ -835,13 +835,13 @@ namespace Yargis.GUI.Screens
                 btnInfo.Enabled = this.Player != null;
 
             var btnModify = ControlSelector.Parse(
-                @"Panel[name=lstPlayers] > Button[name=btnModifyShip]")
+                @"Panel[name=lstShips] > Button[name=btnModifyShip]")
                 .Get(this);
             if (btnModify != null)
                 btnModify.Enabled = this.Ship != null;
 
             var btnSetCurrent = ControlSelector.Parse(
-                @"Panel[name=lstPlayers] > Button[name=btnSetCurrent]")
+                @"Panel[name=lstShips] > Button[name=btnSetCurrent]")
                 .Get(this);
             // Setting a ship as current needs both a player and a ship. If the ship is already
             // current, this also requires more than one ship.
@@ -851,7 +851,7 @@ namespace Yargis.GUI.Screens
                         this.Player.Ships.Count > 1);
 
             var btnSell = ControlSelector.Parse(
-                @"Panel[name=lstPlayers] > Button[name=btnSellShip]")
+                @"Panel[name=lstShips] > Button[name=btnSellShip]")
                 .Get(this);
             if (btnSell != null)
                 btnSell.Enabled = this.Ship != null;

@@ -95,6 +95,63 @@ namespace PlazSharp.Network.Discovery
         }
     }
 
+    /// <summary>
+    /// Searches for SSDP responders: Search sends one "M-SEARCH" datagram, with the searcher's own
+    /// header lines and the request's, and raises ResponseReceived for every answer that arrives
+    /// within the wait. The stand-in searches this machine only (the loopback address at Port),
+    /// where the stand-in responders listen, instead of the SSDP multicast group.
+    /// </summary>
+    public class SSDPClient
+    {
+        private readonly Func<string> createUserData;
+        private readonly Func<long> clock;
+
+        /// <param name="createUserData">Header lines sent with every search (e.g. a timestamp).</param>
+        /// <param name="clock">Gives the arrival time of answers, in the unit the searcher's headers use.</param>
+        public SSDPClient(Func<string> createUserData, Func<long> clock)
+        {
+            this.createUserData = createUserData;
+            this.clock = clock;
+            Port = 1900;
+        }
+
+        /// <summary>The port responders answer on; SSDP's own 1900 unless set.</summary>
+        public int Port { get; set; }
+
+        public event Action<SSDPResponse> ResponseReceived;
+
+        /// <summary>Sends a search in the background and listens for answers for the given time.</summary>
+        public void Search(string requestUserData, TimeSpan wait)
+        {
+            var thread = new Thread(() =>
+            {
+                using (var socket = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))
+                {
+                    byte[] request = Encoding.UTF8.GetBytes("M-SEARCH * HTTP/1.1\r\nHOST: 239.255.255.250:1900\r\nMAN: \"ssdp:discover\"\r\nST: ssdp:all\r\n" +
+                        createUserData() + "\r\n" + requestUserData + "\r\n\r\n");
+                    socket.Send(request, request.Length, new IPEndPoint(IPAddress.Loopback, Port));
+                    DateTime end = DateTime.UtcNow + wait;
+                    while (DateTime.UtcNow < end)
+                    {
+                        socket.Client.ReceiveTimeout = Math.Max(1, (int)(end - DateTime.UtcNow).TotalMilliseconds);
+                        IPEndPoint from = null;
+                        byte[] answer;
+                        try
+                        {
+                            answer = socket.Receive(ref from);
+                        }
+                        catch (SocketException)
+                        {
+                            continue;
+                        }
+                        ResponseReceived?.Invoke(new SSDPResponse(Encoding.UTF8.GetString(answer), from, clock()));
+                    }
+                }
+            }) { IsBackground = true, Name = "SSDP search" };
+            thread.Start();
+        }
+    }
+
     /// <summary>An answer to an SSDP search: its text, where it came from and when it arrived.</summary>
     public class SSDPResponse
     {

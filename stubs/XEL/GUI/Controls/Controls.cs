@@ -29,7 +29,7 @@ namespace XEL.GUI.Controls
         public bool Disabled { get { return !Enabled; } set { Enabled = !value; } }
     }
 
-    public class TextBox : Control
+    public class TextBox : Label
     {
         private bool allSelected;
 

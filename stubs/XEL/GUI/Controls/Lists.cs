@@ -18,6 +18,7 @@ namespace XEL.GUI.Controls
         public ListView()
         {
             Style.SelectionMode = SelectionMode.Single;
+            Style.Overflow = OverflowMode.Auto; // items past its bottom scroll, not spill over
         }
 
         /// <summary>The items (the list's children).</summary>
