@@ -73,7 +73,7 @@ namespace XEL.GUI.Controls
 
         public DialogWindow()
         {
-            Message = new Label { Group = MESSAGE_GROUP, AcceptsInput = false };
+            Message = new Label { Name = "labelInfo", Group = MESSAGE_GROUP, AcceptsInput = false }; // the name callers select it by
             Message.Style.Location = new Scalar2(10, 10);
             Message.Style.Size = new Scalar2(new Scalar(1, -20), new Scalar(1, -20 - ButtonAreaHeight));
             Message.Style.TextWrap = true;

@@ -1,0 +1,309 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using NLua;
+using XEL;
+using XEL.GUI;
+using XEL.GUI.Controls;
+using Yargis.Components;
+using Yargis.GUI.Screens;
+using Yargis.Network;
+using Xunit;
+
+namespace Yargis.Tests
+{
+    // Issue 11 (skirmish): Single-player -> GameSetupScreen -> START -> combat -> results, on the
+    // level shipped in Content/Levels, and the rules the session rests on.
+    public class SkirmishTests
+    {
+        /// <summary>Runs a step on the game's thread between frames and waits for it.</summary>
+        static void OnGame(YargisGame game, Action step)
+        {
+            Exception error = null;
+            var done = new ManualResetEvent(false);
+            game.Invoker.Invoke(() =>
+            {
+                try { step(); }
+                catch (Exception e) { error = e; }
+                done.Set();
+            });
+            Assert.True(done.WaitOne(20000), "the game ran no frame");
+            if (error != null) throw new Exception("step failed", error);
+        }
+
+        static T Find<T>(string name) where T : Control
+        {
+            return ControlSelector.Parse(name).Get(Global.GUI.Screen) as T;
+        }
+
+        // As a click runs the control's own handler (the setup screen itself invokes a level item so).
+        static void Click(Control c)
+        {
+            c.Events.Invoke(Language.GUIEvent.ON_LEFT_CLICK, c);
+        }
+
+        [Fact]
+        public void SkirmishWithTwoBotsOnTheShippedLevelRunsByTheTimeLimitToTheResults()
+        {
+            // A game of its own, run as Program.Run runs it; what its load sets is put back after.
+            YargisGame testGame = TestGame.Get();
+            GraphicsManager oldGraphics = Xel.Graphics;
+            XEL.Input.InputManager oldInput = Xel.Input;
+            XEL.IO.AssetManager oldAssets = Xel.Assets;
+            GUIManager oldXelGui = Xel.GUI;
+            Player oldActive = Global.ActivePlayer;
+            NetworkManager oldNetwork = Global.Network;
+            Lua oldLua = Global.Lua;
+            DPSF.ParticleSystems.YargisPSM oldParticles = Global.Particles;
+            PropertyInfo instance = typeof(YargisGame).GetProperty("Instance");
+            string saves = FileNames.StorageContainerPath, keptSaves = saves + ".kept";
+            if (Directory.Exists(saves)) Directory.Move(saves, keptSaves);
+            var game = new YargisGame(new YargisArguments(new[] { "nosplash", "noupdate" }));
+            bool stayedOnSetup = false, aiMoved = false, aiFired = false, reachedResults = false;
+            var players = new List<Player>();
+            try
+            {
+                var player = new Thread(() =>
+                {
+                    try
+                    {
+                        OnGame(game, () => { Global.GUI.Screen = new MainMenu(); });
+                        OnGame(game, () => Click(Find<Control>("btnSinglePlayerGame")));
+                        // START with no level chosen does nothing.
+                        OnGame(game, () =>
+                        {
+                            Click(Find<Control>(Language.GUIStyle.BTN_START));
+                            stayedOnSetup = Global.GUI.Screen is GameSetupScreen && !Global.Session.IsActive;
+                        });
+                        // Two bots ("---------" adds one), then the shipped level and a short time limit.
+                        OnGame(game, () => Click(Find<DropDownMenu>(Language.GUIStyle.MNU_NEW_PLAYER).Items[0]));
+                        OnGame(game, () => Click(Find<DropDownMenu>(Language.GUIStyle.MNU_NEW_PLAYER).Items[0]));
+                        OnGame(game, () =>
+                        {
+                            DropDownMenu levels = Find<DropDownMenu>(Language.GUIStyle.MNU_BATTLE_TYPE);
+                            Control arena = levels.Items.First(i => i.Text == "Arena");
+                            Click(arena);
+                            arena.Select();
+                        });
+                        bool loaded = false;
+                        for (int i = 0; i < 100 && !loaded; i++)
+                        {
+                            Thread.Sleep(50);
+                            OnGame(game, () => loaded = Global.Session.Level != null &&
+                                Global.GUI.Screen.Style.GetAs<bool>(Language.GUIStyle.LEVEL_LOADED));
+                        }
+                        OnGame(game, () =>
+                        {
+                            Find<Label>(Language.GUIStyle.TXT_GAME_LIMIT).Text = "0:08";
+                            Click(Find<Control>(Language.GUIStyle.BTN_START));
+                            players.AddRange(Global.Session.Players);
+                        });
+                        var start = new Dictionary<Player, Microsoft.Xna.Framework.Vector3>();
+                        DateTime end = DateTime.UtcNow.AddSeconds(40);
+                        while (DateTime.UtcNow < end && !reachedResults)
+                        {
+                            Thread.Sleep(20);
+                            OnGame(game, () =>
+                            {
+                                reachedResults = Global.GUI.Screen is ResultsScreen;
+                                foreach (Entity o in Global.Session.Objects)
+                                {
+                                    Player owner = o.Owner;
+                                    if (owner == null || owner.PlayerType != PlayerType.AI) continue;
+                                    if (o != owner.CurrentShipInSession) aiFired = true;
+                                    else if (!start.ContainsKey(owner)) start[owner] = o.GetComp<WorldComponent>().Location;
+                                    else if (Microsoft.Xna.Framework.Vector3.Distance(start[owner], o.GetComp<WorldComponent>().Location) > 100) aiMoved = true;
+                                }
+                            });
+                        }
+                    }
+                    finally { game.Exit(); }
+                }) { IsBackground = true };
+                game.LoadContentDone += player.Start;
+                game.Run();
+                Xel.GUI.SwitchToScreenNoHistory(null);
+
+                Assert.True(stayedOnSetup, "START without a level left the setup screen");
+                Assert.Equal(3, players.Count);
+                Assert.Equal(2, players.Count(p => p.PlayerType == PlayerType.AI));
+                Assert.True(aiMoved, "no bot moved");
+                Assert.True(aiFired, "no bot fired");
+                Assert.True(reachedResults, "the time limit did not end the skirmish");
+                // The rules' results: every player has the level's scoring objective in its game
+                // scores, its round time counts the whole round, and the results saved the players.
+                foreach (Player p in players)
+                {
+                    Assert.NotNull(p.currentGameScores.Objectives.GetObjectiveByName("Kills"));
+                    Assert.True(p.TimeInGame >= TimeSpan.FromSeconds(8));
+                }
+                Assert.True(File.Exists(Path.Combine(saves, FileNames.Players)));
+            }
+            finally
+            {
+                if (Global.Session != null) Global.Session.Dispose();
+                if (Global.Lua != null && Global.Lua != oldLua) Global.Lua.Dispose();
+                instance.SetValue(null, testGame);
+                Xel.Initialize(testGame, oldGraphics, oldInput, oldAssets);
+                Xel.GUI = oldXelGui;
+                Global.ActivePlayer = oldActive;
+                Global.Network = oldNetwork;
+                Global.Lua = oldLua;
+                Global.Particles = oldParticles;
+                if (Directory.Exists(saves)) Directory.Delete(saves, true);
+                if (Directory.Exists(keptSaves)) Directory.Move(keptSaves, saves);
+            }
+        }
+
+        /// <summary>
+        /// Runs a rule test on the test process's game with a session on a plain level (no Lua
+        /// hooks), as the combat session has them; puts back what it set.
+        /// </summary>
+        static void WithSession(Action<GameSession> test)
+        {
+            YargisGame game = TestGame.Get();
+            GameSession oldSession = game.Session;
+            List<IYargisMod> oldMods = game.Mods;
+            NetworkManager oldNetwork = Global.Network;
+            try
+            {
+                game.Mods = new List<IYargisMod>();
+                Global.Network = new NetworkManager();
+                game.Session = new GameSession() { Level = new Level() };
+                test(game.Session);
+            }
+            finally
+            {
+                game.Session = oldSession;
+                game.Mods = oldMods;
+                Global.Network = oldNetwork;
+            }
+        }
+
+        // A ship as the catalogue makes one: place, HP, and a death that rewards its killer.
+        static Entity ShipOf(Player player, long team)
+        {
+            player.Team = team;
+            Entity ship = new Entity("ship", CompFactory.World(), CompFactory.HP(150),
+                new DeathComponent() { KillAchievement = Achievement.DestroyEnemyShip });
+            ship.Owner = player;
+            ship.Team = team;
+            ship.status = EntityStatus.alive;
+            return ship;
+        }
+
+        [Fact]
+        public void DamageKillsAShipAtZeroHPOnceAndRewardsItsKiller()
+        {
+            WithSession(session =>
+            {
+                Player killer = new Player("killer"), victim = new Player("victim");
+                Entity gun = ShipOf(killer, 1), target = ShipOf(victim, 2);
+                HPComponent hp = target.GetComp<HPComponent>();
+
+                // Damage takes HP down; the ship lives while HP is above zero.
+                float full = hp.Current;
+                hp.EffectorEntity = gun;
+                hp.Current = full - 10;
+                Assert.Equal(full - 10, hp.Current);
+                Assert.Equal(EntityStatus.alive, target.status);
+                Assert.Equal(0, killer.TempRewards.xp);
+
+                // At zero it dies, and the killer gets the enemy-ship reward (levels 1 + 1).
+                hp.EffectorEntity = gun;
+                hp.Current = 0;
+                Assert.Equal(EntityStatus.dead, target.status);
+                Assert.Equal(2, killer.TempRewards.xp);
+                Assert.Equal(2m, killer.TempRewards.money);
+
+                // More damage on the dead ship kills it no second time.
+                hp.EffectorEntity = gun;
+                hp.Current = -50;
+                Assert.Equal(2, killer.TempRewards.xp);
+            });
+        }
+
+        [Fact]
+        public void ReachingTheScoreLimitWinsTheRoundForTheScorersTeam()
+        {
+            WithSession(session =>
+            {
+                session.Level.Objectives.Add(new Objective() { Name = "Kills", IsScoring = true, MaxValue = 10 });
+                session.Level.Rules.ScorePerRound = 2;
+                session.Level.Objectives.SetMaxScore(session.Level.Rules.ScorePerRound.Value);
+                Player a = new Player("a"), b = new Player("b");
+                a.Team = 1;
+                b.Team = 2;
+                session.Players.Add(a);
+                session.Players.Add(b);
+                a.StartRound(session);
+                b.StartRound(session);
+
+                LuaGamePlay.GiveScore(a, "Kills", 1);
+                Assert.False(Teams.TotalRoundTeamScores(session.Players, 1).IsRoundWinner());
+                LuaGamePlay.GiveScore(a, "Kills", 1);
+                Assert.True(Teams.TotalRoundTeamScores(session.Players, 1).IsRoundWinner());
+                Assert.False(Teams.TotalRoundTeamScores(session.Players, 2).IsRoundWinner());
+
+                // As EndRound gives the round to the winning team.
+                Teams.AssignRoundWin(session.Players, 1);
+                Assert.Equal(1, a.currentRoundScores.RoundsWon);
+                Assert.Equal(0, b.currentRoundScores.RoundsWon);
+                Assert.True(a.currentRoundScores.IsRoundWinner(session.Players));
+            });
+        }
+
+        [Fact]
+        public void EndOfGameMakesRewardsPermanentAndLevelsUpWithTheRemainderKept()
+        {
+            WithSession(session =>
+            {
+                Player p = new Player("p");
+                decimal money = p.Money;
+                // Level 2 costs 2^3 + 100 XP, level 3 costs 3^3 + 100.
+                p.Award(new Reward(Player.ExpForLv(2) + 5, 40));
+                Assert.Equal(1, p.Level);
+                p.EndGame();
+                Assert.Equal(2, p.Level);
+                Assert.Equal(5, p.ExpPoints);
+                Assert.Equal(money + 40, p.Money);
+
+                p.TempRewards = Reward.Zero;
+                p.Award(new Reward(Player.ExpForLv(3) - 6, 0));
+                p.EndGame();
+                Assert.Equal(2, p.Level);
+                Assert.Equal(Player.ExpForLv(3) - 1, p.ExpPoints);
+            });
+        }
+
+        [Fact]
+        public void TimeSlicedPathSearchGivesABestEffortPerSliceThenTheShortestRoute()
+        {
+            WithSession(session =>
+            {
+            // The grid the AI searches: the session physics' grid of the level.
+            session.Physics = new Physics(session.Level);
+            GridMap grid = session.Physics.Grid;
+            var search = new Yargis.AI.TimeSlicedAStarSearch(grid);
+            var from = new Microsoft.Xna.Framework.Vector3(-450, 50, 0);
+            var to = new Microsoft.Xna.Framework.Vector3(450, 50, 0);
+            // As the AI does: PathTo starts the search, each frame iterates a slice of it.
+            Assert.Null(search.PathTo(from, to));
+            Assert.NotNull(search.Iterate(2));
+            Assert.True(search.IsBestEffort);
+            Assert.False(search.IsComplete);
+            var path = (Yargis.AI.PathFindingNode)search.Iterate(1000);
+            Assert.True(search.IsComplete);
+            Assert.False(search.IsBestEffort);
+            Assert.Same(grid.GetFromLocation(to), path.Area);
+            Assert.Same(grid.GetFromLocation(from), path.GetTopNode().Area);
+            // A straight path over open space: each step is one neighbouring area, 9 steps across.
+            int steps = 0;
+            for (var n = path; n.Parent != null; n = n.Parent) steps++;
+            Assert.Equal(9, steps);
+            });
+        }
+    }
+}
