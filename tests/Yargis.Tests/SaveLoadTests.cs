@@ -44,6 +44,7 @@ namespace Yargis.Tests
                 game.MultiplayerLevelList = oldMulti;
                 game.SinglePlayerLevelList = oldSingle;
                 if (Directory.Exists(home)) Directory.Delete(home, true);
+                Directory.CreateDirectory(home); // the game's start needs its home
             }
         }
 

@@ -1,0 +1,300 @@
+using System;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using XEL.GUI;
+using Yargis.GUI;
+using Yargis.GUI.Screens;
+using Yargis.Network;
+using Xunit;
+
+namespace Yargis.Tests
+{
+    // Issue 13 (multiplayer): hosting from the Connections screen through the game's NetworkManager,
+    // chat, level download by name and SHA, a refused password and a ban, all over loopback.
+    public class MultiplayerTests
+    {
+        static int FreeTcpPort()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+
+        // Runs body as the player "name" with a fresh NetworkManager, the game's ports set to ones
+        // the OS has free; puts back Global's network, session, player, GUI and port settings.
+        // With loaded set, what YargisGame.LoadContent loads first (Lua, models, sprites, the item
+        // catalogue) and a default player with a ship, as the lobby lists players with their ships.
+        static void WithNetwork(string name, Action body, bool loaded = false)
+        {
+            YargisGame game = TestGame.Get();
+            NetworkManager oldNetwork = Global.Network;
+            GameSession oldSession = Global.Session;
+            Player oldPlayer = Global.ActivePlayer;
+            PlayerList oldStore = game.PlayersStore;
+            LevelCache oldLevels = game.MultiplayerLevelList;
+            EntityList oldTypes = game.ObjectTypesStore;
+            NLua.Lua oldLua = Global.Lua;
+            var oldMods = game.Mods;
+            GUIManager oldGui = game.GUI;
+            GameSettings s = Global.Settings;
+            int oldTcp = s.NetTCPPort, oldUdp = s.NetUDPPort;
+            int? oldDiscovery = s.NetDiscoveryPort;
+            bool oldFirewall = s.NetCheckFirewall;
+            try
+            {
+                game.GUI = new GUIManager();
+                game.PlayersStore = new PlayerList();
+                game.MultiplayerLevelList = new LevelCache(); // the lobby's level list
+                s.NetTCPPort = FreeTcpPort();
+                s.NetUDPPort = 0;
+                s.NetDiscoveryPort = null;
+                s.NetCheckFirewall = false;
+                Global.Network = new NetworkManager();
+                if (loaded)
+                {
+                    game.Mods = new System.Collections.Generic.List<IYargisMod>();
+                    typeof(YargisGame).GetMethod("LoadLua", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(game, null);
+                    Yargis.Components.ModelComponent.LoadAllModels();
+                    Yargis.Components.SpriteComponent.LoadAllSprites();
+                    game.ObjectTypesStore = new EntityManager(Types.BuildTypes());
+                    Global.ActivePlayer = PlayerSetup.CreateDefaultPlayer(null);
+                    Global.ActivePlayer.Name = name;
+                }
+                else
+                    Global.ActivePlayer = new Player(name);
+                game.PlayersStore.Add(Global.ActivePlayer);
+                body();
+            }
+            finally
+            {
+                Global.Network.Disconnect();
+                TestGame.DropQueuedWork();
+                Global.Network = oldNetwork;
+                Global.Session = oldSession;
+                Global.ActivePlayer = oldPlayer;
+                game.PlayersStore = oldStore;
+                game.MultiplayerLevelList = oldLevels;
+                game.ObjectTypesStore = oldTypes;
+                if (Global.Lua != null && Global.Lua != oldLua) Global.Lua.Dispose();
+                Global.Lua = oldLua;
+                game.Mods = oldMods;
+                game.GUI = oldGui;
+                s.NetTCPPort = oldTcp;
+                s.NetUDPPort = oldUdp;
+                s.NetDiscoveryPort = oldDiscovery;
+                s.NetCheckFirewall = oldFirewall;
+            }
+        }
+
+        // Runs the game's queued main-thread work, as its Update does, until cond holds (5 s at most).
+        // Work that needs the content this unloaded game lacks (the session send needs the item
+        // catalogue) fails; its errors count only when cond never holds.
+        static bool Pump(Func<bool> cond)
+        {
+            var errors = new System.Collections.Generic.List<Exception>();
+            DateTime end = DateTime.UtcNow.AddSeconds(5);
+            while (!cond())
+            {
+                if (DateTime.UtcNow > end)
+                {
+                    if (errors.Count > 0) throw new AggregateException("The condition never held; queued work failed.", errors);
+                    return false;
+                }
+                try { TestGame.Get().Invoker.Update(); }
+                catch (Exception e) { errors.Add(e); }
+                System.Threading.Thread.Sleep(10);
+            }
+            return true;
+        }
+
+        static Control FindByText(Control root, string text)
+        {
+            if (root.Text == text) return root;
+            foreach (Control c in root.Children)
+            {
+                Control found = FindByText(c, text);
+                if (found != null) return found;
+            }
+            return null;
+        }
+
+        // Connections -> Start server, as the button's click runs it.
+        static void ClickStartServer()
+        {
+            var screen = new ConnectionsScreen();
+            Global.GUI.Screen = screen;
+            Control start = FindByText(screen, DefaultLanguage.GetKey("CONNECTION_SCREEN_STARTSERVER"));
+            start.Events.Invoke(start.Events.LeftClickEvent, start);
+        }
+
+        [Fact]
+        public void HostStartsServerFromConnectionsJoinsItselfAndChats()
+        {
+            WithNetwork("Host", () =>
+            {
+                ClickStartServer();
+
+                Assert.True(Global.Network.IsServer);
+                Assert.Equal(Global.Settings.NetTCPPort, Global.Network.Server.TCPServ.Port);
+                Assert.True(Pump(() => Global.Network.Client.ServerName == "Host"), "the host did not log in to its own server");
+                Assert.True(Pump(() => Global.Session.Players.GetPlayerByName("Host") != null
+                    && Global.Session.Players.GetPlayerByName("Host").Location == NetLocation.Network), "the server did not add the host's player");
+
+                // The lobby's chat box sends through TransmitNetworkGame; the server broadcasts it
+                // and the host's own client puts it in the session's messages.
+                TransmitNetworkGame.SendChat("hello");
+                ReceivedChatMessage msg = default(ReceivedChatMessage);
+                Assert.True(Pump(() => Global.Session.Messages.TryDequeue(out msg) && msg.Message == "hello"), "chat not received");
+                Assert.Equal(Global.ActivePlayer.PlayerID, msg.Sender);
+
+                // The server sends the host its session; the host's client enters the lobby.
+                Assert.True(Pump(() => Global.GUI.Screen is GameSetupScreen), "the host did not enter the lobby");
+                Assert.NotNull(Global.Session.Players.GetPlayerByName("Host"));
+            }, loaded: true);
+        }
+    
+        [Fact]
+        public void JoinerGetsTheLobbysLevelByNameAndShaFromTheServer()
+        {
+            // The lobby remembers the last level picked (for its next opening): put back after.
+            var lastLevel = typeof(GameSetupScreen).GetField("g_levelName", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic);
+            object keptLevel = lastLevel.GetValue(null);
+            try
+            {
+            WithNetwork("Host", () =>
+            {
+                ClickStartServer();
+                Assert.True(Pump(() => Global.GUI.Screen is GameSetupScreen), "the host did not enter the lobby");
+
+                // A joiner's connection, as YargisClient makes it (no player sent: no lobby needed).
+                var received = new System.Collections.Concurrent.BlockingCollection<string[]>();
+                var joiner = new PlazSharp.Network.Client.TCPClient("127.0.0.1", Global.Network.Server.TCPServ.Port, DefaultNetworkSettings.DefaultTCPClientSettings) { Username = "Joiner", Password = string.Empty };
+                joiner.MessageReceived += (b, o, c) => received.Add(PlazSharp.Network.Server.NetPack.Unpack2(b, o, c));
+                joiner.StartClient();
+                try
+                {
+                    // The host picks the shipped level in its lobby; the server names it (name and
+                    // SHA) to everyone.
+                    var levels = (XEL.GUI.Controls.DropDownMenu)ControlSelector.Parse(Language.GUIStyle.MNU_BATTLE_TYPE).Get(Global.GUI.Screen);
+                    Control arena = levels.Items.First(c => c.Text == "Arena");
+                    arena.Events.Invoke(Language.GUIEvent.ON_LEFT_CLICK, arena);
+                    string[] select = null;
+                    Assert.True(Pump(() => received.TryTake(out select) && select[0] == ((int)Command.LEVELSELECT).ToString()), "no LEVELSELECT");
+                    LoadableLevel named = PlazSharp.Serialization.JSON.Deserialize<LoadableFile>(select[1]);
+                    Assert.Equal("Arena", named.DisplayName);
+                    Assert.NotNull(named.SHASum);
+                    Assert.True(Pump(() => Global.Session.Level != null && Global.GUI.Screen.Style.GetAs<bool>(Language.GUIStyle.LEVEL_LOADED)), "the host's level did not load");
+
+                    // The joiner lacks it (not in its cache) and asks for it as SendLevelRequest
+                    // does; the server sends the data, which the cache keeps under its SHA.
+                    var cache = new LevelCache();
+                    LoadableLevel wanted = named;
+                    Assert.False(cache.FindCachedLevel(ref wanted));
+                    joiner.SendData(PlazSharp.Network.Server.NetPack.Pack2(Command.LEVELREQUEST, named));
+                    string[] send = null;
+                    Assert.True(Pump(() => received.TryTake(out send) && send[0] == ((int)Command.LEVELSEND).ToString()), "no LEVELSEND");
+                    string data = ReceiveNetworkGame.DecodeCompressed<string>(send, 2);
+                    LoadableLevel got = PlazSharp.Serialization.JSON.Deserialize<LoadableFile>(send[1]);
+                    Assert.True(cache.ReceiveLevel(ref got, data));
+                    Assert.Equal(named.SHASum, got.SHASum, StringComparer.OrdinalIgnoreCase);
+                    try
+                    {
+                        wanted = named;
+                        Assert.True(new LevelCache().FindCachedLevel(ref wanted));
+                        Assert.Equal(data, wanted.GetData());
+                    }
+                    finally
+                    {
+                        System.IO.File.Delete(System.IO.Path.Combine(FileNames.LevelCachePath, got.FileName));
+                    }
+
+                    // A level the lobby doesn't offer (another SHA) is refused.
+                    joiner.SendData(PlazSharp.Network.Server.NetPack.Pack2(Command.LEVELREQUEST, new LoadableFile("Arena.json") { SHASum = "0000" }));
+                    string[] refused = null;
+                    Assert.True(Pump(() => received.TryTake(out refused) && refused[0] == ((int)Command.DISCONNECT).ToString()), "bad request not refused");
+                }
+                finally
+                {
+                    joiner.Dispose();
+                }
+            }, loaded: true);
+            }
+            finally
+            {
+                lastLevel.SetValue(null, keptLevel);
+            }
+        }
+
+        [Fact]
+        public void WrongPasswordFromConnectionsScreenIsRefusedAndABanOutlivesTheServer()
+        {
+            string banFile = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "multi-bans-" + Guid.NewGuid().ToString("N") + ".json");
+            WithNetwork("Pilot", () =>
+            {
+                Global.Session = new VSession();
+
+                // Connect button of the Connections screen with a wrong password: the server
+                // refuses, and the network update shows the reason on the error screen.
+                var locked = new YargisServer(0, 0, "Locked", "pw");
+                try
+                {
+                    locked.StartServer();
+                    var screen = new ConnectionsScreen();
+                    Global.GUI.Screen = screen;
+                    ((XEL.GUI.Controls.TextBox)ControlSelector.Parse("#txtAddress").Get(screen)).Text = "127.0.0.1";
+                    ((XEL.GUI.Controls.TextBox)ControlSelector.Parse("#txtPort").Get(screen)).Text = locked.TCPServ.Port.ToString();
+                    ((XEL.GUI.Controls.TextBox)ControlSelector.Parse("#txtPassword").Get(screen)).Text = "bad";
+                    Control connect = FindByText(screen, DefaultLanguage.GetKey("CONNECTION_SCREEN_ENTER_CONNECT"));
+                    connect.Events.Invoke(connect.Events.LeftClickEvent, connect);
+                    Assert.True(Global.Network.IsClient);
+                    Assert.True(Pump(() => { Global.Network.Update(); return Global.GUI.Screen is ErrorScreen; }), "no error screen");
+                    Assert.Equal(ByteReplace.vc(1083405909), ((ErrorScreen)Global.GUI.Screen).Message);
+                    Assert.False(Global.Network.IsClient);
+                }
+                finally
+                {
+                    locked.Dispose();
+                }
+
+                // An admin (ServerWindow's admin tab) bans a joined player by IP: the server kicks
+                // the player and keeps the ban in its file; a restarted server on that file refuses
+                // a client from that IP. The admin's own player is not sent (no frame runs), so no
+                // lobby is entered.
+                Global.Session = new VSession();
+                var griefer = new Player("Griefer") { Location = NetLocation.Network, NetIpAddress = "127.0.0.1" };
+                Global.Session.Players.Add(griefer); // as the server's PLAYERSEND handler adds a client's player
+                var server = new YargisServer(0, 0, "Open", string.Empty) { BanProvider = new LocalBanProvider { BanFile = banFile }, AdminPassword = "admin" };
+                Global.Network.Server = server;
+                server.StartServer();
+                Global.Network.Client = new YargisClient();
+                Global.Network.Client.StartClient("127.0.0.1", server.TCPServ.Port, "Pilot", string.Empty);
+                Assert.True(System.Threading.SpinWait.SpinUntil(() => Global.Network.Client.AdminLoginEnabled, 5000), "no LOGINOK offering admin login");
+                TransmitNetworkGame.SendAdminLogin("wrong");
+                Assert.True(System.Threading.SpinWait.SpinUntil(() => Global.Network.Client.IsAdmin == false, 5000), "wrong admin password not denied");
+                Global.Network.Client.SendToServer(Command.ADMINBANIP, "Griefer", "griefing", TimeSpan.FromHours(1).Ticks);
+                TransmitNetworkGame.SendAdminLogin("admin");
+                Assert.True(System.Threading.SpinWait.SpinUntil(() => Global.Network.Client.IsAdmin == true, 5000), "admin login not accepted");
+                Assert.Same(griefer, Global.Session.Players.GetPlayerByName("Griefer")); // a non-admin's ban was ignored
+                Global.Network.Client.SendToServer(Command.ADMINBANIP, "Griefer", "griefing", TimeSpan.FromHours(1).Ticks);
+                Assert.True(System.Threading.SpinWait.SpinUntil(() => Global.Session.Players.GetPlayerByName("Griefer") == null, 5000), "banned player not kicked");
+                Assert.True(System.Threading.SpinWait.SpinUntil(() => new System.IO.FileInfo(banFile).Length > 0, 5000), "ban not stored");
+                Global.Network.Disconnect();
+
+                Global.Session = new VSession();
+                server = new YargisServer(0, 0, "Open", string.Empty) { BanProvider = new LocalBanProvider { BanFile = banFile } };
+                Global.Network.Server = server;
+                server.StartServer();
+                Global.Network.DisconnectMessage = null;
+                Global.Network.Client = new YargisClient();
+                Global.Network.Client.StartClient("127.0.0.1", server.TCPServ.Port, "Pilot", string.Empty);
+                Assert.True(Pump(() => Global.Network.DisconnectMessage != null), "banned client not refused");
+                Assert.Equal(ByteReplace.vc(1083422161) + "griefing", Global.Network.DisconnectMessage);
+                Assert.Null(Global.Network.Client.ServerName);
+            });
+            System.IO.File.Delete(banFile);
+        }
+    }
+}
