@@ -41,7 +41,7 @@ namespace Yargis.Tests
         }
 
         // Pause, chat and scores trigger on PressOrRelease (GameplayActionExtensions.DefaultTriggerState).
-        [Fact(Skip = "Fault in stubs/XEL/Input/InputChange.cs: PressOrRelease is never reported by KeyManager.GetChangeState, so KeyCondition.Matches (== compare) never matches it: Escape/T/Tab do nothing")]
+        [Fact]
         public void EscapeOpensPauseOnPressAndOnRelease()
         {
             WithInput(kb =>
