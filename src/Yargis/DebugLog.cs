@@ -40,10 +40,10 @@ namespace Yargis
             locking = new object();
             // The folder is created if missing; CreateDirectory does nothing when it already
             // exists.
-            Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory) + @"\VAA CubicleWarz Debug");
+            Directory.CreateDirectory(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory), "VAA CubicleWarz Debug"));
             // The name uses milliseconds since midnight, so two logs for one component created in
             // the same millisecond collide.
-            writer = File.CreateText(Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory) + @"\VAA CubicleWarz Debug\" + component + "-" + DateTime.Now.TimeOfDay.TotalMilliseconds + ".txt");
+            writer = File.CreateText(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory), "VAA CubicleWarz Debug", component + "-" + DateTime.Now.TimeOfDay.TotalMilliseconds + ".txt"));
             writeStackTrace = _writeStackTrace;
         }
 

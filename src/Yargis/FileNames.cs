@@ -16,6 +16,9 @@ namespace Yargis
         /// <summary>The single player level list, in the storage container.</summary>
         public const string SinglePlayerLevelCache = "SinglePlayerLevelCache.json";
 
+        /// <summary>The server's local ban list (LocalBanProvider), in the storage container.</summary>
+        public const string Bans = "Bans.json";
+
         /// <summary>Folder of the level files below the content root.</summary>
         public const string ContentLevelPath = "Levels";
 

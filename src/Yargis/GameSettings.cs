@@ -97,6 +97,7 @@ namespace Yargis
         private int _netTCPPort;
         private int _netUDPPort;
         private int? _netDiscoveryPort;
+        private string _netMetaserver;
         private float _netServerSyncRate;
         private float _netServerPingTimeMs;
         private float _netServerIdlePingMs;
@@ -222,6 +223,8 @@ namespace Yargis
             NetTCPPort = 1244;
             NetUDPPort = 1245;
             NetDiscoveryPort = 1246;
+            // The metaserver (server list and shared bans) on this machine: stubs/Metaserver.
+            NetMetaserver = "http://127.0.0.1:8081";
             NetServerSyncRate = 10f;
             // The server idle ping at 11000 ms fires before the idle disconnect at 22000 ms, which
             // is twice that, so an idle peer gets pinged before it is dropped.
@@ -779,6 +782,13 @@ namespace Yargis
         {
             get { return _netDiscoveryPort; }
             set { _netDiscoveryPort = value; }
+        }
+
+        /// <summary>Base address of the metaserver; NetworkManager takes it as METASERVER_BASE.</summary>
+        public string NetMetaserver
+        {
+            get { return _netMetaserver; }
+            set { _netMetaserver = value; }
         }
 
 
@@ -1444,6 +1454,7 @@ namespace Yargis
             NetTCPPort = toCopy.NetTCPPort;
             NetUDPPort = toCopy.NetUDPPort;
             NetDiscoveryPort = toCopy.NetDiscoveryPort;
+            NetMetaserver = toCopy.NetMetaserver;
             NetServerSyncRate = toCopy.NetServerSyncRate;
             NetServerPingTimeMs = toCopy.NetServerPingTimeMs;
             NetServerIdlePingMs = toCopy.NetServerIdlePingMs;

@@ -74,8 +74,11 @@ namespace Yargis {
             int level = Global.Session.Level._singlePlayerLevel;
 
             if (Global.ActivePlayer.currentTotalScores.IsGameWinner(Global.Session.Players))
-                // If winner, show the results screen
+            {
+                // If winner, record the completion and show the results screen (which saves it)
+                Global.ActivePlayer.CampaignData.SetLevelCompletion(level);
                 Global.Game.GUI.Screen = new ResultsScreen();
+            }
             else
                 // If not a winner, repeat the level
                 EnterSinglePlayerLevel(level);

@@ -844,11 +844,11 @@ namespace Yargis
             {
                 if (this.performanceLog == null)
                 {
-                    Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory)
-                        + @"\Yargis Tenno 2087 - Performance Logs");
-                    this.performanceLog = File.CreateText(Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory) +
-                        @"\Yargis Tenno 2087 - Performance Logs\perflog_yt2087_"
-                        + DateTime.Now.TimeOfDay.TotalMilliseconds + ".csv");
+                    Directory.CreateDirectory(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory),
+                        "Yargis Tenno 2087 - Performance Logs"));
+                    this.performanceLog = File.CreateText(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory),
+                        "Yargis Tenno 2087 - Performance Logs", "perflog_yt2087_"
+                        + DateTime.Now.TimeOfDay.TotalMilliseconds + ".csv"));
                     this.performanceLog.Write("Date/Time,");
                     Global.Perf.WriteHeaderToPerformanceLog(this.performanceLog);
                     Global.GUI.Performance.WriteHeaderToPerformanceLog(this.performanceLog);

@@ -71,21 +71,14 @@ namespace Microsoft.Xna.Framework
 
         internal FormGameWindow()
         {
-            Form = new Form();
+            Form = new GameForm();
             Form.Text = "";
-            Form.KeyPreview = true;
             Form.ClientSize = new System.Drawing.Size(GraphicsDeviceManager.DefaultBackBufferWidth, GraphicsDeviceManager.DefaultBackBufferHeight);
             Form.StartPosition = FormStartPosition.CenterScreen;
             AllowUserResizing = false;
             screenDeviceName = CurrentScreenName();
 
-            Form.KeyDown += (o, e) => InputState.KeyDown(e.KeyCode);
-            Form.KeyUp += (o, e) => InputState.KeyUp(e.KeyCode);
-            Form.MouseMove += (o, e) => InputState.MouseMove(e.X, e.Y);
-            Form.MouseDown += (o, e) => { InputState.MouseMove(e.X, e.Y); InputState.MouseButton(e.Button, true); };
-            Form.MouseUp += (o, e) => { InputState.MouseMove(e.X, e.Y); InputState.MouseButton(e.Button, false); };
-            Form.MouseWheel += (o, e) => InputState.MouseWheel(e.Delta);
-            Form.Deactivate += (o, e) => InputState.ReleaseAll();
+            Listen(Form, Form);
             Form.ClientSizeChanged += (o, e) => OnClientSizeChanged();
             Form.Move += (o, e) =>
             {
@@ -99,6 +92,20 @@ namespace Microsoft.Xna.Framework
 
             // Creates the native window now, so Handle is valid from the game's constructor on.
             IntPtr handle = Form.Handle;
+        }
+
+        /// <summary>Feeds Keyboard from the form's key events and Mouse from the control's mouse events.</summary>
+        internal static void Listen(Form form, Control control)
+        {
+            // Keys typed anywhere in the form reach the game, as XNA reads the whole keyboard.
+            form.KeyPreview = true;
+            form.KeyDown += (o, e) => InputState.KeyDown(e.KeyCode);
+            form.KeyUp += (o, e) => InputState.KeyUp(e.KeyCode);
+            form.Deactivate += (o, e) => InputState.ReleaseAll();
+            control.MouseMove += (o, e) => InputState.MouseMove(e.X, e.Y);
+            control.MouseDown += (o, e) => { InputState.MouseMove(e.X, e.Y); InputState.MouseButton(e.Button, true); };
+            control.MouseUp += (o, e) => { InputState.MouseMove(e.X, e.Y); InputState.MouseButton(e.Button, false); };
+            control.MouseWheel += (o, e) => InputState.MouseWheel(e.Delta);
         }
 
         string CurrentScreenName()
@@ -147,6 +154,20 @@ namespace Microsoft.Xna.Framework
         {
             get { return Form.Text; }
             set { Form.Text = value; }
+        }
+    }
+
+    /// <summary>
+    /// The game's form reports every show as Windows does: Mono raises VisibleChanged on a show
+    /// only when the show creates the window, and the game's window is made at once.
+    /// </summary>
+    sealed class GameForm : Form
+    {
+        protected override void SetVisibleCore(bool value)
+        {
+            bool shown = value && !Visible;
+            base.SetVisibleCore(value);
+            if (shown) OnVisibleChanged(EventArgs.Empty);
         }
     }
 
@@ -208,7 +229,10 @@ namespace Microsoft.Xna.Framework
         public void Run()
         {
             if (graphicsDeviceManager != null)
+            {
                 graphicsDeviceManager.CreateDevice();
+                TakeHostControl(graphicsDeviceManager.GraphicsDevice.PresentationParameters.DeviceWindowHandle);
+            }
 
             Initialize();
             window.Form.Show();
@@ -271,6 +295,22 @@ namespace Microsoft.Xna.Framework
             UnloadContent();
             if (!window.Form.IsDisposed)
                 window.Form.Hide();
+        }
+
+        /// <summary>
+        /// A device made for another control (a host application's, whose handle it was given) draws
+        /// into that control, so the control is the game's window: the focus of its form is the
+        /// game's, its keys and mouse are the game's input, and a resize resets the device.
+        /// </summary>
+        void TakeHostControl(IntPtr handle)
+        {
+            Control host = Control.FromHandle(handle);
+            if (host == window.Form) return;
+            Form form = host.FindForm();
+            FormGameWindow.Listen(form, host);
+            form.Activated += (o, e) => isActive = true;
+            form.Deactivate += (o, e) => isActive = false;
+            host.ClientSizeChanged += (o, e) => graphicsDeviceManager.ApplyChanges();
         }
 
         public void Exit() { exitRequested = true; }

@@ -14,7 +14,7 @@ namespace Yargis.Tests
     // chat, level download by name and SHA, a refused password and a ban, all over loopback.
     public class MultiplayerTests
     {
-        static int FreeTcpPort()
+        internal static int FreeTcpPort()
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
@@ -27,7 +27,7 @@ namespace Yargis.Tests
         // the OS has free; puts back Global's network, session, player, GUI and port settings.
         // With loaded set, what YargisGame.LoadContent loads first (Lua, models, sprites, the item
         // catalogue) and a default player with a ship, as the lobby lists players with their ships.
-        static void WithNetwork(string name, Action body, bool loaded = false)
+        internal static void WithNetwork(string name, Action body, bool loaded = false)
         {
             YargisGame game = TestGame.Get();
             NetworkManager oldNetwork = Global.Network;
@@ -92,7 +92,7 @@ namespace Yargis.Tests
         // Runs the game's queued main-thread work, as its Update does, until cond holds (5 s at most).
         // Work that needs the content this unloaded game lacks (the session send needs the item
         // catalogue) fails; its errors count only when cond never holds.
-        static bool Pump(Func<bool> cond)
+        internal static bool Pump(Func<bool> cond)
         {
             var errors = new System.Collections.Generic.List<Exception>();
             DateTime end = DateTime.UtcNow.AddSeconds(5);
@@ -110,7 +110,7 @@ namespace Yargis.Tests
             return true;
         }
 
-        static Control FindByText(Control root, string text)
+        internal static Control FindByText(Control root, string text)
         {
             if (root.Text == text) return root;
             foreach (Control c in root.Children)
@@ -295,6 +295,297 @@ namespace Yargis.Tests
                 Assert.Null(Global.Network.Client.ServerName);
             });
             System.IO.File.Delete(banFile);
+        }
+
+        // Connections -> Start server on the host; the remote player "Guest" joins its lobby.
+        static void HostAndJoin(RemotePlayer guest)
+        {
+            ClickStartServer();
+            Assert.True(Play(() => Global.GUI.Screen is GameSetupScreen), "the host did not enter the lobby");
+            guest.Join(Global.Network.Server.TCPServ.Port, "Guest");
+            Assert.True(Until(guest, () => Global.GUI.Screen is GameSetupScreen && Global.Session.Players.GetPlayerByName("Host") != null), "the guest did not enter the lobby");
+        }
+
+        static Entity Ship(string player)
+        {
+            Player p = Global.Session.Players.GetPlayerByName(player);
+            return p == null || p.CurrentShipInSession == null || !Global.Session.Objects.Contains(p.CurrentShipInSession) ? null : p.CurrentShipInSession;
+        }
+
+        static int Kills(string player)
+        {
+            return Global.Session.Players.GetPlayerByName(player).currentRoundScores.Objectives.GetObjectiveByName("Kills").CurrentValue;
+        }
+
+        static bool GotChat(string text)
+        {
+            ReceivedChatMessage msg;
+            while (Global.Session.Messages.TryDequeue(out msg))
+                if (msg.Message == text) return true;
+            return false;
+        }
+
+        [Fact]
+        public void ClientFollowsTheHostsStartPlaysInSyncChatsLeavesAndALateJoinerGetsTheGame()
+        {
+            var lastLevel = typeof(GameSetupScreen).GetField("g_levelName", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic);
+            object keptLevel = lastLevel.GetValue(null);
+            AppDomain domain;
+            RemotePlayer guest = RemotePlayer.Create(out domain);
+            try
+            {
+            WithNetwork("Host", () =>
+            {
+                HostAndJoin(guest);
+                Assert.True(Play(() => Global.Session.Players.GetPlayerByName("Guest") != null), "the guest's player did not join");
+
+                // The host picks the shipped level; the guest's lobby selects it (same SHA).
+                var levels = (XEL.GUI.Controls.DropDownMenu)ControlSelector.Parse(Language.GUIStyle.MNU_BATTLE_TYPE).Get(Global.GUI.Screen);
+                Control arena = levels.Items.First(c => c.Text == "Arena");
+                arena.Events.Invoke(Language.GUIEvent.ON_LEFT_CLICK, arena);
+                arena.Select();
+                Assert.True(Play(() => Global.Session.Level != null && Global.GUI.Screen.Style.GetAs<bool>(Language.GUIStyle.LEVEL_LOADED)), "the host's level did not load");
+                Assert.True(Until(guest, () => Global.Session.Level != null && Global.GUI.Screen.Style.GetAs<bool>(Language.GUIStyle.LEVEL_LOADED)), "the guest did not load the host's level");
+
+                // START in the host's lobby: both enter combat on the level.
+                Control start = ControlSelector.Parse(Language.GUIStyle.BTN_START).Get(Global.GUI.Screen);
+                start.Events.Invoke(Language.GUIEvent.ON_LEFT_CLICK, start);
+                Assert.True(Global.GUI.Screen is CombatScreen && Global.Session.IsActive, "the host did not start");
+                Assert.True(Until(guest, () => Global.GUI.Screen is CombatScreen && Global.Session.IsActive && Global.Session.Round == 1), "the guest did not follow the host's START");
+
+                // Each side spawns its own ship and sees the other's.
+                Assert.True(Play(() => Ship("Host") != null && Ship("Guest") != null), "the host does not see both ships");
+                Assert.True(Until(guest, () => Ship("Host") != null && Ship("Guest") != null), "the guest does not see both ships");
+                Assert.Equal(Ship("Host").ID, guest.Ask(() => Ship("Host").ID));
+                Assert.Equal(Ship("Guest").ID, guest.Ask(() => Ship("Guest").ID));
+
+                // Where the host's ship goes, the guest's copy follows, and the other way round.
+                Ship("Host").GetComp<Yargis.Components.WorldComponent>().Location = new Microsoft.Xna.Framework.Vector3(1234, 0, 0);
+                Assert.True(Until(guest, () => Math.Abs(Ship("Host").GetComp<Yargis.Components.WorldComponent>().Location.X - 1234) < 1), "the host's ship did not move on the guest");
+                guest.Ask(() => { Ship("Guest").GetComp<Yargis.Components.WorldComponent>().Location = new Microsoft.Xna.Framework.Vector3(-777, 0, 0); return true; });
+                Assert.True(Play(() => Math.Abs(Ship("Guest").GetComp<Yargis.Components.WorldComponent>().Location.X + 777) < 1), "the guest's ship did not move on the host");
+
+                // Scores as the level's kill script gives them, and the time limit, on both sides.
+                LuaGamePlay.GiveScore(Global.Session.Players.GetPlayerByName("Host"), "Kills", 1);
+                Assert.True(Until(guest, () => Kills("Host") == 1), "the host's score did not reach the guest");
+                guest.Ask(() => { LuaGamePlay.GiveScore(Global.ActivePlayer, "Kills", 2); return true; });
+                Assert.True(Play(() => Kills("Guest") == 2), "the guest's score did not reach the host");
+                LuaGamePlay.StartCountdown(TimeSpan.FromMinutes(3));
+                TimeSpan limit = Global.Session.Level.Rules.TimeLimit.Value;
+                Assert.True(Until(guest, () => Global.Session.Level.Rules.TimeLimit >= TimeSpan.FromMinutes(3)), "the time limit did not reach the guest");
+                Assert.Equal(limit, guest.Ask(() => Global.Session.Level.Rules.TimeLimit.Value));
+                Assert.True(Until(guest, () => Global.Network.Client.LastUdpMessage != DateTime.MinValue), "the guest got no pong");
+
+                // Chat in game, both ways.
+                TransmitNetworkGame.SendChat("hello guest");
+                Assert.True(Until(guest, () => GotChat("hello guest")), "the host's chat did not reach the guest");
+                guest.Ask(() => { TransmitNetworkGame.SendChat("hello host"); return true; });
+                Assert.True(Play(() => GotChat("hello host")), "the guest's chat did not reach the host");
+
+                // The guest leaves: the host drops its player and ship.
+                guest.Leave();
+                Assert.True(Play(() => Global.Session.Players.GetPlayerByName("Guest") == null), "the host kept the guest who left");
+                Assert.Empty(guest.Errors);
+
+                // A late joiner gets the running game (its objects and ships) and plays in it.
+                AppDomain lateDomain;
+                RemotePlayer late = RemotePlayer.Create(out lateDomain);
+                try
+                {
+                    late.Join(Global.Network.Server.TCPServ.Port, "Late");
+                    Assert.True(Until(late, () => Global.GUI.Screen is CombatScreen && Global.Session.IsActive && Ship("Host") != null), "the late joiner did not get the running game");
+                    Assert.Equal(Ship("Host").ID, late.Ask(() => Ship("Host").ID));
+                    Guid[] lateObjects = late.Ask(() => Global.Session.Objects.Select(o => o.ID).ToArray());
+                    Assert.All(Global.Session.Objects.Where(o => o.Owner == null), o => Assert.Contains(o.ID, lateObjects));
+                    Assert.True(Play(() => Ship("Late") != null), "the late joiner's ship did not reach the host");
+
+                    // The host closes its server: the client's game shows why.
+                    Global.Network.Disconnect();
+                    Assert.True(Until(late, () => ErrorShown() == ByteReplace.vc(1083421999)), "the client was not told the server closed");
+                    late.Leave();
+                    Assert.Empty(late.Errors);
+                }
+                finally
+                {
+                    AppDomain.Unload(lateDomain);
+                }
+            }, loaded: true);
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+                lastLevel.SetValue(null, keptLevel);
+            }
+        }
+
+        static string ErrorShown()
+        {
+            var error = Global.GUI.Screen as ErrorScreen;
+            return error == null ? null : error.Message;
+        }
+
+        [Fact]
+        public void HostKicksTheClientFromTheLobbyThenBansItAndTheBanOutlivesTheServer()
+        {
+            string bans = System.IO.Path.Combine(FileNames.StorageContainerPath, FileNames.Bans);
+            string keptBans = System.IO.File.Exists(bans) ? System.IO.File.ReadAllText(bans) : null;
+            AppDomain domain;
+            RemotePlayer guest = RemotePlayer.Create(out domain);
+            try
+            {
+            WithNetwork("Host", () =>
+            {
+                HostAndJoin(guest);
+                int port = Global.Network.Server.TCPServ.Port;
+
+                // The kick button on the guest's row of the host's lobby.
+                var rows = (XEL.GUI.Controls.ListView)ControlSelector.Parse(Language.GUIStyle.LST_PLAYERS).Get(Global.GUI.Screen);
+                Assert.True(Play(() => rows.Children.Any(r => FindByText(r, "Guest") != null)), "the guest is not in the host's lobby");
+                Control kick = FindByText(rows.Children.First(r => FindByText(r, "Guest") != null), Language.GUIStrings.KICK);
+                kick.Events.Invoke(Language.GUIEvent.ON_LEFT_CLICK, kick);
+                Assert.Null(Global.Session.Players.GetPlayerByName("Guest"));
+                Assert.False(rows.Children.Any(r => FindByText(r, "Guest") != null));
+                Assert.True(Until(guest, () => ErrorShown() == "You have been kicked"), "the guest was not told of the kick");
+
+                // A kick is no ban: the guest comes back. The host's admin login bans it (as the
+                // server window's ban button sends it): the guest is kicked and refused after.
+                guest.Connect(port);
+                Assert.True(Until(guest, () => Global.GUI.Screen is GameSetupScreen), "the kicked guest could not come back");
+                Global.Network.Server.AdminPassword = "admin";
+                TransmitNetworkGame.SendAdminLogin("admin");
+                Assert.True(Play(() => Global.Network.IsAdmin), "admin login not accepted");
+                Global.Network.Client.SendToServer(Command.ADMINBANIP, "Guest", "griefing", TimeSpan.FromHours(1).Ticks);
+                Assert.True(Play(() => Global.Session.Players.GetPlayerByName("Guest") == null), "the host kept the banned guest");
+                Assert.True(Until(guest, () => ErrorShown() != null && ErrorShown().StartsWith(ByteReplace.vc(1083421502))), "the guest was not told of the ban");
+                string refused = ByteReplace.vc(1083422161) + "griefing";
+                guest.Connect(port);
+                Assert.True(Until(guest, () => ErrorShown() != null), "the banned guest was let in");
+                Assert.Equal(refused, guest.Ask(() => ErrorShown()));
+
+                // The ban list is a file in the save folder: a new server keeps the ban.
+                Assert.Contains("griefing", System.IO.File.ReadAllText(bans));
+                Global.Network.Disconnect();
+                Global.Settings.NetTCPPort = FreeTcpPort();
+                Global.Network.StartServer("Host");
+                guest.Connect(Global.Settings.NetTCPPort);
+                Assert.True(Until(guest, () => ErrorShown() != null), "the restarted server let the banned guest in");
+                Assert.Equal(refused, guest.Ask(() => ErrorShown()));
+                Assert.Null(Global.Session.Players.GetPlayerByName("Guest"));
+            }, loaded: true);
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+                if (keptBans == null) System.IO.File.Delete(bans);
+                else System.IO.File.WriteAllText(bans, keptBans);
+            }
+        }
+
+        // A 60th of a second of the game's main-thread work as YargisGame.Update runs it (no
+        // drawing, no GUI).
+        static void Frame()
+        {
+            float oldDelta = XEL.Xel.DeltaTime;
+            XEL.Xel.DeltaTime = 1 / 60f;
+            try
+            {
+                TestGame.Get().Invoker.Update();
+                Global.Network.Update();
+                if (Global.Session != null) Global.Session.Update();
+            }
+            finally
+            {
+                XEL.Xel.DeltaTime = oldDelta;
+            }
+        }
+
+        // Runs the host's frames until cond holds (10 s at most); frame errors count only when it never holds.
+        static bool Play(Func<bool> cond)
+        {
+            var errors = new System.Collections.Generic.List<Exception>();
+            DateTime end = DateTime.UtcNow.AddSeconds(10);
+            while (!cond())
+            {
+                if (DateTime.UtcNow > end)
+                {
+                    if (errors.Count > 0) throw new AggregateException("The condition never held; frames failed.", errors);
+                    return false;
+                }
+                try { Frame(); }
+                catch (Exception e) { errors.Add(e); }
+                System.Threading.Thread.Sleep(10);
+            }
+            return true;
+        }
+
+        // Runs the host's frames until the question holds on the remote player's game.
+        static bool Until(RemotePlayer guest, Func<bool> question)
+        {
+            return Play(() => guest.Ask(question));
+        }
+
+        // The joining player's game in an AppDomain of its own (the game keeps its state in
+        // statics): its own game, network, session and screens, joined from its Connections screen
+        // and run frame by frame on a thread of its own; Ask runs a question between its frames.
+        public class RemotePlayer : MarshalByRefObject
+        {
+            volatile bool leave;
+            System.Threading.Thread frames;
+            public readonly System.Collections.Generic.List<string> Errors = new System.Collections.Generic.List<string>();
+
+            public static RemotePlayer Create(out AppDomain domain)
+            {
+                domain = AppDomain.CreateDomain("client", null, AppDomain.CurrentDomain.SetupInformation);
+                return (RemotePlayer)domain.CreateInstanceAndUnwrap(typeof(RemotePlayer).Assembly.FullName, typeof(RemotePlayer).FullName);
+            }
+
+            public void Join(int port, string name)
+            {
+                var joining = new System.Threading.ManualResetEvent(false);
+                frames = new System.Threading.Thread(() => WithNetwork(name, () =>
+                {
+                    joining.Set();
+                    while (!leave)
+                    {
+                        try { Frame(); }
+                        catch (Exception e) { lock (Errors) Errors.Add(e.ToString()); }
+                        System.Threading.Thread.Sleep(10);
+                    }
+                }, loaded: true)) { IsBackground = true };
+                frames.Start();
+                Assert.True(joining.WaitOne(30000), "the client's game did not load");
+                Connect(port);
+            }
+
+            // Connections -> address, port -> Connect, as the player enters them.
+            public void Connect(int port)
+            {
+                Ask(() =>
+                {
+                    var screen = new ConnectionsScreen();
+                    Global.GUI.Screen = screen;
+                    ((XEL.GUI.Controls.TextBox)ControlSelector.Parse("#txtAddress").Get(screen)).Text = "127.0.0.1";
+                    ((XEL.GUI.Controls.TextBox)ControlSelector.Parse("#txtPort").Get(screen)).Text = port.ToString();
+                    Control connect = FindByText(screen, DefaultLanguage.GetKey("CONNECTION_SCREEN_ENTER_CONNECT"));
+                    connect.Events.Invoke(connect.Events.LeftClickEvent, connect);
+                    return true;
+                });
+            }
+
+            public T Ask<T>(Func<T> question)
+            {
+                T answer = default(T);
+                var done = new System.Threading.ManualResetEvent(false);
+                TestGame.Get().Invoker.Invoke(() => { answer = question(); done.Set(); });
+                Assert.True(done.WaitOne(10000), "the client ran no frame");
+                return answer;
+            }
+
+            public void Leave()
+            {
+                leave = true;
+                frames.Join();
+            }
         }
     }
 }

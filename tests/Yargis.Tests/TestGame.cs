@@ -1,4 +1,12 @@
 using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using NLua;
+using XEL;
+using XEL.GUI;
+using Yargis.Network;
+using Xunit;
 
 namespace Yargis.Tests
 {
@@ -27,6 +35,77 @@ namespace Yargis.Tests
                 try { Get().Invoker.Update(); }
                 catch (Exception) { }
             }
+        }
+
+        /// <summary>
+        /// Runs a game behind the licence check as Program.Run does (nosplash, noupdate) while
+        /// play acts as its player from a thread of its own; puts back what the game's load set.
+        /// </summary>
+        public static void Play(Action<YargisGame> play, params string[] switches)
+        {
+            YargisGame testGame = TestGame.Get();
+            GraphicsManager oldGraphics = Xel.Graphics;
+            XEL.Input.InputManager oldInput = Xel.Input;
+            XEL.IO.AssetManager oldAssets = Xel.Assets;
+            GUIManager oldXelGui = Xel.GUI;
+            Player oldActive = Global.ActivePlayer;
+            NetworkManager oldNetwork = Global.Network;
+            Lua oldLua = Global.Lua;
+            DPSF.ParticleSystems.YargisPSM oldParticles = Global.Particles;
+            string saves = FileNames.StorageContainerPath, keptSaves = saves + ".kept";
+            if (Directory.Exists(saves)) Directory.Move(saves, keptSaves);
+            var game = new YargisGame(new YargisArguments(new[] { "nosplash", "noupdate" }.Concat(switches).ToArray()));
+            Exception failed = null;
+            try
+            {
+                var player = new Thread(() =>
+                {
+                    try { play(game); }
+                    catch (Exception e) { failed = e; }
+                    finally { game.Exit(); }
+                }) { IsBackground = true };
+                game.LoadContentDone += player.Start;
+                game.Run();
+                Xel.GUI.SwitchToScreenNoHistory(null);
+            }
+            finally
+            {
+                if (Global.Network != null && Global.Network != oldNetwork) Global.Network.Disconnect();
+                if (Global.Session != null) Global.Session.Dispose();
+                if (Global.Lua != null && Global.Lua != oldLua) Global.Lua.Dispose();
+                typeof(YargisGame).GetProperty("Instance").SetValue(null, testGame);
+                Xel.Initialize(testGame, oldGraphics, oldInput, oldAssets);
+                Xel.GUI = oldXelGui;
+                Global.ActivePlayer = oldActive;
+                Global.Network = oldNetwork;
+                Global.Lua = oldLua;
+                Global.Particles = oldParticles;
+                if (Directory.Exists(saves)) Directory.Delete(saves, true);
+                if (Directory.Exists(keptSaves)) Directory.Move(keptSaves, saves);
+            }
+            if (failed != null) throw new Exception("the player's part failed", failed);
+        }
+
+        /// <summary>Runs a step on the game's thread between frames and waits for it.</summary>
+        public static T OnGame<T>(YargisGame game, Func<T> step)
+        {
+            T result = default(T);
+            Exception error = null;
+            var done = new ManualResetEvent(false);
+            game.Invoker.Invoke(() =>
+            {
+                try { result = step(); }
+                catch (Exception e) { error = e; }
+                done.Set();
+            });
+            Assert.True(done.WaitOne(20000), "the game ran no frame");
+            if (error != null) throw new Exception("step failed", error);
+            return result;
+        }
+
+        public static void OnGame(YargisGame game, Action step)
+        {
+            OnGame(game, () => { step(); return 0; });
         }
     }
 }

@@ -46,7 +46,6 @@ namespace Yargis.Network
 				"game={0}&ip={1}&reason={2}&name={3}&duration={4}",
 				Uri.EscapeDataString(MetaserverAuthToken),
 				Uri.EscapeDataString(ip),
-				Global.Settings.GameVersion,
 				Uri.EscapeDataString(reason),
 				Uri.EscapeDataString(player),
 				banLength.TotalSeconds

@@ -52,6 +52,36 @@ namespace Yargis.Network
             }
         }
 
+        static DateTime nextSync;
+        static int syncCount, syncPlayerIdx;
+
+        /// <summary>
+        /// Sends the local part of a running network session at the ship sync rate
+        /// (ShipSyncDelayMs): each time the local players' ships, the objects synced Often and one
+        /// player's scoreboard; every 4th time the objects synced Ocassionally, every 16th those
+        /// synced Rarely.
+        /// </summary>
+        public static void SyncSession(GameSession session)
+        {
+            if (!session.IsActive || DateTime.UtcNow < nextSync)
+                return;
+            nextSync = DateTime.UtcNow.AddMilliseconds(Global.Network.ShipSyncDelayMs);
+            syncCount++;
+
+            for (int i = 0; i < session.Players.Count; i++)
+            {
+                Entity ship = session.Players[i].CurrentShipInSession;
+                if (ship != null && ship.NetLocation == NetLocation.Local && ship.NetSync != NetSync.Often && session.Objects.Contains(ship))
+                    TransmitNetworkGame.SendEntityUpdate(ship);
+            }
+            SyncObjects(session.Objects, NetSync.Often);
+            if (syncCount % 4 == 0)
+                SyncObjects(session.Objects, NetSync.Ocassionally);
+            if (syncCount % 16 == 0)
+                SyncObjects(session.Objects, NetSync.Rarely);
+            syncPlayerIdx = SyncPlayers(session.Players, syncPlayerIdx + 1);
+        }
+
         public static void SyncObjects(EntityList Objects, NetSync level)
         {
             NetSync syncLevel = level;

@@ -33,7 +33,7 @@ namespace Yargis.Network
         public YargisServer Server;
         public YargisClient Client;
         internal Checksums checksums;
-        /// <summary>The server browser's list of servers from the metaserver.</summary>
+        /// <summary>The server browser's list of servers from the LAN and the metaserver.</summary>
         public ServerList ServerList = new ServerList();
 
         internal DebugLog ServerLog = null;
@@ -44,6 +44,7 @@ namespace Yargis.Network
             // Makes the UDP server raise a connect event every time, which the idle and
             // dead-client checks in Update depend on.
             DefaultNetworkSettings.DefaultUDPServerSettings.UDPServer_RaiseConnectAlways = true;
+            METASERVER_BASE = Global.Settings.NetMetaserver;
             checksums = new Checksums();
         }
 

@@ -12,16 +12,13 @@ namespace Yargis.Network
 {
     /// <summary>
     /// The client side of the server browser. Refresh searches the LAN (SSDP) and asks the metaserver for its list of servers
-    /// in the background (an HTTP GET of {Address}/serverlist answered with a JSON array of
+    /// in the background (an HTTP GET of {METASERVER_BASE}/serverlist answered with a JSON array of
     /// cs.ServerData); GetItems returns the servers found so far that pass the search settings.
-    /// The metaserver is a web service of its own: Address points at this machine by default and
-    /// may only name this machine.
+    /// The metaserver is a web service of its own: NetworkManager.METASERVER_BASE (the
+    /// NetMetaserver setting) points at this machine by default and may only name this machine.
     /// </summary>
     public class ServerList
     {
-        /// <summary>Base address of the metaserver.</summary>
-        public static string Address = "http://127.0.0.1:8081";
-
         static readonly TimeSpan RequestTimeout = TimeSpan.FromSeconds(5);
 
         readonly object sync = new object();
@@ -122,7 +119,7 @@ namespace Yargis.Network
         {
             List<ServerData> found = new List<ServerData>();
             Uri uri;
-            if (!Uri.TryCreate(Address.TrimEnd('/') + "/serverlist?full=" + (includeFull ? "1" : "0"), UriKind.Absolute, out uri) || !uri.IsLoopback)
+            if (!Uri.TryCreate(NetworkManager.METASERVER_BASE.TrimEnd('/') + "/serverlist?full=" + (includeFull ? "1" : "0"), UriKind.Absolute, out uri) || !uri.IsLoopback)
                 return found;
 
             try

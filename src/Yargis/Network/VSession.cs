@@ -9,6 +9,27 @@ namespace Yargis
     /// </summary>
     public class VSession : GameSession
     {
+        /// <summary>
+        /// Tells the clients in the lobby to start on the level (its SHA) with the host's rules
+        /// before the first round starts; the server forgets the players of a former game.
+        /// </summary>
+        public override void StartSession()
+        {
+            if (Global.Network != null && Global.Network.IsServer)
+            {
+                Global.Network.Server.StartGame();
+                Global.Network.Server.Broadcast(Command.STARTSESSION, LoadedLevel.SHASum, Level.Rules);
+            }
+
+            base.StartSession();
+        }
+
+        public override void Update()
+        {
+            base.Update();
+            NetSyncHelper.SyncSession(this);
+        }
+
         public override void StartRound()
         {
             base.StartRound();
@@ -37,11 +58,12 @@ namespace Yargis
     }
 
     /// <summary>
-    /// A client's copy of the server's session. Rounds and the end of the game follow the server's
-    /// messages (StartScoreboard, EndScoreboard, FinishGame) instead of this session's own round
-    /// timer.
+    /// The session of a network game as the server sends it to everyone who joins, the host's own
+    /// client included. On the host it plays as a VSession; on a client, rounds and the end of the
+    /// game follow the server's messages (StartScoreboard, EndScoreboard, FinishGame) instead of
+    /// this session's own round timer.
     /// </summary>
-    public class GameSessionCapturePoint : GameSession
+    public class GameSessionCapturePoint : VSession
     {
         /// <summary>
         /// Starts the round whose number the server sent (already stored in Round) and counts the
@@ -65,14 +87,24 @@ namespace Yargis
             base.EndSession();
         }
 
-        /// <summary>The next round starts when the server says so.</summary>
-        public override void StartRound()
+        /// <summary>On a client the level's objects are the server's: it takes their state from it.</summary>
+        protected override NetLocation LevelObjectLocation
         {
+            get { return Global.Network.IsServer ? NetLocation.Local : NetLocation.Network; }
         }
 
-        /// <summary>The game ends when the server says so.</summary>
+        /// <summary>On a client the next round starts when the server says so.</summary>
+        public override void StartRound()
+        {
+            if (Global.Network.IsServer)
+                base.StartRound();
+        }
+
+        /// <summary>On a client the game ends when the server says so.</summary>
         public override void EndSession()
         {
+            if (Global.Network.IsServer)
+                base.EndSession();
         }
     }
 }

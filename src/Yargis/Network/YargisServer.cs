@@ -30,7 +30,7 @@ namespace Yargis.Network
             ServerName = serverName;
             Password = password;
 
-            BanProvider = new LocalBanProvider();
+            BanProvider = new LocalBanProvider { BanFile = FileNames.Bans };
 
             EnablePlayerSync = true;
 

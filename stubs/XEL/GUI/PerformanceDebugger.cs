@@ -122,14 +122,16 @@ namespace XEL.GUI
             return value <= 10 ? Color.LightGreen : value <= 20 ? Color.Yellow : Color.Red;
         }
 
+        /// <summary>A CSV column per named monitor, each name ended by a comma.</summary>
         public void WriteHeaderToPerformanceLog(TextWriter writer)
         {
-            writer.Write(string.Join(",", monitors.Where(m => m.Name.Length > 0).Select(m => m.Name.Trim())));
+            foreach (SpeedMonitor m in monitors.Where(m => m.Name.Length > 0)) writer.Write(m.Name.Trim() + ",");
         }
 
+        /// <summary>The monitors' values in the header's columns, each ended by a comma.</summary>
         public void WriteToPerformanceLog(TextWriter writer)
         {
-            writer.Write(string.Join(",", monitors.Where(m => m.Name.Length > 0).Select(m => m.Value)));
+            foreach (SpeedMonitor m in monitors.Where(m => m.Name.Length > 0)) writer.Write(m.Value + ",");
         }
     }
 }

@@ -118,10 +118,4 @@ namespace XEL.IO
         /// <summary>Decimal places shown.</summary>
         public static int Resolution { get; set; }
     }
-
-    public static class AIHelp
-    {
-        /// <summary>Debug drawing of an AI's path; the stand-in draws nothing.</summary>
-        public static void DrawDebugAI(object ai) { }
-    }
 }

@@ -179,6 +179,21 @@ namespace Yargis.GUI.Screens
                 {
                     Global.GUI.Screen.Add(Dialogs.CreateDisconnectDialog());
                 };
+
+                // The server's name opens its window (info, network, admin login and admin tabs);
+                // an admin logs in there before the kick buttons act through the server.
+                Button btnServer = new Button();
+                btnServer.Style = new Style()
+                {
+                    Location = new Scalar2(new Scalar(.5f, -400), 0),
+                    Size = new Scalar2(195, 30),
+                    TextValue = Global.Network.Client.ServerName
+                };
+                this.Add(btnServer);
+                btnServer.Events.OnLeftClick += delegate(Control a)
+                {
+                    Global.GUI.Screen.Add(ServerWindow.Create());
+                };
             }
 
             if (Global.Network.IsServer)

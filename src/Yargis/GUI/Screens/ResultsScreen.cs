@@ -209,6 +209,8 @@ namespace Yargis.GUI.Screens
 			panel.Add(teams);
 
 			players.Text = "Players";
+			// The tab of the players' points (money and XP), which the single-player winnings sit beside.
+			players.Name = "PointsPanel";
 			players.Style.Size = new Scalar2(90, 35);
 			players.Style.Location = new Scalar2(180, 30);
 			players.AffectsSiblings = true;
