@@ -1454,7 +1454,6 @@ namespace Yargis
             NetTCPPort = toCopy.NetTCPPort;
             NetUDPPort = toCopy.NetUDPPort;
             NetDiscoveryPort = toCopy.NetDiscoveryPort;
-            NetMetaserver = toCopy.NetMetaserver;
             NetServerSyncRate = toCopy.NetServerSyncRate;
             NetServerPingTimeMs = toCopy.NetServerPingTimeMs;
             NetServerIdlePingMs = toCopy.NetServerIdlePingMs;

@@ -43,6 +43,12 @@ namespace Yargis.Tests
         /// </summary>
         public static void Play(Action<YargisGame> play, params string[] switches)
         {
+            Play(play, true, switches);
+        }
+
+        /// <summary>As Play; with ownSaves false the game runs on the saves there are and leaves them (a restart).</summary>
+        public static void Play(Action<YargisGame> play, bool ownSaves, params string[] switches)
+        {
             YargisGame testGame = TestGame.Get();
             GraphicsManager oldGraphics = Xel.Graphics;
             XEL.Input.InputManager oldInput = Xel.Input;
@@ -52,8 +58,11 @@ namespace Yargis.Tests
             NetworkManager oldNetwork = Global.Network;
             Lua oldLua = Global.Lua;
             DPSF.ParticleSystems.YargisPSM oldParticles = Global.Particles;
+            // The level the setup screen picks again on its next opening (a static of the process).
+            System.Reflection.FieldInfo lastLevel = typeof(Yargis.GUI.Screens.GameSetupScreen).GetField("g_levelName", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic);
+            object oldLastLevel = lastLevel.GetValue(null);
             string saves = FileNames.StorageContainerPath, keptSaves = saves + ".kept";
-            if (Directory.Exists(saves)) Directory.Move(saves, keptSaves);
+            if (ownSaves && Directory.Exists(saves)) Directory.Move(saves, keptSaves);
             var game = new YargisGame(new YargisArguments(new[] { "nosplash", "noupdate" }.Concat(switches).ToArray()));
             Exception failed = null;
             try
@@ -80,8 +89,9 @@ namespace Yargis.Tests
                 Global.Network = oldNetwork;
                 Global.Lua = oldLua;
                 Global.Particles = oldParticles;
-                if (Directory.Exists(saves)) Directory.Delete(saves, true);
-                if (Directory.Exists(keptSaves)) Directory.Move(keptSaves, saves);
+                lastLevel.SetValue(null, oldLastLevel);
+                if (ownSaves && Directory.Exists(saves)) Directory.Delete(saves, true);
+                if (ownSaves && Directory.Exists(keptSaves)) Directory.Move(keptSaves, saves);
             }
             if (failed != null) throw new Exception("the player's part failed", failed);
         }

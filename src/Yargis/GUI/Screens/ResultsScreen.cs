@@ -51,9 +51,8 @@ namespace Yargis.GUI.Screens
                 Add(next);
 
                 
-				// The points panel is looked up by selector in either of two places. There is no
-				// null check, so if neither selector matches, the next line throws while
-				// positioning the winnings panel.
+				// The points panel is looked up by selector in either of two places; the results
+				// panel (WinBanner) has it as its Players tab.
 				var pointsPanel = ControlSelector.Parse(".win > .PointsPanel").Get(this) ?? ControlSelector.Parse("#WinBanner > .PointsPanel").Get(this);
 				
 				Panel winnings;

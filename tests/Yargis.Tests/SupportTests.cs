@@ -1,0 +1,286 @@
+using System;
+using System.ComponentModel;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using CoreClasses;
+using Microsoft.Xna.Framework.Input;
+using NLua;
+using XEL;
+using XEL.GUI;
+using XEL.GUI.Controls;
+using Yargis.GUI.Screens;
+using Yargis.Network;
+using Xunit;
+using ButtonState = Microsoft.Xna.Framework.Input.ButtonState;
+using Control = XEL.GUI.Control;
+using Form = System.Windows.Forms.Form;
+
+namespace Yargis.Tests
+{
+    // Issue 15 (support): the crash report and its switches, the updater's dialogs, the help button,
+    // and the feedback and community windows, run through the game's own code; the menus' buttons
+    // are clicked through XEL's input path in a game run as Program.Run runs it.
+    public class SupportTests
+    {
+        /// <summary>
+        /// Runs a game of its own as Program.Run runs it (no splash, no updater of its own), puts the
+        /// main menu on, and plays the player's part: each step given to it runs on the game's thread
+        /// between frames. Puts back what the game's load sets, and the saves folder.
+        /// </summary>
+        static void PlayFromTheMainMenu(Action<Action<Action>> player)
+        {
+            YargisGame testGame = TestGame.Get();
+            GraphicsManager oldGraphics = Xel.Graphics;
+            XEL.Input.InputManager oldInput = Xel.Input;
+            XEL.IO.AssetManager oldAssets = Xel.Assets;
+            GUIManager oldXelGui = Xel.GUI;
+            Player oldActive = Global.ActivePlayer;
+            NetworkManager oldNetwork = Global.Network;
+            Lua oldLua = Global.Lua;
+            DPSF.ParticleSystems.YargisPSM oldParticles = Global.Particles;
+            string saves = FileNames.StorageContainerPath, keptSaves = saves + ".kept";
+            if (Directory.Exists(saves)) Directory.Move(saves, keptSaves);
+            var game = new YargisGame(new YargisArguments(new[] { "nosplash", "noupdate" }));
+            Exception error = null;
+            Action<Action> onGame = step =>
+            {
+                Exception stepError = null;
+                var done = new ManualResetEvent(false);
+                game.Invoker.Invoke(() =>
+                {
+                    try { step(); }
+                    catch (Exception e) { stepError = e; }
+                    done.Set();
+                });
+                Assert.True(done.WaitOne(20000), "the game ran no frame");
+                if (stepError != null) throw new TargetInvocationException(stepError);
+            };
+            try
+            {
+                var thread = new Thread(() =>
+                {
+                    try
+                    {
+                        onGame(() => Global.GUI.Screen = new MainMenu());
+                        onGame(() => Click(Global.GUI.Screen)); // a click skips the title's intro
+                        player(onGame);
+                    }
+                    catch (Exception e) { error = e; }
+                    finally { game.Exit(); }
+                }) { IsBackground = true };
+                game.LoadContentDone += thread.Start;
+                game.Run();
+                Xel.GUI.SwitchToScreenNoHistory(null);
+                if (error != null) throw new TargetInvocationException(error);
+            }
+            finally
+            {
+                if (Global.Session != null) Global.Session.Dispose();
+                if (Global.Lua != null && Global.Lua != oldLua) Global.Lua.Dispose();
+                typeof(YargisGame).GetProperty("Instance").SetValue(null, testGame);
+                Xel.Initialize(testGame, oldGraphics, oldInput, oldAssets);
+                Xel.GUI = oldXelGui;
+                Global.ActivePlayer = oldActive;
+                Global.Network = oldNetwork;
+                Global.Lua = oldLua;
+                Global.Particles = oldParticles;
+                if (Directory.Exists(saves)) Directory.Delete(saves, true);
+                if (Directory.Exists(keptSaves)) Directory.Move(keptSaves, saves);
+            }
+        }
+
+        /// <summary>
+        /// A left click through XEL's input path (mouse, then the GUI's update) at the middle of the
+        /// part of the control on the screen (the menu's buttons reach past its right edge).
+        /// </summary>
+        static void Click(Control c)
+        {
+            Xel.GUI.Update(0.016f); // lays out what the last step added
+            ScalarRectangle r = c.DisplayRectangle;
+            float left = r.X.ToFloat(0), right = Math.Min(left + r.Width.ToFloat(0), GUIManager.ScreenWidth);
+            int x = (int)((left + right) / 2), y = (int)(r.Y.ToFloat(0) + r.Height.ToFloat(0) / 2);
+            Xel.Input.Mouse.Update(new MouseState(x, y, 0, ButtonState.Pressed, ButtonState.Released, ButtonState.Released, ButtonState.Released, ButtonState.Released));
+            Xel.GUI.Update(0.016f);
+            Xel.Input.Mouse.Update(new MouseState(x, y, 0, ButtonState.Released, ButtonState.Released, ButtonState.Released, ButtonState.Released, ButtonState.Released));
+            Xel.GUI.Update(0.016f);
+        }
+
+        /// <summary>
+        /// A click as the control's own handler takes it, for the buttons the theme sizes: its
+        /// selectors are hidden strings, so here they have no size to click on.
+        /// </summary>
+        static void Press(Control c)
+        {
+            c.Events.Invoke(Language.GUIEvent.ON_LEFT_CLICK, c);
+        }
+
+        static Control Find(string name)
+        {
+            return ControlSelector.Parse(name).Get(Global.GUI.Screen);
+        }
+
+        static DialogWindow Dialog(string title)
+        {
+            return Global.GUI.Screen.Children.OfType<DialogWindow>().SingleOrDefault(d => d.Title == title);
+        }
+
+        [Fact]
+        public void UnhandledErrorReportIsWrittenUnderTheUsersApplicationData()
+        {
+            // The names Program.Run installs the handler with; the handler hands the exception on so.
+            string company = ByteReplace.vc(1083383951), product = ByteReplace.vc(1083384922);
+            string folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), company, product);
+            string[] before = Directory.Exists(folder) ? Directory.GetFiles(folder, "AUTO_*.txt") : new string[0];
+            // Opening the report with explorer.exe fails here, so the code shows its message box:
+            // the timer answers it as the player would.
+            var answer = new System.Windows.Forms.Timer { Interval = 100 };
+            answer.Tick += delegate
+            {
+                foreach (Form box in System.Windows.Forms.Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList()) box.Close();
+            };
+            answer.Start();
+            try
+            {
+                ErrorHandler.ReportError(company, product, product, new InvalidOperationException("crash made by the test"));
+            }
+            finally { answer.Dispose(); }
+
+            string report = Directory.GetFiles(folder, "AUTO_*.txt").Except(before).Single();
+            try
+            {
+                string text = File.ReadAllText(report);
+                Assert.Contains("InvalidOperationException: crash made by the test", text);
+                Assert.Contains("TamperBit= ", text);
+            }
+            finally { File.Delete(report); }
+        }
+
+        [Fact]
+        public void LogexSwitchOpensItsExceptionLogAndAnOsTaskExitsWithItsFailureCode()
+        {
+            // The game's own start in a process of its own, with a home of its own: the handlers go
+            // in first (logex opens its log on the desktop), then firewalladd fails (no netsh here)
+            // and exits with code 1, before the licence check.
+            string home = Path.Combine(Path.GetTempPath(), "yargis-support-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(home);
+            try
+            {
+                var info = new ProcessStartInfo("mono", "\"" + typeof(YargisGame).Assembly.Location + "\" dmpex logex firewalladd") { UseShellExecute = false };
+                info.EnvironmentVariables["HOME"] = home;
+                using (Process run = Process.Start(info))
+                {
+                    Assert.True(run.WaitForExit(30000));
+                    Assert.Equal(1, run.ExitCode);
+                }
+                string logs = Path.Combine(home, "Desktop", "VAA CubicleWarz Debug");
+                Assert.Single(Directory.GetFiles(logs, ByteReplace.vc(1083428379) + "-*.txt"));
+            }
+            finally { Directory.Delete(home, true); }
+        }
+
+        [Fact]
+        public void UpdaterFindingNothingAsksNothingAndAFoundUpdateIsPromptedDownloadedAndAnnounced()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "yargis-update-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            string location = Path.Combine(folder, "update.txt"), download = Path.Combine(folder, "downloaded.bin");
+            stxUpdater oldUpdater = Program.updater;
+            db oldStatus = Program.instanceStatus;
+            UpdateState oldState = UpdateVar.UpdateRequiredState;
+            // The handler Program.Run gives the updater.
+            var handler = (stxUpdater.UpdateAvailableSub)Delegate.CreateDelegate(typeof(stxUpdater.UpdateAvailableSub),
+                typeof(Program).GetMethod("OnUpdateAvailable", BindingFlags.NonPublic | BindingFlags.Static));
+            try
+            {
+                PlayFromTheMainMenu(onGame =>
+                {
+                    // Nothing at the updater's location: no prompt, no news.
+                    Program.updater = new stxUpdater(location, 30, download, handler, "test");
+                    onGame(() =>
+                    {
+                        Xel.GUI.Update(0.016f); // a frame of the menu
+                        Assert.Equal(UpdateState.None, UpdateVar.UpdateRequiredState);
+                        Assert.Empty(Global.GUI.Screen.Children.OfType<DialogWindow>());
+                    });
+
+                    // An update there: the menu asks once, shows the news, and Yes downloads it.
+                    File.WriteAllBytes(Path.Combine(folder, "package.bin"), new byte[200000]);
+                    File.WriteAllLines(location, new[] { "package=package.bin", "newsVersion=5", "news=First line[line]second line" });
+                    Program.updater = new stxUpdater(location, 30, download, handler, "test");
+                    Assert.Equal(db.NEW_INSTANCE_REQUESTED, Program.instanceStatus);
+                    onGame(() =>
+                    {
+                        Xel.GUI.Update(0.016f);
+                        Assert.Equal(UpdateState.Prompted, UpdateVar.UpdateRequiredState);
+                        Assert.Equal("First line\nsecond line", ControlSelector.Parse("labelInfo").Get(Dialog("Announcements")).Text);
+                        Assert.Equal(5, Global.Settings.NewsLastShown);
+                        Click(Dialog("Announcements").ButtonArea.Children[0]); // the news came last, on top: OK
+                        Click(Dialog("Launch Updater").ButtonArea.Children[0]); // Yes
+                    });
+                    DialogWindow required = null;
+                    for (int i = 0; i < 100 && required == null; i++)
+                    {
+                        Thread.Sleep(20);
+                        onGame(() => required = Dialog("Update Required"));
+                    }
+                    Assert.NotNull(required);
+                    Assert.Equal(UpdateState.RequiredAndFinished, UpdateVar.UpdateRequiredState);
+                    Assert.Equal(200000, new FileInfo(download).Length);
+                    onGame(() => Click(required.ButtonArea.Children[1])); // No: the update is not run
+                    onGame(() => Assert.Null(Dialog("Update Required")));
+                });
+            }
+            finally
+            {
+                Program.updater = oldUpdater;
+                Program.instanceStatus = oldStatus;
+                UpdateVar.UpdateRequiredState = oldState;
+                Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
+        public void HelpButtonRunsTheHelpViewerWhichIsNotHere()
+        {
+            PlayFromTheMainMenu(onGame =>
+            {
+                // The viewer (hh.exe) can't be found here: its start fails as the click's exception,
+                // which the game's loop hands to the crash handler.
+                var e = Assert.Throws<TargetInvocationException>(() => onGame(() => Press(Find("help"))));
+                Assert.IsType<Win32Exception>(e.InnerException);
+            });
+        }
+
+        [Fact]
+        public void FeedbackSendsTheMessageToAFileAndCommunityOpensOneFeedbackWindow()
+        {
+            PlayFromTheMainMenu(onGame =>
+            {
+                onGame(() => Click(Find("btnFeedback")));
+                onGame(() =>
+                {
+                    Assert.IsType<FeedbackScreen>(Global.GUI.Screen);
+                    Find("message").Text = "More levels, please";
+                    Global.GUI.Update(0.016f); // SEND is on once there is a message
+                    Click(Find("send"));
+                    string file = Directory.GetFiles(Path.Combine(FileNames.StorageContainerPath, "Feedback")).Single();
+                    Assert.EndsWith("More levels, please", File.ReadAllText(file));
+                    Assert.Contains(file, ControlSelector.Parse("labelInfo").Get(Dialog("Feedback")).Text);
+                    Assert.Null(Find("feedbackWindow"));
+                    Click(Dialog("Feedback").ButtonArea.Children[0]);
+                    Press(Find("main-menu"));
+                });
+                onGame(() =>
+                {
+                    Assert.IsType<MainMenu>(Global.GUI.Screen);
+                    Click(Find("btnOnlineYRU"));
+                    Click(Find("btnOnlineYRU"));
+                    Assert.Single(Global.GUI.Screen.Children, c => c.Name == "feedbackWindow");
+                });
+            });
+        }
+    }
+}
