@@ -158,16 +158,28 @@ namespace Microsoft.Xna.Framework
     }
 
     /// <summary>
-    /// The game's form reports every show as Windows does: Mono raises VisibleChanged on a show
-    /// only when the show creates the window, and the game's window is made at once.
+    /// The game's form reports a show once Visible reads true, as Windows does: Mono raises
+    /// VisibleChanged for the show of a window made beforehand (the game's is made at once) while
+    /// Visible still reads false.
     /// </summary>
     sealed class GameForm : Form
     {
+        bool showing;
+
         protected override void SetVisibleCore(bool value)
         {
-            bool shown = value && !Visible;
+            showing = value && !Visible;
             base.SetVisibleCore(value);
-            if (shown) OnVisibleChanged(EventArgs.Empty);
+            if (showing)
+            {
+                showing = false;
+                OnVisibleChanged(EventArgs.Empty);
+            }
+        }
+
+        protected override void OnVisibleChanged(EventArgs e)
+        {
+            if (!showing) base.OnVisibleChanged(e);
         }
     }
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Threading;
 using XEL.GUI;
 using Yargis.GUI.Screens;
@@ -41,30 +40,10 @@ namespace Yargis.Tests
             c.Events.Invoke(Language.GUIEvent.ON_LEFT_CLICK, c);
         }
 
-        /// <summary>
-        /// Runs a test whose games (TestGame.Play with ownSaves false) run one after the other on
-        /// one saves folder of its own, as restarts of the game; any saves there are kept aside
-        /// until the end.
-        /// </summary>
-        static void WithSaves(Action test)
-        {
-            string saves = FileNames.StorageContainerPath, keptSaves = saves + ".campaign";
-            if (Directory.Exists(saves)) Directory.Move(saves, keptSaves);
-            try
-            {
-                test();
-            }
-            finally
-            {
-                if (Directory.Exists(saves)) Directory.Delete(saves, true);
-                if (Directory.Exists(keptSaves)) Directory.Move(keptSaves, saves);
-            }
-        }
-
         [Fact]
         public void NewPlayerWinsLevel0ThenNextLevelGoesToTheHangarAndAfterARestartContinueCampaignGoesOnToLevel1()
         {
-            WithSaves(() =>
+            TestGame.WithSaves(() =>
             {
                 Player first = null;
                 TestGame.Play(game =>

@@ -38,14 +38,14 @@ namespace Yargis.Tests
             EntityList oldTypes = game.ObjectTypesStore;
             NLua.Lua oldLua = Global.Lua;
             var oldMods = game.Mods;
-            GUIManager oldGui = game.GUI;
+            GUIManager oldGui = game.GUI, oldXelGui = XEL.Xel.GUI;
             GameSettings s = Global.Settings;
             int oldTcp = s.NetTCPPort, oldUdp = s.NetUDPPort;
             int? oldDiscovery = s.NetDiscoveryPort;
             bool oldFirewall = s.NetCheckFirewall;
             try
             {
-                game.GUI = new GUIManager();
+                game.GUI = XEL.Xel.GUI = new GUIManager(); // as LoadContent joins them
                 game.PlayersStore = new PlayerList();
                 game.MultiplayerLevelList = new LevelCache(); // the lobby's level list
                 s.NetTCPPort = FreeTcpPort();
@@ -82,6 +82,7 @@ namespace Yargis.Tests
                 Global.Lua = oldLua;
                 game.Mods = oldMods;
                 game.GUI = oldGui;
+                XEL.Xel.GUI = oldXelGui;
                 s.NetTCPPort = oldTcp;
                 s.NetUDPPort = oldUdp;
                 s.NetDiscoveryPort = oldDiscovery;
@@ -126,8 +127,22 @@ namespace Yargis.Tests
         {
             var screen = new ConnectionsScreen();
             Global.GUI.Screen = screen;
+            TestGame.Get().Invoker.Update(); // the screen's first frame (its server list)
             Control start = FindByText(screen, DefaultLanguage.GetKey("CONNECTION_SCREEN_STARTSERVER"));
             start.Events.Invoke(start.Events.LeftClickEvent, start);
+        }
+
+        // Connections -> address 127.0.0.1, port and password -> Connect, as the player enters them.
+        static void ClickConnect(int port, string password)
+        {
+            var screen = new ConnectionsScreen();
+            Global.GUI.Screen = screen;
+            TestGame.Get().Invoker.Update(); // the screen's first frame (its server list)
+            ((XEL.GUI.Controls.TextBox)ControlSelector.Parse("#txtAddress").Get(screen)).Text = "127.0.0.1";
+            ((XEL.GUI.Controls.TextBox)ControlSelector.Parse("#txtPort").Get(screen)).Text = port.ToString();
+            ((XEL.GUI.Controls.TextBox)ControlSelector.Parse("#txtPassword").Get(screen)).Text = password;
+            Control connect = FindByText(screen, DefaultLanguage.GetKey("CONNECTION_SCREEN_ENTER_CONNECT"));
+            connect.Events.Invoke(connect.Events.LeftClickEvent, connect);
         }
 
         [Fact]
@@ -242,13 +257,7 @@ namespace Yargis.Tests
                 try
                 {
                     locked.StartServer();
-                    var screen = new ConnectionsScreen();
-                    Global.GUI.Screen = screen;
-                    ((XEL.GUI.Controls.TextBox)ControlSelector.Parse("#txtAddress").Get(screen)).Text = "127.0.0.1";
-                    ((XEL.GUI.Controls.TextBox)ControlSelector.Parse("#txtPort").Get(screen)).Text = locked.TCPServ.Port.ToString();
-                    ((XEL.GUI.Controls.TextBox)ControlSelector.Parse("#txtPassword").Get(screen)).Text = "bad";
-                    Control connect = FindByText(screen, DefaultLanguage.GetKey("CONNECTION_SCREEN_ENTER_CONNECT"));
-                    connect.Events.Invoke(connect.Events.LeftClickEvent, connect);
+                    ClickConnect(locked.TCPServ.Port, "bad");
                     Assert.True(Global.Network.IsClient);
                     Assert.True(Pump(() => { Global.Network.Update(); return Global.GUI.Screen is ErrorScreen; }), "no error screen");
                     Assert.Equal(ByteReplace.vc(1083405909), ((ErrorScreen)Global.GUI.Screen).Message);
@@ -365,16 +374,21 @@ namespace Yargis.Tests
                 guest.Ask(() => { Ship("Guest").GetComp<Yargis.Components.WorldComponent>().Location = new Microsoft.Xna.Framework.Vector3(-777, 0, 0); return true; });
                 Assert.True(Play(() => Math.Abs(Ship("Guest").GetComp<Yargis.Components.WorldComponent>().Location.X + 777) < 1), "the guest's ship did not move on the host");
 
+                // A shot of the host's ship reaches the guest.
+                var gun = Ship("Host").Objects.Select(part => part.GetComp<Yargis.Components.WeaponFire>()).First(w => w != null && w.FireAcrossNetwork);
+                Assert.NotNull(gun.EmitBulletForced());
+                Assert.True(Until(guest, () => Global.Session.Objects.Any(o => o.Owner != null && o.Owner.Name == "Host" && o != o.Owner.CurrentShipInSession)), "the host's shot did not reach the guest");
+
                 // Scores as the level's kill script gives them, and the time limit, on both sides.
                 LuaGamePlay.GiveScore(Global.Session.Players.GetPlayerByName("Host"), "Kills", 1);
                 Assert.True(Until(guest, () => Kills("Host") == 1), "the host's score did not reach the guest");
                 guest.Ask(() => { LuaGamePlay.GiveScore(Global.ActivePlayer, "Kills", 2); return true; });
                 Assert.True(Play(() => Kills("Guest") == 2), "the guest's score did not reach the host");
-                LuaGamePlay.StartCountdown(TimeSpan.FromMinutes(3));
+                LuaGamePlay.StartCountdown(TimeSpan.FromMinutes(7));
                 TimeSpan limit = Global.Session.Level.Rules.TimeLimit.Value;
-                Assert.True(Until(guest, () => Global.Session.Level.Rules.TimeLimit >= TimeSpan.FromMinutes(3)), "the time limit did not reach the guest");
+                Assert.True(Until(guest, () => Global.Session.Level.Rules.TimeLimit >= TimeSpan.FromMinutes(7)), "the time limit did not reach the guest");
                 Assert.Equal(limit, guest.Ask(() => Global.Session.Level.Rules.TimeLimit.Value));
-                Assert.True(Until(guest, () => Global.Network.Client.LastUdpMessage != DateTime.MinValue), "the guest got no pong");
+                Assert.True(Until(guest, () => Global.Network.Client.PingAverageTime < TimeSpan.FromMilliseconds(30)), "the guest measured no ping");
 
                 // Chat in game, both ways.
                 TransmitNetworkGame.SendChat("hello guest");
@@ -385,7 +399,7 @@ namespace Yargis.Tests
                 // The guest leaves: the host drops its player and ship.
                 guest.Leave();
                 Assert.True(Play(() => Global.Session.Players.GetPlayerByName("Guest") == null), "the host kept the guest who left");
-                Assert.Empty(guest.Errors);
+                Assert.True(guest.Errors.Count == 0, string.Join("\n", guest.Errors));
 
                 // A late joiner gets the running game (its objects and ships) and plays in it.
                 AppDomain lateDomain;
@@ -399,20 +413,27 @@ namespace Yargis.Tests
                     Assert.All(Global.Session.Objects.Where(o => o.Owner == null), o => Assert.Contains(o.ID, lateObjects));
                     Assert.True(Play(() => Ship("Late") != null), "the late joiner's ship did not reach the host");
 
+                    // The time limit ends the round, and the game (one round): both see the results.
+                    LuaGamePlay.StartCountdown(TimeSpan.Zero);
+                    Assert.True(Until(late, () => Global.GUI.Screen is ResultsScreen), "the client did not reach the results");
+                    Assert.True(Play(() => Global.GUI.Screen is ResultsScreen), "the host did not reach the results");
+
                     // The host closes its server: the client's game shows why.
                     Global.Network.Disconnect();
                     Assert.True(Until(late, () => ErrorShown() == ByteReplace.vc(1083421999)), "the client was not told the server closed");
                     late.Leave();
-                    Assert.Empty(late.Errors);
+                    Assert.True(late.Errors.Count == 0, string.Join("\n", late.Errors));
                 }
                 finally
                 {
+                    late.Leave();
                     AppDomain.Unload(lateDomain);
                 }
             }, loaded: true);
             }
             finally
             {
+                guest.Leave();
                 AppDomain.Unload(domain);
                 lastLevel.SetValue(null, keptLevel);
             }
@@ -465,9 +486,9 @@ namespace Yargis.Tests
                 // The ban list is a file in the save folder: a new server keeps the ban.
                 Assert.Contains("griefing", System.IO.File.ReadAllText(bans));
                 Global.Network.Disconnect();
-                Global.Settings.NetTCPPort = FreeTcpPort();
-                Global.Network.StartServer("Host");
-                guest.Connect(Global.Settings.NetTCPPort);
+                Global.Network.Server = new YargisServer(0, 0, "Host", string.Empty);
+                Global.Network.Server.StartServer();
+                guest.Connect(Global.Network.Server.TCPServ.Port);
                 Assert.True(Until(guest, () => ErrorShown() != null), "the restarted server let the banned guest in");
                 Assert.Equal(refused, guest.Ask(() => ErrorShown()));
                 Assert.Null(Global.Session.Players.GetPlayerByName("Guest"));
@@ -475,6 +496,7 @@ namespace Yargis.Tests
             }
             finally
             {
+                guest.Leave();
                 AppDomain.Unload(domain);
                 if (keptBans == null) System.IO.File.Delete(bans);
                 else System.IO.File.WriteAllText(bans, keptBans);
@@ -489,7 +511,11 @@ namespace Yargis.Tests
             XEL.Xel.DeltaTime = 1 / 60f;
             try
             {
-                TestGame.Get().Invoker.Update();
+                YargisGame game = TestGame.Get();
+                game.Deferrer.Update();
+                game.Invoker.Update();
+                game.Updater.Update();
+                game.TimedActions.Update();
                 Global.Network.Update();
                 if (Global.Session != null) Global.Session.Update();
             }
@@ -557,19 +583,9 @@ namespace Yargis.Tests
                 Connect(port);
             }
 
-            // Connections -> address, port -> Connect, as the player enters them.
             public void Connect(int port)
             {
-                Ask(() =>
-                {
-                    var screen = new ConnectionsScreen();
-                    Global.GUI.Screen = screen;
-                    ((XEL.GUI.Controls.TextBox)ControlSelector.Parse("#txtAddress").Get(screen)).Text = "127.0.0.1";
-                    ((XEL.GUI.Controls.TextBox)ControlSelector.Parse("#txtPort").Get(screen)).Text = port.ToString();
-                    Control connect = FindByText(screen, DefaultLanguage.GetKey("CONNECTION_SCREEN_ENTER_CONNECT"));
-                    connect.Events.Invoke(connect.Events.LeftClickEvent, connect);
-                    return true;
-                });
+                Ask(() => { ClickConnect(port, string.Empty); return true; });
             }
 
             public T Ask<T>(Func<T> question)
@@ -581,6 +597,7 @@ namespace Yargis.Tests
                 return answer;
             }
 
+            // Ends the player's game (its network disconnects); once it has ended, does nothing.
             public void Leave()
             {
                 leave = true;

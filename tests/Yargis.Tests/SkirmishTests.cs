@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
-using NLua;
 using XEL;
 using XEL.GUI;
 using XEL.GUI.Controls;
@@ -19,21 +17,6 @@ namespace Yargis.Tests
     // level shipped in Content/Levels, and the rules the session rests on.
     public class SkirmishTests
     {
-        /// <summary>Runs a step on the game's thread between frames and waits for it.</summary>
-        static void OnGame(YargisGame game, Action step)
-        {
-            Exception error = null;
-            var done = new ManualResetEvent(false);
-            game.Invoker.Invoke(() =>
-            {
-                try { step(); }
-                catch (Exception e) { error = e; }
-                done.Set();
-            });
-            Assert.True(done.WaitOne(20000), "the game ran no frame");
-            if (error != null) throw new Exception("step failed", error);
-        }
-
         static T Find<T>(string name) where T : Control
         {
             return ControlSelector.Parse(name).Get(Global.GUI.Screen) as T;
@@ -48,83 +31,63 @@ namespace Yargis.Tests
         [Fact]
         public void SkirmishWithTwoBotsOnTheShippedLevelRunsByTheTimeLimitToTheResults()
         {
-            // A game of its own, run as Program.Run runs it; what its load sets is put back after.
-            YargisGame testGame = TestGame.Get();
-            GraphicsManager oldGraphics = Xel.Graphics;
-            XEL.Input.InputManager oldInput = Xel.Input;
-            XEL.IO.AssetManager oldAssets = Xel.Assets;
-            GUIManager oldXelGui = Xel.GUI;
-            Player oldActive = Global.ActivePlayer;
-            NetworkManager oldNetwork = Global.Network;
-            Lua oldLua = Global.Lua;
-            DPSF.ParticleSystems.YargisPSM oldParticles = Global.Particles;
-            PropertyInfo instance = typeof(YargisGame).GetProperty("Instance");
-            string saves = FileNames.StorageContainerPath, keptSaves = saves + ".kept";
-            if (Directory.Exists(saves)) Directory.Move(saves, keptSaves);
-            var game = new YargisGame(new YargisArguments(new[] { "nosplash", "noupdate" }));
-            bool stayedOnSetup = false, aiMoved = false, aiFired = false, reachedResults = false;
-            var players = new List<Player>();
-            try
+            // A game of its own (TestGame.Play) on saves of its own, kept for the checks after it.
+            TestGame.WithSaves(() =>
             {
-                var player = new Thread(() =>
+                bool stayedOnSetup = false, aiMoved = false, aiFired = false, reachedResults = false;
+                var players = new List<Player>();
+                TestGame.Play(game =>
                 {
-                    try
+                    TestGame.OnGame(game, () => { Global.GUI.Screen = new MainMenu(); });
+                    TestGame.OnGame(game, () => Click(Find<Control>("btnSinglePlayerGame")));
+                    // START with no level chosen does nothing.
+                    TestGame.OnGame(game, () =>
                     {
-                        OnGame(game, () => { Global.GUI.Screen = new MainMenu(); });
-                        OnGame(game, () => Click(Find<Control>("btnSinglePlayerGame")));
-                        // START with no level chosen does nothing.
-                        OnGame(game, () =>
-                        {
-                            Click(Find<Control>(Language.GUIStyle.BTN_START));
-                            stayedOnSetup = Global.GUI.Screen is GameSetupScreen && !Global.Session.IsActive;
-                        });
-                        // Two bots ("---------" adds one), then the shipped level and a short time limit.
-                        OnGame(game, () => Click(Find<DropDownMenu>(Language.GUIStyle.MNU_NEW_PLAYER).Items[0]));
-                        OnGame(game, () => Click(Find<DropDownMenu>(Language.GUIStyle.MNU_NEW_PLAYER).Items[0]));
-                        OnGame(game, () =>
-                        {
-                            DropDownMenu levels = Find<DropDownMenu>(Language.GUIStyle.MNU_BATTLE_TYPE);
-                            Control arena = levels.Items.First(i => i.Text == "Arena");
-                            Click(arena);
-                            arena.Select();
-                        });
-                        bool loaded = false;
-                        for (int i = 0; i < 100 && !loaded; i++)
-                        {
-                            Thread.Sleep(50);
-                            OnGame(game, () => loaded = Global.Session.Level != null &&
-                                Global.GUI.Screen.Style.GetAs<bool>(Language.GUIStyle.LEVEL_LOADED));
-                        }
-                        OnGame(game, () =>
-                        {
-                            Find<Label>(Language.GUIStyle.TXT_GAME_LIMIT).Text = "0:08";
-                            Click(Find<Control>(Language.GUIStyle.BTN_START));
-                            players.AddRange(Global.Session.Players);
-                        });
-                        var start = new Dictionary<Player, Microsoft.Xna.Framework.Vector3>();
-                        DateTime end = DateTime.UtcNow.AddSeconds(40);
-                        while (DateTime.UtcNow < end && !reachedResults)
-                        {
-                            Thread.Sleep(20);
-                            OnGame(game, () =>
-                            {
-                                reachedResults = Global.GUI.Screen is ResultsScreen;
-                                foreach (Entity o in Global.Session.Objects)
-                                {
-                                    Player owner = o.Owner;
-                                    if (owner == null || owner.PlayerType != PlayerType.AI) continue;
-                                    if (o != owner.CurrentShipInSession) aiFired = true;
-                                    else if (!start.ContainsKey(owner)) start[owner] = o.GetComp<WorldComponent>().Location;
-                                    else if (Microsoft.Xna.Framework.Vector3.Distance(start[owner], o.GetComp<WorldComponent>().Location) > 100) aiMoved = true;
-                                }
-                            });
-                        }
+                        Click(Find<Control>(Language.GUIStyle.BTN_START));
+                        stayedOnSetup = Global.GUI.Screen is GameSetupScreen && !Global.Session.IsActive;
+                    });
+                    // Two bots ("---------" adds one), then the shipped level and a short time limit.
+                    TestGame.OnGame(game, () => Click(Find<DropDownMenu>(Language.GUIStyle.MNU_NEW_PLAYER).Items[0]));
+                    TestGame.OnGame(game, () => Click(Find<DropDownMenu>(Language.GUIStyle.MNU_NEW_PLAYER).Items[0]));
+                    TestGame.OnGame(game, () =>
+                    {
+                        DropDownMenu levels = Find<DropDownMenu>(Language.GUIStyle.MNU_BATTLE_TYPE);
+                        Control arena = levels.Items.First(i => i.Text == "Arena");
+                        Click(arena);
+                        arena.Select();
+                    });
+                    bool loaded = false;
+                    for (int i = 0; i < 100 && !loaded; i++)
+                    {
+                        Thread.Sleep(50);
+                        TestGame.OnGame(game, () => loaded = Global.Session.Level != null &&
+                            Global.GUI.Screen.Style.GetAs<bool>(Language.GUIStyle.LEVEL_LOADED));
                     }
-                    finally { game.Exit(); }
-                }) { IsBackground = true };
-                game.LoadContentDone += player.Start;
-                game.Run();
-                Xel.GUI.SwitchToScreenNoHistory(null);
+                    TestGame.OnGame(game, () =>
+                    {
+                        Find<Label>(Language.GUIStyle.TXT_GAME_LIMIT).Text = "0:08";
+                        Click(Find<Control>(Language.GUIStyle.BTN_START));
+                        players.AddRange(Global.Session.Players);
+                    });
+                    var start = new Dictionary<Player, Microsoft.Xna.Framework.Vector3>();
+                    DateTime end = DateTime.UtcNow.AddSeconds(40);
+                    while (DateTime.UtcNow < end && !reachedResults)
+                    {
+                        Thread.Sleep(20);
+                        TestGame.OnGame(game, () =>
+                        {
+                            reachedResults = Global.GUI.Screen is ResultsScreen;
+                            foreach (Entity o in Global.Session.Objects)
+                            {
+                                Player owner = o.Owner;
+                                if (owner == null || owner.PlayerType != PlayerType.AI) continue;
+                                if (o != owner.CurrentShipInSession) aiFired = true;
+                                else if (!start.ContainsKey(owner)) start[owner] = o.GetComp<WorldComponent>().Location;
+                                else if (Microsoft.Xna.Framework.Vector3.Distance(start[owner], o.GetComp<WorldComponent>().Location) > 100) aiMoved = true;
+                            }
+                        });
+                    }
+                }, false);
 
                 Assert.True(stayedOnSetup, "START without a level left the setup screen");
                 Assert.Equal(3, players.Count);
@@ -139,22 +102,8 @@ namespace Yargis.Tests
                     Assert.NotNull(p.currentGameScores.Objectives.GetObjectiveByName("Kills"));
                     Assert.True(p.TimeInGame >= TimeSpan.FromSeconds(8));
                 }
-                Assert.True(File.Exists(Path.Combine(saves, FileNames.Players)));
-            }
-            finally
-            {
-                if (Global.Session != null) Global.Session.Dispose();
-                if (Global.Lua != null && Global.Lua != oldLua) Global.Lua.Dispose();
-                instance.SetValue(null, testGame);
-                Xel.Initialize(testGame, oldGraphics, oldInput, oldAssets);
-                Xel.GUI = oldXelGui;
-                Global.ActivePlayer = oldActive;
-                Global.Network = oldNetwork;
-                Global.Lua = oldLua;
-                Global.Particles = oldParticles;
-                if (Directory.Exists(saves)) Directory.Delete(saves, true);
-                if (Directory.Exists(keptSaves)) Directory.Move(keptSaves, saves);
-            }
+                Assert.True(File.Exists(Path.Combine(FileNames.StorageContainerPath, FileNames.Players)));
+            });
         }
 
         /// <summary>

@@ -7,12 +7,10 @@ using System.Reflection;
 using System.Threading;
 using CoreClasses;
 using Microsoft.Xna.Framework.Input;
-using NLua;
 using XEL;
 using XEL.GUI;
 using XEL.GUI.Controls;
 using Yargis.GUI.Screens;
-using Yargis.Network;
 using Xunit;
 using ButtonState = Microsoft.Xna.Framework.Input.ButtonState;
 using Control = XEL.GUI.Control;
@@ -26,70 +24,18 @@ namespace Yargis.Tests
     public class SupportTests
     {
         /// <summary>
-        /// Runs a game of its own as Program.Run runs it (no splash, no updater of its own), puts the
-        /// main menu on, and plays the player's part: each step given to it runs on the game's thread
-        /// between frames. Puts back what the game's load sets, and the saves folder.
+        /// Runs a game of its own (TestGame.Play), puts the main menu on, and plays the player's
+        /// part: each step given to it runs on the game's thread between frames.
         /// </summary>
         static void PlayFromTheMainMenu(Action<Action<Action>> player)
         {
-            YargisGame testGame = TestGame.Get();
-            GraphicsManager oldGraphics = Xel.Graphics;
-            XEL.Input.InputManager oldInput = Xel.Input;
-            XEL.IO.AssetManager oldAssets = Xel.Assets;
-            GUIManager oldXelGui = Xel.GUI;
-            Player oldActive = Global.ActivePlayer;
-            NetworkManager oldNetwork = Global.Network;
-            Lua oldLua = Global.Lua;
-            DPSF.ParticleSystems.YargisPSM oldParticles = Global.Particles;
-            string saves = FileNames.StorageContainerPath, keptSaves = saves + ".kept";
-            if (Directory.Exists(saves)) Directory.Move(saves, keptSaves);
-            var game = new YargisGame(new YargisArguments(new[] { "nosplash", "noupdate" }));
-            Exception error = null;
-            Action<Action> onGame = step =>
+            TestGame.Play(game =>
             {
-                Exception stepError = null;
-                var done = new ManualResetEvent(false);
-                game.Invoker.Invoke(() =>
-                {
-                    try { step(); }
-                    catch (Exception e) { stepError = e; }
-                    done.Set();
-                });
-                Assert.True(done.WaitOne(20000), "the game ran no frame");
-                if (stepError != null) throw new TargetInvocationException(stepError);
-            };
-            try
-            {
-                var thread = new Thread(() =>
-                {
-                    try
-                    {
-                        onGame(() => Global.GUI.Screen = new MainMenu());
-                        onGame(() => Click(Global.GUI.Screen)); // a click skips the title's intro
-                        player(onGame);
-                    }
-                    catch (Exception e) { error = e; }
-                    finally { game.Exit(); }
-                }) { IsBackground = true };
-                game.LoadContentDone += thread.Start;
-                game.Run();
-                Xel.GUI.SwitchToScreenNoHistory(null);
-                if (error != null) throw new TargetInvocationException(error);
-            }
-            finally
-            {
-                if (Global.Session != null) Global.Session.Dispose();
-                if (Global.Lua != null && Global.Lua != oldLua) Global.Lua.Dispose();
-                typeof(YargisGame).GetProperty("Instance").SetValue(null, testGame);
-                Xel.Initialize(testGame, oldGraphics, oldInput, oldAssets);
-                Xel.GUI = oldXelGui;
-                Global.ActivePlayer = oldActive;
-                Global.Network = oldNetwork;
-                Global.Lua = oldLua;
-                Global.Particles = oldParticles;
-                if (Directory.Exists(saves)) Directory.Delete(saves, true);
-                if (Directory.Exists(keptSaves)) Directory.Move(keptSaves, saves);
-            }
+                Action<Action> onGame = step => TestGame.OnGame(game, step);
+                onGame(() => Global.GUI.Screen = new MainMenu());
+                onGame(() => Click(Global.GUI.Screen)); // a click skips the title's intro
+                player(onGame);
+            });
         }
 
         /// <summary>
@@ -249,7 +195,7 @@ namespace Yargis.Tests
             {
                 // The viewer (hh.exe) can't be found here: its start fails as the click's exception,
                 // which the game's loop hands to the crash handler.
-                var e = Assert.Throws<TargetInvocationException>(() => onGame(() => Press(Find("help"))));
+                var e = Assert.Throws<Exception>(() => onGame(() => Press(Find("help"))));
                 Assert.IsType<Win32Exception>(e.InnerException);
             });
         }

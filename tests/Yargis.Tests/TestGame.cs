@@ -49,6 +49,11 @@ namespace Yargis.Tests
         /// <summary>As Play; with ownSaves false the game runs on the saves there are and leaves them (a restart).</summary>
         public static void Play(Action<YargisGame> play, bool ownSaves, params string[] switches)
         {
+            if (ownSaves)
+            {
+                WithSaves(() => Play(play, false, switches));
+                return;
+            }
             YargisGame testGame = TestGame.Get();
             GraphicsManager oldGraphics = Xel.Graphics;
             XEL.Input.InputManager oldInput = Xel.Input;
@@ -61,8 +66,6 @@ namespace Yargis.Tests
             // The level the setup screen picks again on its next opening (a static of the process).
             System.Reflection.FieldInfo lastLevel = typeof(Yargis.GUI.Screens.GameSetupScreen).GetField("g_levelName", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic);
             object oldLastLevel = lastLevel.GetValue(null);
-            string saves = FileNames.StorageContainerPath, keptSaves = saves + ".kept";
-            if (ownSaves && Directory.Exists(saves)) Directory.Move(saves, keptSaves);
             var game = new YargisGame(new YargisArguments(new[] { "nosplash", "noupdate" }.Concat(switches).ToArray()));
             Exception failed = null;
             try
@@ -75,10 +78,12 @@ namespace Yargis.Tests
                 }) { IsBackground = true };
                 game.LoadContentDone += player.Start;
                 game.Run();
-                Xel.GUI.SwitchToScreenNoHistory(null);
             }
             finally
             {
+                // Leaving the game's screen waits for the save it started, also after a failed run,
+                // so no save writes on into the saves folder afterwards.
+                Xel.GUI.SwitchToScreenNoHistory(null);
                 if (Global.Network != null && Global.Network != oldNetwork) Global.Network.Disconnect();
                 if (Global.Session != null) Global.Session.Dispose();
                 if (Global.Lua != null && Global.Lua != oldLua) Global.Lua.Dispose();
@@ -90,10 +95,28 @@ namespace Yargis.Tests
                 Global.Lua = oldLua;
                 Global.Particles = oldParticles;
                 lastLevel.SetValue(null, oldLastLevel);
-                if (ownSaves && Directory.Exists(saves)) Directory.Delete(saves, true);
-                if (ownSaves && Directory.Exists(keptSaves)) Directory.Move(keptSaves, saves);
             }
             if (failed != null) throw new Exception("the player's part failed", failed);
+        }
+
+        /// <summary>
+        /// Runs a test on a saves folder of its own: the games it plays (Play with ownSaves false)
+        /// run one after the other on it, as restarts of the game; any saves there are kept aside
+        /// until the end.
+        /// </summary>
+        public static void WithSaves(Action test)
+        {
+            string saves = FileNames.StorageContainerPath, keptSaves = saves + ".kept";
+            if (Directory.Exists(saves)) Directory.Move(saves, keptSaves);
+            try
+            {
+                test();
+            }
+            finally
+            {
+                if (Directory.Exists(saves)) Directory.Delete(saves, true);
+                if (Directory.Exists(keptSaves)) Directory.Move(keptSaves, saves);
+            }
         }
 
         /// <summary>Runs a step on the game's thread between frames and waits for it.</summary>

@@ -1334,7 +1334,7 @@ namespace Yargis.GUI.Screens
                     SessionSendHelper.SessionIsStarting = true;
 
                     // Send level options to the other players.
-                    if (!Global.Network.IsClient)
+                    if (!Global.Network.IsClient || Global.Network.IsServer)
                     {
                         Global.Session.OnSessionEnd +=
                             new OnSessionEnd(ResultsScreen.OnSessionEnd);

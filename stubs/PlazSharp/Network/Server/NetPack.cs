@@ -10,8 +10,9 @@ namespace PlazSharp.Network.Server
     /// <summary>
     /// Packs a list of values into one message and back into strings. The message is the value
     /// count, then each value as UTF-8 text with its byte length in front (Int32, little endian).
-    /// Values are written as invariant text: enums as their number, null as the empty string, other
-    /// objects (a level, game rules) as JSON, as the game reads them back.
+    /// Values are written as invariant text: enums as their number, null as the empty string, an
+    /// INetworkPackable (a world frame) as its packed text, other objects (a level, game rules) as
+    /// JSON, as the game reads them back.
     /// </summary>
     public static class NetPack
     {
@@ -63,6 +64,8 @@ namespace PlazSharp.Network.Server
                 return ((IFormattable)value).ToString(null, CultureInfo.InvariantCulture);
             if (value is bool || value is char)
                 return value.ToString();
+            if (value is INetworkPackable)
+                return ((INetworkPackable)value).ToNetworkPackedString();
             return PlazSharp.Serialization.JSON.Serialize(value, false);
         }
     }
