@@ -15,7 +15,7 @@ namespace Yargis.Network
     /// in the background (an HTTP GET of {METASERVER_BASE}/serverlist answered with a JSON array of
     /// cs.ServerData); GetItems returns the servers found so far that pass the search settings.
     /// The metaserver is a web service of its own: NetworkManager.METASERVER_BASE (the
-    /// NetMetaserver setting) points at this machine by default and may only name this machine.
+    /// NetMetaserver setting) points at this machine by default.
     /// </summary>
     public class ServerList
     {
@@ -112,14 +112,14 @@ namespace Yargis.Network
         }
 
         /// <summary>
-        /// One request to the metaserver; an address that is not on this machine, a failed request
-        /// or an unreadable answer gives an empty list.
+        /// One request to the metaserver; a bad address, a failed request or an unreadable answer
+        /// gives an empty list.
         /// </summary>
         static List<ServerData> Query(bool includeFull)
         {
             List<ServerData> found = new List<ServerData>();
             Uri uri;
-            if (!Uri.TryCreate(NetworkManager.METASERVER_BASE.TrimEnd('/') + "/serverlist?full=" + (includeFull ? "1" : "0"), UriKind.Absolute, out uri) || !uri.IsLoopback)
+            if (!Uri.TryCreate(NetworkManager.METASERVER_BASE.TrimEnd('/') + "/serverlist?full=" + (includeFull ? "1" : "0"), UriKind.Absolute, out uri))
                 return found;
 
             try
