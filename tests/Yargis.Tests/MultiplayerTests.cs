@@ -123,7 +123,7 @@ namespace Yargis.Tests
         }
 
         // Connections -> Start server, as the button's click runs it.
-        static void ClickStartServer()
+        internal static void ClickStartServer()
         {
             var screen = new ConnectionsScreen();
             Global.GUI.Screen = screen;
@@ -526,7 +526,7 @@ namespace Yargis.Tests
         }
 
         // Runs the host's frames until cond holds (10 s at most); frame errors count only when it never holds.
-        static bool Play(Func<bool> cond)
+        internal static bool Play(Func<bool> cond)
         {
             var errors = new System.Collections.Generic.List<Exception>();
             DateTime end = DateTime.UtcNow.AddSeconds(10);
@@ -545,7 +545,7 @@ namespace Yargis.Tests
         }
 
         // Runs the host's frames until the question holds on the remote player's game.
-        static bool Until(RemotePlayer guest, Func<bool> question)
+        internal static bool Until(RemotePlayer guest, Func<bool> question)
         {
             return Play(() => guest.Ask(question));
         }

@@ -70,6 +70,86 @@ namespace Yargis.Tests
                 Assert.True(MultiplayerTests.Pump(() => Global.Session.Messages.TryDequeue(out msg) && msg.Message == "pong"), "no answer to the remote Lua");
             }, loaded: true);
         }
+        // Fills the box before the button of that text on an admin tab and clicks the button.
+        static void Send(Control tab, string button, string text)
+        {
+            Control send = MultiplayerTests.FindByText(tab, button);
+            ((TextBox)tab.Children.TakeWhile(c => c != send).Last()).Text = text;
+            Click(send);
+        }
+
+        static Window ServerWindowShown()
+        {
+            return (Window)ControlSelector.Parse("#" + ByteReplace.vc(1083405955)).Get(Global.GUI.Screen);
+        }
+
+        // The joined player opens the server window from its lobby and logs in on its admin tab.
+        static bool GuestLogsIn()
+        {
+            Click(Global.GUI.Screen.Children.OfType<Button>().First(b => b.Text == Global.Network.Client.ServerName));
+            Click(ControlSelector.Parse("#" + ByteReplace.vc(1083405685)).Get(ServerWindowShown()));
+            Control login = ShownTab(ServerWindowShown());
+            login.Children.OfType<TextBox>().Single(t => t.IsPassword).Text = "secret";
+            Click(MultiplayerTests.FindByText(login, ByteReplace.vc(1083405719)));
+            return true;
+        }
+
+        // The admin tab: a broadcast, then the level change.
+        static bool GuestBroadcastsAndChangesTheLevel()
+        {
+            ServerWindowShown().Update(0f);
+            Send(ShownTab(ServerWindowShown()), ByteReplace.vc(1083405444), "Round two!");
+            Send(ShownTab(ServerWindowShown()), ByteReplace.vc(1083405151), "Arena");
+            return true;
+        }
+
+        static bool ArenaLoaded()
+        {
+            return Global.Session.Level != null && Global.Session.LoadedLevel.DisplayName == "Arena" && Global.GUI.Screen.Style.GetAs<bool>(Language.GUIStyle.LEVEL_LOADED);
+        }
+
+        static string CentreText()
+        {
+            return (string)typeof(CenterText).GetField("centText", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(Global.Game.CenterText);
+        }
+
+        [Fact]
+        public void RemoteAdminsBroadcastReachesTheClientAndItsLevelChangeIsPickedInTheHostsLobbyAndFollowed()
+        {
+            var lastLevel = typeof(GameSetupScreen).GetField("g_levelName", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic);
+            object keptLevel = lastLevel.GetValue(null);
+            lastLevel.SetValue(null, null); // the host's lobby picks no level by itself
+            AppDomain domain;
+            var guest = MultiplayerTests.RemotePlayer.Create(out domain);
+            try
+            {
+                MultiplayerTests.WithNetwork("Host", () =>
+                {
+                    // Connections -> Start server; a server offering admin login; a player joins it.
+                    MultiplayerTests.ClickStartServer();
+                    Assert.True(MultiplayerTests.Play(() => Global.GUI.Screen is GameSetupScreen), "the host did not enter the lobby");
+                    Global.Network.Server.AdminPassword = "secret";
+                    guest.Join(Global.Network.Server.TCPServ.Port, "Guest");
+                    Assert.True(MultiplayerTests.Until(guest, () => Global.GUI.Screen is GameSetupScreen), "the guest did not enter the lobby");
+                    guest.Ask(GuestLogsIn);
+                    Assert.True(MultiplayerTests.Until(guest, () => Global.Network.IsAdmin), "the guest's admin login was not accepted");
+
+                    // The admin's broadcast shows as centre text on the client; its level change is
+                    // picked in the host's lobby (no level picked yet), and the client follows.
+                    guest.Ask(GuestBroadcastsAndChangesTheLevel);
+                    Assert.True(MultiplayerTests.Until(guest, () => CentreText() == string.Format(ByteReplace.vc(1083421468), "Guest", "Round two!")), "the broadcast did not reach the client");
+                    Assert.True(MultiplayerTests.Play(ArenaLoaded), "the host's lobby did not switch to the level");
+                    Assert.True(MultiplayerTests.Until(guest, ArenaLoaded), "the client did not follow the level change");
+                }, loaded: true);
+            }
+            finally
+            {
+                guest.Leave();
+                AppDomain.Unload(domain);
+                lastLevel.SetValue(null, keptLevel);
+            }
+        }
+
         [Fact]
         public void ServerRegisteredWithTheMetaserverIsListedOnTheConnectionsScreenAndItsBansAreShared()
         {

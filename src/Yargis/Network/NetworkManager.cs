@@ -153,6 +153,7 @@ namespace Yargis.Network
             GameSession.Switch(new Yargis.VSession());
 
             Server = new YargisServer(Global.Settings.NetTCPPort, Global.Settings.NetUDPPort, serverName, string.Empty);
+            Server.OnAdminChangeLevel += GameSetupScreen.AdminChangeLevel;
             Server.StartServer();
         }
 

@@ -804,6 +804,29 @@ namespace Yargis.GUI.Screens
         }
 
         /// <summary>
+        /// An admin's change of level (YargisServer.OnAdminChangeLevel, raised off the game thread):
+        /// the level of that display name is picked as the host's click picks it when its lobby
+        /// shows, and becomes the last level the next lobby picks.
+        /// </summary>
+        internal static void AdminChangeLevel(string displayName)
+        {
+            Global.Game.Invoker.Invoke(delegate()
+            {
+                g_levelName = displayName;
+                if (Global.GUI.Screen is GameSetupScreen)
+                {
+                    DropDownMenu mnuLevel = ControlSelector.Parse(Language.GUIStyle.MNU_BATTLE_TYPE).Get(Global.GUI.Screen) as DropDownMenu;
+                    Control item = mnuLevel.Items.LastOrDefault(c => c.Style.GetAs<LoadableLevel>(Language.GUIStyle.LOADABLE_LEVEL).DisplayName == displayName);
+                    if (item != null)
+                    {
+                        item.Events.Invoke(Language.GUIEvent.ON_LEFT_CLICK, item);
+                        item.Select();
+                    }
+                }
+            });
+        }
+
+        /// <summary>
         /// Lay out the game options.
         /// </summary>
         /// <param name="pnl">The parent panel.</param>
