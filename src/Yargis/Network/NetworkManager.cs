@@ -268,13 +268,15 @@ namespace Yargis.Network
                 });
                 // Removes at most one stale entry per update and then leaves the loop, since
                 // removing while enumerating would invalidate the foreach; any others are cleared
-                // on later updates.
-                foreach (IServerConnection c in Server.NonLoggedInClients)
-                    if (!Server.TCPServ.ContainsClient(c as TCPServerConnection))
-                    {
-                        Server.NonLoggedInClients.Remove(c);
-                        break;
-                    }
+                // on later updates. The lock keeps the server's network threads from adding or
+                // removing a login meanwhile.
+                lock (Server.NonLoggedInClients)
+                    foreach (IServerConnection c in Server.NonLoggedInClients)
+                        if (!Server.TCPServ.ContainsClient(c as TCPServerConnection))
+                        {
+                            Server.NonLoggedInClients.Remove(c);
+                            break;
+                        }
             }
 
             // Dispose client that closed

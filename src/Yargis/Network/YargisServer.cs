@@ -162,7 +162,7 @@ namespace Yargis.Network
                             }
                             else
                             {
-                                NonLoggedInClients.Remove(conn);
+                                lock (NonLoggedInClients) NonLoggedInClients.Remove(conn);
                                 SendToClient(conn, Command.LOGINOK, NetworkManager.ProtocolVersion, NetworkManager.SoftwareVersion, ServerName, UDPServ.Port, TCPServ.IndexOfClient(conn), Global.Settings.NetMOTD, !string.IsNullOrEmpty(adminPassword), conn.Tag3);
                                 SendToClient(conn, Command.SETSYNCRATE, 1000f / Global.Network.ShipSyncDelayMs, Global.Settings.NetServerPingTimeMs, Global.Network.SmoothCoeff, Global.Network.SmoothClientObjsCoeff);
                             }
@@ -673,7 +673,7 @@ namespace Yargis.Network
             if (!string.IsNullOrEmpty(Password) && string.IsNullOrEmpty(conn.Password)) SendToClientAndDisconnect(conn, Command.DISCONNECT, br.vc(1083422200));
             else if (!string.IsNullOrEmpty(Password) && conn.Password != Password) SendToClientAndDisconnect(conn, Command.DISCONNECT, br.vc(1083405909));
             conn.Tag1 = Global.Now;
-            NonLoggedInClients.Add(conn);
+            lock (NonLoggedInClients) NonLoggedInClients.Add(conn);
         }
 
         int droppedPackets;
