@@ -172,6 +172,29 @@ namespace Yargis.Tests
         }
     
         [Fact]
+        public void ServerurlSwitchJoinsThePasswordedServerAtStart()
+        {
+            AppDomain domain;
+            RemotePlayer host = RemotePlayer.Create(out domain);
+            try
+            {
+                int port = host.Host("Switch host", "pw");
+                TestGame.Play(game =>
+                {
+                    string joined = null;
+                    for (int i = 0; i < 200 && joined != "Switch host"; i++, System.Threading.Thread.Sleep(50))
+                        joined = TestGame.OnGame(game, () => Global.Network.Client == null ? null : Global.Network.Client.ServerName);
+                    Assert.Equal("Switch host", joined);
+                }, "serverurl", "gameserver://:pw@127.0.0.1:" + port);
+            }
+            finally
+            {
+                host.Leave();
+                AppDomain.Unload(domain);
+            }
+        }
+
+        [Fact]
         public void JoinerGetsTheLobbysLevelByNameAndShaFromTheServer()
         {
             // The lobby remembers the last level picked (for its next opening): put back after.
@@ -567,6 +590,21 @@ namespace Yargis.Tests
 
             public void Join(int port, string name)
             {
+                Start(name);
+                Connect(port);
+            }
+
+            // Connections -> Start server (the host joins itself) with the given password; returns its port.
+            public int Host(string name, string password)
+            {
+                Start(name);
+                int port = Ask(() => { ClickStartServer(); return Global.Network.Server.TCPServ.Port; });
+                for (int i = 0; i < 500 && !Ask(() => Global.Network.Client.ServerName == name); i++) System.Threading.Thread.Sleep(10);
+                return Ask(() => { Global.Network.Server.Password = password; return port; }); // once the host has joined itself
+            }
+
+            void Start(string name)
+            {
                 var joining = new System.Threading.ManualResetEvent(false);
                 frames = new System.Threading.Thread(() => WithNetwork(name, () =>
                 {
@@ -580,7 +618,6 @@ namespace Yargis.Tests
                 }, loaded: true)) { IsBackground = true };
                 frames.Start();
                 Assert.True(joining.WaitOne(30000), "the client's game did not load");
-                Connect(port);
             }
 
             public void Connect(int port)
