@@ -181,9 +181,10 @@ namespace Yargis.Tests
                 int port = host.Host("Switch host", "pw");
                 TestGame.Play(game =>
                 {
+                    // Joined once the server's lobby is shown (its session and players received).
                     string joined = null;
                     for (int i = 0; i < 200 && joined != "Switch host"; i++, System.Threading.Thread.Sleep(50))
-                        joined = TestGame.OnGame(game, () => Global.Network.Client == null ? null : Global.Network.Client.ServerName);
+                        joined = TestGame.OnGame(game, () => Global.Network.Client == null || !(Global.GUI.Screen is GameSetupScreen) ? null : Global.Network.Client.ServerName);
                     Assert.Equal("Switch host", joined);
                 }, "serverurl", "gameserver://:pw@127.0.0.1:" + port);
             }
