@@ -20,11 +20,7 @@ namespace Yargis.Tests
     {
         static void Click(Control c)
         {
-            int x = Center(c).X, y = Center(c).Y;
-            Xel.Input.Mouse.Update(new MouseState(x, y, wheel, ButtonState.Pressed, ButtonState.Released, ButtonState.Released, ButtonState.Released, ButtonState.Released));
-            Xel.GUI.Update(0.016f);
-            Xel.Input.Mouse.Update(new MouseState(x, y, wheel, ButtonState.Released, ButtonState.Released, ButtonState.Released, ButtonState.Released, ButtonState.Released));
-            Xel.GUI.Update(0.016f);
+            TestGame.ClickAt(Center(c).X, Center(c).Y, wheel);
         }
 
         static int wheel;

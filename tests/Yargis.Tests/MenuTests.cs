@@ -21,12 +21,7 @@ namespace Yargis.Tests
         static void Click(Control c, float along = 0.5f)
         {
             Xel.GUI.Update(0.016f); // lays out what the last click added
-            ScalarRectangle r = c.DisplayRectangle;
-            int x = (int)(r.X.ToFloat(0) + r.Width.ToFloat(0) * along), y = (int)(r.Y.ToFloat(0) + r.Height.ToFloat(0) / 2);
-            Xel.Input.Mouse.Update(new MouseState(x, y, 0, ButtonState.Pressed, ButtonState.Released, ButtonState.Released, ButtonState.Released, ButtonState.Released));
-            Xel.GUI.Update(0.016f);
-            Xel.Input.Mouse.Update(new MouseState(x, y, 0, ButtonState.Released, ButtonState.Released, ButtonState.Released, ButtonState.Released, ButtonState.Released));
-            Xel.GUI.Update(0.016f);
+            TestGame.Click(c, along);
         }
 
         static DialogWindow LastDialog()
@@ -46,7 +41,7 @@ namespace Yargis.Tests
         /// player store with one active player, level lists) and a saves folder of its own; puts
         /// everything back afterwards.
         /// </summary>
-        static void WithMenus(Action<YargisGame> test)
+        internal static void WithMenus(Action<YargisGame> test)
         {
             YargisGame game = TestGame.Get();
             GUIManager oldGui = game.GUI;
@@ -58,33 +53,32 @@ namespace Yargis.Tests
             SinglePlayerLevelList oldSingle = game.SinglePlayerLevelList;
             // The user's folder (the test output's, see the csproj) is there, as the Loader needs it.
             Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.Personal));
-            string saves = FileNames.StorageContainerPath, keptSaves = saves + ".kept";
-            if (Directory.Exists(saves)) Directory.Move(saves, keptSaves);
-            try
+            TestGame.WithSaves(() =>
             {
-                game.GDM.ApplyChanges(); // the device the settings screen reads its modes from
-                game.GUI = Xel.GUI;
-                game.Mods = new List<IYargisMod>();
-                game.Settings = NewSettings();
-                game.MultiplayerLevelList = new LevelCache();
-                game.SinglePlayerLevelList = new SinglePlayerLevelList();
-                game.PlayersStore = new PlayerList();
-                game.PlayersStore.Add(Global.ActivePlayer = new Player("First"));
-                test(game);
-            }
-            finally
-            {
-                Xel.GUI.SwitchToScreenNoHistory(null);
-                game.GUI = oldGui;
-                game.Mods = oldMods;
-                game.Settings = oldSettings;
-                game.PlayersStore = oldPlayers;
-                Global.ActivePlayer = oldActive;
-                game.MultiplayerLevelList = oldMulti;
-                game.SinglePlayerLevelList = oldSingle;
-                if (Directory.Exists(saves)) Directory.Delete(saves, true);
-                if (Directory.Exists(keptSaves)) Directory.Move(keptSaves, saves);
-            }
+                try
+                {
+                    game.GDM.ApplyChanges(); // the device the settings screen reads its modes from
+                    game.GUI = Xel.GUI;
+                    game.Mods = new List<IYargisMod>();
+                    game.Settings = NewSettings();
+                    game.MultiplayerLevelList = new LevelCache();
+                    game.SinglePlayerLevelList = new SinglePlayerLevelList();
+                    game.PlayersStore = new PlayerList();
+                    game.PlayersStore.Add(Global.ActivePlayer = new Player("First"));
+                    test(game);
+                }
+                finally
+                {
+                    Xel.GUI.SwitchToScreenNoHistory(null);
+                    game.GUI = oldGui;
+                    game.Mods = oldMods;
+                    game.Settings = oldSettings;
+                    game.PlayersStore = oldPlayers;
+                    Global.ActivePlayer = oldActive;
+                    game.MultiplayerLevelList = oldMulti;
+                    game.SinglePlayerLevelList = oldSingle;
+                }
+            });
         }
 
         /// <summary>Saves as the main menu does on entry, then loads as the next start does.</summary>

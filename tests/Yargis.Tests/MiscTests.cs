@@ -17,26 +17,10 @@ namespace Yargis.Tests
         [Fact]
         public void OldSaveIsMigratedStepByStepThenBackedUpAsIncompatible()
         {
-            YargisGame game = TestGame.Get();
-            string home = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
-            Assert.EndsWith("testhome", home); // never the user's own home
-            Directory.CreateDirectory(home);
-            string saves = FileNames.StorageContainerPath, keptSaves = saves + ".kept"; // saves already there are kept aside
-            if (Directory.Exists(saves)) Directory.Move(saves, keptSaves);
-            PlayerList oldPlayers = game.PlayersStore;
-            Player oldActive = Global.ActivePlayer;
-            GameSettings oldSettings = game.Settings;
-            LevelCache oldMulti = game.MultiplayerLevelList;
-            SinglePlayerLevelList oldSingle = game.SinglePlayerLevelList;
-            try
+            SaveLoadTests.WithTempHome((game, home) =>
             {
-                game.MultiplayerLevelList = new LevelCache();
-                game.SinglePlayerLevelList = new SinglePlayerLevelList();
-                game.Settings = new GameSettings();
-                game.Settings.SetVersionNumber();
                 game.Settings.GraphicsSMAA = 1;
                 game.Settings.GraphicsPostProcess = (int)Rendering.Renderer.PostProcessingMethod.None;
-                game.PlayersStore = new PlayerList();
                 game.PlayersStore.Add(new Player("Old"));
                 Global.ActivePlayer = game.PlayersStore[0];
                 new Saver().SavePlayerData(false, false);
@@ -53,17 +37,7 @@ namespace Yargis.Tests
                 // The save is moved aside as the backup the message tells of, so the next start goes on without it.
                 Assert.False(File.Exists(settingsFile));
                 Assert.Contains("FINAL-26", File.ReadAllText(settingsFile + ".bak"));
-            }
-            finally
-            {
-                game.PlayersStore = oldPlayers;
-                Global.ActivePlayer = oldActive;
-                game.Settings = oldSettings;
-                game.MultiplayerLevelList = oldMulti;
-                game.SinglePlayerLevelList = oldSingle;
-                if (Directory.Exists(saves)) Directory.Delete(saves, true); // the home stays: the game's start needs it
-                if (Directory.Exists(keptSaves)) Directory.Move(keptSaves, saves);
-            }
+            });
         }
 
         // Two seconds of a 440 Hz mono tone at 8 kHz, made for this test (oggenc of a generated WAV).

@@ -17,7 +17,7 @@ namespace Yargis.Tests
             return settings;
         }
 
-        static void WithTempHome(Action<YargisGame, string> body)
+        internal static void WithTempHome(Action<YargisGame, string> body)
         {
             YargisGame game = TestGame.Get();
             string home = Environment.GetFolderPath(Environment.SpecialFolder.Personal);

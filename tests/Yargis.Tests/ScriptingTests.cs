@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
-using Microsoft.Xna.Framework.Input;
 using NLua;
 using XEL;
 using XEL.GUI;
@@ -39,16 +38,6 @@ namespace Yargis.Tests
                 LuaHelp.LuaDebugOutput = oldOutput;
                 game.Mods = oldMods;
             }
-        }
-
-        static void Click(Control c, float across = 0.5f)
-        {
-            ScalarRectangle r = c.DisplayRectangle;
-            int x = (int)(r.X.ToFloat(0) + r.Width.ToFloat(0) * across), y = (int)(r.Y.ToFloat(0) + r.Height.ToFloat(0) / 2);
-            Xel.Input.Mouse.Update(new MouseState(x, y, 0, ButtonState.Pressed, ButtonState.Released, ButtonState.Released, ButtonState.Released, ButtonState.Released));
-            Xel.GUI.Update(0.016f);
-            Xel.Input.Mouse.Update(new MouseState(x, y, 0, ButtonState.Released, ButtonState.Released, ButtonState.Released, ButtonState.Released, ButtonState.Released));
-            Xel.GUI.Update(0.016f);
         }
 
         [Fact]
@@ -103,8 +92,8 @@ namespace Yargis.Tests
                     foreach (Control c in screen.Children)
                         if (c is Label && c.Text == Yargis.GUI.Screens.Settings.CreateGameVersionLabel().Text) version = c;
                     // (on its right end, where its text is, clear of the reset button over its middle)
-                    Click(version, 0.95f);
-                    Click(version, 0.95f);
+                    TestGame.Click(version, 0.95f);
+                    TestGame.Click(version, 0.95f);
                     Control console = ControlSelector.Parse("#CheatConsole").Get(screen);
                     Assert.NotNull(console);
 
@@ -118,17 +107,17 @@ namespace Yargis.Tests
                     var output = (Label)ControlSelector.Parse("Output").Get(console);
 
                     box.InsertAtCursor("Global.Settings.cheatAnywhere = true WriteLine(Global.Settings.cheatAnywhere)");
-                    Click(go);
+                    TestGame.Click(go);
                     Assert.True(game.Settings.cheatAnywhere);
                     Assert.True(ErrorHandler.TamperBit);
                     Assert.Contains("True", output.Text);
 
                     // A broken line is shown as an error and the console goes on.
                     box.InsertAtCursor("x = = 1");
-                    Click(go);
+                    TestGame.Click(go);
                     Assert.Contains("< ", output.Text);
                     box.InsertAtCursor("WriteLine('still here')");
-                    Click(go);
+                    TestGame.Click(go);
                     Assert.Contains("still here", output.Text);
                 }
                 finally

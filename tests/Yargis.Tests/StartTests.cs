@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Threading;
-using Microsoft.Xna.Framework.Input;
 using XEL;
 using XEL.GUI;
 using Yargis.GUI.Screens;
@@ -18,15 +17,7 @@ namespace Yargis.Tests
         // GUI manager's update), queued for the game's thread as a player's click comes between frames.
         static void Click(YargisGame game, Func<Screen, Control> find)
         {
-            game.Invoker.Invoke(() =>
-            {
-                ScalarRectangle r = find(Xel.GUI.Screen).DisplayRectangle;
-                int x = (int)(r.X.ToFloat(0) + r.Width.ToFloat(0) / 2), y = (int)(r.Y.ToFloat(0) + r.Height.ToFloat(0) / 2);
-                Xel.Input.Mouse.Update(new MouseState(x, y, 0, ButtonState.Pressed, ButtonState.Released, ButtonState.Released, ButtonState.Released, ButtonState.Released));
-                Xel.GUI.Update(0.016f);
-                Xel.Input.Mouse.Update(new MouseState(x, y, 0, ButtonState.Released, ButtonState.Released, ButtonState.Released, ButtonState.Released, ButtonState.Released));
-                Xel.GUI.Update(0.016f);
-            });
+            game.Invoker.Invoke(() => TestGame.Click(find(Xel.GUI.Screen)));
         }
 
         [Fact]

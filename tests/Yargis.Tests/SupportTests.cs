@@ -6,13 +6,11 @@ using System.Linq;
 using System.Reflection;
 using System.Threading;
 using CoreClasses;
-using Microsoft.Xna.Framework.Input;
 using XEL;
 using XEL.GUI;
 using XEL.GUI.Controls;
 using Yargis.GUI.Screens;
 using Xunit;
-using ButtonState = Microsoft.Xna.Framework.Input.ButtonState;
 using Control = XEL.GUI.Control;
 using Form = System.Windows.Forms.Form;
 
@@ -47,11 +45,7 @@ namespace Yargis.Tests
             Xel.GUI.Update(0.016f); // lays out what the last step added
             ScalarRectangle r = c.DisplayRectangle;
             float left = r.X.ToFloat(0), right = Math.Min(left + r.Width.ToFloat(0), GUIManager.ScreenWidth);
-            int x = (int)((left + right) / 2), y = (int)(r.Y.ToFloat(0) + r.Height.ToFloat(0) / 2);
-            Xel.Input.Mouse.Update(new MouseState(x, y, 0, ButtonState.Pressed, ButtonState.Released, ButtonState.Released, ButtonState.Released, ButtonState.Released));
-            Xel.GUI.Update(0.016f);
-            Xel.Input.Mouse.Update(new MouseState(x, y, 0, ButtonState.Released, ButtonState.Released, ButtonState.Released, ButtonState.Released, ButtonState.Released));
-            Xel.GUI.Update(0.016f);
+            TestGame.ClickAt((int)((left + right) / 2), (int)(r.Y.ToFloat(0) + r.Height.ToFloat(0) / 2));
         }
 
         /// <summary>

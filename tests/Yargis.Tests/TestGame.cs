@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using Microsoft.Xna.Framework.Input;
 using NLua;
 using XEL;
 using XEL.GUI;
@@ -117,6 +118,25 @@ namespace Yargis.Tests
                 if (Directory.Exists(saves)) Directory.Delete(saves, true);
                 if (Directory.Exists(keptSaves)) Directory.Move(keptSaves, saves);
             }
+        }
+
+        /// <summary>
+        /// A left click through XEL's input path (the mouse, then the GUI manager's update) at
+        /// across the control's width (the middle by default), halfway down.
+        /// </summary>
+        public static void Click(Control c, float across = 0.5f)
+        {
+            ScalarRectangle r = c.DisplayRectangle;
+            ClickAt((int)(r.X.ToFloat(0) + r.Width.ToFloat(0) * across), (int)(r.Y.ToFloat(0) + r.Height.ToFloat(0) / 2));
+        }
+
+        /// <summary>A left press and release at a point of the screen through XEL's input path.</summary>
+        public static void ClickAt(int x, int y, int wheel = 0)
+        {
+            Xel.Input.Mouse.Update(new MouseState(x, y, wheel, ButtonState.Pressed, ButtonState.Released, ButtonState.Released, ButtonState.Released, ButtonState.Released));
+            Xel.GUI.Update(0.016f);
+            Xel.Input.Mouse.Update(new MouseState(x, y, wheel, ButtonState.Released, ButtonState.Released, ButtonState.Released, ButtonState.Released, ButtonState.Released));
+            Xel.GUI.Update(0.016f);
         }
 
         /// <summary>Runs a step on the game's thread between frames and waits for it.</summary>
