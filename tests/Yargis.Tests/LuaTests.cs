@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using NLua;
-using XEL;
 using Xunit;
 
 namespace Yargis.Tests
@@ -14,23 +12,12 @@ namespace Yargis.Tests
     {
         static void WithGameLua(Action<Lua> body)
         {
-            YargisGame game = TestGame.Get();
-            Lua oldLua = Global.Lua;
-            List<IYargisMod> oldMods = game.Mods;
-            StreamWriter oldOutput = LuaHelp.LuaDebugOutput;
-            game.Mods = new List<IYargisMod>();
-            try
+            ScriptingTests.WithGameLua(game =>
             {
-                typeof(YargisGame).GetMethod("LoadLua", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(game, null);
+                game.Mods = new List<IYargisMod>();
+                ScriptingTests.LoadLua(game);
                 body(Global.Lua);
-            }
-            finally
-            {
-                if (Global.Lua != null && Global.Lua != oldLua) Global.Lua.Dispose();
-                Global.Lua = oldLua;
-                LuaHelp.LuaDebugOutput = oldOutput;
-                game.Mods = oldMods;
-            }
+            });
         }
 
         [Fact]

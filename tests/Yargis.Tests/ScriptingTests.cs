@@ -15,12 +15,12 @@ namespace Yargis.Tests
     // Mods folder (the example mod under examples/ExampleMod).
     public class ScriptingTests
     {
-        static void LoadLua(YargisGame game)
+        internal static void LoadLua(YargisGame game)
         {
             typeof(YargisGame).GetMethod("LoadLua", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(game, null);
         }
 
-        static void WithGameLua(Action<YargisGame> body)
+        internal static void WithGameLua(Action<YargisGame> body)
         {
             YargisGame game = TestGame.Get();
             Lua oldLua = Global.Lua;
