@@ -7,10 +7,9 @@ using Xunit;
 
 namespace Yargis.Tests
 {
-    // Issue 12 (campaign) and the level hook of issue 14: Continue Campaign plays the story levels
-    // shipped in Content/Levels; a won level is recorded and saved, Next Level! goes to the Hangar,
-    // and level 0's Lua hook takes a player who has won it on to the next level; the pause menu's
-    // restart and level select.
+    // The campaign: Continue Campaign plays the story levels shipped in Content/Levels; a won level
+    // is recorded and saved, Next Level! goes to the Hangar, and level 0's Lua hook takes a player
+    // who has won it on to the next level; the pause menu's restart and level select.
     public class CampaignTests
     {
         /// <summary>Checks between frames until the condition holds; false when it never did.</summary>

@@ -16,7 +16,7 @@ using static Yargis.Tests.TestGame;
 
 namespace Yargis.Tests
 {
-    // Issue 15 (debug tools and particles): the debug flag keys and window, the performance log,
+    // Debug tools and particle quality: the debug flag keys and window, the performance log,
     // the session travel menu, the AI's path drawing, the logs and the particles, in a running game.
     public class DebugTests
     {

@@ -15,8 +15,8 @@ using Xunit;
 
 namespace Yargis.Tests
 {
-    // Issue 15, E4 and F3: the editor support (EditorExport, the game drawn into a host editor's
-    // panel) and the graphics pipeline's Alt+Enter and pause on focus loss, on the stand-in renderer.
+    // The editor support (EditorExport, the game drawn into a host editor's panel) and the graphics
+    // pipeline's Alt+Enter and pause on focus loss, on the stand-in renderer.
     public class EditorTests
     {
         [Fact]

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Yargis.Tests
 {
-    // Issue 4 (GUI): the game's Settings screen on XEL's GUI stand-in: a mouse click raised through
+    // The GUI: the game's Settings screen on XEL's GUI stand-in: a mouse click raised through
     // XEL's input path (mouse manager, then GUIManager.Update) runs the screen's own handlers.
     public class GuiTests
     {

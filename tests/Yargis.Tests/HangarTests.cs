@@ -14,7 +14,7 @@ using Xunit;
 
 namespace Yargis.Tests
 {
-    // Issue 10 (hangar, store and the item catalogue): the catalogue Types.BuildTypes makes at load and
+    // The hangar, its store and the item catalogue: the catalogue Types.BuildTypes makes at load and
     // the Garage reached from the main menu, driven by clicks through XEL's input path.
     public class HangarTests
     {

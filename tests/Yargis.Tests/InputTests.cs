@@ -5,8 +5,8 @@ using Xunit;
 
 namespace Yargis.Tests
 {
-    // Issue 3 (XEL core): the game's key bindings (InputMap, InputAction, KeyCondition and the
-    // actions' default trigger states) read key presses through XEL's input managers.
+    // Key bindings: the game's default key map (InputMap, InputAction, KeyCondition and the actions'
+    // default trigger states) reads key presses through XEL's input managers.
     public class InputTests
     {
         static void WithInput(System.Action<KeyManager> body)
@@ -18,7 +18,7 @@ namespace Yargis.Tests
         }
 
         [Fact]
-        public void DefaultKeyMapFiresWeaponOncePerPressAndMovesWhileHeld()
+        public void DefaultKeyMapFiresOncePerPressMovesWhileHeldAndPausesOnPressAndOnRelease()
         {
             WithInput(kb =>
             {
@@ -26,34 +26,20 @@ namespace Yargis.Tests
                 InputMap map = InputMap.DefaultMapKey();
                 InputAction fire = map.GetEventByAction(GameplayAction.fireWeapon1);   // V
                 InputAction forward = map.GetEventByAction(GameplayAction.moveForward); // W
+                InputAction pause = map.GetEventByAction(GameplayAction.pause);         // Escape
 
-                kb.Update(new KeyboardState(Keys.V, Keys.W));
+                kb.Update(new KeyboardState(Keys.V, Keys.W, Keys.Escape));
                 Assert.True(fire.Matches(player));
+                Assert.True(pause.Matches(player));
 
-                kb.Update(new KeyboardState(Keys.V, Keys.W));
+                kb.Update(new KeyboardState(Keys.V, Keys.W, Keys.Escape));
                 Assert.False(fire.Matches(player));
                 Assert.True(forward.Matches(player));
+                Assert.False(pause.Matches(player));
 
                 kb.Update(new KeyboardState());
                 Assert.False(fire.Matches(player));
                 Assert.False(forward.Matches(player));
-            });
-        }
-
-        // Pause, chat and scores trigger on PressOrRelease (GameplayActionExtensions.DefaultTriggerState).
-        [Fact]
-        public void EscapeOpensPauseOnPressAndOnRelease()
-        {
-            WithInput(kb =>
-            {
-                var player = new Player("p");
-                InputAction pause = InputMap.DefaultMapKey().GetEventByAction(GameplayAction.pause); // Escape
-
-                kb.Update(new KeyboardState(Keys.Escape));
-                Assert.True(pause.Matches(player));
-                kb.Update(new KeyboardState(Keys.Escape));
-                Assert.False(pause.Matches(player));
-                kb.Update(new KeyboardState());
                 Assert.True(pause.Matches(player));
             });
         }

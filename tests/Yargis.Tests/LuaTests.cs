@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Yargis.Tests
 {
-    // Issues 6/14 (Lua): the game's own Lua set-up (YargisGame.LoadLua: LuaHelp, LuaGamePlay, LuaGUI,
+    // Lua: the game's own Lua set-up (YargisGame.LoadLua: LuaHelp, LuaGamePlay, LuaGUI,
     // LuaRunner registrations, the CLR imports, then the removal of the dangerous functions) on NLua.
     public class LuaTests
     {

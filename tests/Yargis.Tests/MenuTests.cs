@@ -13,7 +13,7 @@ using Xunit;
 
 namespace Yargis.Tests
 {
-    // Issue 9: settings, key mapping and profiles changed through their screens' own handlers (a
+    // Menus: settings, key mapping and profiles changed through their screens' own handlers (a
     // click through XEL's input path) are saved as the main menu saves them on entry, and are
     // there again when the next start loads the saves.
     public class MenuTests

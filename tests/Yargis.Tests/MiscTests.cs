@@ -11,11 +11,12 @@ using Xunit;
 
 namespace Yargis.Tests
 {
-    // Issue 15: save compatibility, crash report, updater, sound and music, one-shot switches.
+    // Save compatibility (the loader's version steps, the backup of an old save, a missing user
+    // folder) and sound: the music list, Ctrl+M mute and OGG decoding.
     public class MiscTests
     {
         [Fact]
-        public void OldSaveIsMigratedStepByStepThenBackedUpAsIncompatible()
+        public void OldSaveIsMigratedStepByStepThenBackedUpAsIncompatibleAndAMissingHomeIsRefused()
         {
             SaveLoadTests.WithTempHome((game, home) =>
             {
@@ -37,6 +38,10 @@ namespace Yargis.Tests
                 // The save is moved aside as the backup the message tells of, so the next start goes on without it.
                 Assert.False(File.Exists(settingsFile));
                 Assert.Contains("FINAL-26", File.ReadAllText(settingsFile + ".bak"));
+
+                // Without the user's folder there is nothing to load.
+                Directory.Delete(home, true);
+                Assert.Throws<MissingFileException>(() => new Loader().LoadPlayerData(true, false, false));
             });
         }
 

@@ -10,8 +10,9 @@ using Xunit;
 
 namespace Yargis.Tests
 {
-    // Issue 13 (multiplayer): hosting from the Connections screen through the game's NetworkManager,
-    // chat, level download by name and SHA, a refused password and a ban, all over loopback.
+    // Multiplayer over loopback: hosting from the Connections screen through the game's NetworkManager,
+    // joining by that screen and the serverurl switch, level download by name and SHA, play in sync
+    // with chat, a refused password, a kick and a ban.
     public class MultiplayerTests
     {
         internal static int FreeTcpPort()
@@ -146,32 +147,6 @@ namespace Yargis.Tests
         }
 
         [Fact]
-        public void HostStartsServerFromConnectionsJoinsItselfAndChats()
-        {
-            WithNetwork("Host", () =>
-            {
-                ClickStartServer();
-
-                Assert.True(Global.Network.IsServer);
-                Assert.Equal(Global.Settings.NetTCPPort, Global.Network.Server.TCPServ.Port);
-                Assert.True(Pump(() => Global.Network.Client.ServerName == "Host"), "the host did not log in to its own server");
-                Assert.True(Pump(() => Global.Session.Players.GetPlayerByName("Host") != null
-                    && Global.Session.Players.GetPlayerByName("Host").Location == NetLocation.Network), "the server did not add the host's player");
-
-                // The lobby's chat box sends through TransmitNetworkGame; the server broadcasts it
-                // and the host's own client puts it in the session's messages.
-                TransmitNetworkGame.SendChat("hello");
-                ReceivedChatMessage msg = default(ReceivedChatMessage);
-                Assert.True(Pump(() => Global.Session.Messages.TryDequeue(out msg) && msg.Message == "hello"), "chat not received");
-                Assert.Equal(Global.ActivePlayer.PlayerID, msg.Sender);
-
-                // The server sends the host its session; the host's client enters the lobby.
-                Assert.True(Pump(() => Global.GUI.Screen is GameSetupScreen), "the host did not enter the lobby");
-                Assert.NotNull(Global.Session.Players.GetPlayerByName("Host"));
-            }, loaded: true);
-        }
-    
-        [Fact]
         public void ServerurlSwitchJoinsThePasswordedServerAtStart()
         {
             AppDomain domain;
@@ -268,74 +243,41 @@ namespace Yargis.Tests
         }
 
         [Fact]
-        public void WrongPasswordFromConnectionsScreenIsRefusedAndABanOutlivesTheServer()
+        public void MissingOrWrongPasswordFromConnectionsScreenIsRefused()
         {
-            string banFile = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "multi-bans-" + Guid.NewGuid().ToString("N") + ".json");
             WithNetwork("Pilot", () =>
             {
                 Global.Session = new VSession();
 
-                // Connect button of the Connections screen with a wrong password: the server
-                // refuses, and the network update shows the reason on the error screen.
+                // Connect button of the Connections screen without the password, then with a wrong
+                // one: the server refuses, and the network update shows the reason on the error screen.
                 var locked = new YargisServer(0, 0, "Locked", "pw");
                 try
                 {
                     locked.StartServer();
-                    ClickConnect(locked.TCPServ.Port, "bad");
-                    Assert.True(Global.Network.IsClient);
-                    Assert.True(Pump(() => { Global.Network.Update(); return Global.GUI.Screen is ErrorScreen; }), "no error screen");
-                    Assert.Equal(ByteReplace.vc(1083405909), ((ErrorScreen)Global.GUI.Screen).Message);
-                    Assert.False(Global.Network.IsClient);
+                    foreach (var attempt in new[] { new { Password = "", Reason = ByteReplace.vc(1083422200) }, new { Password = "bad", Reason = ByteReplace.vc(1083405909) } })
+                    {
+                        ClickConnect(locked.TCPServ.Port, attempt.Password);
+                        Assert.True(Global.Network.IsClient);
+                        Assert.True(Pump(() => { Global.Network.Update(); return Global.GUI.Screen is ErrorScreen; }), "no error screen");
+                        Assert.Equal(attempt.Reason, ((ErrorScreen)Global.GUI.Screen).Message);
+                        Assert.False(Global.Network.IsClient);
+                    }
                 }
                 finally
                 {
                     locked.Dispose();
                 }
-
-                // An admin (ServerWindow's admin tab) bans a joined player by IP: the server kicks
-                // the player and keeps the ban in its file; a restarted server on that file refuses
-                // a client from that IP. The admin's own player is not sent (no frame runs), so no
-                // lobby is entered.
-                Global.Session = new VSession();
-                var griefer = new Player("Griefer") { Location = NetLocation.Network, NetIpAddress = "127.0.0.1" };
-                Global.Session.Players.Add(griefer); // as the server's PLAYERSEND handler adds a client's player
-                var server = new YargisServer(0, 0, "Open", string.Empty) { BanProvider = new LocalBanProvider { BanFile = banFile }, AdminPassword = "admin" };
-                Global.Network.Server = server;
-                server.StartServer();
-                Global.Network.Client = new YargisClient();
-                Global.Network.Client.StartClient("127.0.0.1", server.TCPServ.Port, "Pilot", string.Empty);
-                Assert.True(System.Threading.SpinWait.SpinUntil(() => Global.Network.Client.AdminLoginEnabled, 5000), "no LOGINOK offering admin login");
-                TransmitNetworkGame.SendAdminLogin("wrong");
-                Assert.True(System.Threading.SpinWait.SpinUntil(() => Global.Network.Client.IsAdmin == false, 5000), "wrong admin password not denied");
-                Global.Network.Client.SendToServer(Command.ADMINBANIP, "Griefer", "griefing", TimeSpan.FromHours(1).Ticks);
-                TransmitNetworkGame.SendAdminLogin("admin");
-                Assert.True(System.Threading.SpinWait.SpinUntil(() => Global.Network.Client.IsAdmin == true, 5000), "admin login not accepted");
-                Assert.Same(griefer, Global.Session.Players.GetPlayerByName("Griefer")); // a non-admin's ban was ignored
-                Global.Network.Client.SendToServer(Command.ADMINBANIP, "Griefer", "griefing", TimeSpan.FromHours(1).Ticks);
-                Assert.True(System.Threading.SpinWait.SpinUntil(() => Global.Session.Players.GetPlayerByName("Griefer") == null, 5000), "banned player not kicked");
-                Assert.True(System.Threading.SpinWait.SpinUntil(() => new System.IO.FileInfo(banFile).Length > 0, 5000), "ban not stored");
-                Global.Network.Disconnect();
-
-                Global.Session = new VSession();
-                server = new YargisServer(0, 0, "Open", string.Empty) { BanProvider = new LocalBanProvider { BanFile = banFile } };
-                Global.Network.Server = server;
-                server.StartServer();
-                Global.Network.DisconnectMessage = null;
-                Global.Network.Client = new YargisClient();
-                Global.Network.Client.StartClient("127.0.0.1", server.TCPServ.Port, "Pilot", string.Empty);
-                Assert.True(Pump(() => Global.Network.DisconnectMessage != null), "banned client not refused");
-                Assert.Equal(ByteReplace.vc(1083422161) + "griefing", Global.Network.DisconnectMessage);
-                Assert.Null(Global.Network.Client.ServerName);
             });
-            System.IO.File.Delete(banFile);
         }
 
-        // Connections -> Start server on the host; the remote player "Guest" joins its lobby.
+        // Connections -> Start server on the host (on the port its settings give); the remote
+        // player "Guest" joins its lobby.
         static void HostAndJoin(RemotePlayer guest)
         {
             ClickStartServer();
             Assert.True(Play(() => Global.GUI.Screen is GameSetupScreen), "the host did not enter the lobby");
-            guest.Join(Global.Network.Server.TCPServ.Port, "Guest");
+            guest.Join(Global.Settings.NetTCPPort, "Guest");
             Assert.True(Until(guest, () => Global.GUI.Screen is GameSetupScreen && Global.Session.Players.GetPlayerByName("Host") != null), "the guest did not enter the lobby");
         }
 
@@ -350,7 +292,7 @@ namespace Yargis.Tests
             return Global.Session.Players.GetPlayerByName(player).currentRoundScores.Objectives.GetObjectiveByName("Kills").CurrentValue;
         }
 
-        static bool GotChat(string text)
+        internal static bool GotChat(string text)
         {
             ReceivedChatMessage msg;
             while (Global.Session.Messages.TryDequeue(out msg))
@@ -492,13 +434,16 @@ namespace Yargis.Tests
                 Assert.False(rows.Children.Any(r => FindByText(r, "Guest") != null));
                 Assert.True(Until(guest, () => ErrorShown() == "You have been kicked"), "the guest was not told of the kick");
 
-                // A kick is no ban: the guest comes back. The host's admin login bans it (as the
-                // server window's ban button sends it): the guest is kicked and refused after.
+                // A kick is no ban: the guest comes back. A ban (as the server window's ban button
+                // sends it) is ignored before the host's admin login; after it, the guest is kicked
+                // and refused from then on.
                 guest.Connect(port);
                 Assert.True(Until(guest, () => Global.GUI.Screen is GameSetupScreen), "the kicked guest could not come back");
                 Global.Network.Server.AdminPassword = "admin";
+                Global.Network.Client.SendToServer(Command.ADMINBANIP, "Guest", "griefing", TimeSpan.FromHours(1).Ticks);
                 TransmitNetworkGame.SendAdminLogin("admin");
                 Assert.True(Play(() => Global.Network.IsAdmin), "admin login not accepted");
+                Assert.NotNull(Global.Session.Players.GetPlayerByName("Guest"));
                 Global.Network.Client.SendToServer(Command.ADMINBANIP, "Guest", "griefing", TimeSpan.FromHours(1).Ticks);
                 Assert.True(Play(() => Global.Session.Players.GetPlayerByName("Guest") == null), "the host kept the banned guest");
                 Assert.True(Until(guest, () => ErrorShown() != null && ErrorShown().StartsWith(ByteReplace.vc(1083421502))), "the guest was not told of the ban");

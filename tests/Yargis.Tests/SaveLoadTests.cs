@@ -5,8 +5,9 @@ using Xunit;
 
 namespace Yargis.Tests
 {
-    // Issue 7 (save/load): the game's Saver writes players and settings through its storage wrapper
-    // (StorageDeviceManager, FileNames) on the XNA storage stand-in; its Loader reads them back.
+    // Saves: the game's Saver writes players and settings through its storage wrapper
+    // (StorageDeviceManager, FileNames) on the XNA storage stand-in; its Loader reads them back; a
+    // level is found in the level cache by its SHA-1.
     public class SaveLoadTests
     {
         // HOME is the test output's own folder (see Yargis.Tests.csproj): Mono reads it once per process.
@@ -70,24 +71,6 @@ namespace Yargis.Tests
                 Assert.Equal(new[] { "Beta", "Alpha" }, new[] { game.PlayersStore[0].Name, game.PlayersStore[1].Name });
                 Assert.Same(game.PlayersStore[0], Global.ActivePlayer);
                 Assert.Equal("saved motd", Global.Settings.NetMOTD);
-            });
-        }
-
-        [Fact]
-        public void LoaderRefusesSettingsOfAnotherVersionAndAMissingHome()
-        {
-            WithTempHome((game, home) =>
-            {
-                game.PlayersStore.Add(new Player("Alpha"));
-                Global.ActivePlayer = game.PlayersStore[0];
-                new Saver().SavePlayerData(false, false);
-                string settingsFile = Path.Combine(FileNames.StorageContainerPath, FileNames.Settings);
-                File.WriteAllText(settingsFile, File.ReadAllText(settingsFile).Replace(game.Settings.GameVersion, "0.0.0.1"));
-
-                Assert.Throws<IncompatibleSaveFileException>(() => new Loader().LoadPlayerData(true, false, false));
-
-                Directory.Delete(home, true);
-                Assert.Throws<MissingFileException>(() => new Loader().LoadPlayerData(true, false, false));
             });
         }
 

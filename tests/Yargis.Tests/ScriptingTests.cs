@@ -11,7 +11,7 @@ using Xunit;
 
 namespace Yargis.Tests
 {
-    // Issue 14: component scripts on the game's Lua state, the cheat console and the mods from a
+    // Scripting: component scripts on the game's Lua state, the cheat console and the mods from a
     // Mods folder (the example mod under examples/ExampleMod).
     public class ScriptingTests
     {

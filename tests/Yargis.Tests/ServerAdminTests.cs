@@ -10,8 +10,8 @@ using Xunit;
 
 namespace Yargis.Tests
 {
-    // Issue 13 (multiplayer), jobs D3, D7 and D8's metaserver bans: the server window a connected
-    // client opens from its lobby, the metaserver's server list and bans, and LAN discovery.
+    // Server admin and the server list: the server window a joined player opens from its lobby
+    // (admin login, remote Lua, broadcast, level change), and the metaserver's server list and bans.
     public class ServerAdminTests
     {
         static void Click(Control c)
@@ -25,51 +25,6 @@ namespace Yargis.Tests
             return window.GetAllControls().Last(c => c.Name == ByteReplace.vc(1083405615));
         }
 
-        [Fact]
-        public void AdminLogsInThroughTheServerWindowAndItsRemoteLuaIsAnsweredByTheServer()
-        {
-            MultiplayerTests.WithNetwork("Pilot", () =>
-            {
-                // A server that offers admin login and the remote console (its host sets both),
-                // joined as the Connections screen joins one.
-                GameSession.Switch(new VSession());
-                var server = new YargisServer(Global.Settings.NetTCPPort, 0, "Arena host", string.Empty) { AdminPassword = "secret", AdminRemoteConsole = true };
-                Global.Network.Server = server;
-                server.StartServer();
-                Global.Network.Client = new YargisClient();
-                Global.Network.Client.StartClient("127.0.0.1", server.TCPServ.Port, "Pilot", string.Empty);
-                Assert.True(MultiplayerTests.Pump(() => Global.GUI.Screen is GameSetupScreen), "the client did not enter the lobby");
-
-                // The lobby's button with the server's name opens the server window.
-                Click(MultiplayerTests.FindByText(Global.GUI.Screen, "Arena host"));
-                var window = (Window)ControlSelector.Parse("#" + ByteReplace.vc(1083405955)).Get(Global.GUI.Screen);
-                Assert.Equal("Arena host", window.Title);
-
-                // Admin tab -> the login tab: a wrong password is denied, the right one accepted,
-                // and the next update shows the admin tab.
-                Click(ControlSelector.Parse("#" + ByteReplace.vc(1083405685)).Get(window));
-                Control login = ShownTab(window);
-                TextBox password = login.Children.OfType<TextBox>().Single(t => t.IsPassword);
-                Control loginButton = MultiplayerTests.FindByText(login, ByteReplace.vc(1083405719));
-                password.Text = "wrong";
-                Click(loginButton);
-                Assert.True(MultiplayerTests.Pump(() => Global.Network.Client.IsAdmin == false), "a wrong admin password was not denied");
-                password.Text = "secret";
-                Click(loginButton);
-                Assert.Equal(string.Empty, password.Text);
-                Assert.True(MultiplayerTests.Pump(() => Global.Network.Client.IsAdmin == true), "the admin login was not accepted");
-                window.Update(0f);
-                Control admin = ShownTab(window);
-                Assert.NotSame(login, admin);
-
-                // Remote Lua from the admin tab runs on the server; its output comes back as chat.
-                TextBox lua = admin.Children.OfType<TextBox>().First();
-                lua.Text = "WriteLine('pong')";
-                Click(MultiplayerTests.FindByText(admin, ByteReplace.vc(1083405749)));
-                ReceivedChatMessage msg = default(ReceivedChatMessage);
-                Assert.True(MultiplayerTests.Pump(() => Global.Session.Messages.TryDequeue(out msg) && msg.Message == "pong"), "no answer to the remote Lua");
-            }, loaded: true);
-        }
         // Fills the box before the button of that text on an admin tab and clicks the button.
         static void Send(Control tab, string button, string text)
         {
@@ -83,21 +38,29 @@ namespace Yargis.Tests
             return (Window)ControlSelector.Parse("#" + ByteReplace.vc(1083405955)).Get(Global.GUI.Screen);
         }
 
-        // The joined player opens the server window from its lobby and logs in on its admin tab.
-        static bool GuestLogsIn()
+        // The joined player opens the server window from its lobby and, on its admin tab, the login.
+        static bool GuestOpensTheAdminLogin()
         {
             Click(Global.GUI.Screen.Children.OfType<Button>().First(b => b.Text == Global.Network.Client.ServerName));
             Click(ControlSelector.Parse("#" + ByteReplace.vc(1083405685)).Get(ServerWindowShown()));
-            Control login = ShownTab(ServerWindowShown());
-            login.Children.OfType<TextBox>().Single(t => t.IsPassword).Text = "secret";
-            Click(MultiplayerTests.FindByText(login, ByteReplace.vc(1083405719)));
             return true;
         }
 
-        // The admin tab: a broadcast, then the level change.
-        static bool GuestBroadcastsAndChangesTheLevel()
+        // Enters the admin password on the login tab and logs in; returns what the box keeps.
+        static string GuestLogsIn(string password)
+        {
+            Control login = ShownTab(ServerWindowShown());
+            TextBox box = login.Children.OfType<TextBox>().Single(t => t.IsPassword);
+            box.Text = password;
+            Click(MultiplayerTests.FindByText(login, ByteReplace.vc(1083405719)));
+            return box.Text;
+        }
+
+        // The admin tab (shown from the next update): remote Lua, a broadcast, then the level change.
+        static bool GuestRunsLuaBroadcastsAndChangesTheLevel()
         {
             ServerWindowShown().Update(0f);
+            Send(ShownTab(ServerWindowShown()), ByteReplace.vc(1083405749), "WriteLine('pong')");
             Send(ShownTab(ServerWindowShown()), ByteReplace.vc(1083405444), "Round two!");
             Send(ShownTab(ServerWindowShown()), ByteReplace.vc(1083405151), "Arena");
             return true;
@@ -114,7 +77,7 @@ namespace Yargis.Tests
         }
 
         [Fact]
-        public void RemoteAdminsBroadcastReachesTheClientAndItsLevelChangeIsPickedInTheHostsLobbyAndFollowed()
+        public void RemoteAdminLogsInRunsLuaBroadcastsToTheClientAndItsLevelChangeIsPickedInTheHostsLobbyAndFollowed()
         {
             var lastLevel = typeof(GameSetupScreen).GetField("g_levelName", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic);
             object keptLevel = lastLevel.GetValue(null);
@@ -125,18 +88,26 @@ namespace Yargis.Tests
             {
                 MultiplayerTests.WithNetwork("Host", () =>
                 {
-                    // Connections -> Start server; a server offering admin login; a player joins it.
+                    // A server that offers admin login and the remote console (its host sets both);
+                    // a player joins it and logs in from the server window: a wrong password is
+                    // denied, the right one accepted.
                     MultiplayerTests.ClickStartServer();
                     Assert.True(MultiplayerTests.Play(() => Global.GUI.Screen is GameSetupScreen), "the host did not enter the lobby");
                     Global.Network.Server.AdminPassword = "secret";
+                    Global.Network.Server.AdminRemoteConsole = true;
                     guest.Join(Global.Network.Server.TCPServ.Port, "Guest");
                     Assert.True(MultiplayerTests.Until(guest, () => Global.GUI.Screen is GameSetupScreen), "the guest did not enter the lobby");
-                    guest.Ask(GuestLogsIn);
+                    guest.Ask(GuestOpensTheAdminLogin);
+                    guest.Ask(() => GuestLogsIn("wrong"));
+                    Assert.True(MultiplayerTests.Until(guest, () => Global.Network.Client.IsAdmin == false), "a wrong admin password was not denied");
+                    Assert.Equal(string.Empty, guest.Ask(() => GuestLogsIn("secret")));
                     Assert.True(MultiplayerTests.Until(guest, () => Global.Network.IsAdmin), "the guest's admin login was not accepted");
 
-                    // The admin's broadcast shows as centre text on the client; its level change is
-                    // picked in the host's lobby (no level picked yet), and the client follows.
-                    guest.Ask(GuestBroadcastsAndChangesTheLevel);
+                    // The admin's remote Lua runs on the server, its output comes back as chat; its
+                    // broadcast shows as centre text on the client; its level change is picked in
+                    // the host's lobby (no level picked yet), and the client follows.
+                    guest.Ask(GuestRunsLuaBroadcastsAndChangesTheLevel);
+                    Assert.True(MultiplayerTests.Until(guest, () => MultiplayerTests.GotChat("pong")), "no answer to the remote Lua");
                     Assert.True(MultiplayerTests.Until(guest, () => CentreText() == string.Format(ByteReplace.vc(1083421468), "Guest", "Round two!")), "the broadcast did not reach the client");
                     Assert.True(MultiplayerTests.Play(ArenaLoaded), "the host's lobby did not switch to the level");
                     Assert.True(MultiplayerTests.Until(guest, ArenaLoaded), "the client did not follow the level change");

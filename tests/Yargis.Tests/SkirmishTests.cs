@@ -13,7 +13,7 @@ using Xunit;
 
 namespace Yargis.Tests
 {
-    // Issue 11 (skirmish): Single-player -> GameSetupScreen -> START -> combat -> results, on the
+    // The skirmish: Single-player -> GameSetupScreen -> START -> combat -> results, on the
     // level shipped in Content/Levels, and the rules the session rests on.
     public class SkirmishTests
     {

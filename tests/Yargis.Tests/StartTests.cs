@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Yargis.Tests
 {
-    // Issue 8: behind the licence check, as Program.Run does after activation, the game loads and
+    // The start: behind the licence check, as Program.Run does after activation, the game loads and
     // runs its frames to the main menu; on a first run the first-run box comes first.
     public class StartTests
     {

@@ -16,7 +16,7 @@ using Form = System.Windows.Forms.Form;
 
 namespace Yargis.Tests
 {
-    // Issue 15 (support): the crash report and its switches, the updater's dialogs, the help button,
+    // Support: the crash report and its switches, the updater's dialogs, the help button,
     // and the feedback and community windows, run through the game's own code; the menus' buttons
     // are clicked through XEL's input path in a game run as Program.Run runs it.
     public class SupportTests
