@@ -45,15 +45,15 @@ namespace Yargis.Tests
                 Assert.Equal(60f, oldest.Size, 3);   // second half of the blink: shrinking from 100 toward 20
                 Assert.Equal(127, oldest.Color.A);   // and fading out
 
-                // The shot moves on: the oldest flash ends at its life, the next comes where the shot is.
+                // The shot moves on: the oldest flash ends at its life, the next comes where the shot is
+                // and the others keep to the shot.
                 shot.GetComp<Yargis.Components.WorldComponent>().Location = new Vector3(15, 20, 30);
                 shot.Update();
                 Global.Particles.UpdateAllParticleSystems(0.25f);
                 flashes.Clear();
                 Global.Particles.UpdateAllParticleSystems(0f);
                 Assert.Equal(4, flashes.Count);
-                SpriteParticle newest = flashes.OrderBy(p => p.ElapsedTime).First();
-                Assert.Equal(new Vector2(15, 20), new Vector2(newest.Position.X, newest.Position.Y));
+                Assert.All(flashes, p => Assert.Equal(new Vector2(15, 20), new Vector2(p.Position.X, p.Position.Y)));
             }
             finally
             {

@@ -16,6 +16,11 @@ namespace DPSF.ParticleSystems
 
         }
 
+        protected override void AfterUpdate(float fElapsedTimeInSeconds)
+        {
+            this.UpdateMultipleLastLocations();
+        }
+
         public override void AutoInitialize(GraphicsDevice cGraphicsDevice, ContentManager cContentManager, SpriteBatch cSpriteBatch)
         {
             base.InitializeSpriteParticleSystem(cGraphicsDevice, cContentManager, 300, 300, "DPSF/Textures/Explosion");
