@@ -1,5 +1,4 @@
 using System;
-using System.ComponentModel;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -183,14 +182,28 @@ namespace Yargis.Tests
         }
 
         [Fact]
-        public void HelpButtonRunsTheHelpViewerWhichIsNotHere()
+        public void HelpButtonStartsTheHelpViewerOnTheHelpFileAtTheScreensTopic()
         {
             PlayFromTheMainMenu(onGame =>
             {
-                // The viewer (hh.exe) can't be found here: its start fails as the click's exception,
-                // which the game's loop hands to the crash handler.
-                var e = Assert.Throws<Exception>(() => onGame(() => Press(Find("help"))));
-                Assert.IsType<Win32Exception>(e.InnerException);
+                onGame(() => Click(Find("btnFeedback")));
+                onGame(() => Press(Find("help"))); // a failed start would be this step's exception
+                // The viewer's process, a child of this one, by its command line (mono, hh.exe, request).
+                string self = Process.GetCurrentProcess().Id.ToString(), viewer = null;
+                string[] command = null;
+                for (int i = 0; i < 200 && viewer == null; i++, Thread.Sleep(50))
+                    foreach (string proc in Directory.GetDirectories("/proc"))
+                        try
+                        {
+                            string[] line = File.ReadAllText(proc + "/cmdline").Split('\0');
+                            if (line.Length > 2 && line[1].EndsWith("hh.exe") && File.ReadAllText(proc + "/stat").Split(')')[1].Split(' ')[2] == self)
+                            { viewer = proc; command = line; }
+                        }
+                        catch (IOException) { } // a process that has ended
+                Assert.NotNull(viewer);
+                Process.GetProcessById(int.Parse(Path.GetFileName(viewer))).Kill();
+                Assert.Equal("Content/Yargis.chm::/feedback.htm", command[2]);
+                Assert.True(File.Exists("Content/Yargis.chm"));
             });
         }
 

@@ -22,7 +22,7 @@ namespace Yargis.GUI {
 				var process = new Process();
 				process.StartInfo.WindowStyle = ProcessWindowStyle.Maximized;
 				process.StartInfo.FileName = "hh.exe"; // this is done so since in Windows 7, running winhlp32.exe to is broken, reference: http://www.microsoft.com/downloads/details.aspx?displaylang=en&FamilyID=9a19055d-71ea-44c5-a700-5c029ed51ae2
-				process.StartInfo.Arguments = Xel.Game.Content.RootDirectory + @"\Yargis.chm::/" + helpFile + ".htm";
+				process.StartInfo.Arguments = System.IO.Path.Combine(Xel.Game.Content.RootDirectory, "Yargis.chm") + "::/" + helpFile + ".htm"; // Mono's start drops a backslash
 				process.Start();
 			} else
 				System.Windows.Forms.Help.ShowHelp(form, Xel.Game.Content.RootDirectory + @"\Yargis.chm", System.Windows.Forms.HelpNavigator.Topic, helpFile + ".htm");
