@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Yargis;
 using Yargis.Components;
@@ -8,7 +9,8 @@ namespace HostEditor
 {
     // The host editor's part: a window whose panel the game draws into (YargisGame with the panel's
     // handle), a list of an entity's components, each shown by its friendly name, and an Export
-    // button that writes the selected component's embedded texture or audio to a file.
+    // button that writes the selected component's embedded texture or audio to a file (or says there is
+    // nothing to export).
     public class EditorForm : Form
     {
         readonly Panel view = new Panel { Dock = DockStyle.Fill };
@@ -47,17 +49,31 @@ namespace HostEditor
             components.Items.AddRange(entity.Components.ToArray());
         }
 
-        /// <summary>Writes what the component's Export property holds (its embedded data) to the file.</summary>
-        public static void Export(IEntityComponent component, string path)
+        /// <summary>What the component's Export property holds (its embedded data), or null if none.</summary>
+        static byte[] Embedded(IEntityComponent component)
         {
-            var data = (EditorExport)component.GetType().GetProperty("Export").GetValue(component, null);
-            File.WriteAllBytes(path, data.Data);
+            PropertyInfo export = component.GetType().GetProperty("Export");
+            var data = export == null ? null : (EditorExport)export.GetValue(component, null);
+            return data != null && data.HasData ? data.Data : null;
+        }
+
+        /// <summary>Writes the component's embedded data to the file; false, writing nothing, if it has none.</summary>
+        public static bool Export(IEntityComponent component, string path)
+        {
+            byte[] data = Embedded(component);
+            if (data != null) File.WriteAllBytes(path, data);
+            return data != null;
         }
 
         void ExportSelected()
         {
             var component = components.SelectedItem as IEntityComponent;
-            if (component == null || component.GetType().GetProperty("Export") == null) return;
+            if (component == null) return;
+            if (Embedded(component) == null)
+            {
+                MessageBox.Show(this, "Nothing to export: " + component.Name + " holds no embedded texture or audio.", Text);
+                return;
+            }
             using (var dialog = new SaveFileDialog { FileName = component.Name })
             {
                 if (dialog.ShowDialog(this) == DialogResult.OK) Export(component, dialog.FileName);

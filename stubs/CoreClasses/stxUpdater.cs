@@ -107,9 +107,8 @@ namespace CoreClasses
         }
 
         /// <summary>
-        /// Copies the update package found to the download path on a background thread, calling
-        /// progress (description, fraction done 0..1) as it goes and completed at the end. Does
-        /// nothing if no update was found.
+        /// Copies the update package found to the download path on a background thread, then calls
+        /// progress (description, fraction done: 1) and completed. Does nothing if no update was found.
         /// </summary>
         public void PerformUpdate(string description, Action<string, double> progress, Action completed)
         {
@@ -118,18 +117,8 @@ namespace CoreClasses
             downloadStarted = DateTime.UtcNow;
             var thread = new Thread(() =>
             {
-                using (var source = File.OpenRead(packagePath))
-                using (var target = File.Create(downloadPath))
-                {
-                    var buffer = new byte[64 * 1024];
-                    long total = Math.Max(1, source.Length);
-                    int read;
-                    while ((read = source.Read(buffer, 0, buffer.Length)) > 0)
-                    {
-                        target.Write(buffer, 0, read);
-                        progress(description, (double)target.Length / total);
-                    }
-                }
+                File.Copy(packagePath, downloadPath, true); // keeps the file's mode: a runnable package stays runnable
+                progress(description, 1);
                 completed();
             }) { IsBackground = true, Name = "Updater download" };
             thread.Start();

@@ -15,8 +15,9 @@ using Xunit;
 
 namespace Yargis.Tests
 {
-    // The editor support (EditorExport, the game drawn into a host editor's panel) and the graphics
-    // pipeline's Alt+Enter and pause on focus loss, on the stand-in renderer.
+    // The editor support (EditorExport, nothing written without data, the game drawn into a host
+    // editor's panel) and the graphics pipeline's Alt+Enter and pause on focus loss, on the stand-in
+    // renderer.
     public class EditorTests
     {
         [Fact]
@@ -46,6 +47,9 @@ namespace Yargis.Tests
                     Assert.All(pixels, p => Assert.Equal(Color.Red, p));
                 }
                 Assert.Equal(audio, File.ReadAllBytes(Path.Combine(dir, "sound.ogg")));
+                // A component holding no embedded data has nothing written.
+                Assert.False(EditorForm.Export(new OggAudioComponent(), Path.Combine(dir, "none.ogg")));
+                Assert.False(File.Exists(Path.Combine(dir, "none.ogg")));
             }
             finally
             {

@@ -121,7 +121,7 @@ namespace Yargis.Tests
         }
 
         [Fact]
-        public void UpdaterFindingNothingAsksNothingAndAFoundUpdateIsPromptedDownloadedAndAnnounced()
+        public void UpdaterFindingNothingAsksNothingAndAFoundUpdateIsPromptedAnnouncedDownloadedAndLaunched()
         {
             string folder = Path.Combine(Path.GetTempPath(), "yargis-update-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
@@ -145,9 +145,12 @@ namespace Yargis.Tests
                         Assert.Empty(Global.GUI.Screen.Children.OfType<DialogWindow>());
                     });
 
-                    // An update there: the menu asks once, shows the news, and Yes downloads it.
-                    File.WriteAllBytes(Path.Combine(folder, "package.bin"), new byte[200000]);
-                    File.WriteAllLines(location, new[] { "package=package.bin", "newsVersion=5", "news=First line[line]second line" });
+                    // An update there, a runnable package that leaves a mark when run: the menu asks
+                    // once, shows the news, and Yes downloads it.
+                    string package = Path.Combine(folder, "package.sh");
+                    File.WriteAllText(package, "#!/bin/sh\ntouch \"$0.ran\"\n");
+                    Process.Start("chmod", "+x " + package).WaitForExit();
+                    File.WriteAllLines(location, new[] { "package=package.sh", "newsVersion=5", "news=First line[line]second line" });
                     Program.updater = new stxUpdater(location, 30, download, handler, "test");
                     Assert.Equal(db.NEW_INSTANCE_REQUESTED, Program.instanceStatus);
                     onGame(() =>
@@ -167,9 +170,10 @@ namespace Yargis.Tests
                     }
                     Assert.NotNull(required);
                     Assert.Equal(UpdateState.RequiredAndFinished, UpdateVar.UpdateRequiredState);
-                    Assert.Equal(200000, new FileInfo(download).Length);
-                    onGame(() => Click(required.ButtonArea.Children[1])); // No: the update is not run
-                    onGame(() => Assert.Null(Dialog("Update Required")));
+                    Assert.Equal(File.ReadAllBytes(package), File.ReadAllBytes(download));
+                    onGame(() => Click(required.ButtonArea.Children[0])); // Yes: the downloaded update is started
+                    for (int i = 0; i < 100 && !File.Exists(download + ".ran"); i++) Thread.Sleep(50);
+                    Assert.True(File.Exists(download + ".ran"));
                 });
             }
             finally
