@@ -61,9 +61,10 @@ namespace Yargis
             }
             if (arguments.ReleaseInstance)
             {
-                // Creating and at once disposing the named mutex releases this process's handle
-                // only; the instance check below makes its own mutex.
-                var mutex = new Mutex(true, br.vc(1083428360));
+                // Creating, releasing (if this thread got it) and at once disposing the named mutex releases
+                // this process's handle only; the instance check below makes its own mutex.
+                var mutex = new Mutex(true, br.vc(1083428360), out bool owned);
+                if (owned) mutex.ReleaseMutex();
                 mutex.Dispose();
             }
             // The mutex is kept in a static field so it lives for the whole run; if it were

@@ -17,7 +17,8 @@ namespace Yargis.Tests
 {
     // Support: the crash report and its switches, the updater's dialogs, the help button,
     // and the feedback and community windows, run through the game's own code; the menus' buttons
-    // are clicked through XEL's input path in a game run as Program.Run runs it.
+    // are clicked through XEL's input path in a game run as Program.Run runs it. The start with the
+    // releaseinstance switch goes on past the single-instance check to the licence check.
     public class SupportTests
     {
         /// <summary>
@@ -66,6 +67,20 @@ namespace Yargis.Tests
             return Global.GUI.Screen.Children.OfType<DialogWindow>().SingleOrDefault(d => d.Title == title);
         }
 
+        /// <summary>The game's own start (Program.Main) in a process of its own; gives its exit code.</summary>
+        static int StartTheExe(string switches, string home = null)
+        {
+            var info = new ProcessStartInfo("mono", "\"" + typeof(YargisGame).Assembly.Location + "\" " + switches) { UseShellExecute = false };
+            if (home != null) info.EnvironmentVariables["HOME"] = home;
+            using (Process run = Process.Start(info))
+            {
+                bool ended = run.WaitForExit(30000);
+                if (!ended) run.Kill();
+                Assert.True(ended, "the start did not end: " + switches);
+                return run.ExitCode;
+            }
+        }
+
         [Fact]
         public void UnhandledErrorReportIsWrittenUnderTheUsersApplicationData()
         {
@@ -107,17 +122,20 @@ namespace Yargis.Tests
             Directory.CreateDirectory(home);
             try
             {
-                var info = new ProcessStartInfo("mono", "\"" + typeof(YargisGame).Assembly.Location + "\" dmpex logex firewalladd") { UseShellExecute = false };
-                info.EnvironmentVariables["HOME"] = home;
-                using (Process run = Process.Start(info))
-                {
-                    Assert.True(run.WaitForExit(30000));
-                    Assert.Equal(1, run.ExitCode);
-                }
+                Assert.Equal(1, StartTheExe("dmpex logex firewalladd", home));
                 string logs = Path.Combine(home, "Desktop", "VAA CubicleWarz Debug");
                 Assert.Single(Directory.GetFiles(logs, ByteReplace.vc(1083428379) + "-*.txt"));
             }
             finally { Directory.Delete(home, true); }
+        }
+
+        [Fact]
+        public void ReleaseinstanceStartGoesOnToTheLicenceCheckLikeThePlainStart()
+        {
+            // The switch lets go of the single-instance mutex it makes, so the instance check finds it
+            // free (no "already running" box) and the licence check refuses and ends the start with 0.
+            Assert.Equal(0, StartTheExe(""));
+            Assert.Equal(0, StartTheExe("releaseinstance"));
         }
 
         [Fact]
