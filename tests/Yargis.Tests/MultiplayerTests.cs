@@ -243,6 +243,55 @@ namespace Yargis.Tests
         }
 
         [Fact]
+        public void ClientDownloadsALevelOnlyTheHostHasAndItsLobbyChatsAfter()
+        {
+            var lastLevel = typeof(GameSetupScreen).GetField("g_levelName", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic);
+            object keptLevel = lastLevel.GetValue(null);
+            string levels = System.IO.Path.Combine(FileNames.StorageContainerPath, FileNames.ContentLevelPath);
+            AppDomain domain;
+            RemotePlayer guest = RemotePlayer.Create(out domain);
+            try
+            {
+            WithNetwork("Host", () =>
+            {
+                HostAndJoin(guest);
+                // A changed copy of Arena in the host's storage, after the guest's lobby listed its
+                // levels; the host's lobby lists it on opening again, and the host picks it.
+                System.IO.Directory.CreateDirectory(levels);
+                System.IO.File.WriteAllText(System.IO.Path.Combine(levels, "Download.json"), System.IO.File.ReadAllText(System.IO.Path.Combine(XEL.Xel.Assets.Content.RootDirectory, FileNames.ContentLevelPath, "Arena.json")) + " ");
+                Global.GUI.Screen = new GameSetupScreen(false);
+                var menu = (XEL.GUI.Controls.DropDownMenu)ControlSelector.Parse(Language.GUIStyle.MNU_BATTLE_TYPE).Get(Global.GUI.Screen);
+                Control download = menu.Items.First(c => c.Text == "Download");
+                download.Events.Invoke(Language.GUIEvent.ON_LEFT_CLICK, download);
+
+                // The guest asks for it, waits in the download dialog, and selects it once it is in.
+                Assert.True(Until(guest, () => Global.Session.LoadedLevel != null && Global.Session.LoadedLevel.DisplayName == "Download"
+                    && Global.GUI.Screen.Style.GetAs<bool>(Language.GUIStyle.LEVEL_LOADED)), "the guest did not load the downloaded level");
+                Assert.True(guest.Ask(() => ControlSelector.Parse("LevelDownloadWait").Get(Global.GUI.Screen) == null), "the download dialog stayed open");
+
+                // The lobby's chat box takes the pointer again: a line sent with its button reaches the host.
+                guest.Ask(() =>
+                {
+                    ((XEL.GUI.Controls.TextBox)ControlSelector.Parse("#" + ByteReplace.vc(1083384114)).Get(Global.GUI.Screen)).Text = "level in";
+                    XEL.Xel.GUI.Update(0.016f); // lays out the lobby
+                    TestGame.Click(ControlSelector.Parse("#" + ByteReplace.vc(1083384097)).Get(Global.GUI.Screen));
+                    return true;
+                });
+                Assert.True(Play(() => GotChat("level in")), "the guest's chat did not reach the host");
+            }, loaded: true);
+            }
+            finally
+            {
+                guest.Leave();
+                AppDomain.Unload(domain);
+                lastLevel.SetValue(null, keptLevel);
+                System.IO.File.Delete(System.IO.Path.Combine(levels, "Download.json"));
+                if (System.IO.Directory.Exists(FileNames.LevelCachePath))
+                    foreach (string cached in System.IO.Directory.GetFiles(FileNames.LevelCachePath, "Download.*")) System.IO.File.Delete(cached);
+            }
+        }
+
+        [Fact]
         public void MissingOrWrongPasswordFromConnectionsScreenIsRefused()
         {
             WithNetwork("Pilot", () =>

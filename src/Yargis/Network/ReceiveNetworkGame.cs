@@ -261,6 +261,7 @@ namespace Yargis.Network
                     {
                         box.Destroy();
                     }
+                    ControlSelector.Parse("GameSetupScreen" + Control.Interchange + "LevelDownloadWait").Get(Global.GUI.Screen)?.Destroy();
 
                     var newLevelControl = gss.AddLevelSelectItem(newLevel, leveldd);
 
