@@ -34,7 +34,7 @@ namespace Yargis
                 new ImmovableComponent() { CollideWithImmovable = true },
                 new ForceComponent(ForceType.Away, 40, Vector3.Zero) { CanWalk = true },
                 new SphereCollisionComponent(400) { Filter = new EntitySelector(new HasComponentCriteria(typeof(ImmovableComponent)) { Exclusion = true }), IgnoreWhenReprocessing = true },
-                new ParticleActivator(typeof(ExplosionPS), nameof(ExplosionPS.Explode), 200, 1, 12)
+                new ParticleActivator(typeof(ExplosionPS), br.vc(1083418278), 200, 1, 12)
                 ));
 
             // Built like the Shield Generator of comps: a utility part that holds its own power.
