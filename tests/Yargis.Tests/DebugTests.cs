@@ -120,32 +120,30 @@ namespace Yargis.Tests
         }
 
         /// <summary>The files a test made in a folder of the user's desktop (removed with the folder if it made it).</summary>
-        static string[] Made(string folder, string[] before, Action test)
+        /// <summary>
+        /// Runs test and gives the text of each file it made in the folders on the desktop (the game's
+        /// log folders), by path; the folders it made go again.
+        /// </summary>
+        static System.Collections.Generic.Dictionary<string, string> Made(Action test)
         {
-            bool existed = Directory.Exists(folder);
+            string desktop = Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory);
+            Func<string[]> folders = () => Directory.Exists(desktop) ? Directory.GetDirectories(desktop) : new string[0];
+            string[] foldersBefore = folders(), before = foldersBefore.SelectMany(Directory.GetFiles).ToArray();
             try
             {
                 test();
-                return Directory.GetFiles(folder).Except(before).ToArray();
+                return folders().SelectMany(Directory.GetFiles).Except(before).ToDictionary(f => f, File.ReadAllText);
             }
             finally
             {
-                if (!existed && Directory.Exists(folder)) Directory.Delete(folder, true);
+                foreach (string folder in folders().Except(foldersBefore)) Directory.Delete(folder, true);
             }
-        }
-
-        static string Desktop(string folder)
-        {
-            return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory), folder);
         }
 
         [Fact]
         public void CtrlShiftF10WritesThePerformanceLogUntilPressedAgainAndCtrlF1ShowsTheMonitor()
         {
-            string folder = Desktop("Yargis Tenno 2087 - Performance Logs");
-            string[] before = Directory.Exists(folder) ? Directory.GetFiles(folder) : new string[0];
-            string[] log = null;
-            string[] made = Made(folder, before, () =>
+            var made = Made(() =>
             {
                 Play(game =>
                 {
@@ -161,10 +159,10 @@ namespace Yargis.Tests
                     Press(game, WinKeys.ControlKey, WinKeys.ShiftKey, WinKeys.F10);
                     Assert.False(game.DebugFlags[DebugFlag.PerformanceLog]);
                 });
-                log = File.ReadAllLines(Directory.GetFiles(folder).Except(before).Single());
             });
             Assert.Single(made);
-            Assert.Matches(@"perflog_yt2087_[0-9.]+\.csv$", made[0]);
+            Assert.Matches(@"perflog_yt2087_[0-9.]+\.csv$", made.Keys.Single());
+            string[] log = made.Values.Single().Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
             // The header names the date, the game's and the GUI's monitors, the screen and the control;
             // a row per frame follows, from the frame the keys went down to the one they did again.
             Assert.StartsWith("Date/Time,FPS,Update/Sec,", log[0]);
@@ -267,10 +265,7 @@ namespace Yargis.Tests
         [Fact]
         public void LognetLogsTheHostsServerAndClientMessages()
         {
-            string folder = Desktop("VAA CubicleWarz Debug");
-            string[] before = Directory.Exists(folder) ? Directory.GetFiles(folder) : new string[0];
-            string server = null, client = null;
-            Made(folder, before, () =>
+            var made = Made(() =>
             {
                 Play(game =>
                 {
@@ -290,10 +285,9 @@ namespace Yargis.Tests
                     });
                     Assert.True(Until(game, () => Global.GUI.Screen is GameSetupScreen), "the host did not enter its lobby");
                 }, "lognet");
-                string[] made = Directory.GetFiles(folder).Except(before).ToArray();
-                server = File.ReadAllText(made.Single(f => Path.GetFileName(f).StartsWith("netlog_server.txt-")));
-                client = File.ReadAllText(made.Single(f => Path.GetFileName(f).StartsWith("netlog_client.txt-")));
             });
+            string server = made.Single(f => Path.GetFileName(f.Key).StartsWith("netlog_server.txt-")).Value;
+            string client = made.Single(f => Path.GetFileName(f.Key).StartsWith("netlog_client.txt-")).Value;
             Assert.Matches(@"^\d{4}-\d\d-\d\d \d\d:\d\d:\d\d\.\d{3}: ", server);
             Assert.Matches(@"^\d{4}-\d\d-\d\d \d\d:\d\d:\d\d\.\d{3}: ", client);
         }

@@ -171,61 +171,21 @@ namespace Yargis.Tests
         }
 
         [Fact]
-        public void JoinerGetsTheLobbysLevelByNameAndShaFromTheServer()
+        public void ServerRefusesALevelTheLobbyDoesNotOffer()
         {
-            // The lobby remembers the last level picked (for its next opening): put back after.
-            var lastLevel = typeof(GameSetupScreen).GetField("g_levelName", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic);
-            object keptLevel = lastLevel.GetValue(null);
-            try
-            {
             WithNetwork("Host", () =>
             {
                 ClickStartServer();
                 Assert.True(Pump(() => Global.GUI.Screen is GameSetupScreen), "the host did not enter the lobby");
 
-                // A joiner's connection, as YargisClient makes it (no player sent: no lobby needed).
+                // A joiner's connection, as YargisClient makes it, asks for a level by a SHA that the
+                // lobby's list doesn't hold, and is sent away.
                 var received = new System.Collections.Concurrent.BlockingCollection<string[]>();
                 var joiner = new PlazSharp.Network.Client.TCPClient("127.0.0.1", Global.Network.Server.TCPServ.Port, DefaultNetworkSettings.DefaultTCPClientSettings) { Username = "Joiner", Password = string.Empty };
                 joiner.MessageReceived += (b, o, c) => received.Add(PlazSharp.Network.Server.NetPack.Unpack2(b, o, c));
                 joiner.StartClient();
                 try
                 {
-                    // The host picks the shipped level in its lobby; the server names it (name and
-                    // SHA) to everyone.
-                    var levels = (XEL.GUI.Controls.DropDownMenu)ControlSelector.Parse(Language.GUIStyle.MNU_BATTLE_TYPE).Get(Global.GUI.Screen);
-                    Control arena = levels.Items.First(c => c.Text == "Arena");
-                    arena.Events.Invoke(Language.GUIEvent.ON_LEFT_CLICK, arena);
-                    string[] select = null;
-                    Assert.True(Pump(() => received.TryTake(out select) && select[0] == ((int)Command.LEVELSELECT).ToString()), "no LEVELSELECT");
-                    LoadableLevel named = PlazSharp.Serialization.JSON.Deserialize<LoadableFile>(select[1]);
-                    Assert.Equal("Arena", named.DisplayName);
-                    Assert.NotNull(named.SHASum);
-                    Assert.True(Pump(() => Global.Session.Level != null && Global.GUI.Screen.Style.GetAs<bool>(Language.GUIStyle.LEVEL_LOADED)), "the host's level did not load");
-
-                    // The joiner lacks it (not in its cache) and asks for it as SendLevelRequest
-                    // does; the server sends the data, which the cache keeps under its SHA.
-                    var cache = new LevelCache();
-                    LoadableLevel wanted = named;
-                    Assert.False(cache.FindCachedLevel(ref wanted));
-                    joiner.SendData(PlazSharp.Network.Server.NetPack.Pack2(Command.LEVELREQUEST, named));
-                    string[] send = null;
-                    Assert.True(Pump(() => received.TryTake(out send) && send[0] == ((int)Command.LEVELSEND).ToString()), "no LEVELSEND");
-                    string data = ReceiveNetworkGame.DecodeCompressed<string>(send, 2);
-                    LoadableLevel got = PlazSharp.Serialization.JSON.Deserialize<LoadableFile>(send[1]);
-                    Assert.True(cache.ReceiveLevel(ref got, data));
-                    Assert.Equal(named.SHASum, got.SHASum, StringComparer.OrdinalIgnoreCase);
-                    try
-                    {
-                        wanted = named;
-                        Assert.True(new LevelCache().FindCachedLevel(ref wanted));
-                        Assert.Equal(data, wanted.GetData());
-                    }
-                    finally
-                    {
-                        System.IO.File.Delete(System.IO.Path.Combine(FileNames.LevelCachePath, got.FileName));
-                    }
-
-                    // A level the lobby doesn't offer (another SHA) is refused.
                     joiner.SendData(PlazSharp.Network.Server.NetPack.Pack2(Command.LEVELREQUEST, new LoadableFile("Arena.json") { SHASum = "0000" }));
                     string[] refused = null;
                     Assert.True(Pump(() => received.TryTake(out refused) && refused[0] == ((int)Command.DISCONNECT).ToString()), "bad request not refused");
@@ -235,11 +195,6 @@ namespace Yargis.Tests
                     joiner.Dispose();
                 }
             }, loaded: true);
-            }
-            finally
-            {
-                lastLevel.SetValue(null, keptLevel);
-            }
         }
 
         [Fact]

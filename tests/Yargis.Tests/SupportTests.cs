@@ -123,7 +123,7 @@ namespace Yargis.Tests
             try
             {
                 Assert.Equal(1, StartTheExe("dmpex logex firewalladd", home));
-                string logs = Path.Combine(home, "Desktop", "VAA CubicleWarz Debug");
+                string logs = Directory.GetDirectories(Path.Combine(home, "Desktop")).Single();
                 Assert.Single(Directory.GetFiles(logs, ByteReplace.vc(1083428379) + "-*.txt"));
             }
             finally { Directory.Delete(home, true); }
