@@ -92,7 +92,7 @@ namespace Yargis.Tests
         }
 
         [Fact]
-        public void SettingsSliderChangesTheSettingsAtOnceAndTheNextStartHasIt()
+        public void SettingsSliderAndCheckBoxChangeTheSettingsAtOnceAndTheNextStartHasThem()
         {
             WithMenus(game =>
             {
@@ -105,8 +105,14 @@ namespace Yargis.Tests
                 float volume = Global.Settings.SoundMusicVolume;
                 Assert.InRange(volume, 0.2f, 0.3f);
 
+                // A click on the box before the label "Full screen" (sized by its content) turns it off.
+                Control label = Xel.GUI.Screen.GetAllControls().First(c => c.Text == Defines.GRAPHICS_SETTINGS_FULLSCREEN);
+                Click(label.Parent.Children[label.Parent.Children.IndexOf(label) - 1]);
+                Assert.False(Global.Settings.GraphicsFullScreen);
+
                 SaveAndRestart(game);
                 Assert.Equal(volume, Global.Settings.SoundMusicVolume);
+                Assert.False(Global.Settings.GraphicsFullScreen);
             });
         }
 

@@ -61,7 +61,10 @@ namespace XEL.GUI
             set { style = value ?? new Style(); Style.Version++; }
         }
 
-        /// <summary>The theme's rules that match this control, with its own style on top.</summary>
+        /// <summary>
+        /// The theme's rules that match this control, with its own style on top; a width or height
+        /// that none of them gives is the size of the control's content.
+        /// </summary>
         public Style CascadedStyle
         {
             get
@@ -82,6 +85,9 @@ namespace XEL.GUI
                         }
                     }
                     merged.Apply(style);
+                    Vector2 content = ContentSize(merged);
+                    merged.Default("width", (Scalar)content.X);
+                    merged.Default("height", (Scalar)content.Y);
                     cascaded = merged;
                     cascadedVersion = version;
                 }
@@ -300,6 +306,14 @@ namespace XEL.GUI
         {
             ScalarRectangle r = DisplayRectangle;
             return r.Contains(p.X, p.Y);
+        }
+
+        /// <summary>The size of the control's content in a cascaded style: its text and its padding.</summary>
+        internal virtual Vector2 ContentSize(Style s)
+        {
+            Scalar4 pad = s.Padding;
+            return XEL.GUI.Layers.TextLayer.Measure(s.Text.SFont, s.TextValue, false, 0, s.TextScale)
+                + new Vector2(pad.Left.Offset + pad.Right.Offset, pad.Top.Offset + pad.Bottom.Offset);
         }
 
         /// <summary>The key the control takes from the keyboard while it has the focus.</summary>

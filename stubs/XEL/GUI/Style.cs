@@ -50,6 +50,12 @@ namespace XEL.GUI
             Version++;
         }
 
+        /// <summary>Gives a rule that no style gave, without counting it as a change.</summary>
+        internal void Default(string name, object value)
+        {
+            if (!rules.ContainsKey(name)) rules[name] = value;
+        }
+
         public void RemoveRule(string name)
         {
             if (rules.Remove(name)) Version++;

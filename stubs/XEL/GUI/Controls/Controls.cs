@@ -2,6 +2,7 @@
 // text boxes, check boxes, toggle buttons, progress bars and sliders, with the state and the input
 // handling each keeps; they draw nothing.
 using System;
+using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using XEL.GUI.Layers;
 
@@ -24,7 +25,15 @@ namespace XEL.GUI.Controls
 
     public class Button : Control
     {
+        /// <summary>The padding around a button's text when no style gives one.</summary>
+        private const float DefaultPadding = 5;
+
         public bool AcceptsDoubleClick { get; set; }
+
+        internal override Vector2 ContentSize(Style s)
+        {
+            return base.ContentSize(s) + (s.HasRule("padding") ? Vector2.Zero : new Vector2(2 * DefaultPadding));
+        }
 
         public bool Disabled { get { return !Enabled; } set { Enabled = !value; } }
     }
@@ -103,7 +112,17 @@ namespace XEL.GUI.Controls
 
     public class CheckBox : Control, ICheckable
     {
+        /// <summary>The gap between the box and the label.</summary>
+        private const float LabelGap = 5;
+
         private bool isChecked;
+
+        /// <summary>The box (a square as high as a line of text) and, beside it, the label.</summary>
+        internal override Vector2 ContentSize(Style s)
+        {
+            Vector2 label = base.ContentSize(s);
+            return new Vector2(label.Y + (label.X > 0 ? LabelGap + label.X : 0), label.Y);
+        }
 
         /// <summary>Setting a new value raises OnCheckChanged.</summary>
         public bool IsChecked
