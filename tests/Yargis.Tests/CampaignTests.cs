@@ -7,9 +7,10 @@ using Xunit;
 
 namespace Yargis.Tests
 {
-    // The campaign: Continue Campaign plays the story levels shipped in Content/Levels; a won level
-    // is recorded and saved, Next Level! goes to the Hangar, and level 0's Lua hook takes a player
-    // who has won it on to the next level; the pause menu's restart and level select.
+    // The campaign: Continue Campaign, clicked where it lies on a 1920x1080 main menu, plays the story
+    // levels shipped in Content/Levels; a won level is recorded and saved, Next Level! goes to the
+    // Hangar, and level 0's Lua hook takes a player who has won it on to the next level; the pause
+    // menu's restart and level select.
     public class CampaignTests
     {
         /// <summary>Checks between frames until the condition holds; false when it never did.</summary>
@@ -47,8 +48,16 @@ namespace Yargis.Tests
                 Player first = null;
                 TestGame.Play(game =>
                 {
-                    TestGame.OnGame(game, () => Global.GUI.Screen = new MainMenu());
-                    TestGame.OnGame(game, () => Click("btnCampaign"));
+                    TestGame.OnGame(game, () =>
+                    {
+                        Global.Settings.GraphicsWidth = 1920;
+                        Global.Settings.GraphicsHeight = 1080;
+                        Global.Settings.ApplyGraphicsSettings(true);
+                        Global.GUI.Screen = new MainMenu();
+                    });
+                    // A click on the title skips its intro; Continue Campaign is clicked where it lies on the screen.
+                    TestGame.OnGame(game, () => TestGame.Click(Global.GUI.Screen));
+                    TestGame.OnGame(game, () => TestGame.Click(ControlSelector.Parse("btnCampaign").Get(Global.GUI.Screen)));
                     Assert.True(WaitFor(game, () => Playing(0), 20), "Continue Campaign did not start level 0");
                     // The level's time limit gives it to the player's team.
                     Assert.True(WaitFor(game, () => Global.GUI.Screen is ResultsScreen, 20), "level 0 did not end in its results");

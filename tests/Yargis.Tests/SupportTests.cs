@@ -36,25 +36,11 @@ namespace Yargis.Tests
             });
         }
 
-        /// <summary>
-        /// A left click through XEL's input path (mouse, then the GUI's update) at the middle of the
-        /// part of the control on the screen (the menu's buttons reach past its right edge).
-        /// </summary>
+        /// <summary>A left click through XEL's input path (mouse, then the GUI's update) at the middle of the control.</summary>
         static void Click(Control c)
         {
             Xel.GUI.Update(0.016f); // lays out what the last step added
-            ScalarRectangle r = c.DisplayRectangle;
-            float left = r.X.ToFloat(0), right = Math.Min(left + r.Width.ToFloat(0), GUIManager.ScreenWidth);
-            TestGame.ClickAt((int)((left + right) / 2), (int)(r.Y.ToFloat(0) + r.Height.ToFloat(0) / 2));
-        }
-
-        /// <summary>
-        /// A click as the control's own handler takes it, for the buttons the theme sizes: its
-        /// selectors are hidden strings, so here they have no size to click on.
-        /// </summary>
-        static void Press(Control c)
-        {
-            c.Events.Invoke(Language.GUIEvent.ON_LEFT_CLICK, c);
+            TestGame.Click(c);
         }
 
         static Control Find(string name)
@@ -209,7 +195,7 @@ namespace Yargis.Tests
             PlayFromTheMainMenu(onGame =>
             {
                 onGame(() => Click(Find("btnFeedback")));
-                onGame(() => Press(Find("help"))); // a failed start would be this step's exception
+                onGame(() => Click(Find("help"))); // a failed start would be this step's exception
                 // The viewer's process, a child of this one, by its command line (mono, hh.exe, request).
                 string self = Process.GetCurrentProcess().Id.ToString(), viewer = null;
                 string[] command = null;
@@ -246,7 +232,7 @@ namespace Yargis.Tests
                     Assert.Contains(file, ControlSelector.Parse("labelInfo").Get(Dialog("Feedback")).Text);
                     Assert.Null(Find("feedbackWindow"));
                     Click(Dialog("Feedback").ButtonArea.Children[0]);
-                    Press(Find("main-menu"));
+                    Click(Find("main-menu"));
                 });
                 onGame(() =>
                 {

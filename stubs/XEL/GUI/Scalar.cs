@@ -56,13 +56,16 @@ namespace XEL.GUI
 
         public static implicit operator Scalar(float offset) { return new Scalar(0, offset); }
         public static implicit operator Scalar(int offset) { return new Scalar(0, offset); }
-        /// <summary>The pixel part; resolved lengths (DisplayRectangle) are pixels only.</summary>
+        /// <summary>
+        /// The pixel part; resolved lengths (DisplayRectangle) are pixels only. A length has no product
+        /// of its own: `length * n` multiplies this pixel part (the main menu's panel is as wide as its
+        /// 250 px buttons, not 30% of the screen more).
+        /// </summary>
         public static implicit operator float(Scalar s) { return s.Offset; }
 
         public static Scalar operator +(Scalar a, Scalar b) { return new Scalar(a.Percent + b.Percent, a.Offset + b.Offset); }
         public static Scalar operator -(Scalar a, Scalar b) { return new Scalar(a.Percent - b.Percent, a.Offset - b.Offset); }
         public static Scalar operator -(Scalar a) { return new Scalar(-a.Percent, -a.Offset); }
-        public static Scalar operator *(Scalar a, float f) { return new Scalar(a.Percent * f, a.Offset * f); }
         public static Scalar operator /(Scalar a, float f) { return new Scalar(a.Percent / f, a.Offset / f); }
         public static bool operator ==(Scalar a, Scalar b) { return a.Percent == b.Percent && a.Offset == b.Offset; }
         public static bool operator !=(Scalar a, Scalar b) { return !(a == b); }
