@@ -119,6 +119,10 @@ namespace Yargis.Tests
                     box.InsertAtCursor("WriteLine('still here')");
                     TestGame.Click(go);
                     Assert.Contains("still here", output.Text);
+
+                    // Its close button, which the Go button reaches over, closes it.
+                    TestGame.Click(((Window)console).ExitButton);
+                    Assert.Null(ControlSelector.Parse("#CheatConsole").Get(screen));
                 }
                 finally
                 {

@@ -46,9 +46,17 @@ namespace Yargis.Tests
                         Click(Find<Control>(Language.GUIStyle.BTN_START));
                         stayedOnSetup = Global.GUI.Screen is GameSetupScreen && !Global.Session.IsActive;
                     });
-                    // Two bots ("---------" adds one), then the shipped level and a short time limit.
-                    TestGame.OnGame(game, () => Click(Find<DropDownMenu>(Language.GUIStyle.MNU_NEW_PLAYER).Items[0]));
-                    TestGame.OnGame(game, () => Click(Find<DropDownMenu>(Language.GUIStyle.MNU_NEW_PLAYER).Items[0]));
+                    // Two bots ("---------", clicked in the open list where it lies over the players'
+                    // list, adds one), then the shipped level and a short time limit.
+                    for (int i = 0; i < 2; i++)
+                    {
+                        TestGame.OnGame(game, () =>
+                        {
+                            DropDownMenu add = Find<DropDownMenu>(Language.GUIStyle.MNU_NEW_PLAYER);
+                            if (!add.Menu.Visible) TestGame.Click(add);
+                            TestGame.Click(add.Items[0]);
+                        });
+                    }
                     TestGame.OnGame(game, () =>
                     {
                         DropDownMenu levels = Find<DropDownMenu>(Language.GUIStyle.MNU_BATTLE_TYPE);

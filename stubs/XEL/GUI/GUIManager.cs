@@ -166,18 +166,39 @@ namespace XEL.GUI
             if (GlobalEvents != null) GlobalEvents.Invoke(name, c);
         }
 
-        /// <summary>The topmost control at a point: a modal dialog keeps the pointer to itself.</summary>
+        /// <summary>
+        /// The topmost control at a point: a modal dialog keeps the pointer to itself, and an open
+        /// drop-down list lies over every other control.
+        /// </summary>
         internal Control ControlAt(Point p)
         {
             if (screen == null) return null;
-            Control root = screen.Children.LastOrDefault(c => c is DialogWindow && c.Visible);
-            return HitTest(root ?? screen, p, DragTarget);
+            Control root = screen.Children.LastOrDefault(c => c is DialogWindow && c.Visible) ?? screen;
+            foreach (DropDownMenu open in root.GetAllControls().OfType<DropDownMenu>().Reverse())
+            {
+                Control hit = open.Menu.Visible && IsShown(open) ? HitTest(open.Menu, p, DragTarget) : null;
+                if (hit != null) return hit;
+            }
+            return HitTest(root, p, DragTarget);
+        }
+
+        private static bool IsShown(Control c)
+        {
+            for (; c != null; c = c.Parent)
+            {
+                if (!c.Visible) return false;
+            }
+            return true;
         }
 
         private static Control HitTest(Control c, Point p, Control skip)
         {
             if (c == skip || !c.Visible) return null;
             bool inside = c.IsMouseInside(p);
+            // A window's exit button lies over the window's own controls.
+            Window window = c as Window;
+            if (window != null && window.ExitButton.Parent == window.TitleBar && window.TitleBar.Visible && window.ExitButton.Visible
+                && window.ExitButton.IsMouseInside(p)) return window.ExitButton;
             OverflowMode overflow = c.CascadedStyle.OverflowX;
             if (inside || overflow == OverflowMode.Visible)
             {
