@@ -70,6 +70,7 @@ namespace XEL.GUI.Controls
         /// <summary>The group of the dialog's message label.</summary>
         public const string MESSAGE_GROUP = "dialog-message";
         private const float ButtonAreaHeight = 40;
+        private string response, accept;
 
         public DialogWindow()
         {
@@ -91,20 +92,29 @@ namespace XEL.GUI.Controls
         /// <summary>The text box of a Prompt dialog, else null.</summary>
         public TextBox PromptBox { get; private set; }
 
-        /// <summary>The text of the button answered with, or null.</summary>
-        public string Response { get; set; }
+        /// <summary>The answer (the text of the button answered with), or null; setting it raises OnDialogResponse.</summary>
+        public string Response
+        {
+            get { return response; }
+            set
+            {
+                response = value;
+                Events.Invoke("DialogResponse", this);
+                if (GUI != null && GUI.GlobalEvents != null) GUI.GlobalEvents.Invoke("DialogResponse", this);
+            }
+        }
 
-        /// <summary>True when the answer was Yes or OK.</summary>
+        /// <summary>True when the answer is the dialog's own accepting button (Yes, or the OK of an alert or prompt).</summary>
         public bool ResponseBool
         {
-            get { return Response == "Yes" || Response == "OK"; }
+            get { return response != null && response == accept; }
         }
 
         /// <summary>Adds an answer button (laid out from the right); its click answers the dialog.</summary>
         public Button AddButton(string text)
         {
             var button = new Button { Text = text };
-            if (text == "Yes" || text == "OK") button.Group = Button.ACCEPT_BUTTON_GROUP;
+            if (text == "Yes" || text == "OK") { button.Group = Button.ACCEPT_BUTTON_GROUP; accept = accept ?? text; }
             else if (text == "No" || text == "Cancel") button.Group = Button.CANCEL_BUTTON_GROUP;
             button.Style.Size = new Scalar2(100, 30);
             button.Events.OnLeftClick += c => Respond(text);
@@ -117,12 +127,10 @@ namespace XEL.GUI.Controls
             return button;
         }
 
-        /// <summary>Keeps the answer, raises OnDialogResponse and closes the dialog.</summary>
-        internal void Respond(string response)
+        /// <summary>Answers (raising OnDialogResponse) and closes the dialog.</summary>
+        internal void Respond(string answer)
         {
-            Response = response;
-            Events.Invoke("DialogResponse", this);
-            if (GUI != null && GUI.GlobalEvents != null) GUI.GlobalEvents.Invoke("DialogResponse", this);
+            Response = answer;
             Destroy();
         }
 
