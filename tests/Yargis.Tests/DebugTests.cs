@@ -25,7 +25,7 @@ namespace Yargis.Tests
         /// keyboard reads the window's key events); returns once a frame has read them down and a
         /// later one up.
         /// </summary>
-        static void Press(YargisGame game, params WinKeys[] keys)
+        internal static void Press(YargisGame game, params WinKeys[] keys)
         {
             var window = System.Windows.Forms.Control.FromHandle(game.Window.Handle);
             Action<string> raise = name =>

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using XEL;
 using XEL.GUI;
@@ -10,7 +11,8 @@ using Xunit;
 namespace Yargis.Tests
 {
     // The start: behind the licence check, as Program.Run does after activation, the game loads and
-    // runs its frames to the main menu; on a first run the first-run box comes first.
+    // runs its frames to the main menu; on a first run the first-run box comes first. The menu's Exit
+    // (Escape presses it) asks first, and Yes ends the game.
     public class StartTests
     {
         // A left click at the control's middle through XEL's input path (mouse manager, then the
@@ -52,6 +54,12 @@ namespace Yargis.Tests
                         if (screen is MainMenu && File.Exists(players)) menu = screen;
                     }
                     active = Global.ActivePlayer;
+                    DebugTests.Press(game, System.Windows.Forms.Keys.Escape);
+                    Click(game, s => s.GetAllControls().OfType<XEL.GUI.Controls.DialogWindow>().Single(d => d.Title == "Close Program")
+                        .ButtonArea.Children.Single(b => b.Text == "Yes"));
+                    var window = System.Windows.Forms.Control.FromHandle(game.Window.Handle);
+                    for (int i = 0; i < 200 && window.Visible; i++) Thread.Sleep(50);
+                    Assert.False(window.Visible, "the game did not end");
                 }, false);
 
                 Assert.Equal(new[] { typeof(SplashScreen), typeof(SplashScreen), typeof(WorkInProgress), typeof(MainMenu) }, seen);

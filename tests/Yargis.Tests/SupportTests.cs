@@ -194,7 +194,7 @@ namespace Yargis.Tests
         {
             PlayFromTheMainMenu(onGame =>
             {
-                onGame(() => Click(Find("btnFeedback")));
+                // The main menu's (its topic is what the menu names as such: its background's path).
                 onGame(() => Click(Find("help"))); // a failed start would be this step's exception
                 // The viewer's process, a child of this one, by its command line (mono, hh.exe, request).
                 string self = Process.GetCurrentProcess().Id.ToString(), viewer = null;
@@ -210,7 +210,7 @@ namespace Yargis.Tests
                         catch (IOException) { } // a process that has ended
                 Assert.NotNull(viewer);
                 Process.GetProcessById(int.Parse(Path.GetFileName(viewer))).Kill();
-                Assert.Equal("Content/Yargis.chm::/feedback.htm", command[2]);
+                Assert.Equal("Content/Yargis.chm::/Content/UI/Backgrounds/title_background.htm", command[2]);
                 Assert.True(File.Exists("Content/Yargis.chm"));
             });
         }
