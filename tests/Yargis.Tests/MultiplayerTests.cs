@@ -96,16 +96,22 @@ namespace Yargis.Tests
         // catalogue) fails; its errors count only when cond never holds.
         internal static bool Pump(Func<bool> cond)
         {
+            return Repeat(cond, () => TestGame.Get().Invoker.Update(), 5, "queued work");
+        }
+
+        // Runs step until cond holds (seconds at most); the step's errors count only when it never holds.
+        static bool Repeat(Func<bool> cond, Action step, int seconds, string what)
+        {
             var errors = new System.Collections.Generic.List<Exception>();
-            DateTime end = DateTime.UtcNow.AddSeconds(5);
+            DateTime end = DateTime.UtcNow.AddSeconds(seconds);
             while (!cond())
             {
                 if (DateTime.UtcNow > end)
                 {
-                    if (errors.Count > 0) throw new AggregateException("The condition never held; queued work failed.", errors);
+                    if (errors.Count > 0) throw new AggregateException("The condition never held; " + what + " failed.", errors);
                     return false;
                 }
-                try { TestGame.Get().Invoker.Update(); }
+                try { step(); }
                 catch (Exception e) { errors.Add(e); }
                 System.Threading.Thread.Sleep(10);
             }
@@ -501,20 +507,7 @@ namespace Yargis.Tests
         // Runs the host's frames until cond holds (10 s at most); frame errors count only when it never holds.
         internal static bool Play(Func<bool> cond)
         {
-            var errors = new System.Collections.Generic.List<Exception>();
-            DateTime end = DateTime.UtcNow.AddSeconds(10);
-            while (!cond())
-            {
-                if (DateTime.UtcNow > end)
-                {
-                    if (errors.Count > 0) throw new AggregateException("The condition never held; frames failed.", errors);
-                    return false;
-                }
-                try { Frame(); }
-                catch (Exception e) { errors.Add(e); }
-                System.Threading.Thread.Sleep(10);
-            }
-            return true;
+            return Repeat(cond, Frame, 10, "frames");
         }
 
         // Runs the host's frames until the question holds on the remote player's game.
