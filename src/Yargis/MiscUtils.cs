@@ -70,7 +70,7 @@ namespace Yargis
         }
         /// <summary>
         /// "5" gives 5 minutes, "5:07" gives 5 min 7 s, and ":30" gives 30 s. Non-numeric parts
-        /// throw FormatException, more than one colon gives null, and "1:90" carries over to 2:30.
+        /// and more than one colon give null, and "1:90" carries over to 2:30.
         /// </summary>
         public static TimeSpan? ParseTimeSpanMMSS(string text)
         {
@@ -86,11 +86,11 @@ namespace Yargis
             int mm = 0; int ss = 0;
 
             // An empty minutes part stays 0.
-            if (!String.IsNullOrEmpty(vals[0].Trim()))
-                mm = Convert.ToInt32(vals[0]);
+            if (!String.IsNullOrEmpty(vals[0].Trim()) && !int.TryParse(vals[0], out mm))
+                return null;
 
-            if (vals.Length > 1 && vals[1].Length > 0 )
-                ss = Convert.ToInt32(vals[1]);
+            if (vals.Length > 1 && vals[1].Length > 0 && !int.TryParse(vals[1], out ss))
+                return null;
 
             return new TimeSpan( 0, mm, ss );
         }

@@ -84,24 +84,27 @@ namespace Yargis.Tests
             });
         }
 
+        static bool Within(RectangleCollisionComponent zone, Microsoft.Xna.Framework.Vector3 location, float margin)
+        {
+            return Math.Abs(location.X - zone.Center.X) <= zone.Width / 2 + margin && Math.Abs(location.Y - zone.Center.Y) <= zone.Height / 2 + margin;
+        }
+
         [Fact]
-        public void TheMazeLevelsRoundStartFillsItWithAGeneratedMaze()
+        public void TheMazeLevelsRoundStartFillsItWithAGeneratedMazeAndEveryTeamGetsAShip()
         {
             Play(game =>
             {
                 OnGame(game, () => { Global.GUI.Screen = new MainMenu(); });
                 OnGame(game, () => Click(Find("btnSinglePlayerGame")));
-                OnGame(game, () => Click(((DropDownMenu)Find(Language.GUIStyle.MNU_NEW_PLAYER)).Items[0]));
-                OnGame(game, () =>
-                {
-                    Control maze = ((DropDownMenu)Find(Language.GUIStyle.MNU_BATTLE_TYPE)).Items.First(i => i.Text == "Maze");
-                    Click(maze);
-                    maze.Select();
-                });
-                Assert.True(EditorTests.Until(game, () => Global.Session.Level != null && Global.GUI.Screen.Style.GetAs<bool>(Language.GUIStyle.LEVEL_LOADED)));
+                SkirmishTests.TwoBotsOn(game, "Maze");
                 OnGame(game, () => Click(Find(Language.GUIStyle.BTN_START)));
                 // The level's round start (OnEnter) adds the maze to the level's frame of 4 walls.
                 Assert.True(EditorTests.Until(game, () => Global.GUI.Screen is CombatScreen && Walls(Global.Session.Objects) > 4), "no maze was added");
+                // Every player (the bots on teams 2 and 3) gets a ship in one of the level's spawn
+                // zones (give or take the little a bot has moved since).
+                Assert.True(EditorTests.Until(game, () => Global.Session.Players.All(p => Global.Objects.Contains(p.CurrentShipInSession) &&
+                    Global.Objects.Any(z => z.GetComp<PlayerSpawnComponent>() != null && Within(z.GetComp<RectangleCollisionComponent>(), p.CurrentShipInSession.GetComp<WorldComponent>().Location, 100)))),
+                    "a player has no ship in a spawn zone");
                 OnGame(game, () =>
                 {
                     Borders b = Global.Session.Level.Borders;

@@ -44,7 +44,7 @@ namespace Yargis.Tests
             return new Microsoft.Xna.Framework.Point((int)(r.X.ToFloat(0) + r.Width.ToFloat(0) / 2), (int)(r.Y.ToFloat(0) + r.Height.ToFloat(0) / 2));
         }
 
-        static void Press(Keys key)
+        internal static void Press(Keys key)
         {
             Xel.Input.Keyboard.Update(new KeyboardState(key));
             Xel.GUI.Update(0.016f);

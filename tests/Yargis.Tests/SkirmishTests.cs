@@ -46,31 +46,8 @@ namespace Yargis.Tests
                         Click(Find<Control>(Language.GUIStyle.BTN_START));
                         stayedOnSetup = Global.GUI.Screen is GameSetupScreen && !Global.Session.IsActive;
                     });
-                    // Two bots ("---------", clicked in the open list where it lies over the players'
-                    // list, adds one), then the shipped level and a short time limit.
-                    for (int i = 0; i < 2; i++)
-                    {
-                        TestGame.OnGame(game, () =>
-                        {
-                            DropDownMenu add = Find<DropDownMenu>(Language.GUIStyle.MNU_NEW_PLAYER);
-                            if (!add.Menu.Visible) TestGame.Click(add);
-                            TestGame.Click(add.Items[0]);
-                        });
-                    }
-                    TestGame.OnGame(game, () =>
-                    {
-                        DropDownMenu levels = Find<DropDownMenu>(Language.GUIStyle.MNU_BATTLE_TYPE);
-                        Control arena = levels.Items.First(i => i.Text == "Arena");
-                        Click(arena);
-                        arena.Select();
-                    });
-                    bool loaded = false;
-                    for (int i = 0; i < 100 && !loaded; i++)
-                    {
-                        Thread.Sleep(50);
-                        TestGame.OnGame(game, () => loaded = Global.Session.Level != null &&
-                            Global.GUI.Screen.Style.GetAs<bool>(Language.GUIStyle.LEVEL_LOADED));
-                    }
+                    // Two bots, the shipped level and a short time limit.
+                    TwoBotsOn(game, "Arena");
                     TestGame.OnGame(game, () =>
                     {
                         Find<Label>(Language.GUIStyle.TXT_GAME_LIMIT).Text = "0:08";
@@ -112,6 +89,66 @@ namespace Yargis.Tests
                 }
                 Assert.True(File.Exists(Path.Combine(FileNames.StorageContainerPath, FileNames.Players)));
             });
+        }
+
+        /// <summary>
+        /// On the setup screen: two bots ("---------", clicked in the open list where it lies over
+        /// the players' list, adds one), then the level named, picked and loaded.
+        /// </summary>
+        internal static void TwoBotsOn(YargisGame game, string level)
+        {
+            for (int i = 0; i < 2; i++)
+            {
+                TestGame.OnGame(game, () =>
+                {
+                    DropDownMenu add = Find<DropDownMenu>(Language.GUIStyle.MNU_NEW_PLAYER);
+                    if (!add.Menu.Visible) TestGame.Click(add);
+                    TestGame.Click(add.Items[0]);
+                });
+            }
+            TestGame.OnGame(game, () =>
+            {
+                Control item = Find<DropDownMenu>(Language.GUIStyle.MNU_BATTLE_TYPE).Items.First(c => c.Text == level);
+                Click(item);
+                item.Select();
+            });
+            Assert.True(EditorTests.Until(game, () => Global.Session.Level != null &&
+                Global.GUI.Screen.Style.GetAs<bool>(Language.GUIStyle.LEVEL_LOADED)), "the level did not load");
+        }
+
+        [Fact]
+        public void RuleTextThatIsNotANumberIsNoLimitOrKeepsTheRoundsAndTheGameStarts()
+        {
+            int levelRounds = 0;
+            bool started = false;
+            Microsoft.Xna.Framework.Color timeColour = Microsoft.Xna.Framework.Color.White;
+            GameRules rules = null;
+            TestGame.Play(game =>
+            {
+                TestGame.OnGame(game, () => { Global.GUI.Screen = new MainMenu(); });
+                TestGame.OnGame(game, () => Click(Find<Control>("btnSinglePlayerGame")));
+                TwoBotsOn(game, "Arena");
+                TestGame.OnGame(game, () =>
+                {
+                    levelRounds = Global.Session.Level.Rules.RoundsPerGame;
+                    // A letter typed after the time limit and the score, and the rounds box emptied.
+                    TestGame.Click(Find<Control>(Language.GUIStyle.TXT_GAME_LIMIT));
+                    HangarTests.Press(Microsoft.Xna.Framework.Input.Keys.X);
+                    TestGame.Click(Find<Control>(Language.GUIStyle.TXT_SCORE));
+                    HangarTests.Press(Microsoft.Xna.Framework.Input.Keys.X);
+                    TestGame.Click(Find<Control>(Language.GUIStyle.TXT_ROUNDS));
+                    for (int i = 0; i < 3; i++) HangarTests.Press(Microsoft.Xna.Framework.Input.Keys.Back);
+                    timeColour = Find<Label>(Language.GUIStyle.TXT_GAME_LIMIT).Style.TextColor.ToXNA();
+                    Click(Find<Control>(Language.GUIStyle.BTN_START));
+                    started = Global.GUI.Screen is CombatScreen && Global.Session.IsActive;
+                    rules = Global.Session.Level.Rules;
+                });
+            });
+            Assert.Equal(Microsoft.Xna.Framework.Color.Red, timeColour);
+            Assert.True(started, "START did not start the game");
+            Assert.Null(rules.TimeLimit);
+            Assert.Null(rules.ScorePerRound);
+            Assert.Equal(levelRounds, rules.RoundsPerGame);
         }
 
         /// <summary>

@@ -1390,12 +1390,11 @@ namespace Yargis.GUI.Screens
                 }
                 else
                 {
-                    // A host that is also a client sends the rules to peers on every edit. A
-                    // malformed value makes SetGameRulesWithControls throw inside this handler.
+                    // A host that is also a client sends the rules to peers on every edit.
                     ControlEventHandler updateGameRules = delegate(Control a)
                     {
                         SetGameRulesWithControls();
-                        // This runs after the rules are parsed. If parsing fails, nothing is sent.
+                        // This runs after the rules are parsed.
                         TransmitNetworkGame.SendLevelOptions(Global.Session.Level.Rules);
                     };
 
@@ -1420,17 +1419,19 @@ namespace Yargis.GUI.Screens
                 throw new NullReferenceException("No level has been selected to use for this session.");
             }
 
-            // This always throws if the rounds box is empty or not a number; the key-press check
-            // only colours the text and lets it through. A null cast result here raises a
+            // Rounds that are empty or not a number leave the rules' rounds as they are; the key-press
+            // check only colours the text. A null cast result here raises a
             // NullReferenceException, not an InvalidCastException.
-            Global.Session.Level.Rules.RoundsPerGame = int.Parse((ControlSelector.Parse(Language.GUIStyle.TXT_ROUNDS).Get(this) as Label).Text);     
+            int rounds, scoreLimit;
+            if (int.TryParse((ControlSelector.Parse(Language.GUIStyle.TXT_ROUNDS).Get(this) as Label).Text, out rounds))
+                Global.Session.Level.Rules.RoundsPerGame = rounds;
             
             string score = (ControlSelector.Parse(Language.GUIStyle.TXT_SCORE).Get(this) as Label).Text;
 
-            // An empty score box means no score limit.
-            if (!string.IsNullOrEmpty(score))
+            // An empty score box, or one that isn't a number, means no score limit.
+            if (int.TryParse(score, out scoreLimit))
             {
-                Global.Session.Level.Rules.ScorePerRound = int.Parse(score);
+                Global.Session.Level.Rules.ScorePerRound = scoreLimit;
             }
             else
             {
