@@ -23,8 +23,9 @@ namespace DPSF
             : base(toCopy)
         {
             // Only Steadiness is copied, so a copy starts without a last location: its LastLoc is
-            // the default zero vector, not NaN.
+            // the NaN "unset" marker.
             this.Steadiness = toCopy.Steadiness;
+            this.LastLoc = new Vector3(float.NaN);
         }
 
         private float _steadiness;
