@@ -21,7 +21,8 @@ namespace DPSF
         public EmitterOptionsLastLocTemplate(EmitterOptionsLastLocTemplate toCopy)
             : base(toCopy)
         {
-            // LastLoc is not copied; the copy's LastLoc is the zero vector.
+            // LastLoc is not copied; the copy's LastLoc starts at the NaN "unset" marker.
+            this.LastLoc = new Vector3(float.NaN);
             this.Steadiness = toCopy.Steadiness;
         }
 
