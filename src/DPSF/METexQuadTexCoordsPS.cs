@@ -27,13 +27,15 @@ namespace DPSF
 
         /// <summary>
         /// Additive blending and no culling, so quads show from both sides. The cull mode is set on
-        /// the rasterizer state object in RenderProperties itself, without cloning it.
+        /// a copy of the rasterizer state in RenderProperties, so the shared state is left as it is.
         /// </summary>
         protected override void InitializeRenderProperties()
         {
             base.InitializeRenderProperties();
             this.RenderProperties.BlendState = BlendState.Additive;
-            this.RenderProperties.RasterizerState.CullMode = CullMode.None;
+            RasterizerState r = DPSFHelper.CloneRasterizerState(this.RenderProperties.RasterizerState);
+            r.CullMode = CullMode.None;
+            this.RenderProperties.RasterizerState = r;
         }
 
         /// <summary>
