@@ -137,13 +137,13 @@ namespace DPSF
 
       // Array index
       int n = 0;
-      // c counts rows but moves along X, and r counts columns but moves along Y; with rows=2,
+      // c counts rows and moves along Y, and r counts columns and moves along X; with rows=2,
       // cols=3 the array has 6 cells ordered by X first.
       for (int c = 0; c < rows; c++)
       {
         for (int r = 0; r < cols; r++)
         {
-          rects[n++] = new Rectangle(c * w, r * h, w, h);
+          rects[n++] = new Rectangle(r * w, c * h, w, h);
         }
       }
 
@@ -246,7 +246,7 @@ namespace DPSF
     #region Update Particle Functions
     public static void UpdateParticleWithSlowFadeInAndOut(DPSFDefaultBaseParticle p, float time)
     {
-      Color c = p.ColorAsPremultiplied;
+      Color c = p.Color;
 
       // Alpha rises smoothly over the first half of the lifetime and falls over the second: 0.25
       // gives 127, 0.5 gives 255.
