@@ -70,7 +70,7 @@ namespace DPSF.ParticleSystems
             float p = 1;
             if (t <= 0.5)
             {
-                p = t / 0.5f / 10;
+                p = t / 0.5f;
                 cParticle.Size = MathHelper.Lerp(orCaster.Size / 5, orCaster.Size, p);
                 cParticle.Color.A = (byte)(255 * MathHelper.Lerp(0.1f, 1, p));
             }
