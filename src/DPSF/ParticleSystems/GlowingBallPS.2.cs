@@ -203,8 +203,8 @@ namespace DPSF.ParticleSystems
             {
                 case GlowingBallPhaseName.BuildBall:
                     // The share of ball particles versus inward ones grows with ops.Percent. For
-                    // example, Percent 5 gives about half when i is drawn from 100.
-                    if (i < (ops.Percent * 10))
+                    // example, Percent .5 gives about half when i is drawn from 100.
+                    if (i < (ops.Percent * 100))
                         InitBall(ops, p);
                     else
                         InitInward(ops, p);
