@@ -21,6 +21,8 @@ namespace DPSF.ParticleSystems
 
 		float _TimeBetweenFlares;//private
 
+		float _AppliedScale = 1f;//private
+
 		public LogoOptions()
 		{
 			Scale = Vector2.One;
@@ -83,6 +85,8 @@ namespace DPSF.ParticleSystems
 		/// </summary>
 		public void Update(float fElapsedTimeInSeconds)
 		{
+			Emitter.ParticlesPerSecond /= _AppliedScale;
+			_AppliedScale = 1f;
 			if (State == LogoPSState.Dead)
 			{
 				Emitter.ParticlesPerSecond = 0;
@@ -145,16 +149,17 @@ namespace DPSF.ParticleSystems
 				// Keeps 20% of the rate whatever the performance level, so at performance 0.5 a
 				// Normal rate of 850 becomes 170 + 340 = 510.
 				float f = Emitter.ParticlesPerSecond * 0.2f + Emitter.ParticlesPerSecond * 0.8f * ps.performance;
-				// This writes back into the same value the ramps read, so the scaled rate feeds
-				// into the next frame's step.
+				// This writes back into the same value the ramps read, so the scale is undone at
+				// the start of the next update before the ramps step.
+				_AppliedScale = 0.2f + 0.8f * ps.performance;
 				Emitter.ParticlesPerSecond = f;
 			}
 
 		}
 
 		/// <summary>
-		/// Copies every field, including the timers and the current state, so a copy carries on
-		/// mid-cycle rather than restarting.
+		/// Copies every setting, timer and the current state (not the applied performance
+		/// scale), so a copy carries on mid-cycle rather than restarting.
 		/// </summary>
 		public override IEmitterOptions Copy()
 		{
