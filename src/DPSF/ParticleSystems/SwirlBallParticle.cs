@@ -13,8 +13,8 @@ namespace DPSF.ParticleSystems
 
 
         /// <summary>
-        /// Only Pos is cleared by Reset and copied by CopyFrom; RingNum, Num, Yaw and Pitch keep
-        /// their old values when a particle is reused or copied.
+        /// Only Pos is cleared by Reset; RingNum, Num, Yaw and Pitch keep
+        /// their old values when a particle is reused.
         /// </summary>
         public Vector3 Pos;
         public int RingNum;
@@ -35,6 +35,10 @@ namespace DPSF.ParticleSystems
             var p = (SwirlBallParticle)ParticleToCopy;
             base.CopyFrom(p);
             Pos = p.Pos;
+            RingNum = p.RingNum;
+            Num = p.Num;
+            Yaw = p.Yaw;
+            Pitch = p.Pitch;
         }
 
     }
