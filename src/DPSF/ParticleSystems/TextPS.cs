@@ -157,6 +157,7 @@ namespace DPSF.ParticleSystems
             // This replaces the emitter-position default that InitializeTextParticle assigned.
             particle.Position = pos;
             particle.Color = col;
+            if (fx == textEffect.floatUp) ParticleMoveUp(particle);
 
             // Add the particle to this ParticleSystem
             AddParticle(particle);
