@@ -170,6 +170,11 @@ namespace DPSF.ParticleSystems
             particle.Position = new Vector3(x, y, 0);
             particle.Color = col;
 
+            if (fx == textEffect.floatUp)
+            {
+                ParticleMoveUp(particle);
+            }
+
             // Add the particle to this ParticleSystem
             AddParticle(particle);
         }
