@@ -123,14 +123,14 @@ namespace DPSF.ParticleSystems
         
         /// <summary>
         /// Destroys every existing system before building the set again. InternalSimulationSpeed is
-        /// stored first because InitPS copies it into each new system. ChildSystemMap is not
-        /// cleared, so a second call will throw on Add when it hits a type key that is already
-        /// present.
+        /// stored first because InitPS copies it into each new system. ChildSystemMap is
+        /// cleared too, so a second call registers the new child systems afresh.
         /// </summary>
         public void InitializeAll(float internalSimulationSpeed)
         {
             InternalSimulationSpeed = internalSimulationSpeed;
             DestroyAndRemoveAllParticleSystems();
+            ChildSystemMap.Clear();
 
             var graphicsDevice = XEL.Xel.Graphics.Device;
             var content = XEL.Xel.Assets.Content;
