@@ -36,6 +36,7 @@ namespace Yargis.AI
 
 		protected override void StartPathFinding(GridArea startArea)
 		{
+			this.frontier.Clear();
 			this.frontier.Add(new PathFindingNode
 			{
 				Parent = null,
