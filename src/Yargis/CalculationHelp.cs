@@ -200,7 +200,9 @@ namespace Yargis
             // If vDirection is parallel to world up, vLeft is zero and the result becomes
             // degenerate.
             Vector3 vLeft = Vector3.Cross(upVector, vDirection);
+            vLeft.Normalize();
             upVector = Vector3.Cross(vDirection, vLeft);
+            upVector.Normalize();
             Matrix mtxOrient = new Matrix(
                     vLeft.X, vLeft.Y, vLeft.Z, 0,
                     upVector.X, upVector.Y, upVector.Z, 0,
@@ -398,11 +400,10 @@ namespace Yargis
         /// <returns>The arctangent.</returns>
         public static float ArcTanAngle(float X, float Y)
         {
-            // With X = 0, only Y == 1 exactly yields +Pi/2. Any other Y, including other positive
-            // values, yields -Pi/2.
+            // With X = 0, a positive Y yields +Pi/2. Any other Y yields -Pi/2.
             if (X == 0)
             {
-                if (Y == 1)
+                if (Y > 0)
                     return (float)MathHelper.PiOver2;
                 else
                     return -(float)MathHelper.PiOver2;
@@ -528,21 +529,21 @@ namespace Yargis
             // When looking straight up or down, yaw and roll share an axis, so roll is fixed at 0
             // and the rest is recovered from the up vector. An exact float equality is needed to
             // take this branch.
-            if (toReturn.Y == MathHelper.PiOver2)
+            if (toReturn.X == MathHelper.PiOver2)
             {
-                toReturn.X = ArcTanAngle(tempUp.Z, tempUp.X);
+                toReturn.Y = ArcTanAngle(tempUp.Z, tempUp.X);
                 toReturn.Z = 0;
             }
-            else if (toReturn.Y == -MathHelper.PiOver2)
+            else if (toReturn.X == -MathHelper.PiOver2)
             {
-                toReturn.X = ArcTanAngle(-tempUp.Z, -tempUp.X);
+                toReturn.Y = ArcTanAngle(-tempUp.Z, -tempUp.X);
                 toReturn.Z = 0;
             }
             else
             {
                 // Undoes the first two angles so the up vector that remains holds only the roll.
-                tempUp = Vector3.Transform(tempUp, Matrix.CreateRotationY(-toReturn.X));
-                tempUp = Vector3.Transform(tempUp, Matrix.CreateRotationX(-toReturn.Y));
+                tempUp = Vector3.Transform(tempUp, Matrix.CreateRotationY(-toReturn.Y));
+                tempUp = Vector3.Transform(tempUp, Matrix.CreateRotationX(-toReturn.X));
 
                 toReturn.Z = ArcTanAngle(tempUp.Y, -tempUp.X);
             }
