@@ -131,9 +131,9 @@ namespace Yargis.Components
 			// select keyframe region
 			TimeSpan total = TimeSpan.Zero;
 			// If elapsed is at or past the end, no region matches and the last frame is used.
-			// amount then exceeds 1, so the easing extrapolates unless the delegate clamps.
+			// amount is then held at 1, so the easing settles on the final value.
 			int regionStart = Count - 1;
-			TimeSpan regionStartTime = TimeSpan.Zero;
+			TimeSpan regionStartTime = GetTotalTimeBeforeIndex(Count - 1);
 			for (int i = 0; i < Frames.Count; i++)
 			{
 				// A frame's region is [start, start + Duration). With durations 1s and 2s, elapsed
@@ -168,7 +168,7 @@ namespace Yargis.Components
 			if (frameAfterEndIndex != -1) frameAfterEnd = Frames[frameAfterEndIndex];
 
 			// figure out the percentage completed within the frame and ease it
-			float amount = (float)(overallElapsed.TotalSeconds / frameStart.Duration.TotalSeconds);
+			float amount = Math.Min(1f, (float)(overallElapsed.TotalSeconds / frameStart.Duration.TotalSeconds));
 			return EaseValue(frameBeforeStart.Value, frameStart.Value, frameEnd.Value, frameAfterEnd.Value, amount, frameStart.Easing);
 		}
 		/// <summary> The index of the next keyframe. </summary>
@@ -203,9 +203,9 @@ namespace Yargis.Components
 			TimeSpan total = TimeSpan.Zero;
 			for (int i = 0; i < Frames.Count; i++)
 			{
-				// A time exactly on a frame boundary, or zero, matches no frame here and falls
-				// through to the last index, unlike GetElapsedValue.
-				if (total < time)
+				// A time exactly on a frame boundary, or zero, matches the frame starting there,
+				// as in GetElapsedValue.
+				if (total <= time)
 				{
 					if (total + Frames[i].Duration > time) return i;
 				}
