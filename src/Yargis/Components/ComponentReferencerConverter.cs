@@ -53,7 +53,7 @@ namespace Yargis.Components
                 Type referencerType = typeof(ComponentReferencer<>).MakeGenericType(new Type[] { componentType });
                 // Rebuilds the referencer for the property's own element type, keeping only the
                 // name.
-                return Activator.CreateInstance(referencerType, new object[] { (value as ComponentReferencer<IEntityComponent>).Name });
+                return referencerType.GetConstructor(new Type[] { typeof(string) }).Invoke(new object[] { (value as ComponentReferencer<IEntityComponent>).Name });
             }
 
             return base.ConvertFrom(context, culture, value);
