@@ -120,10 +120,12 @@ namespace Yargis.Components
             {
                 TimeElapsed += Xel.DeltaTime;
 
-                // The timer keeps running after Retract, so Retract is called again on every later
-                // frame.
+                // The timer stops once it passes EndTime, so Retract is called only once per Deploy.
                 if (TimeElapsed > EndTime)
+                {
+                    Running = false;
                     Retract();
+                }
             }
         }
 
