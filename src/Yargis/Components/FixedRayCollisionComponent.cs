@@ -34,7 +34,7 @@ namespace Yargis.Components
 			Direction = _direction;
 			// The Direction setter has already normalized the value and set MaxDist, so these two
 			// lines repeat that work without changing the result.
-			MaxDist = Direction.Length();
+			MaxDist = _direction.Length();
 			Direction.Normalize();
 		}
 
