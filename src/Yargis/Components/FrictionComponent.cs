@@ -160,9 +160,8 @@ namespace Yargis.Components
 
         public Vector3 ElapseVelocity(Vector3 velocity, float timeMs)
         {
-            // Multiplying the elapsed time by 1000 assumes a value in seconds, while the parameter
-            // name says milliseconds.
-            float elapse = timeMs * 1000f / 0.024f;
+            // The elapsed time is in milliseconds, so it is converted to seconds first.
+            float elapse = timeMs / 1000f / 0.024f;
             velocity -= velocity * elapse * (1 - FrictionCoeff);
 
             return velocity;
