@@ -231,7 +231,7 @@ namespace Yargis.Components
                     }
                     // Stop once the healing is used up, which is when it no longer covers the
                     // whole of the entry it was just applied to.
-                    if (-change > old)
+                    if (damage.Damage < 0)
                         return;
                 }
             }
