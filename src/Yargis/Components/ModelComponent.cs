@@ -25,6 +25,12 @@ namespace Yargis.Components
 
         static RecolorModelEffect recolor;
 
+        /// <summary>
+        /// One copy of recolor for each original effect, so parts drawn together each keep their
+        /// own texture.
+        /// </summary>
+        static Dictionary<BasicEffect, RecolorModelEffect> partRecolors = new Dictionary<BasicEffect, RecolorModelEffect>();
+
         float hueShift;
 
         #region Properties
@@ -281,6 +287,7 @@ namespace Yargis.Components
             recolor = new RecolorModelEffect(XEL.Xel.Assets.Content.Load<Effect>("RecolorShader"));
             recolor.Name = "Yargis.Components.ModelComponent.recolor";
             RecolorModelEffects(recolor);
+            partRecolors.Clear();
 
             //load in the names of all models
             List<string> memberNames = (List<string>)XEL.Xel.Assets.Content.Load<List<string>>("Models/model-names");
@@ -446,8 +453,8 @@ namespace Yargis.Components
         }
 
         /// <summary>
-        /// The shared recolour effect is set up per part just before drawing, so its parameters
-        /// reflect only this component.
+        /// The recolour effect's copy for the part's original effect is set up just before drawing,
+        /// so its parameters reflect only this component.
         /// </summary>
         private void RecolorOriginalEffect(ModelMeshPart part)
         {
@@ -458,28 +465,31 @@ namespace Yargis.Components
                 StoreOriginalEffect(part);
                 // The part keeps the recolour effect after drawing; the next plain draw swaps the
                 // original back through GetOriginalEffect.
-                part.Effect = recolor;
+                RecolorModelEffect partRecolor;
+                if (!partRecolors.TryGetValue(originalEffect, out partRecolor))
+                    partRecolors[originalEffect] = partRecolor = (RecolorModelEffect)recolor.Clone();
+                part.Effect = partRecolor;
 
                 if (UseOverrideColor)
                 {
-                    recolor.ColorizeEnabled = true;
-                    recolor.Colorize = OverrideColor.ToXNA().ToVector3();
+                    partRecolor.ColorizeEnabled = true;
+                    partRecolor.Colorize = OverrideColor.ToXNA().ToVector3();
                 }
                 else
-                    recolor.ColorizeEnabled = false;
+                    partRecolor.ColorizeEnabled = false;
 
-                recolor.HueShift = HueShift;
-                recolor.Alpha = Alpha;
+                partRecolor.HueShift = HueShift;
+                partRecolor.Alpha = Alpha;
 
                 if (OverrideTexture != null)
                 {
-                    recolor.Texture = OverrideTexture;
-                    recolor.TextureEnabled = true;
+                    partRecolor.Texture = OverrideTexture;
+                    partRecolor.TextureEnabled = true;
                 }
                 else
                 {
-                    recolor.Texture = originalEffect.Texture;
-                    recolor.TextureEnabled = originalEffect.TextureEnabled;
+                    partRecolor.Texture = originalEffect.Texture;
+                    partRecolor.TextureEnabled = originalEffect.TextureEnabled;
                 }
             }
             CountPrimitives(part);
