@@ -286,8 +286,16 @@ namespace Yargis.Components
                     {
                         this.vorbisReader.Dispose();
                     }
-                    // Null when there is no audio hardware; in that case no updater entry or
-                    // thread is created.
+                    catch (FormatException)
+                    {
+                        if (this.vorbisReader != null)
+                        {
+                            this.vorbisReader.Dispose();
+                            this.vorbisReader = null;
+                        }
+                    }
+                    // Null when there is no audio hardware or the clip could not be read; in that
+                    // case no updater entry or thread is created.
                     if (this.soundEffectInstance != null)
                     {
                         // A GUID makes the updater key unique, so several components that share a
@@ -394,8 +402,9 @@ namespace Yargis.Components
         }
         public void Stop()
         {
-            // The thread is joined while this lock is held. If the thread is waiting for the lock
-            // at that moment, neither can continue.
+            // The thread is joined outside this lock, so a decode thread waiting for the lock can
+            // finish its fill and exit.
+            System.Threading.Thread thread = null;
             lock (this.locker)
             {
                 if (this.componentName != null)
@@ -406,11 +415,18 @@ namespace Yargis.Components
                 if (this.audioThread != null)
                 {
                     stopper.Set();
-                    // Joining ensures the decode thread is gone before the reader and instance are
-                    // disposed underneath it.
-                    this.audioThread.Join();
+                    thread = this.audioThread;
                     this.audioThread = null;
                 }
+            }
+            // Joining ensures the decode thread is gone before the reader and instance are
+            // disposed underneath it.
+            if (thread != null)
+            {
+                thread.Join();
+            }
+            lock (this.locker)
+            {
                 if (this.soundEffectInstance != null)
                 {
                     this.soundEffectInstance.Stop();
