@@ -24,9 +24,9 @@ namespace Yargis.Components
         public ScriptComponent(ScriptComponent toCopy)
             : base(toCopy)
         {
-            // The copy shares the same runner instance, so destroying either component disposes
-            // the script for both.
-            Code = toCopy.Code;
+            // The copy gets its own runner instance, so destroying either component leaves the
+            // other's script intact.
+            Code = toCopy.Code != null ? new LuaRunner(toCopy.Code) : null;
         }
 
         [Description("The script to execute each update. this() is set to the Script Component.")]
