@@ -47,7 +47,7 @@ namespace Yargis.Components
                 // The current speed is saved and restored so only the heading of the velocity
                 // changes, not its magnitude.
                 var ax = World.Value.Speed;
-                World.Value.Velocity = Info3D.FromVelocity(GetOrientation(ship.GetComp<WorldComponent>().World, Xel.DeltaTime), 1).Velocity;
+                World.Value.Velocity = Info3D.FromVelocity(World.Value.World.Rotation.Z, 1).Velocity;
                 World.Value.Speed = ax;
 
                 // The cast assumes this component is only attached to ships.
