@@ -195,6 +195,11 @@ namespace Yargis.Components
 			}
 			else
 			{
+				if (loadType == ContentSourceType.Literal && TextureData == null)
+				{
+					toCopy.OnSerialize();
+					TextureData = toCopy.TextureData;
+				}
 				OnDeserialize();
 			}
 		}
@@ -342,6 +347,7 @@ namespace Yargis.Components
 					Name = parts[0];
 					TextureData = parts[1];
 					this.loadType = ContentSourceType.Literal;
+					Texture = null;
 					// Resets to the image's own size, but the texture is only decoded later by
 					// OnDeserialize, so a -1 stays here while Texture is still null.
 					SetSize(-1, -1);
