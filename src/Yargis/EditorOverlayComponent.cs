@@ -48,12 +48,12 @@ namespace Yargis
 					float cX = 0f, cY = 0f, cZ = 0f;
 
 					CollisionComponent colComp = Owner.GetComp<CollisionComponent>();
-					// A sphere uses its radius as both sides of the square, so a radius of 10
-					// draws a 10 by 10 box, not 20 by 20.
+					// A sphere uses its diameter as both sides of the square, so a radius of 10
+					// draws a 20 by 20 box.
 					if (colComp is SphereCollisionComponent)
 					{
 						var scomp = colComp as SphereCollisionComponent;
-						width = height = scomp.Radius;
+						width = height = scomp.Radius * 2f;
 						cX = scomp.Center.X;
 						cY = scomp.Center.Y;
 						cZ = scomp.Center.Z;
