@@ -83,11 +83,13 @@ namespace Yargis
 		}
 
 		/// <summary>
-		/// This constructor skips this(), so Components and Objects start null until CopyFrom
-		/// assigns them; deepCopy is not read and the copy shares the source's lists.
+		/// This constructor skips this(), so Components starts null until CopyFrom assigns it;
+		/// deepCopy is not read and the copy shares the source's lists.
 		/// </summary>
 		public Entity(Entity entityToCopyFrom, bool deepCopy)
 		{
+			Objects = new EntityList();
+
 			CopyFrom(entityToCopyFrom);
 		}
 
@@ -452,6 +454,8 @@ namespace Yargis
 			newEntity.Components.OnInstance();
 
 			newEntity.Components.Initialize(newEntity);//component owners for components (and containers) are not copied from entity to entity
+
+			Components.Initialize(this);
 
 			if (TemplateName == null)
 			{
