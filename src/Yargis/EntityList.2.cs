@@ -303,6 +303,7 @@ namespace Yargis
         public Vector3? GetCenter()
         {
             bool any = false;
+            int located = 0;
             Vector3 pos = Vector3.Zero;
             for (int i = 0; i < Count; i++)
             {
@@ -311,15 +312,16 @@ namespace Yargis
                 {
                     pos += wc.Location;
                     any = true;
+                    located++;
                 }
             }
 
             if (!any)
                 return null;
 
-            // Divides by the full Count, including entities without a WorldComponent, so those
-            // entities pull the result toward the origin.
-            pos /= Count;
+            // Divides by the number of entities with a WorldComponent, so entities without one
+            // do not affect the result.
+            pos /= located;
             return pos;
         }
 
