@@ -338,7 +338,7 @@ namespace Yargis
             int i;
             for (i = 0; i < a1.Length; i++)
             {
-                str += "Loaded " + a1[i].ToString() + " from " + a1[i].Location + "; ";
+                str += "Loaded " + a1[i].ToString() + " from " + (a1[i].IsDynamic ? "(dynamic)" : a1[i].Location) + "; ";
             }
 
             var a2 = System.Reflection.Assembly.GetExecutingAssembly().GetReferencedAssemblies();
