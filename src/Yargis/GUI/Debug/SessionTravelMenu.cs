@@ -233,8 +233,8 @@ namespace Yargis.GUI.Debug
         }
 
         /// <summary>
-        /// Moves to the snapshot just behind the cursor and loads a copy of it; at the newest end
-        /// the live session stays.
+        /// Moves the cursor to the next snapshot and loads a copy of it; at the newest snapshot
+        /// the current session stays.
         /// </summary>
         static void TravelForward(Control Control)
         {
@@ -243,10 +243,10 @@ namespace Yargis.GUI.Debug
                 var oldSes = Global.Session;
                 Global.Session = null;
 
-                if (CurrentSession != Sessions.Count)
+                if (CurrentSession + 1 < Sessions.Count)
                 {
                     CurrentSession += 1;
-                    oldSes = Sessions[CurrentSession - 1];
+                    oldSes = Sessions[CurrentSession];
 
                     oldSes.OnSerialize();
 
@@ -290,11 +290,11 @@ namespace Yargis.GUI.Debug
                 }
 
                 OldDT = Xel.DeltaTime;
-                // A blank box keeps the current DeltaTime; text that is not a number makes
-                // float.Parse throw.
-                if (!string.IsNullOrWhiteSpace(DeltaTimeBox.Text))
+                // A blank box or text that is not a number keeps the current DeltaTime.
+                float parsedDT;
+                if (!string.IsNullOrWhiteSpace(DeltaTimeBox.Text) && float.TryParse(DeltaTimeBox.Text, out parsedDT))
                 {
-                    Xel.DeltaTime = float.Parse(DeltaTimeBox.Text);
+                    Xel.DeltaTime = parsedDT;
                 }
                 Global.Session = oldSes;
 
