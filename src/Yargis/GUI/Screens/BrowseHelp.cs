@@ -91,10 +91,10 @@ namespace Yargis.GUI.Screens
                     Add(t);
                     last = t;
 
-                    // All entries of the section are joined with spaces into one label.
+                    // All entries of the section are joined one per line into one label.
                     for (j = 0; j < Messages[Order[i]].Count; j++)
                     {
-                        if (j != 0) t.Text += " ";
+                        if (j != 0) t.Text += "\n";
                         t.Text += Messages[Order[i]][j][0];
                     }
 
@@ -147,8 +147,8 @@ namespace Yargis.GUI.Screens
                     {
                         if (j != 0)
                         {
-                            t1_.Text += " ";
-                            t2_.Text += " ";
+                            t1_.Text += "\n";
+                            t2_.Text += "\n";
                         }
                         t1_.Text += Messages[Order[i]][j][0];
                         t2_.Text += Messages[Order[i]][j][1];
