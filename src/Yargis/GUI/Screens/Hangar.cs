@@ -369,8 +369,8 @@ namespace Yargis.GUI.Screens {
                 // Rounded to two places before scaling, so 450 / 1000 gives 0.45 and then 45.
                 decimal expPercent = Math.Round(exp / expNeeded, 2) * 100;
                 lblExp.Text = string.Format("{0} / {1}\n{2}%", exp, expNeeded, expPercent);
-                // The percentage (0 to 100) is what gets passed into NormalizedValue.
-                mtrExp.NormalizedValue = (float)expPercent;
+                // The fraction (0 to 1) is what gets passed into NormalizedValue.
+                mtrExp.NormalizedValue = (float)(expPercent / 100);
             } else {
                 lblName.Text = "No Player";
                 lblMoney.Text = "No Player";
