@@ -25,9 +25,6 @@ namespace Yargis.GUI.Screens
             : this(name, helpFile, false)
         {
             Style.TextValue = name;
-            AddYargisBack();
-            AddMainMenuButton();
-            AddHelpButton();
         }
 
         public MenuScreen(string name, string helpFile, bool backButton)
