@@ -33,7 +33,7 @@ namespace Yargis.GUI
                 // A key or button set to None is never checked. Cancel wins over accept in the
                 // same frame.
                 if( ( Global.Settings.InputCancelKey != Key.None && Xel.Input.Keyboard.WasPressed( Global.Settings.InputCancelKey ) )||
-                    ( Global.Settings.InputCancelButton != ButtonsExtensions.None && Xel.Input.GamePad[PlayerIndex.One].Current != null && Xel.Input.GamePad[PlayerIndex.One].Current.IsDown( Global.Settings.InputCancelButton ) ) ||
+                    ( Global.Settings.InputCancelButton != ButtonsExtensions.None && Xel.Input.GamePad[PlayerIndex.One].Current != null && Xel.Input.GamePad[PlayerIndex.One].WasPressed( Global.Settings.InputCancelButton ) ) ||
                     FakeCancelInput )
                 {
                     // A handled press records the time in timeLastPause for gameplay input.
@@ -44,7 +44,7 @@ namespace Yargis.GUI
                 #endregion
                 #region accept
                 else if( ( Global.Settings.InputAcceptKey != Key.None && Xel.Input.Keyboard.WasPressed( Global.Settings.InputAcceptKey ) ) ||
-                    ( Global.Settings.InputAcceptButton != ButtonsExtensions.None && Xel.Input.GamePad[PlayerIndex.One].Current != null && Xel.Input.GamePad[PlayerIndex.One].Current.IsDown( Global.Settings.InputAcceptButton ) ) )
+                    ( Global.Settings.InputAcceptButton != ButtonsExtensions.None && Xel.Input.GamePad[PlayerIndex.One].Current != null && Xel.Input.GamePad[PlayerIndex.One].WasPressed( Global.Settings.InputAcceptButton ) ) )
                 {
                     if( Accept() ) InputGamePlay.timeLastPause = Global.Now;
                 }
