@@ -47,6 +47,7 @@ namespace Yargis
             this.Description = toCopy.Description;
             this.LevelPreview = toCopy.LevelPreview;
             this.LevelPreviewData = toCopy.LevelPreviewData;
+            this.needsToReserializeLevelPreview = toCopy.needsToReserializeLevelPreview;
             this.AutoGenerateLevelPreview = toCopy.AutoGenerateLevelPreview;
         }
 
