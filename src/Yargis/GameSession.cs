@@ -671,6 +671,7 @@ namespace Yargis
             {
                 OrphanedComponents[i].DestroyOrphan();
             }
+            OrphanedComponents.Clear();
         }
 
         public void Dispose()
