@@ -274,7 +274,7 @@ namespace Yargis
                     }
                 }
             }
-            for (i = 0; i < RelevantSpaces.Count; i++)
+            for (i = RelevantSpaces.Count - 1; i >= 0; i--)
             {
                 gridComponent = RelevantSpaces[i];
                 for (j = gridComponent.Occupants.Count - 1; j >= 0; j--)
