@@ -396,9 +396,9 @@ namespace Yargis
     }
     /// <inheritdoc />
     public override int GetHashCode() {
-      // This hashes the list by reference and includes TriggerState, while Equals compares list
-      // contents; equal actions can therefore hash differently when used as keys.
-      return TriggerState.GetHashCode() ^ Conditions.GetHashCode();
+      // Equals compares only the conditions, so the hash uses only the condition count; equal
+      // actions therefore always hash the same when used as keys.
+      return Conditions.Count;
     }
     #endregion    
   }
