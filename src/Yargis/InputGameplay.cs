@@ -223,13 +223,13 @@ namespace Yargis
 
             // Error between current heading and target before the turn, compared with the error
             // after it to detect overshoot.
-            float before = wc.World.Rotation.Z - MathHelper.WrapAngle(angle);
+            float before = MathHelper.WrapAngle(wc.World.Rotation.Z - MathHelper.WrapAngle(angle));
 
             // The step is a full turn per second (2*Pi*DeltaTime) scaled by tilt; at 60 fps and
             // full tilt that is about 0.105 rad per frame.
             GameplayHelp.ShipTurn(ship, !CalculationHelp.FindShortestDirection(angle, wc.World.Rotation.Z, (MathHelper.Pi * 2f) * Xel.DeltaTime * intensity), 4f);
 
-            float after = wc.World.Rotation.Z - MathHelper.WrapAngle(angle);
+            float after = MathHelper.WrapAngle(wc.World.Rotation.Z - MathHelper.WrapAngle(angle));
 
             // If the turn moved the heading further from the target, the target has been passed,
             // so the rotation is set straight to the target angle instead of oscillating around
