@@ -297,7 +297,7 @@ namespace Yargis
       imap.Add(evt);
 
       evt = InputAction.FromKeys(GameplayAction.boost,
-          Keys.NumPad9);
+          Keys.Subtract);
       imap.Add(evt);
 
       evt = InputAction.FromKeys(GameplayAction.brake,
