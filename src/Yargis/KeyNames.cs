@@ -42,15 +42,15 @@ namespace Yargis
                 case Keys.Subtract: return "-";
                 case Keys.Decimal: return ".";
                 case Keys.Divide: return "Num /";
-                case Keys.OemSemicolon: return "=";
+                case Keys.OemSemicolon: return ";";
                 case Keys.OemPlus: return "+";
                 case Keys.OemComma: return ",";
                 case Keys.OemMinus: return "-";
                 case Keys.OemPeriod: return ".";
                 case Keys.OemQuestion: return "/";
-                case Keys.OemOpenBrackets: return "]";
+                case Keys.OemOpenBrackets: return "[";
                 case Keys.OemPipe: return "\\";
-                case Keys.OemCloseBrackets: return "[";
+                case Keys.OemCloseBrackets: return "]";
                 case Keys.OemQuotes: return "'";
                 case Keys.OemTilde: return "`";
             }
