@@ -303,7 +303,6 @@ namespace Yargis
             Preview.OnDeserialize();
             Types.OnDeserialize();
             Objects.OnDeserialize();
-            zoomFocusTemplates.Clear();
         }
 
         public void StartGame()
