@@ -287,7 +287,6 @@ namespace Yargis
                 return;
             }
             UpdateAdjustment(i, time);
-            this.items[i].Update(time);
         }
         /// <summary>
         /// The moved item is clamped to a position between 0 and the end of the list. For example,
