@@ -157,7 +157,7 @@ namespace Yargis
             totalCells = width * height;
             int visitedCells = 1;
 
-            currentCell = maze[LevelGenerator.LevelGeneratorRandom.Next(height - 1), LevelGenerator.LevelGeneratorRandom.Next(width - 1)];
+            currentCell = maze[LevelGenerator.LevelGeneratorRandom.Next(height), LevelGenerator.LevelGeneratorRandom.Next(width)];
 
             while (visitedCells < totalCells)
             {
@@ -166,7 +166,7 @@ namespace Yargis
                 neighbors = GetNeighborsWithAllWalls(currentCell);
                 if (neighbors.Count > 0)
                 {
-                    chosenCell = neighbors[LevelGenerator.LevelGeneratorRandom.Next(neighbors.Count - 1)];
+                    chosenCell = neighbors[LevelGenerator.LevelGeneratorRandom.Next(neighbors.Count)];
 
                     MazeCell.RemoveWallsBetween(currentCell, chosenCell);
 
