@@ -39,6 +39,8 @@ namespace Yargis
 							foreach (var type in types)
 							{
                                 object obj = null;
+                                if (type.IsAbstract || type.IsInterface)
+                                    continue;
 								//Add Yargis Mods
 								if (typeof(IYargisMod).IsAssignableFrom(type))
 								{
