@@ -58,7 +58,16 @@ namespace Yargis.Network
 				sw.Write(data, 0, data.Length);
 
 			// Nobody cares about response... just send it.
-			request.BeginGetResponse(new AsyncCallback((a) => { }), null);
+			request.BeginGetResponse(new AsyncCallback((a) =>
+			{
+				try
+				{
+					using (request.EndGetResponse(a)) { }
+				}
+				catch
+				{
+				}
+			}), null);
 		}
 
 		public override void BanName(string name, string reason, TimeSpan banLength)
