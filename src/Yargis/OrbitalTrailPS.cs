@@ -70,8 +70,8 @@ namespace Yargis
 			cParticle.Lifetime = 3.0f;
 			cParticle.Visible = true;
 
-			// The start point is rotated by the emitter orientation.
-			cParticle.Position = Vector3.Transform(this.Position, Emitter.OrientationData.Orientation.ToMatrix());
+			// The start point's offset from the emitter is rotated by the emitter orientation.
+			cParticle.Position = Vector3.Transform(this.Position - Emitter.PositionData.Position, Emitter.OrientationData.Orientation.ToMatrix()) + Emitter.PositionData.Position;
 
 			cParticle.StartSize = cParticle.Size = TrailStartSize;
 			cParticle.EndSize = TrailEndSize;
