@@ -71,7 +71,7 @@ namespace Yargis
 			set { methodName = value; }
 		}
 
-		private Object[] parameters;
+		private Object[] parameters = new Object[0];
 		public Object[] Parameters
 		{
 			get { return parameters; }
