@@ -110,9 +110,10 @@ namespace Yargis
 		/// </summary>
 		public ParticleTemplate CreateTemplate()
 		{
-			// Options is always null on this class, so this call throws unless a subclass
-			// overrides Options.
-			ParticleTemplate t = new ParticleTemplate(this.System.GetType(), Options.Copy());
+			// Options is always null on this class, so the template gets no options unless a
+			// subclass overrides Options.
+			IEmitterOptions ops = Options;
+			ParticleTemplate t = new ParticleTemplate(this.System.GetType(), ops != null ? ops.Copy() : null);
 			t.LockEmitterToObjectLocation = this.LockEmitterToObjectLocation;
 			t.LockEmitterToObjectRotation = this.LockEmitterToObjectRotation;
 			t.DrawAsComponent = this.DrawAsComponent;
@@ -314,9 +315,9 @@ namespace Yargis
 
 			// Try to create the particle system and emitter.
 			IMultipleEmitterPS system = Global.Particles[this.SystemType] as IMultipleEmitterPS;
-			// Returns null when the particle manager has no system for this type or that system
-			// does not implement IMultipleEmitterPS.
-			if (system != null)
+			// Returns null when the particle manager has no system for this type, that system
+			// does not implement IMultipleEmitterPS, or the template has no options.
+			if (system != null && Options != null)
 			{
 				// Create the effect and use options.
 				ParticleEffect effect = system.CreateEffect(Options.Copy());
