@@ -17,8 +17,8 @@ namespace Yargis
                 basicEffect.LightingEnabled = false;
             }
 
-            // Moves the quad to the plane's point along its normal at distance D.
-            Vector3 translate = plane.Normal * plane.D;
+            // Moves the quad to the plane's point along its normal at distance -D.
+            Vector3 translate = plane.Normal * -plane.D;
             Matrix mat = Matrix.CreateFromQuaternion(CalculationHelp.GenerateRotationFromDirectionVector(plane.Normal)) * Matrix.CreateTranslation(translate);
             verts[0] = new VertexPositionColor(Vector3.Transform(Vector3.Left * size.X + Vector3.Up * size.Y, mat), Color.Red);
             verts[1] = new VertexPositionColor(Vector3.Transform(Vector3.Left * size.X + Vector3.Down * size.Y, mat), Color.Green);
