@@ -116,6 +116,8 @@ namespace Yargis
 				                      lineVertices[0].Position,
 				                      ray.Direction != Vector3.Up ? Vector3.Up : Vector3.Left));
 
+				pass.Apply();
+
 				// Five vertices and four line primitives, taken from coneIndices.
 				graphicsDevice.DrawUserIndexedPrimitives(PrimitiveType.LineList, coneVertices, 0, 5, coneIndices, 0, 4);
 			}
