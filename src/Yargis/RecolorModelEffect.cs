@@ -128,6 +128,9 @@ namespace Yargis
 			emissiveColor = cloneSource.emissiveColor;
 			ambientLightColor = cloneSource.ambientLightColor;
 			alpha = cloneSource.alpha;
+			colorize = cloneSource.colorize;
+			colorizeEnabled = cloneSource.colorizeEnabled;
+			hueShift = cloneSource.hueShift;
 			
 			fogStart = cloneSource.fogStart;
 			fogEnd = cloneSource.fogEnd;
