@@ -94,7 +94,7 @@ namespace Yargis
 				case RelationshipType.Parent:
 					// Parent and Self use the Equals method of the User side. Children tests
 					// membership in User.Objects.
-					return User.Parent.Equals( obj );
+					return User.Parent != null && User.Parent.Equals( obj );
 				case RelationshipType.Children:
 					return User.Objects.Contains( obj );
 				case RelationshipType.Self:
