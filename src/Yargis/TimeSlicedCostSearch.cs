@@ -32,12 +32,13 @@ namespace Yargis
         }
 
         /// <summary>
-        /// The start node has no parent and zero cost. The closed set is cleared here, but the open
-        /// list is not, so nodes left from an earlier search stay queued.
+        /// The start node has no parent and zero cost. The closed set and the open list are both
+        /// cleared here, so no nodes from an earlier search stay queued.
         /// </summary>
         protected override void StartPathFinding(GridArea a)
         {
             base.StartPathFinding(a);
+            openList.Clear();
             openList.Add(new PathFindingNode
             {
                 Parent = null,
@@ -60,8 +61,8 @@ namespace Yargis
                 // removing it is constant time.
                 var node = openList[openList.Count - 1];
                 openList.RemoveAt(openList.Count - 1);
-                // Add throws if the area is already closed; nodes for one area can sit in the open
-                // list more than once, since lookups go by node, not area.
+                // Add would throw if the area were already closed; ConsiderNode queues no closed
+                // area and keeps one node per area, as nodes are equal by area.
                 GetClosedSet().Add(node.Area, node);
                 if (IsAreaTarget(node.Area))
                 {
