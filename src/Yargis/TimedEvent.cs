@@ -136,9 +136,9 @@ namespace Yargis
         /// </summary>
         public bool ShouldExecute_GameTime
         {
-            // Elapsed is never reset after a run, so once the delay has passed a repeating
-            // game-time event fires on every update and not once per delay.
-            get { return Elapsed >= Delay; }
+            // Game-time runs are due at fixed multiples of the delay of elapsed game time, so a
+            // repeating game-time event fires once per delay.
+            get { return Elapsed >= Delay * (TimesExecuted + 1); }
         }
 
         /// <summary>
