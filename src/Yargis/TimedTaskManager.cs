@@ -65,7 +65,7 @@ namespace Yargis
         /// <returns></returns>
         public TimedEvent LoopWhile(Func<TimedEvent, bool> whileCond, Action<TimedEvent> task, float interval)
         {
-            return LoopWhile(string.Empty, whileCond, task, interval, false);
+            return LoopWhile(string.Empty, whileCond, task, interval, TimedEvent.DEFAULT_USE_GAME_TIME);
         }
 
         /// <summary>
