@@ -106,9 +106,10 @@ namespace Yargis
                 var keys = tasks.Keys.ToList();
                 for (int i = 0; i < keys.Count; i++)
                 {
-                    // Throws KeyNotFoundException if a task on this thread cancelled a later key
-                    // during this pass.
-                    var task = tasks[keys[i]];
+                    // Skips a later key that a task on this thread cancelled during this pass.
+                    Action task;
+                    if (!tasks.TryGetValue(keys[i], out task))
+                        continue;
                     task.Invoke();
                 }
             }
