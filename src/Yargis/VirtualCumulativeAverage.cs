@@ -89,11 +89,11 @@ namespace Yargis
             // Rejecting NaN and infinity keeps a single bad sample from corrupting sum for good.
             if (float.IsNaN(newValue) || float.IsInfinity(newValue))
                 throw new ArgumentException("Value is not a number.", "newValue");
-            if (this.bufferSize != -1L && this.UpdateCount >= this.bufferSize)
-                this.sum -= this.Sum / this.Size;
+            if (this.bufferSize > 0L)
+                this.sum -= this.Sum / this.bufferSize;
             this.sum += newValue;
-            this.mean = this.Sum / this.Size;
             this.updateCount += 1L;
+            this.mean = this.Sum / (this.bufferSize > 0L ? this.bufferSize : this.Size);
         }
 
         #endregion
