@@ -39,6 +39,8 @@ namespace Yargis.AI
         protected override void StartPathFinding(GridArea toArea)
         {
             base.StartPathFinding(toArea);
+            _newNodes.Clear();
+            GetAreaNodeMap().Clear();
             // The start area is seeded with cost 0 and no parent, so the first wave examines it.
             _newNodes.Add(new PathFindingNode { Parent = null, Area = toArea, Cost = 0f });
         }
