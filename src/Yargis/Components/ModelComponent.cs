@@ -184,6 +184,7 @@ namespace Yargis.Components
                 OverrideTextureAssetName = split[0];
                 OverrideTextureData = split[1];
                 OverrideLoadType = ContentSourceType.Literal;
+                OnDeserialize();
             }
         }
         #endregion
