@@ -86,7 +86,8 @@ namespace Yargis
 		/// </summary>
 		public ParticleTemplate CreateTemplate()
 		{
-			ParticleTemplate template = new ParticleTemplate(System.GetType(), Options.Copy());
+			IEmitterOptions ops = Options;
+			ParticleTemplate template = new ParticleTemplate(System.GetType(), ops != null ? ops.Copy() : null);
 			template.LockEmitterToObjectLocation = LockEmitterToObjectLocation;
 			template.LockEmitterToObjectRotation = LockEmitterToObjectRotation;
 			template.DrawAsComponent = DrawAsComponent;
