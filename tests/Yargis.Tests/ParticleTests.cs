@@ -9,7 +9,8 @@ namespace Yargis.Tests
 {
     // Particles: the game's particle manager (YargisPSM) built as the game's load builds it, and a
     // shot's flashing light made from its particle template as the shot is made, placed by the
-    // shot and run by the manager's updates: its rate, place, life and blink.
+    // shot and run by the manager's updates: its rate, place, life and blink; and a reward's
+    // floating text.
     public class ParticleTests
     {
         [Fact]
@@ -44,6 +45,9 @@ namespace Yargis.Tests
                 Assert.Equal(0.75f, oldest.NormalizedElapsedTime, 3);
                 Assert.Equal(60f, oldest.Size, 3);   // second half of the blink: shrinking from 100 toward 20
                 Assert.Equal(127, oldest.Color.A);   // and fading out
+                SpriteParticle young = flashes.Single(p => p.NormalizedElapsedTime > 0.2f && p.NormalizedElapsedTime < 0.3f);
+                Assert.Equal(60f, young.Size, 3);    // first half: growing from 20 toward 100
+                Assert.Equal(140, young.Color.A);    // and fading in
 
                 // The shot moves on: the oldest flash ends at its life, the next comes where the shot is
                 // and the others keep to the shot.
@@ -54,6 +58,14 @@ namespace Yargis.Tests
                 Global.Particles.UpdateAllParticleSystems(0f);
                 Assert.Equal(4, flashes.Count);
                 Assert.All(flashes, p => Assert.Equal(new Vector2(15, 20), new Vector2(p.Position.X, p.Position.Y)));
+
+                // A reward's text, as Player.Award shows it, floats up from where it is shown.
+                var letters = new List<DefaultSprite3DBillboardTextureCoordinatesParticle>();
+                Global.Particles.Text.ParticleEvents.AddEveryTimeEvent((p, t) => letters.Add(p), 1);
+                Global.Particles.showText("+5", Vector3.Zero, Color.Gold, 1f);
+                Global.Particles.UpdateAllParticleSystems(0.1f);
+                Assert.Equal(2, letters.Count);
+                Assert.All(letters, p => Assert.True(p.Position.Y > 0));
             }
             finally
             {
