@@ -34,7 +34,7 @@ namespace Yargis.Tests
             // A game of its own (TestGame.Play) on saves of its own, kept for the checks after it.
             TestGame.WithSaves(() =>
             {
-                bool stayedOnSetup = false, aiMoved = false, aiFired = false, reachedResults = false;
+                bool stayedOnSetup = false, aiMoved = false, aiFired = false, reachedResults = false, levelKeptItsComponents = false;
                 var players = new List<Player>();
                 TestGame.Play(game =>
                 {
@@ -53,6 +53,9 @@ namespace Yargis.Tests
                         Find<Label>(Language.GUIStyle.TXT_GAME_LIMIT).Text = "0:08";
                         Click(Find<Control>(Language.GUIStyle.BTN_START));
                         players.AddRange(Global.Session.Players);
+                        // The level's objects and types, copied into the session, keep their own components.
+                        levelKeptItsComponents = Global.Session.Level.Objects.Concat(Global.Session.Level.Types)
+                            .All(e => e.Components.All(c => c.Owner == e));
                     });
                     var start = new Dictionary<Player, Microsoft.Xna.Framework.Vector3>();
                     DateTime end = DateTime.UtcNow.AddSeconds(40);
@@ -76,6 +79,7 @@ namespace Yargis.Tests
 
                 Assert.True(stayedOnSetup, "START without a level left the setup screen");
                 Assert.Equal(3, players.Count);
+                Assert.True(levelKeptItsComponents, "the session's copies took the level's components");
                 Assert.Equal(2, players.Count(p => p.PlayerType == PlayerType.AI));
                 Assert.True(aiMoved, "no bot moved");
                 Assert.True(aiFired, "no bot fired");
