@@ -141,6 +141,7 @@ namespace Yargis.Tests
             {
                 player.Level = 4;
                 player.Money = 5000;
+                player.ExpPoints = Player.ExpForLv(5) / 2;
                 // An engine from EngineStore and a weapon from WeaponCatalog, picked by their unlock terms.
                 Entity engineType = EngineType(game);
                 Entity weaponType = game.ObjectTypesStore.GetAllByCategory(CategoryEnum.Weapon).First(e => e.GetComp<Unlockable>() != null && e.GetComp<Unlockable>().Price == 1000);
@@ -149,6 +150,8 @@ namespace Yargis.Tests
                 var hangar = new Hangar();
                 Xel.GUI.Screen = hangar;
                 Xel.GUI.Update(0.016f);
+                // Half the experience the next level needs shows as a half-full bar.
+                Assert.Equal(0.5f, ((ProgressBarX)Find("#pgbStat")).NormalizedValue, 2);
 
                 SelectInStore(CategoryEnum.Engine, engineType);
                 Click(Find("#Buy"));
