@@ -314,10 +314,10 @@ namespace Melnovia.Components
         /// </summary>
         private void UpdateVertex(int idx, ref Color color)
         {
-            var tmp = Vertices[idx];
-            tmp.Color = color;
-            tmp.Position = Points[idx];
-            Vertices[idx] = tmp;
+            var vertex = Vertices[idx];
+            vertex.Color = color;
+            vertex.Position = Points[idx];
+            Vertices[idx] = vertex;
         }
 
         /// <summary>

@@ -117,13 +117,13 @@ namespace Melnovia.Components
         /// <returns>Null if no intersection, otherwise a value indicating distance where the ray hits shape</returns>
         public float? Intersects(GridAreaBoxCollisionComponent box)
         {
-            var b = new BoundingBox(box.Box.Min, box.Box.Max);
+            var bounds = new BoundingBox(box.Box.Min, box.Box.Max);
             // The Z bounds are swapped on a local copy, so the component's own box is left
             // unchanged.
-            var tmp = b.Min.Z;
-            b.Min.Z = b.Max.Z;
-            b.Max.Z = tmp;
-            var val = this.Ray.Intersects(b);
+            var tmp = bounds.Min.Z;
+            bounds.Min.Z = bounds.Max.Z;
+            bounds.Max.Z = tmp;
+            var val = this.Ray.Intersects(bounds);
             if (!val.HasValue)
                 return null;
             if (val.Value >= this.MaxDist)
