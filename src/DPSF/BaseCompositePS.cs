@@ -151,12 +151,12 @@ namespace DPSF
         {
             for (int i = 0; i < Systems.Count; i++)
             {
-                IMultipleEmitterPS j = Systems[i];
-                PropertyInfo gdProperty = (j as object).GetType().GetProperty("GraphicsDevice");
-                gdProperty.SetValue((j as object), this.GraphicsDevice, null);
-                j.ContentManager = ContentManager;
-                j.SetDefaultEffect();
-                (j as IReinitializablePS)?.Reinitialize();
+                IMultipleEmitterPS system = Systems[i];
+                PropertyInfo gdProperty = (system as object).GetType().GetProperty("GraphicsDevice");
+                gdProperty.SetValue((system as object), this.GraphicsDevice, null);
+                system.ContentManager = ContentManager;
+                system.SetDefaultEffect();
+                (system as IReinitializablePS)?.Reinitialize();
             }
         }
 

@@ -137,13 +137,13 @@ namespace DPSF
 
       // Array index
       int n = 0;
-      // c counts rows and moves along Y, and r counts columns and moves along X; with rows=2,
+      // row counts rows and moves along Y, and col counts columns and moves along X; with rows=2,
       // cols=3 the array has 6 cells ordered by X first.
-      for (int c = 0; c < rows; c++)
+      for (int row = 0; row < rows; row++)
       {
-        for (int r = 0; r < cols; r++)
+        for (int col = 0; col < cols; col++)
         {
-          rects[n++] = new Rectangle(r * w, c * h, w, h);
+          rects[n++] = new Rectangle(col * w, row * h, w, h);
         }
       }
 

@@ -215,32 +215,32 @@ namespace DPSF
         {
             if (ps is IMultipleEmitterPS)
             {
-                var _ps = ps as IMultipleEmitterPS;
+                var multipleEmitterPS = ps as IMultipleEmitterPS;
 
-                _ps.DestroyOptions();
+                multipleEmitterPS.DestroyOptions();
             }
 
             ps.Emitters.RemoveAll();
 
             if (ps is IParentPS)
             {
-                var _ps = ps as IParentPS;
-                foreach (var _ips in _ps.ChildSystems)
-                    ClearEmitters(_ips);
+                var parentPS = ps as IParentPS;
+                foreach (var childPS in parentPS.ChildSystems)
+                    ClearEmitters(childPS);
             }
         }
 
-        internal static void DestroyOptions(this IMultipleEmitterPS __ps)
+        internal static void DestroyOptions(this IMultipleEmitterPS ps)
         {
             // Only options that still have an emitter get Destroy. The Clear below also drops
             // entries whose emitter is gone.
-            for (int i = 0; i < __ps.Emitters.Count; i++)
+            for (int i = 0; i < ps.Emitters.Count; i++)
             {
-                if (__ps.Options.ContainsKey(__ps.Emitters[__ps.Emitters.IDs[i]].ID))
-					__ps.Options[__ps.Emitters.IDs[i]].Destroy();
+                if (ps.Options.ContainsKey(ps.Emitters[ps.Emitters.IDs[i]].ID))
+					ps.Options[ps.Emitters.IDs[i]].Destroy();
             }
 
-            __ps.Options.Clear();
+            ps.Options.Clear();
         }
 
         public static void ClearEmitters(this ParticleSystemManager psm)
@@ -280,8 +280,8 @@ namespace DPSF
         public static IEnumerable<DPSFDefaultBaseParticle> DisableAllParticles(this IDPSFParticleSystem ps)
         {
             var prop = ps.GetType().GetProperty("Particles");
-            var action = prop.GetValue(ps, null) as object[];
-            foreach (object o in action)
+            var particles = prop.GetValue(ps, null) as object[];
+            foreach (object o in particles)
             {
                 var particle = o as DPSFDefaultBaseParticle;
                 if ((particle as DPSFParticle).Visible)
