@@ -152,8 +152,8 @@ namespace DPSF
             for (int i = 0; i < Systems.Count; i++)
             {
                 IMultipleEmitterPS system = Systems[i];
-                PropertyInfo gdProperty = (system as object).GetType().GetProperty("GraphicsDevice");
-                gdProperty.SetValue((system as object), this.GraphicsDevice, null);
+                PropertyInfo gdProperty = system.GetType().GetProperty("GraphicsDevice");
+                gdProperty.SetValue(system, this.GraphicsDevice, null);
                 system.ContentManager = ContentManager;
                 system.SetDefaultEffect();
                 (system as IReinitializablePS)?.Reinitialize();

@@ -191,7 +191,7 @@ namespace DPSF
 
             // Skips frames where the emitter's movement is not a number, so NaN never reaches the
             // particle position.
-            if (((Vector3)emitter.Movement).HasNaN())
+            if (emitter.Movement.HasNaN())
                 return;
 
             Vector3 ideal = emitter.Movement;
@@ -284,9 +284,9 @@ namespace DPSF
             foreach (object o in particles)
             {
                 var particle = o as DPSFDefaultBaseParticle;
-                if ((particle as DPSFParticle).Visible)
+                if (particle.Visible)
                 {
-                    (particle as DPSFParticle).Visible = false;
+                    particle.Visible = false;
                     yield return particle;
                 }
             }
