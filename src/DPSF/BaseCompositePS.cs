@@ -240,8 +240,7 @@ namespace DPSF
                 // new() constraint.
                 if (default(OptionType) != null)
                 {
-                    OptionType notNullOption = default(OptionType);
-                    ret = notNullOption;
+                    ret = default(OptionType);
                 }
                 else
                 {
@@ -256,8 +255,7 @@ namespace DPSF
             OptionType ret;
             if (default(OptionType) != null)
             {
-                OptionType notNullOption = default(OptionType);
-                ret = notNullOption;
+                ret = default(OptionType);
             }
             else
             {

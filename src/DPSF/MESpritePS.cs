@@ -113,8 +113,7 @@ namespace DPSF
                 // instance.
                 if (default(OptionType) != null)
                 {
-                    OptionType notNullOption = default(OptionType);
-                    ret = notNullOption;
+                    ret = default(OptionType);
                 }
                 else
                 {
@@ -133,8 +132,7 @@ namespace DPSF
             OptionType ret;
             if (default(OptionType) != null)
             {
-                OptionType notNullOption = default(OptionType);
-                ret = notNullOption;
+                ret = default(OptionType);
             }
             else
             {

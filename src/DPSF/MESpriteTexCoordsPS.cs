@@ -109,8 +109,7 @@ namespace DPSF
                 // A value type returns its default; a reference type gets a new instance.
                 if (default(OptionType) != null)
                 {
-                    OptionType notNullOption = default(OptionType);
-                    ret = notNullOption;
+                    ret = default(OptionType);
                 }
                 else
                 {
@@ -127,8 +126,7 @@ namespace DPSF
             OptionType ret;
             if (default(OptionType) != null)
             {
-                OptionType notNullOption = default(OptionType);
-                ret = notNullOption;
+                ret = default(OptionType);
             }
             else
             {

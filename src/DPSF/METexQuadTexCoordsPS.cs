@@ -66,8 +66,7 @@ namespace DPSF
                 // A value type returns its default; a reference type gets a new instance.
                 if (default(OptionType) != null)
                 {
-                    OptionType notNullOption = default(OptionType);
-                    ret = notNullOption;
+                    ret = default(OptionType);
                 }
                 else
                 {
@@ -84,8 +83,7 @@ namespace DPSF
             OptionType ret;
             if (default(OptionType) != null)
             {
-                OptionType notNullOption = default(OptionType);
-                ret = notNullOption;
+                ret = default(OptionType);
             }
             else
             {
