@@ -121,8 +121,7 @@ namespace DPSF.ParticleSystems
 
         public override ParticleEmitter CreateEmitter(ExplosionPartOptions options)
         {
-            var emitter = base.CreateEmitter(options);
-            return emitter;
+            return base.CreateEmitter(options);
         }
     }
 }

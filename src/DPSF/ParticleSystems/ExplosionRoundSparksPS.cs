@@ -76,8 +76,7 @@ namespace DPSF.ParticleSystems
 
         public override ParticleEmitter CreateEmitter(ExplosionPartOptions options)
         {
-            var emitter = base.CreateEmitter(options);
-            return emitter;
+            return base.CreateEmitter(options);
         }
     }
 }

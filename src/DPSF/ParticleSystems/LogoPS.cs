@@ -271,7 +271,6 @@ namespace DPSF.ParticleSystems
 			cParticle.EndColor = Rand.Color(Color.Blue, Rand.Color(Color.DarkMagenta, Color.Indigo));
 			cParticle.Visible = true;
 
-			int choice;
 			Vector2 points;
 			float theyNumber = Rand.Float(100);
 
@@ -289,11 +288,10 @@ namespace DPSF.ParticleSystems
 				chosen = (int)MathHelper.Clamp(chosen, 0, maska.Length - 1);//set the range
 			}
 
-			choice = chosen;//whichever
 			// Only hit when the mask is empty, in which case the particle is left without a
 			// position.
-			if (choice >= maska.Length) return;
-			points = maska[choice];
+			if (chosen >= maska.Length) return;
+			points = maska[chosen];
 
 			//Logo is a variable scale
 			points *= op.Scale;//width,height

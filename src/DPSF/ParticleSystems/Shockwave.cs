@@ -177,8 +177,7 @@ namespace DPSF.ParticleSystems
         }
         public override ParticleEmitter CreateEmitter(ShockwaveOptions options)
         {
-            ParticleEmitter emiiter = base.CreateEmitter(options);
-            return emiiter;
+            return base.CreateEmitter(options);
             
         }
     }

@@ -79,12 +79,10 @@ namespace DPSF.ParticleSystems
         /// <param name="fElapsedTimeInSeconds">The elapsed time, in seconds, since the last frame.</param>
         protected override void AfterUpdate(float fElapsedTimeInSeconds)
         {
-            float fET = fElapsedTimeInSeconds;
-
             this.ForAllEmitters((ps, options, emitter) =>
                 {
                     var starOptions = options as StarFieldOptions;
-                    starOptions.Update(fET);
+                    starOptions.Update(fElapsedTimeInSeconds);
                 }
             );
         }
