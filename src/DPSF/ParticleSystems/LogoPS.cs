@@ -148,11 +148,11 @@ namespace DPSF.ParticleSystems
 			{
 				// Keeps 20% of the rate whatever the performance level, so at performance 0.5 a
 				// Normal rate of 850 becomes 170 + 340 = 510.
-				float f = Emitter.ParticlesPerSecond * 0.2f + Emitter.ParticlesPerSecond * 0.8f * ps.performance;
+				float scaledRate = Emitter.ParticlesPerSecond * 0.2f + Emitter.ParticlesPerSecond * 0.8f * ps.performance;
 				// This writes back into the same value the ramps read, so the scale is undone at
 				// the start of the next update before the ramps step.
 				_AppliedScale = 0.2f + 0.8f * ps.performance;
-				Emitter.ParticlesPerSecond = f;
+				Emitter.ParticlesPerSecond = scaledRate;
 			}
 
 		}
@@ -179,10 +179,10 @@ namespace DPSF.ParticleSystems
 
 	public partial class LogoPS : MESpriteTexCoordsPS<LogoOptions>, IDPSFParticleSystem, IPerformanceTunablePS
 	{
-		Vector3 axisa = Vector3.Up;
-		Vector2[] maska = null;
-		long patcha = 0;
-		int chosen;
+		Vector3 burstAxis = Vector3.Up;
+		Vector2[] logoMask = null;
+		long particlesSincePick = 0;
+		int chosenMaskIndex;
 		int width;
 		int height;
 
@@ -206,7 +206,7 @@ namespace DPSF.ParticleSystems
 			var xT = Xel.Assets.Sprites[br.vc(1083378920)];
 			// The mask is built once here, so every spark position comes from these sampled logo
 			// pixels.
-			maska = PHelp.GetPixelCoordMask(xT, 200, true);
+			logoMask = PHelp.GetPixelCoordMask(xT, 200, true);
 			Width = xT.Width;
 			Height = xT.Height;
 		}
@@ -237,14 +237,14 @@ namespace DPSF.ParticleSystems
 			//Update this sysytem
 			this.ForAllEmitters(delegate (IMultipleEmitterPS system, IEmitterOptions options, ParticleEmitter eEmitter)
 			 {
-				 var my = options as LogoOptions;
+				 var logoOptions = options as LogoOptions;
 				 // LastLoc is set to the current position before Update, so particle drift in
 				 // UpdateParticle reads the offset against this frame's position.
-				 my.LastLoc = eEmitter.PositionData.Position;
-				 my.Update(fElapsedTimeInSeconds);
+				 logoOptions.LastLoc = eEmitter.PositionData.Position;
+				 logoOptions.Update(fElapsedTimeInSeconds);
 				 // Disabling the emitter in Dead stops emission, while the state machine keeps
 				 // running on later frames.
-				 eEmitter.Enabled = !(my.State == LogoPSState.Dead);
+				 eEmitter.Enabled = !(logoOptions.State == LogoPSState.Dead);
 			 });
 		}
 
@@ -271,50 +271,50 @@ namespace DPSF.ParticleSystems
 			cParticle.EndColor = Rand.Color(Color.Blue, Rand.Color(Color.DarkMagenta, Color.Indigo));
 			cParticle.Visible = true;
 
-			Vector2 points;
-			float theyNumber = Rand.Float(100);
+			Vector2 point;
+			float roll = Rand.Float(100);
 
 			//Alright, parts of the logo will shoot out masked stuff - getting us something closer to the spin of the preview.
 			//The sprite should NEVER be able to shoot past it's intended mask
-			patcha++;
+			particlesSincePick++;
 			// The threshold is drawn again on each call, so the same mask point and axis are
 			// reused for roughly 2 to 25 particles before a new one is picked.
-			if (patcha > Rand.Float(2,Rand.Float(8, 25)))
+			if (particlesSincePick > Rand.Float(2,Rand.Float(8, 25)))
 			{
-				patcha = 0;
-				axisa = Vector3.Normalize(Rand.Float3(-30, 30));//so much larger due to the aspect ratio
-				chosen = Rand.Int(maska.Length);
+				particlesSincePick = 0;
+				burstAxis = Vector3.Normalize(Rand.Float3(-30, 30));//so much larger due to the aspect ratio
+				chosenMaskIndex = Rand.Int(logoMask.Length);
 				// Rand.Int(n) may return n, so the clamp keeps the index inside the mask.
-				chosen = (int)MathHelper.Clamp(chosen, 0, maska.Length - 1);//set the range
+				chosenMaskIndex = (int)MathHelper.Clamp(chosenMaskIndex, 0, logoMask.Length - 1);//set the range
 			}
 
 			// Only hit when the mask is empty, in which case the particle is left without a
 			// position.
-			if (chosen >= maska.Length) return;
-			points = maska[chosen];
+			if (chosenMaskIndex >= logoMask.Length) return;
+			point = logoMask[chosenMaskIndex];
 
 			//Logo is a variable scale
-			points *= op.Scale;//width,height
+			point *= op.Scale;//width,height
 
-			cParticle.Position = new Vector3(points, Rand.Float(-3, 3));
+			cParticle.Position = new Vector3(point, Rand.Float(-3, 3));
 
-			if (theyNumber < 50)
+			if (roll < 50)
 			{
 				cParticle.Lifetime = Rand.Float(0.2f, 1.2f);
 				cParticle.StartWidth = RandomNumber.Between(5, RandomNumber.Between(10f, 70f));
 				cParticle.StartHeight = RandomNumber.Between(1f, 5f);
 				cParticle.EndWidth = RandomNumber.Between(1f, 20f);
 				cParticle.EndHeight = RandomNumber.Between(1f, 5f);
-				Vector3 dir = new Vector3(points, 0);
+				Vector3 dir = new Vector3(point, 0);
 				//go ahead and normalize this out
 				dir.X *= Width / Height;//aspect ratio
 				dir = Vector3.Normalize(dir);//sorta normal
 
-				int didWhich = Rand.Int(2);
+				int streakAxis = Rand.Int(2);
 
-				cParticle.Rotation = didWhich == 0 ? 0 : MathHelper.PiOver2;
+				cParticle.Rotation = streakAxis == 0 ? 0 : MathHelper.PiOver2;
 
-				if (didWhich == 0)
+				if (streakAxis == 0)
 				{
 					cParticle.Velocity = Vector3.Left * Rand.Float(-30f, 30f);
 					cParticle.Acceleration = Vector3.Left * Rand.Float(-50f, 50f);
@@ -334,7 +334,7 @@ namespace DPSF.ParticleSystems
 				cParticle.EndHeight = RandomNumber.Between(cParticle.EndWidth * 0.5f, cParticle.EndWidth * 1.2f);
 
 				//This should slightly emit along the x axis and the y axis as well.  It should be akin to an exploding firework
-				cParticle.Velocity = (axisa * Rand.Float(20) + Rand.Float3(-5, 5, -5, 20, -2, 2)) / 2f * MathHelper.Lerp(0.5f, 1f, cParticle.StartWidth / 60f);
+				cParticle.Velocity = (burstAxis * Rand.Float(20) + Rand.Float3(-5, 5, -5, 20, -2, 2)) / 2f * MathHelper.Lerp(0.5f, 1f, cParticle.StartWidth / 60f);
 				cParticle.Acceleration = cParticle.Velocity * Rand.Float(-1f,0.5f);
 				cParticle.Rotation = Rand.Angle();
 				cParticle.RotationalVelocity = Rand.Angle(-0.2f, 0.2f);
@@ -343,9 +343,9 @@ namespace DPSF.ParticleSystems
 			cParticle.Position += this.Emitter.PositionData.Position;
 
 			//Use a random texture coordinate so different messages or images can be used
-			int numerior = Rand.Int(7); 
+			int frame = Rand.Int(7); 
 			// Assumes the texture holds seven 256 by 256 frames in a single row.
-			cParticle.SetTextureCoordinates(new Rectangle(numerior * 256, 0, 256, 256));
+			cParticle.SetTextureCoordinates(new Rectangle(frame * 256, 0, 256, 256));
 		}
 
 		/// <summary>
@@ -364,13 +364,13 @@ namespace DPSF.ParticleSystems
 			this.ParticleEvents.AddEveryTimeEvent(UpdateParticleTransparencyWithQuickFadeInAndQuickFadeOut, 100);
 		}
 
-		void UpdateParticle(SpriteTexCoordsParticle parts, float elets)
+		void UpdateParticle(SpriteTexCoordsParticle particle, float fElapsedTimeInSeconds)
 		{
-			var op = parts.Options as LogoOptions;
-			if (this.EndOptionlessParticle(parts, op)) return;
+			var op = particle.Options as LogoOptions;
+			if (this.EndOptionlessParticle(particle, op)) return;
 
 			//Move this new particle at the emitter's last location + a steady factor of the movement
-			parts.Position += (Emitter.PositionData.Position - op.LastLoc) * op.Steadiness;
+			particle.Position += (Emitter.PositionData.Position - op.LastLoc) * op.Steadiness;
 		}
 	}
 }
