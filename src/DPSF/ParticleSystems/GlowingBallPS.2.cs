@@ -34,9 +34,9 @@ namespace DPSF.ParticleSystems
         /// </summary>
         protected override void AfterUpdate(float fElapsedTimeInSeconds)
         {
-            this.ForAllEmitters((a, b, c) =>
+            this.ForAllEmitters((ps, options, emitter) =>
             {
-                var opts = b as GlowingBallOptions;
+                var opts = options as GlowingBallOptions;
                 opts.Update(fElapsedTimeInSeconds);
             });
         }
@@ -85,10 +85,10 @@ namespace DPSF.ParticleSystems
             vecFlat.Normalize();
             var cameraVector = CameraPosition - Emitter.PositionData.Position;
 #pragma warning disable 219
-            float l;
-            // cameraVector becomes the unit direction from the emitter to the camera, and l gets
-            // the distance.
-            cameraVector = cameraVector.NormalizeSafelyAndLength(out l);
+            float cameraDistance;
+            // cameraVector becomes the unit direction from the emitter to the camera, and
+            // cameraDistance gets the distance.
+            cameraVector = cameraVector.NormalizeSafelyAndLength(out cameraDistance);
 
             // The sideways spread is up to 30 radii along a random unit direction.
             var vecTrack = ops.Radius * Rand.Float(30f) * vecFlat;
@@ -102,9 +102,9 @@ namespace DPSF.ParticleSystems
             p.Lifetime = Rand.Float(.6f, 4f);
 
 
-            var v2 = Vector3.Normalize(Rand.Angle3(-1, 1));
+            var inOutDirection = Vector3.Normalize(Rand.Angle3(-1, 1));
             var vecStraightTolCam = ops.Radius * Rand.Float(30f) * cameraVector;
-            var vecInOut = ops.Radius * Rand.Float(1.5f) * v2;
+            var vecInOut = ops.Radius * Rand.Float(1.5f) * inOutDirection;
             // The main velocity points at the camera, and the small in/out term varies the paths.
             p.Velocity =
                             vecStraightTolCam
@@ -112,15 +112,15 @@ namespace DPSF.ParticleSystems
 
             // Acceleration uses the same toward-camera term, so particles speed up as they
             // approach.
-            p.Acceleration = vecStraightTolCam - v2 * 2f;
+            p.Acceleration = vecStraightTolCam - inOutDirection * 2f;
 
-            l = (CameraPosition - p.Position + ops.Emitter.PositionData.Position).Length();
+            cameraDistance = (CameraPosition - p.Position + ops.Emitter.PositionData.Position).Length();
 
 
             // The upper bound is itself random (0.5 to 1.5), so start sizes lean toward the small
             // end of .05 to 1.5 radii.
-            var if0 = Rand.Float(.05f, Rand.Float(0.5f, 1.5f)) * ops.Radius;
-            p.StartSize = p.Size = if0;
+            var startSize = Rand.Float(.05f, Rand.Float(0.5f, 1.5f)) * ops.Radius;
+            p.StartSize = p.Size = startSize;
             p.EndSize = Rand.Float(.1f, 1f) * ops.Radius;
 #pragma warning restore 219
         }
@@ -129,17 +129,17 @@ namespace DPSF.ParticleSystems
         /// </summary>
         protected static void InitOutward(GlowingBallOptions ops, TexQuadParticle p)
         {
-            var v2 = Rand.Angle3(-1, 1);
-            v2.Normalize();
-            var vec = ops.Radius * Rand.Float();
-            p.Position = vec * v2;
+            var direction = Rand.Angle3(-1, 1);
+            direction.Normalize();
+            var distance = ops.Radius * Rand.Float();
+            p.Position = distance * direction;
             p.Lifetime = Rand.Float(.05f, 4);
 
                 var speed = Rand.Float(.05f, 2);
                 // Speed scales with 1/Lifetime, so each particle covers about 0.5 to 3 radii
                 // whatever its life. For example, Radius 10 and life .5 gives 20 times that factor
                 // per second.
-                p.Velocity = 1f /p.Lifetime * ops.Radius * v2 * Rand.Float(.5f, 3);
+                p.Velocity = 1f /p.Lifetime * ops.Radius * direction * Rand.Float(.5f, 3);
             p.Size = p.StartSize = Rand.Float(.05f, .5f) * ops.Radius;
             p.EndSize = Rand.Float(.1f, 1f) * ops.Radius;
         }
@@ -148,16 +148,16 @@ namespace DPSF.ParticleSystems
         /// </summary>
         protected static void InitInward(GlowingBallOptions ops, TexQuadParticle p)
         {
-            var v2 = Rand.Angle3(-1, 1);
-            v2.Normalize();
-            var vec = ops.Radius* 1;
-            p.Position = vec * v2;
+            var direction = Rand.Angle3(-1, 1);
+            direction.Normalize();
+            var distance = ops.Radius* 1;
+            p.Position = distance * direction;
             p.Lifetime = Rand.Float(.05f, 2);
 
             // Starting on the sphere's surface with speed Radius/Lifetime brings the particle to
             // the centre just as it dies. For example, Radius 10 and life 2 gives 5 units/s for 2
             // s.
-            p.Velocity = 1f / p.Lifetime * ops.Radius * -v2;
+            p.Velocity = 1f / p.Lifetime * ops.Radius * -direction;
             p.Size = p.StartSize = Rand.Float(.05f, .5f) * ops.Radius;
             p.EndSize = Rand.Float(.1f, 1f) * ops.Radius;
         }
@@ -167,21 +167,21 @@ namespace DPSF.ParticleSystems
         /// </summary>
         protected static void InitBall(GlowingBallOptions ops, TexQuadParticle p)
         {
-            var v2 = Rand.Angle3(-1, 1);
-            v2.Normalize();
-            var vec = ops.Radius * Rand.Float();
-            p.Position = vec * v2;
+            var direction = Rand.Angle3(-1, 1);
+            direction.Normalize();
+            var length = ops.Radius * Rand.Float();
+            p.Position = length * direction;
             // Stretching X by .9 to 1.3 makes the ball slightly oval.
             p.Position.X *= Rand.Float(.9f, 1.3f);
             p.Lifetime = Rand.Float(.2f, 2);
 
 
-            v2 = Rand.Angle3(-1, 1);
-            v2.Normalize();
-            vec = ops.Radius * Rand.Float();
+            direction = Rand.Angle3(-1, 1);
+            direction.Normalize();
+            length = ops.Radius * Rand.Float();
             // Adding the position to the velocity makes particles drift outward from the centre as
             // well as wander.
-            p.Velocity = vec * v2 + p.Position;
+            p.Velocity = length * direction + p.Position;
 
             p.Size = p.StartSize = Rand.Float(.1f, 2) * ops.Radius;
             p.EndSize = Rand.Float(.1f, 2) * ops.Radius;
@@ -198,13 +198,13 @@ namespace DPSF.ParticleSystems
             if (PHelp.EndOptionlessParticle(this, p, ops)) return;
 
 
-            var i = Rand.Int(100);
+            var roll = Rand.Int(100);
             switch ((GlowingBallPhaseName)ops.Phase)
             {
                 case GlowingBallPhaseName.BuildBall:
                     // The share of ball particles versus inward ones grows with ops.Percent. For
-                    // example, Percent .5 gives about half when i is drawn from 100.
-                    if (i < (ops.Percent * 100))
+                    // example, Percent .5 gives about half when roll is drawn from 100.
+                    if (roll < (ops.Percent * 100))
                         InitBall(ops, p);
                     else
                         InitInward(ops, p);
@@ -213,7 +213,7 @@ namespace DPSF.ParticleSystems
                     InitBall(ops, p);
                     break;
                 case GlowingBallPhaseName.ExlodeBall:
-                    if (i < (ops.Percent * 10))
+                    if (roll < (ops.Percent * 10))
                         InitBall(ops, p);
                     else
                         InitOutward(ops, p);
@@ -228,10 +228,10 @@ namespace DPSF.ParticleSystems
 
 
 
-            var index = Rand.Int(Rand.Index(ops.Colors));
-            var di = Rand.Int(Rand.Index(ops.Colors));
-            p.Color = ops.Colors[index];
-            p.EndColor = ops.Colors[di];
+            var colorIndex = Rand.Int(Rand.Index(ops.Colors));
+            var endColorIndex = Rand.Int(Rand.Index(ops.Colors));
+            p.Color = ops.Colors[colorIndex];
+            p.EndColor = ops.Colors[endColorIndex];
             p.StartColor = ColorHelp.Add(p.Color
                 ,Rand.Float(.3f)
                 ,Rand.Float(-p.Color.G.ToFloat(), .2f)
@@ -269,14 +269,14 @@ namespace DPSF.ParticleSystems
         ///<summary>
         /// Update colors
         ///</summary>
-        private void ParticleUpdateGlow(DPSFDefaultBaseParticle particle, float fNormalizedTimePassLastUpdate)
+        private void ParticleUpdateGlow(DPSFDefaultBaseParticle particle, float fElapsedTimeInSeconds)
         {
-            base.UpdateParticleColorUsingLerp(particle, fNormalizedTimePassLastUpdate);
-            var ae = MathHelper.Lerp(0f, 1f, particle.NormalizedElapsedTime);
-            var ea = MathHelper.Lerp(1f, 0f, particle.NormalizedElapsedTime);
+            base.UpdateParticleColorUsingLerp(particle, fElapsedTimeInSeconds);
+            var fadeIn = MathHelper.Lerp(0f, 1f, particle.NormalizedElapsedTime);
+            var fadeOut = MathHelper.Lerp(1f, 0f, particle.NormalizedElapsedTime);
             // 2t(1-t) is zero at birth and death and peaks at 0.5 halfway. For example, t = .25
             // gives .375, so the glow fades in and out.
-            particle.Color = particle.Color * (ae * ea * 2);
+            particle.Color = particle.Color * (fadeIn * fadeOut * 2);
         }
     }
 }
