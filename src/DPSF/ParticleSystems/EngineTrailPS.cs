@@ -26,15 +26,15 @@ namespace DPSF.ParticleSystems
 
         protected override void BeforeUpdate(float fElapsedTimeInSeconds)
         {
-            this.ForAllEmitters((a, b, c) =>
+            this.ForAllEmitters((ps, options, emitter) =>
             {
-                IEmitterOptionsLastLocation opl = b as IEmitterOptionsLastLocation;
+                IEmitterOptionsLastLocation opl = options as IEmitterOptionsLastLocation;
                 // A NaN LastLoc marks an emitter that has no last location yet; seeding it with
                 // the current position before the update makes the first movement start from where
                 // the emitter is.
                 if (opl != null && opl.LastLoc.HasNaN())
                 {
-                    opl.LastLoc = c.PositionData.Position;
+                    opl.LastLoc = emitter.PositionData.Position;
                 }
             });
         }

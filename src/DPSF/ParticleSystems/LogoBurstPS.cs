@@ -164,14 +164,14 @@ namespace DPSF.ParticleSystems
         protected override void AfterUpdate(float fElapsedTimeInSeconds)
         {
             float time = fElapsedTimeInSeconds;
-            this.ForAllEmitters((a, b, c) =>
+            this.ForAllEmitters((ps, options, emitter) =>
                 {
-                    var opts = b as LogoBurstOptions;
+                    var opts = options as LogoBurstOptions;
                     // LastLoc is set before Update, and plume state changes before emission.
-                    opts.LastLoc = c.PositionData.Position;
+                    opts.LastLoc = emitter.PositionData.Position;
                     opts.Update(time);
                     // Dead emitters are disabled and all others enabled on every frame.
-                    c.Enabled = !(opts.State == LogoPSState.Dead);
+                    emitter.Enabled = !(opts.State == LogoPSState.Dead);
                 }
                 );
         }
@@ -213,9 +213,9 @@ namespace DPSF.ParticleSystems
             }
             // Plume offsets are emitter-relative; the emitter position is added afterward.
             cParticle.Position += this.Emitter.PositionData.Position;
-            var val = Rand.Int(7);
+            var frame = Rand.Int(7);
             // Picks one of frames 0 to 6 from a strip of 256-pixel frames.
-            cParticle.SetTextureCoordinates(new Rectangle(val * 256, 0, 256, 256));
+            cParticle.SetTextureCoordinates(new Rectangle(frame * 256, 0, 256, 256));
         }
 
         /// <summary>
@@ -234,14 +234,14 @@ namespace DPSF.ParticleSystems
             this.ParticleEvents.AddEveryTimeEvent(UpdateParticleTransparencyWithQuickFadeInAndQuickFadeOut, 100);
         }
 
-        private void ParticleUpdateLogo(SpriteTexCoordsParticle a, float b)
+        private void ParticleUpdateLogo(SpriteTexCoordsParticle particle, float fElapsedTimeInSeconds)
         {
-            var opts = a.Options as LogoBurstOptions;
-            if (PHelp.EndOptionlessParticle(this, a, opts)) return;
+            var opts = particle.Options as LogoBurstOptions;
+            if (PHelp.EndOptionlessParticle(this, particle, opts)) return;
 
             // Moves particles by the Steadiness fraction of the emitter's movement since LastLoc.
             // For example, a move of 10 with Steadiness .6 moves them 6.
-            a.Position += (this.Emitter.PositionData.Position - opts.LastLoc) * opts.Steadiness;
+            particle.Position += (this.Emitter.PositionData.Position - opts.LastLoc) * opts.Steadiness;
         }
     }
 }
