@@ -48,25 +48,25 @@ namespace DPSF.ParticleSystems
             // particles start.
             Emitter.ParticlesPerSecond = 35;
 
-            int ch = 0;
+            int frame = 0;
             // Only when pnum divides evenly by a randomly picked small divisor does the particle
             // become a core piece using frame 0 or 1; all others become arm pieces using frame 2.
             if (pnum%(XEL.Rand.Int(2, 4)) == 0)
             {
-                ch = XEL.Rand.Int(2);
+                frame = XEL.Rand.Int(2);
             }
             else
             {
-                ch = 2;
+                frame = 2;
             }
-            if (ch < 2)
+            if (frame < 2)
             {
                 p.Rotation = startAngle;
                 p.RotationalVelocity = -2;
                 p.StartSize = ops.Radius*XEL.Rand.Float(0.9f, 3);
                 p.EndSize = ops.Radius/XEL.Rand.Float(10, 20);
             }
-            if (ch == 2)
+            if (frame == 2)
             {
                 numArms = 5;
                 cArm++;
@@ -75,8 +75,8 @@ namespace DPSF.ParticleSystems
                 p.EndSize = ops.Radius/12;
                 // Steps the rotation by TwoPi/5 (72 degrees) per arm index, offset by the current
                 // spin, so successive arm particles fan out around the hole.
-                float angle1 = MathHelper.TwoPi/(numArms)*(cArm) + startAngle;
-                p.Rotation = angle1;
+                float armAngle = MathHelper.TwoPi/(numArms)*(cArm) + startAngle;
+                p.Rotation = armAngle;
                 p.RotationalVelocity = -2;
             }
             p.Lifetime = 2.5f;
@@ -87,8 +87,8 @@ namespace DPSF.ParticleSystems
             p.StartColor = ops.StartColor;
             p.EndColor = ops.EndColor;
 
-            // ch picks a 512-pixel-wide column of the texture; ch 2 starts at x 1024.
-            p.SetTextureCoordinates(new Rectangle(ch*512, 0, 512, 512));
+            // frame picks a 512-pixel-wide column of the texture; frame 2 starts at x 1024.
+            p.SetTextureCoordinates(new Rectangle(frame*512, 0, 512, 512));
             PHelp.FinishInitializingEmitterFollowingParticle(this, p);
         }
         /// <summary>

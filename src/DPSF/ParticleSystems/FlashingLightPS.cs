@@ -34,10 +34,10 @@ namespace DPSF.ParticleSystems
         public void InitializeParticleFlash(SpriteParticle p)
         {
             // Attaches the emitter's options to the particle.
-            FlashingLightPSOptions or = PHelp.SetUpParticle<FlashingLightPSOptions>(this, p);
+            FlashingLightPSOptions options = PHelp.SetUpParticle<FlashingLightPSOptions>(this, p);
 
             // A particle without options is ended here and gets none of the settings below.
-            if (PHelp.EndOptionlessParticle(this, p, or))
+            if (PHelp.EndOptionlessParticle(this, p, options))
                 return;
 
             p.Position += this.Emitter.PositionData.Position;
@@ -45,9 +45,9 @@ namespace DPSF.ParticleSystems
             // applied.
             p.VectorFromEmitter = this.Emitter.PositionData.Position - p.Position;
             p.Visible = true;
-            p.Size = or.Size;
-            p.Lifetime = or.Life;
-            p.Color = or.Color;
+            p.Size = options.Size;
+            p.Lifetime = options.Life;
+            p.Color = options.Color;
         }
 
         /// <summary>
@@ -64,20 +64,20 @@ namespace DPSF.ParticleSystems
             if (cParticle.Emitter == null || !(cParticle.Emitter is OptionsParticleEmitter))
                 return;
 
-            FlashingLightPSOptions orCaster = cParticle.Options as FlashingLightPSOptions;
+            FlashingLightPSOptions options = cParticle.Options as FlashingLightPSOptions;
 
             var t = cParticle.NormalizedElapsedTime;
             float p = 1;
             if (t <= 0.5)
             {
                 p = t / 0.5f;
-                cParticle.Size = MathHelper.Lerp(orCaster.Size / 5, orCaster.Size, p);
+                cParticle.Size = MathHelper.Lerp(options.Size / 5, options.Size, p);
                 cParticle.Color.A = (byte)(255 * MathHelper.Lerp(0.1f, 1, p));
             }
             else
             {
                 p = (t - 0.5f) / 0.5f;
-                cParticle.Size = MathHelper.Lerp(orCaster.Size, orCaster.Size / 5, p);
+                cParticle.Size = MathHelper.Lerp(options.Size, options.Size / 5, p);
                 cParticle.Color.A = (byte)(255 * MathHelper.Lerp(1, 0, p));
             }
         }

@@ -54,7 +54,7 @@ namespace DPSF.ParticleSystems
 			var ops = PHelp.SetUpParticle<GlowPSOptions>(this, p);
 			if (PHelp.EndOptionlessParticle(this, p, ops)) return;
 
-			var i = Rand.Int(20);
+			var roll = Rand.Int(20);
 
 			// Glow particles grow from size 1. With Radius 80, EndSize ranges from 120 to 720.
 			p.StartSize = 1;
@@ -67,9 +67,9 @@ namespace DPSF.ParticleSystems
             p.EndColor = ColorHelp.Add(ops.EndColor, Rand.Float(-.4f, .4f));
 
 
-            // Most particles (i above 2) become shrinking sparks. The rest stay growing glows,
+            // Most particles (roll above 2) become shrinking sparks. The rest stay growing glows,
             // dimmed by .9.
-            if (i > 2)
+            if (roll > 2)
             {
                 // StartSize is 1 here, so this sets it. With Radius 80, that is about 6 to 360.
                 p.StartSize *= ops.Radius * Rand.Float(.75f, 1.5f) * Rand.Float(2, 6) * Rand.Float(.05f, .5f);
