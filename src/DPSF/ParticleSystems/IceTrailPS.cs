@@ -100,15 +100,15 @@ namespace DPSF.ParticleSystems
             p.Position = Emitter.PositionData.Position;
             p.Position += Rand.Float3(-ops.Radius, ops.Radius);
 
-            var sizeIndex = ops.Radius;
+            var size = ops.Radius;
             // Entries 3 and up (frames 3 and 4) draw 1 to 3 radii, and the rest half a radius.
             // With Radius 30 that is 30 to 90 versus 15.
             if (texIndex >= 3)
-                sizeIndex *= Rand.Float(1, 3);
+                size *= Rand.Float(1, 3);
             else
-                sizeIndex *= .5f;
+                size *= .5f;
 
-            p.StartSize = sizeIndex* Rand.Float(.5f, 1.2f);
+            p.StartSize = size* Rand.Float(.5f, 1.2f);
             p.EndSize = p.StartSize * Rand.Float(.5f, 1.2f);
             // A slight drift of up to a tenth of the radius per axis.
             p.Velocity = ops.Radius * Rand.Float3(-.1f, .1f);
@@ -121,9 +121,9 @@ namespace DPSF.ParticleSystems
                 p.SetTextureCoordinates(textures[texIndex]);
             }
 
-            int index = RandomNumber.Next(IceTrailPS.color.Length);
-            if (index < IceTrailPS.color.Length)
-                p.StartColor = IceTrailPS.color[index];
+            int startColorIndex = RandomNumber.Next(IceTrailPS.color.Length);
+            if (startColorIndex < IceTrailPS.color.Length)
+                p.StartColor = IceTrailPS.color[startColorIndex];
             // Each channel is jittered by ColorVariance, then overall brightness by
             // BrightVariance.
             p.StartColor = ColorHelp.Add(p.StartColor
@@ -134,9 +134,9 @@ namespace DPSF.ParticleSystems
             p.StartColor = ColorHelp.Add(p.StartColor
                 , RandomNumber.Between(-ops.BrightVariance, ops.BrightVariance)
                 );
-            int i = RandomNumber.Next(IceTrailPS.color.Length);
-            if (i < IceTrailPS.color.Length)
-                p.EndColor = IceTrailPS.color[i];
+            int endColorIndex = RandomNumber.Next(IceTrailPS.color.Length);
+            if (endColorIndex < IceTrailPS.color.Length)
+                p.EndColor = IceTrailPS.color[endColorIndex];
             p.EndColor = ColorHelp.Add(p.EndColor
                 , RandomNumber.Between(-ops.ColorVariance, ops.ColorVariance)
                 , RandomNumber.Between(-ops.ColorVariance, ops.ColorVariance)
@@ -199,11 +199,11 @@ namespace DPSF.ParticleSystems
             get { return _radius; }
             set { _radius = value; }
         }
-        float _maxllife;
+        float _maxLife;
         public float MaxLife
         {
-            get { return _maxllife; }
-            set { _maxllife = value; }
+            get { return _maxLife; }
+            set { _maxLife = value; }
         }
         float _colorVariance;
         public float ColorVariance

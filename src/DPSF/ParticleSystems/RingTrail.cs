@@ -91,16 +91,16 @@ namespace DPSF.ParticleSystems
 
         public override ParticleEmitter CreateEmitter(RingTrailPSOptions options)
         {
-            ParticleEmitter emiiter = base.CreateEmitter(options);
-            emiiter.ParticlesPerSecond = 16;
-            return emiiter;
+            ParticleEmitter emitter = base.CreateEmitter(options);
+            emitter.ParticlesPerSecond = 16;
+            return emitter;
         }
     }
 
     public class RingTrailPSOptions : EmitterOptionsLastLocTemplate
     {
-        Color _sc, _ec;
-        float _size, _dur, _length;
+        Color _startColor, _endColor;
+        float _radius, _duration, _length;
         Vector3 _normal;
         
         public RingTrailPSOptions()
@@ -129,24 +129,24 @@ namespace DPSF.ParticleSystems
 
         public Color StartColor
         {
-            get { return _sc; }
-            set { _sc = value; }
+            get { return _startColor; }
+            set { _startColor = value; }
         }
         public Color EndColor
         {
-            get { return _ec; }
-            set { _ec = value; }
+            get { return _endColor; }
+            set { _endColor = value; }
         }
 
         public float Radius
         {
-            get { return _size; }
-            set { _size = value; }
+            get { return _radius; }
+            set { _radius = value; }
         }
         public float Duration
         {
-            get { return _dur; }
-            set { _dur = value; }
+            get { return _duration; }
+            set { _duration = value; }
         }
 
         public float Length
