@@ -118,22 +118,22 @@ namespace DPSF.ParticleSystems
                 }
                 // The end colour is the next entry in the list, wrapping to the first after the
                 // last entry.
-                int colorIndex2 = colorIndex + 1;
-                if (colorIndex2 > options.Colors.Count - 1)
+                int nextColorIndex = colorIndex + 1;
+                if (nextColorIndex > options.Colors.Count - 1)
                 {
-                    colorIndex2 = 0;
+                    nextColorIndex = 0;
                 }
                 // Half the particles use the list colours exactly, and the rest are blended part
                 // way toward silver by a random amount.
                 if (Rand.Bool())
                 {
                     p.StartColor = options.Colors[colorIndex];
-                    p.EndColor = options.Colors[colorIndex2];
+                    p.EndColor = options.Colors[nextColorIndex];
                 }
                 else
                 {
                     p.StartColor = Color.Lerp(options.Colors[colorIndex], Color.Silver, Rand.Float());
-                    p.EndColor = Color.Lerp(options.Colors[colorIndex2], Color.Silver, Rand.Float());
+                    p.EndColor = Color.Lerp(options.Colors[nextColorIndex], Color.Silver, Rand.Float());
                 }
             }
             // One random shift of up to 0.2 in either direction is applied, including when Colors

@@ -210,11 +210,11 @@ namespace DPSF.ParticleSystems
             this.RingColor = new Color[NumRings];
             for (int i = 0; i < this.NumRings; i++)
             {
-                float cVar = this.BrightVar / this.NumRings;
+                float step = this.BrightVar / this.NumRings;
                 // Spreads ring brightness evenly around the base colour; with BrightVar 0.8 and 4
                 // rings the offsets are -0.4, -0.2, 0 and 0.2.
-                float CVar = (cVar * i) - ((cVar * this.NumRings / 2));
-                this.RingColor[i] = this.BaseColor.Add(CVar);
+                float offset = (step * i) - ((step * this.NumRings / 2));
+                this.RingColor[i] = this.BaseColor.Add(offset);
             }
         }
 
