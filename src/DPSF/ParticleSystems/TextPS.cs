@@ -194,20 +194,20 @@ namespace DPSF.ParticleSystems
                 }
             }
 
-            float xo = 0;
+            float xOffset = 0;
             //for every letter in the string
-            var ss = GetStringSize(s) * scale;
+            var stringSize = GetStringSize(s) * scale;
             // The string is centred on x. Example: a total scaled width of 60 puts the first
             // letter at x - 30.
-            xo -= ss.X / 2;
+            xOffset -= stringSize.X / 2;
             for (int i = 0; i < s.Length; i++)
             {
                 char c = s[i];
 
-                AddCharacter(c, new Vector3(x + xo, y, 0), fx, textColor);
+                AddCharacter(c, new Vector3(x + xOffset, y, 0), fx, textColor);
                 // The step is the scaled glyph width plus one unit, while GetStringSize counts
                 // font spacing, so the centring can be off by a small amount.
-                xo += CharCoordMap[c].Width * scale + 1;
+                xOffset += CharCoordMap[c].Width * scale + 1;
             }
         }
         private Vector2 GetStringSize(string s)

@@ -63,7 +63,7 @@ namespace DPSF.ParticleSystems
 
             int CharNum = 0;
             int x = 0;
-            int codeVal;
+            int pixelIndex;
             int y = 0;
             int lastY = 0;
             
@@ -79,22 +79,22 @@ namespace DPSF.ParticleSystems
                         cY = y;
 
                         // Width
-                        codeVal = (y) * Texture.Width + x;
+                        pixelIndex = (y) * Texture.Width + x;
                         // Walks right until a black pixel or the end of the data. The bound is on
                         // the flat index, so a glyph touching the right edge continues into the
                         // next row.
-                        while (codeVal < texData.Length && texData[codeVal] != spaceColor)
+                        while (pixelIndex < texData.Length && texData[pixelIndex] != spaceColor)
                         {
                             x++;
-                            codeVal = (y) * Texture.Width + x;
+                            pixelIndex = (y) * Texture.Width + x;
                         }
                         // Height
                         x--;
-                        codeVal = (y) * Texture.Width + x;
-                        while (codeVal < texData.Length && texData[codeVal] != spaceColor)
+                        pixelIndex = (y) * Texture.Width + x;
+                        while (pixelIndex < texData.Length && texData[pixelIndex] != spaceColor)
                         {
                             y++;
-                            codeVal = (y) * Texture.Width + x;
+                            pixelIndex = (y) * Texture.Width + x;
                         }
                         // Revert x to original position
                         x++;
@@ -212,20 +212,20 @@ namespace DPSF.ParticleSystems
 
             Emitter.PositionData.Position = new Vector3(x, y, 0);
 
-            float xo = 0;
+            float xOffset = 0;
             //for every letter in the string
-            var ss = GetStringSize(s) * scale;
-            xo -= ss.X / 2f;
+            var stringSize = GetStringSize(s) * scale;
+            xOffset -= stringSize.X / 2f;
             for (i = 0; i < s.Length; i++)
             {
                 char c = s[i];
 
                 // The text is centred on (x, y). Example: a scaled size of 60 by 10 puts the first
                 // letter at (x - 30, y - 5).
-                AddCharacter(c, x + xo, y - ss.Y / 2f, fx, textColor);
+                AddCharacter(c, x + xOffset, y - stringSize.Y / 2f, fx, textColor);
                 // The step adds scaled font spacing, matching how GetStringSize measures the
                 // string, so the centring lines up.
-                xo += CharCoordMap[c].Width * scale + sFont.Spacing * scale;
+                xOffset += CharCoordMap[c].Width * scale + sFont.Spacing * scale;
             }
         }
         private Vector2 GetStringSize(string s)
