@@ -73,12 +73,12 @@ namespace DPSF.ParticleSystems
             p.Color = ColorHelp.Add(p.Color, RandomNumber.Between(-fBlueColorVariance, fBlueColorVariance));
 
 
-            Vector3 v = Rand.Float3(-1, 1); v.Normalize();
+            Vector3 direction = Rand.Float3(-1, 1); direction.Normalize();
 
             p.Lifetime = XEL.Rand.Float(0.8f, 1.2f); 
             float rand = XEL.Rand.Float();
             float distance = fMaximumAttractorRadius * Rand.Float(1.5f);
-            p.Position = v * distance;
+            p.Position = direction * distance;
 
             // Radius must be nonzero, or this division gives NaN or infinity.
             float pct = distance / fMaximumAttractorRadius;
@@ -86,7 +86,7 @@ namespace DPSF.ParticleSystems
 
             // The velocity points back toward the centre and scales with distance, so outer
             // particles fall inward faster.
-            p.Velocity = -XEL.Rand.Float(0, 4) * distance * v; 
+            p.Velocity = -XEL.Rand.Float(0, 4) * distance * direction; 
             // Particles farther out start smaller. With Radius 80 and distance 40, pct is 0.5, so
             // the base size is 1.0 × 80 = 80 before the random factor.
             p.StartSize = p.Size = (1.5f - pct) * fMaximumAttractorRadius * Rand.Float(0.5f, Rand.Float(2f,6f));
@@ -130,11 +130,11 @@ namespace DPSF.ParticleSystems
 
         public override ParticleEmitter CreateEmitter(FireBallPSOptions options)
         {
-            ParticleEmitter p = base.CreateEmitter(options);
+            ParticleEmitter emitter = base.CreateEmitter(options);
             // This rate lasts only until the first particle initializes, because
             // InitializeParticleFire sets the same emitter's rate to 60.
-            p.ParticlesPerSecond = 240;
-            return p;
+            emitter.ParticlesPerSecond = 240;
+            return emitter;
         }
         #endregion
     }

@@ -120,11 +120,11 @@ namespace DPSF.ParticleSystems
             MagnetList.Add(magnet);
         }
 
-        private float Pow(float Base, float power)
+        private float SinSquared(float offset, float speed)
         {
-            // Returns sin²(totalTime * power + Base), which always lies between 0 and 1 and
+            // Returns sin²(totalTime * speed + offset), which always lies between 0 and 1 and
             // oscillates over time.
-            return (float)(Math.Pow(Math.Sin(totalTime * power + Base), 2));
+            return (float)(Math.Pow(Math.Sin(totalTime * speed + offset), 2));
         }
 
 
@@ -145,17 +145,17 @@ namespace DPSF.ParticleSystems
             // the sphere.
             float radYaw = MathHelper.TwoPi / angles * yaw;
             float radPitch = MathHelper.TwoPi / angles * pitch;
-            Vector3 point1 = DPSFHelper.PointOnSphere(radYaw, radPitch, Radius);
+            Vector3 spherePoint = DPSFHelper.PointOnSphere(radYaw, radPitch, Radius);
             
             // After the first spawn this replaces the rate of 500 set in AutoInitialize.
             this.Emitter.ParticlesPerSecond = 400;
             particle.Lifetime = RandomNumber.Between(1f, 4f);
            float distance = XEL.Rand.Float(Radius);
             Vector3 newPoint =
-                Vector3.Normalize(point1);
+                Vector3.Normalize(spherePoint);
             particle.StartSize = Radius * XEL.Rand.Float(0.2f, 1);
             particle.EndSize = Radius * XEL.Rand.Float(0.1f, 0.4f);
-            particle.Position = point1;
+            particle.Position = spherePoint;
             // The speed is up to 4 × Radius, so Radius 40 allows up to 160 units per second.
             particle.Velocity = Vector3.TransformNormal(newPoint, Matrix.CreateRotationZ(XEL.Rand.Float(MathHelper.TwoPi))) * XEL.Rand.Float(Radius) * 4;
             particle.Rotation = XEL.Rand.Angle();
@@ -209,8 +209,8 @@ namespace DPSF.ParticleSystems
                 RandomNumber.Between(-MathHelper.TwoPi, MathHelper.TwoPi),
                 RandomNumber.Between(-MathHelper.TwoPi, MathHelper.TwoPi),
                 RandomNumber.Between(-MathHelper.TwoPi, MathHelper.TwoPi));
-            Vector3 he = Vector3.Up * RandomNumber.Between(0, Radius);
-            return CalculationHelp.AddToVector(Vector3.Zero, quat, he);
+            Vector3 offset = Vector3.Up * RandomNumber.Between(0, Radius);
+            return CalculationHelp.AddToVector(Vector3.Zero, quat, offset);
         }
         #endregion
     }
