@@ -145,9 +145,9 @@ namespace DPSF.ParticleSystems
             var start = ColorHelp.ToHSL(p.StartColor);
             var end = ColorHelp.ToHSL(p.EndColor);
 
-            var c2 = ColorHelp.Lerp(start, end, p.NormalizedElapsedTime);
+            var hsl = ColorHelp.Lerp(start, end, p.NormalizedElapsedTime);
             
-            p.Color = (Color)c2;
+            p.Color = (Color)hsl;
         }
 		
 		// Particle System Updaters

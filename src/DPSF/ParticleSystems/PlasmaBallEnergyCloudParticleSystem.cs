@@ -92,8 +92,8 @@ namespace DPSF.ParticleSystems
 				if (maintainEffectWhileMoving)
 				{
 					//Move this new particle's position at the emitter's last location * the track factor
-					Vector3 facingDir = this.Emitter.PositionData.Position - lastEmitterPos;
-					particle.Position += facingDir * maintainEffectWhileMovingRatio;
+					Vector3 emitterMovement = this.Emitter.PositionData.Position - lastEmitterPos;
+					particle.Position += emitterMovement * maintainEffectWhileMovingRatio;
 				}
 			});
 
@@ -162,8 +162,8 @@ namespace DPSF.ParticleSystems
 		{
 			if (maintainEffectWhileMoving)
 			{
-				Vector3 facingDir = this.Emitter.PositionData.Position - lastEmitterPos;
-				particle.Position += facingDir * maintainEffectWhileMovingRatio;
+				Vector3 emitterMovement = this.Emitter.PositionData.Position - lastEmitterPos;
+				particle.Position += emitterMovement * maintainEffectWhileMovingRatio;
 			}
 		}
 

@@ -51,16 +51,16 @@ namespace DPSF.ParticleSystems
         /// <param name="options"></param>
         public void UpdateRings(IMultipleEmitterPS ps, IEmitterOptions options, ParticleEmitter emitter)
         {
-            PlasmaBoltPSOptions child = options as PlasmaBoltPSOptions;
+            PlasmaBoltPSOptions boltOptions = options as PlasmaBoltPSOptions;
             // Returns quietly for options of another type or ones without ring options, such as
             // emitters made with UseRings false.
-            if ((child == null) || (child.Emitter == null) || (child.RingOptions == null) || (child.RingOptions.Emitter == null))
+            if ((boltOptions == null) || (boltOptions.Emitter == null) || (boltOptions.RingOptions == null) || (boltOptions.RingOptions.Emitter == null))
                 return;
 
             // The ring normal is the emitter's local right axis, and the ring centre sits one
             // Radius along it, so rings follow the bolt's orientation.
-            child.RingOptions.Normal = Vector3.TransformNormal(Vector3.Right, child.Emitter.OrientationData.Orientation.ToMatrix());
-            child.RingOptions.Emitter.PositionData.Position = child.Emitter.PositionData.Position + child.Radius * child.RingOptions.Normal;
+            boltOptions.RingOptions.Normal = Vector3.TransformNormal(Vector3.Right, boltOptions.Emitter.OrientationData.Orientation.ToMatrix());
+            boltOptions.RingOptions.Emitter.PositionData.Position = boltOptions.Emitter.PositionData.Position + boltOptions.Radius * boltOptions.RingOptions.Normal;
         }
 
         #region Standard Private Functions

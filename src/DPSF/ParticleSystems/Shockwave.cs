@@ -92,13 +92,13 @@ namespace DPSF.ParticleSystems
             this.System.Emitter = Emitter;
             for (int i = 0; i < AllowedAxes.Count; i++)
             {
-                TexQuadParticle tex = new TexQuadParticle();
-                (System as ShockwavePS).InitializeParticleShockwave(tex);
+                TexQuadParticle particle = new TexQuadParticle();
+                (System as ShockwavePS).InitializeParticleShockwave(particle);
                 // Normal and Position are set after initialization so they replace whatever it
                 // assigned.
-                tex.Normal = AllowedAxes[i];
-                tex.Position = Position;
-                System.AddParticle(tex);
+                particle.Normal = AllowedAxes[i];
+                particle.Position = Position;
+                System.AddParticle(particle);
             }
         }
 
@@ -161,9 +161,9 @@ namespace DPSF.ParticleSystems
         {
             // Radius is three times size, so size 10 makes rings of radius about 25 to 37 after
             // the 0.85 to 1.25 draw.
-            ExplosionPartOptions p = new ExplosionPartOptions() { Position = explosionLocation, Radius = size * 3, 
+            ExplosionPartOptions options = new ExplosionPartOptions() { Position = explosionLocation, Radius = size * 3, 
                                                                               Duration = duration, Color = color1, Color2 = color1 };
-            this.Explode(p);
+            this.Explode(options);
         }
 
         public void Explode(ExplosionPartOptions ops)

@@ -180,8 +180,8 @@ namespace DPSF.ParticleSystems
             p.RotationalVelocity = Rand.Angle(-0.1f, 0.1f);
             // With 20 outcomes, 17 in 20 stars are white, and one in 20 each is red, blue or
             // yellow.
-            int color = Rand.Int(20);
-            if (color > 2) { p.StartColor = Color.White; } else if (color == 2) { p.StartColor = new Color(255, 120, 120); } else if (color == 1) { p.StartColor = new Color(120, 120, 255); } else { p.StartColor = new Color(255, 255, 120); }
+            int colorRoll = Rand.Int(20);
+            if (colorRoll > 2) { p.StartColor = Color.White; } else if (colorRoll == 2) { p.StartColor = new Color(255, 120, 120); } else if (colorRoll == 1) { p.StartColor = new Color(120, 120, 255); } else { p.StartColor = new Color(255, 255, 120); }
             // A small per-channel tint of up to 0.025 is added first, then a shared brightness
             // shift of up to 0.1.
             p.StartColor = p.StartColor.Add(Rand.Float(-colorVar, colorVar), Rand.Float(-colorVar, colorVar), Rand.Float(-colorVar, colorVar));
