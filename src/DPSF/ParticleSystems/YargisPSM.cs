@@ -360,15 +360,15 @@ namespace DPSF.ParticleSystems
         /// <summary>
         /// Initializes the flying Sparks PS.
         /// </summary>
-        /// <param name="GraphicsDevice"> Graphic Device from XEL class.</param>
+        /// <param name="graphicsDevice"> Graphic Device from XEL class.</param>
         /// <param name="content"> Content Manager from XEL class. </param>
         /// <param name="spriteBatch"> sprite Batch from XEL class. </param>
-        /// <param name="InternalSimulationSpeed"> Speed of sparks.</param>
-        public void initFlyingSparksPS(GraphicsDevice GraphicsDevice,
+        /// <param name="simulationSpeed"> Speed of sparks.</param>
+        public void initFlyingSparksPS(GraphicsDevice graphicsDevice,
             ContentManager content,
             SpriteBatch spriteBatch,
             Game game,
-            float InternalSimulationSpeed)
+            float simulationSpeed)
         {
             // Create new Flying Sparks particle system
             FlyingSparks = new FlyingSparksPS(game);
@@ -376,13 +376,13 @@ namespace DPSF.ParticleSystems
             // Sparks and Text are built outside InitPS because they need extra setup before they
             // are added, and they take a speed passed in by the caller rather than the stored one.
             // InitializeAll gives Text three times the base speed.
-            FlyingSparks.AutoInitialize(GraphicsDevice, content, spriteBatch);
+            FlyingSparks.AutoInitialize(graphicsDevice, content, spriteBatch);
 
             // Initial Sparks Settings
             FlyingSparks.Intensity = 15;
             FlyingSparks.Color = Color.IndianRed;
             FlyingSparks.Color2 = Color.Magenta;
-            FlyingSparks.InternalSimulationSpeed = InternalSimulationSpeed;
+            FlyingSparks.InternalSimulationSpeed = simulationSpeed;
 
             // Need force an update here first so that the Vertex and Index buffers are created before use
             FlyingSparks.UpdateForced(0);
@@ -445,19 +445,19 @@ namespace DPSF.ParticleSystems
         /// <summary>
         /// Initializes text damage indicators.
         /// </summary>
-        /// <param name="GraphicsDevice"> Graphic Device from XEL class.</param>
+        /// <param name="graphicsDevice"> Graphic Device from XEL class.</param>
         /// <param name="content">Content Manager from XEL class</param>
         /// <param name="spriteBatch">sprite Batch from XEL class</param>
-        /// <param name="InternalSimulationSpeed"> Speed of text.</param>
-        public void initTextPS(GraphicsDevice GraphicsDevice,
+        /// <param name="simulationSpeed"> Speed of text.</param>
+        public void initTextPS(GraphicsDevice graphicsDevice,
             ContentManager content,
             SpriteBatch spriteBatch,
             Game game,
-            float InternalSimulationSpeed)
+            float simulationSpeed)
         {
             Text = new TextPS(game, XEL.Xel.Assets.Fonts[br.vc(1083378162), 42, XEL.FontStyle.Regular]);
-            Text.AutoInitialize(GraphicsDevice, content, spriteBatch);
-            Text.InternalSimulationSpeed = InternalSimulationSpeed;
+            Text.AutoInitialize(graphicsDevice, content, spriteBatch);
+            Text.InternalSimulationSpeed = simulationSpeed;
 
             // Need force an update here first so that the Vertex and Index buffers are created before use
             Text.UpdateForced(0);
