@@ -205,8 +205,7 @@ namespace DPSF.ParticleSystems
             if (ops.Plumes.Count > 0)
             {
                 // The clamp keeps the index inside the list whatever Rand.Index returns.
-                var plumeIndex = Rand.Index(ops.Plumes);
-                int i = plumeIndex;
+                int i = Rand.Index(ops.Plumes);
                 if (i >= ops.Plumes.Count)
                     i = ops.Plumes.Count - 1;
                 ops.Plumes[i].InitializeParticle(cParticle);
