@@ -205,10 +205,10 @@ namespace DPSF.ParticleSystems
             if (ops.Plumes.Count > 0)
             {
                 // The clamp keeps the index inside the list whatever Rand.Index returns.
-                int i = Rand.Index(ops.Plumes);
-                if (i >= ops.Plumes.Count)
-                    i = ops.Plumes.Count - 1;
-                ops.Plumes[i].InitializeParticle(cParticle);
+                int plumeIndex = Rand.Index(ops.Plumes);
+                if (plumeIndex >= ops.Plumes.Count)
+                    plumeIndex = ops.Plumes.Count - 1;
+                ops.Plumes[plumeIndex].InitializeParticle(cParticle);
             }
             // Plume offsets are emitter-relative; the emitter position is added afterward.
             cParticle.Position += this.Emitter.PositionData.Position;

@@ -182,8 +182,8 @@ namespace DPSF.ParticleSystems
             p.Lifetime = Rand.Float(Rand.Float(0.05f, 0.6f), 1.0f);
 
             // Set up the particle's colors
-            Color tempColor = Rand.Color(childOptions.StartColor, childOptions.EndColor);
-            p.StartColor = ColorHelp.Add(tempColor, Rand.Float(-0.4f, 0.5f));
+            Color color = Rand.Color(childOptions.StartColor, childOptions.EndColor);
+            p.StartColor = ColorHelp.Add(color, Rand.Float(-0.4f, 0.5f));
             p.EndColor = ColorHelp.Add(childOptions.EndColor, Rand.Float(-0.4f, 0.5f));
 
             PHelp.FinishInitializingEmitterFollowingParticle(this, p);
