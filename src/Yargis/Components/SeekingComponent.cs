@@ -46,23 +46,23 @@ namespace Yargis.Components
                 World.Value.World.Rotation = new Vector3(0, 0, GetOrientation(ship.GetComp<WorldComponent>().World, Xel.DeltaTime));
                 // The current speed is saved and restored so only the heading of the velocity
                 // changes, not its magnitude.
-                var ax = World.Value.Speed;
+                var speed = World.Value.Speed;
                 World.Value.Velocity = Info3D.FromVelocity(World.Value.World.Rotation.Z, 1).Velocity;
-                World.Value.Speed = ax;
+                World.Value.Speed = speed;
 
                 // The cast assumes this component is only attached to ships.
                 GameplayHelp.ShipMove((Ship)Owner, true);
             }
         }
 
-        private float GetOrientation(Info3D other, float xDelt)
+        private float GetOrientation(Info3D other, float deltaTime)
         {
-            float ball = CalculationHelp.AngleBetween(other.location - World.Value.Location);
-            float duration = World.Value.World.Rotation.Z;
+            float targetAngle = CalculationHelp.AngleBetween(other.location - World.Value.Location);
+            float heading = World.Value.World.Rotation.Z;
             // Adds the shortest signed turn toward the target, capped by the per-frame limit, to
             // the current heading.
-            float butt = (duration + CalculationHelp.FindShortestAngle(ball, duration, MathHelper.ToRadians(xDelt * 142)));
-            return butt;
+            float newHeading = (heading + CalculationHelp.FindShortestAngle(targetAngle, heading, MathHelper.ToRadians(deltaTime * 142)));
+            return newHeading;
         }
     }
 }
