@@ -147,19 +147,19 @@ namespace Yargis.Components
 				}
 		}
 
-		private float pTurnTowardsTarget(Info3D other, float stepFraction)
+		private float pTurnTowardsTarget(Info3D other, float deltaTime)
 		{
 			// get the angle from my location to the target location
 			var totarget = CalculationHelp.AngleBetween(other.location - World.Value.Location);
 
 
 			//this is my direction
-			float td = World.Value.World.Rotation.Z;
+			float heading = World.Value.World.Rotation.Z;
 
 			// The turn is limited to 142 degrees per second of elapsed time; at 1/60 s that is
 			// about 2.37 degrees per update.
-			float temp = td + CalculationHelp.FindShortestAngle(totarget, td, MathHelper.ToRadians(stepFraction * 142));
-			return temp;
+			float newHeading = heading + CalculationHelp.FindShortestAngle(totarget, heading, MathHelper.ToRadians(deltaTime * 142));
+			return newHeading;
 		}
 	}
 }
