@@ -223,35 +223,35 @@ namespace Yargis.Components
 		private void AISetOrientation(Vector3 location)
 		{
             // Get the inverse tangent form of the two, and point it.
-            float a, yAngle;
-            double xAngle, yAngle2;
+            float targetAngle, preTurnGap;
+            double deltaX, deltaY;
 
             // Renders and normalizes the location ship pointing to
-            Vector2 v = World.Value.World.Location.ToVector2();
-			yAngle2 = v.Y - location.Y;
-			xAngle = location.X - v.X;
+            Vector2 ownLocation = World.Value.World.Location.ToVector2();
+			deltaY = ownLocation.Y - location.Y;
+			deltaX = location.X - ownLocation.X;
 
             // Get the angles for the ship pointing
-            a = (float)((Math.Atan2(xAngle, yAngle2)) - (Math.PI / 2.0)) ;
+            targetAngle = (float)((Math.Atan2(deltaX, deltaY)) - (Math.PI / 2.0)) ;
             // Angle gap between the current heading and the target bearing; Atan2 is offset by a
             // quarter turn to match the ship's facing axis.
-            yAngle = World.Value.World.Rotation.Z - MathHelper.WrapAngle(a);
+            preTurnGap = World.Value.World.Rotation.Z - MathHelper.WrapAngle(targetAngle);
 
             // Selects the lower turn rating, so that the A.I. ship turning is smoother
-            if (Math.Abs(yAngle) > WeaponHandling.AI_TURN_THRESHOLD)
+            if (Math.Abs(preTurnGap) > WeaponHandling.AI_TURN_THRESHOLD)
             {
-				GameplayHelp.ShipTurn((Ship)Owner, !CalculationHelp.FindShortestDirection(a, World.Value.World.Rotation.Z, MathHelper.TwoPi * Xel.DeltaTime), WeaponHandling.AI_TURN_RATE);
+				GameplayHelp.ShipTurn((Ship)Owner, !CalculationHelp.FindShortestDirection(targetAngle, World.Value.World.Rotation.Z, MathHelper.TwoPi * Xel.DeltaTime), WeaponHandling.AI_TURN_RATE);
             }
 
-            float a2 = World.Value.World.Rotation.Z - MathHelper.WrapAngle(a);
-            a2 = MathHelper.WrapAngle(a2);
-            yAngle = MathHelper.WrapAngle(yAngle);
+            float postTurnGap = World.Value.World.Rotation.Z - MathHelper.WrapAngle(targetAngle);
+            postTurnGap = MathHelper.WrapAngle(postTurnGap);
+            preTurnGap = MathHelper.WrapAngle(preTurnGap);
 
             // The orientation snaps to the target angle only when the post-turn gap exceeds the
             // pre-turn gap, which stops overshoot after a turn.
-            if (Math.Abs(a2) > Math.Abs(yAngle))
+            if (Math.Abs(postTurnGap) > Math.Abs(preTurnGap))
             {
-                World.Value.World.Orientation = Quaternion.CreateFromYawPitchRoll(0, 0, a);
+                World.Value.World.Orientation = Quaternion.CreateFromYawPitchRoll(0, 0, targetAngle);
             }
         }
 
@@ -297,13 +297,13 @@ namespace Yargis.Components
         /// <summary>
         /// Uses a rotation speed and AI to calculate the next rotation
         /// </summary>
-        /// <param name="aimom">Aimom to base the calculation off of</param>
+        /// <param name="target">Target to base the calculation off of</param>
         /// <param name="dt">Time elapsed since the last frame</param>
         /// <returns>The next rotation</returns>
-        private float AIRotationCalculation(Info3D aimom, float dt)
+        private float AIRotationCalculation(Info3D target, float dt)
         {
             // Turn its direction to real direction
-            float angle = CalculationHelp.AngleBetween(aimom.location - World.Value.Location);
+            float angle = CalculationHelp.AngleBetween(target.location - World.Value.Location);
 
             float currentAngle = World.Value.World.Rotation.Z;	
 
