@@ -148,22 +148,22 @@ namespace Yargis.Components
                 WorldComponent bulletWorld = bullet.GetComp<WorldComponent>();
                 if (bulletWorld != null)
                 {
-                    float s = Speed;
+                    float bulletSpeed = Speed;
                     if (SpeedPerBullet != null && CurrentBullet < SpeedPerBullet.Count)
                     {
-                        s = SpeedPerBullet[CurrentBullet];
+                        bulletSpeed = SpeedPerBullet[CurrentBullet];
                     }
-                    Vector3 r = Vector3.Zero;
+                    Vector3 rotationOffset = Vector3.Zero;
                     if (RotationOffsets != null && CurrentBullet < RotationOffsets.Count)
                     {
-                        r = RotationOffsets[CurrentBullet];
+                        rotationOffset = RotationOffsets[CurrentBullet];
                     }
-                    Vector3 p = Vector3.Zero;
+                    Vector3 positionOffset = Vector3.Zero;
                     if (PositionOffsets != null && CurrentBullet < PositionOffsets.Count)
                     {
-                        p = PositionOffsets[CurrentBullet];
+                        positionOffset = PositionOffsets[CurrentBullet];
                     }
-                    GameplayHelp.SetFiringSpeed(ownerWorld, bulletWorld, s, r, p);
+                    GameplayHelp.SetFiringSpeed(ownerWorld, bulletWorld, bulletSpeed, rotationOffset, positionOffset);
                     TakePower();
                     GenerateHeat();
                     // With BulletCount 3 the index runs 0, 1, 2, 0; with BulletCount 0 or less it
