@@ -79,42 +79,42 @@ namespace Yargis.Components
         {
             // Acceleration per second is Max divided by 1.25, e.g. Max 100 gives 80 units per
             // second at full intensity.
-            float spdMax = Max / 1.25f;
-            float move = Xel.DeltaTime * spdMax * intensity;
+            float acceleration = Max / 1.25f;
+            float move = Xel.DeltaTime * acceleration * intensity;
             Vector3 final = World.Value.Velocity + (direction * move);
-            float pMax = Current;
-            float fLen = final.Length();
+            float currentSpeed = Current;
+            float newSpeed = final.Length();
             // Clamping only happens when the current speed is above Max; below Max the new
             // velocity can exceed Max, and this cap holds speed at its current level rather than
             // pulling it back to Max.
-            if (fLen > pMax && pMax > Max)
-                final = Vector3.Normalize(final) * pMax;
+            if (newSpeed > currentSpeed && currentSpeed > Max)
+                final = Vector3.Normalize(final) * currentSpeed;
             World.Value.Velocity = final;
         }
 
         public void Accelerate(bool forward, float intensity)
         {
-            float spdMax = Max / 1.25f;
-            float move = Xel.DeltaTime * spdMax * intensity;
+            float acceleration = Max / 1.25f;
+            float move = Xel.DeltaTime * acceleration * intensity;
             // Forward thrust runs along the matrix's Right axis.
             Vector3 final = World.Value.Velocity + ((forward ? World.Value.Matrix.Right : World.Value.Matrix.Left) * move);
-            float pMax = Current;
-            float fLen = final.Length();
-            if (fLen > pMax && pMax > Max)
-                final = Vector3.Normalize(final) * pMax;
+            float currentSpeed = Current;
+            float newSpeed = final.Length();
+            if (newSpeed > currentSpeed && currentSpeed > Max)
+                final = Vector3.Normalize(final) * currentSpeed;
             World.Value.Velocity = final;
         }
 
         public void Strafe(bool left, float intensity)
         {
-            float spdMax = Max / 1.25f;
-            float move = Xel.DeltaTime * spdMax * intensity;
+            float acceleration = Max / 1.25f;
+            float move = Xel.DeltaTime * acceleration * intensity;
             // Strafing runs along the matrix's Up and Down axes.
             Vector3 final = World.Value.Velocity + ((left ? World.Value.Matrix.Up : World.Value.Matrix.Down) * move);
-            float pMax = Current;
-            float fLen = final.Length();
-            if (fLen > pMax && pMax > Max)
-                final = Vector3.Normalize(final) * pMax;
+            float currentSpeed = Current;
+            float newSpeed = final.Length();
+            if (newSpeed > currentSpeed && currentSpeed > Max)
+                final = Vector3.Normalize(final) * currentSpeed;
             World.Value.Velocity = final;
         }
     }
