@@ -93,8 +93,8 @@ namespace Yargis.Components
 
                 if (root.HasOwner && root.Owner.InputPlayerIndex.HasValue)
                 {
-                    var teamindex = root.Owner.InputPlayerIndex.Value;
-                    var newstate = XEL.Xel.Input.GamePad[teamindex]
+                    var playerIndex = root.Owner.InputPlayerIndex.Value;
+                    var newstate = XEL.Xel.Input.GamePad[playerIndex]
                         .GetChangeState(action.FirstGamePadButton.Button);
 
                     FireTrigger(newstate);
@@ -187,9 +187,9 @@ namespace Yargis.Components
             effect.Activate();
         }
 
-        protected static void FireWeapon(WeaponFire emitter)
+        protected static void FireWeapon(WeaponFire weapon)
         {
-            emitter.FireWeapon();
+            weapon.FireWeapon();
         }
 
         protected static void FireEmitter(EmitterComponent emitter)
@@ -223,15 +223,15 @@ namespace Yargis.Components
         /// </summary>
         public string RemoveTrigger(XEL.Input.InputChange triggerState)
         {
-            string removeit = null;
+            string removedName = null;
 
             if (Triggers.ContainsKey(triggerState))
             {
-                removeit = Triggers[triggerState];
+                removedName = Triggers[triggerState];
                 Triggers.Remove(triggerState);
             }
 
-            return removeit;
+            return removedName;
         }
 
         public override IEntityComponent Copy()
