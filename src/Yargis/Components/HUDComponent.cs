@@ -335,9 +335,9 @@ namespace Yargis.Components
                     Owner.Owner.PlayerType == PlayerType.Human && !Global.Settings.UIAndroid)
                 {
                     Control bar = GenerateBoostBar();
-                    float yy = bar.Style.Y;
+                    float barOffsetY = bar.Style.Y;
                     bar.Style.Y += yTot;
-                    yTot += bar.Style.Height + yy;
+                    yTot += bar.Style.Height + barOffsetY;
 
                     mHUD.Add(bar);
                 }
@@ -420,9 +420,9 @@ namespace Yargis.Components
                 {
                     Slot slot = sm.Action[i];
                     Canvas box = boxes[i];
-                    Guid panID = slot.LinkID;
+                    Guid drawnLinkID = slot.LinkID;
 
-                    Func<bool> text = () => panID != slot.LinkID ||
+                    Func<bool> slotChanged = () => drawnLinkID != slot.LinkID ||
                                             box.Style.GetAs<long>("Team") != Owner.Team;
 
                     box.DrawAction += delegate(Matrix V, Matrix P, Matrix W)
@@ -434,7 +434,7 @@ namespace Yargis.Components
                                 Hangar.DrawObjectAction(slot.Link).Invoke(V, P, W);
                             }
 
-                            panID = slot.LinkID;
+                            drawnLinkID = slot.LinkID;
 
                             UpdateSlotBoxes(box, slot, boxes);
                         }
@@ -442,13 +442,13 @@ namespace Yargis.Components
 
                     box.Events.OnUpdate += a =>
                     {
-                        box.NeedRePaint = panID != slot.LinkID;
-                        bool empt = slot.LinkID == Guid.Empty;
-                        float C = empt ? 0.9f : 1f, // Value
-                              A = empt ? 0.33f : 1f; // Alpha
+                        box.NeedRePaint = drawnLinkID != slot.LinkID;
+                        bool isEmpty = slot.LinkID == Guid.Empty;
+                        float valueScale = isEmpty ? 0.9f : 1f, // Value
+                              alphaScale = isEmpty ? 0.33f : 1f; // Alpha
 
-                        box.Style.Border = new Border(1, (TeamColorHelp.GetFriendlyColor(Owner.Team).Lighten(-0.625f).ToXNA() * C).ToRGB());
-                        box.Style.BackColor = (Color.Black.ToRGB().Lerp(Color.Transparent.ToRGB(), 0.5f).ToXNA() * A).ToRGB();
+                        box.Style.Border = new Border(1, (TeamColorHelp.GetFriendlyColor(Owner.Team).Lighten(-0.625f).ToXNA() * valueScale).ToRGB());
+                        box.Style.BackColor = (Color.Black.ToRGB().Lerp(Color.Transparent.ToRGB(), 0.5f).ToXNA() * alphaScale).ToRGB();
 
                         box.Style.Set("Team", Owner.Team);
 
@@ -459,7 +459,7 @@ namespace Yargis.Components
                             box.Parent.Style.Width = box.Style.X + box.Style.Width;
                         }
                     };
-                    mUpdateCallbacks.Add(text);
+                    mUpdateCallbacks.Add(slotChanged);
 
                     box.ViewLayer.Camera.Position *= 16f;
                 }
@@ -589,15 +589,15 @@ namespace Yargis.Components
             {
                 if (HPComp.HasValue)
                 {
-                    HPComponent bar = HPComp.Value;
-                    if (bar != null)
+                    HPComponent hp = HPComp.Value;
+                    if (hp != null)
                     {
                         if (!a.Visible) { a.Visible = true; }
                         if (a.Style.Width != (a.Parent.Style.Width - mBarStart) / 1.5f)
                         {
                             a.Style.Width = (a.Parent.Style.Width - mBarStart) / 1.5f;
                         }
-                        if (a.Style.NumValue != bar.Percent) { a.Style.NumValue = bar.Percent; }
+                        if (a.Style.NumValue != hp.Percent) { a.Style.NumValue = hp.Percent; }
                     }
                     else if (a.Visible) { a.Visible = false; }
                 }
@@ -625,17 +625,17 @@ namespace Yargis.Components
             {
                 if (PowerComp.HasValue)
                 {
-                    CurrentMaxComponent bar = PowerComp.Value;
-                    if (bar != null)
+                    CurrentMaxComponent power = PowerComp.Value;
+                    if (power != null)
                     {
                         if (!a.Visible) { a.Visible = true; }
                         if (a.Style.Width != (a.Parent.Style.Width - mBarStart) / 1.5f)
                         {
                             a.Style.Width = (a.Parent.Style.Width - mBarStart) / 1.5f;
                         }
-                        if (a.Style.NumValue != bar.Percent)
+                        if (a.Style.NumValue != power.Percent)
                         {
-                            a.Style.NumValue = bar.Percent;
+                            a.Style.NumValue = power.Percent;
                         }
                     }
                     else if (a.Visible) { a.Visible = false; }
@@ -905,11 +905,11 @@ namespace Yargis.Components
 
         #region UI Update Code
 
-        private bool updateProgressBar<T>(ProgressBarX bar, ComponentReferencer<T> c) where T : CurrentMaxComponent
+        private bool updateProgressBar<T>(ProgressBarX bar, ComponentReferencer<T> component) where T : CurrentMaxComponent
         {
-            if (c.HasValue)
+            if (component.HasValue)
             {
-                CurrentMaxComponent val = c.Value;
+                CurrentMaxComponent val = component.Value;
                 if (val != null)
                 {
                     if (!bar.Visible) { return true; }
