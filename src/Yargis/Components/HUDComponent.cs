@@ -37,7 +37,7 @@ namespace Yargis.Components
         private bool mHUDGenerated;
         private const float minHUDWidth = 112f;
         private static readonly IColor mBackColor1 = (Color.DarkGray * 0.75f).ToRGB().Lighten(-0.25f);
-        private int mBarStart, mTextStart, mYStart;
+        private int mBarStart, mTextStart, mTitleStart;
         private ControlSelector mHUDSel;
         private string mHUDSelString;
 
@@ -284,7 +284,7 @@ namespace Yargis.Components
         {
             float yTot = 0;
             mTextStart = 11;
-            mYStart = 0;
+            mTitleStart = 0;
 
             if (IsShowingTeam && !Global.Settings.UIAndroid)
             {
@@ -292,7 +292,7 @@ namespace Yargis.Components
                 mHUD.Add(label);
                 yTot += label.Style.Height;
 
-                mYStart = 20 + mTextStart;
+                mTitleStart = 20 + mTextStart;
             }
             
             if (!string.IsNullOrWhiteSpace(GetTitleText()))
@@ -486,7 +486,7 @@ namespace Yargis.Components
             title.Name = "Title";
             title.LayoutMode = LayoutMode.Custom;
 
-            title.Style.X = mYStart;
+            title.Style.X = mTitleStart;
             title.Style.Size = new Scalar2(0, 18);
             title.Style.OverflowX = OverflowMode.Hidden;
             title.Events.OnUpdate += a =>
@@ -494,7 +494,7 @@ namespace Yargis.Components
                 string text = GetTitleText();
                 Vector2 size = title.CascadedStyle.Text.SFont.MeasureString(text);
                 if (size != title.Style.Size.ToVector2()) { title.Style.Size = new Scalar2(size.X, size.Y); }
-                if (size.X + mYStart > title.Parent.Style.Width) { title.Parent.Style.Width = size.X + mYStart; }
+                if (size.X + mTitleStart > title.Parent.Style.Width) { title.Parent.Style.Width = size.X + mTitleStart; }
                 if (size.Y + title.Style.Y > title.Parent.Style.Height)
                 {
                     title.Parent.Style.Height = size.Y + title.Style.Y;
