@@ -822,8 +822,7 @@ namespace Yargis.Components
         {
             get
             {
-                RenderSettings settings = new RenderSettings();
-                return settings;
+                return new RenderSettings();
             }
         }
 
@@ -836,8 +835,7 @@ namespace Yargis.Components
         {
             get
             {
-                RenderSettings settings = new RenderSettings();
-                return settings;
+                return new RenderSettings();
             }
         }
 
@@ -951,8 +949,7 @@ namespace Yargis.Components
                     spos += 2;
                 }
 
-                const float W = minHUDWidth;
-                spos = W - spos;
+                spos = minHUDWidth - spos;
                 spos /= 4;
                 for (int i = 0; i < boxes.Count; i++)
                 {
