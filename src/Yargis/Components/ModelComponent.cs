@@ -291,7 +291,7 @@ namespace Yargis.Components
             partRecolors.Clear();
 
             //load in the names of all models
-            List<string> memberNames = (List<string>)XEL.Xel.Assets.Content.Load<List<string>>("Models/model-names");
+            List<string> memberNames = XEL.Xel.Assets.Content.Load<List<string>>("Models/model-names");
 
             for (int i = 0; i < Global.Game.Mods.Count; i++)
                 memberNames.AddRange(Global.Game.Mods[i].GetModelList());
