@@ -304,10 +304,9 @@ namespace Yargis.Components
             {
                 string temp;
                 string modelFileString = memberNames[i];
-                temp = modelFileString;
 
                 // Keys are stored with normalised slashes, but loading still uses the raw name.
-                temp = MiscUtils.ConvertFileNameSlashes(temp);
+                temp = MiscUtils.ConvertFileNameSlashes(modelFileString);
                 try
                 {
                     var model = XEL.Xel.Assets.Content.Load<Model>(modelFileString);
