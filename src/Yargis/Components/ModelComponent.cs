@@ -246,7 +246,7 @@ namespace Yargis.Components
             }
         }
 
-        private static void alphaModelEffects(ModelMeshPart part)
+        private static void LightModelEffects(ModelMeshPart part)
         {
             var effect = part.Effect as BasicEffect;
             if (effect != null)
@@ -302,16 +302,16 @@ namespace Yargis.Components
             //cycle through and load both into the dictionary.
             for (int i = 0; i < memberNames.Count; i++)
             {
-                string temp;
+                string key;
                 string modelFileString = memberNames[i];
 
                 // Keys are stored with normalised slashes, but loading still uses the raw name.
-                temp = MiscUtils.ConvertFileNameSlashes(modelFileString);
+                key = MiscUtils.ConvertFileNameSlashes(modelFileString);
                 try
                 {
                     var model = XEL.Xel.Assets.Content.Load<Model>(modelFileString);
-                    model.ForEachMeshPart(alphaModelEffects);
-                    sharedModels.Add(temp, model);
+                    model.ForEachMeshPart(LightModelEffects);
+                    sharedModels.Add(key, model);
                 }
                 catch { }
             }
