@@ -197,7 +197,7 @@ namespace Yargis.Components
             if (target.Immovable.HasValue)
                 return;
 
-            float distance;
+            float distanceSquared;
             Vector3 direction;
 
             float otherRadius = 0;
@@ -212,15 +212,15 @@ namespace Yargis.Components
 
             // The distance stays squared from here on; the square root is taken only once, in the
             // force formula.
-            distance = Vector3.DistanceSquared(myLocation, targetLocation);
+            distanceSquared = Vector3.DistanceSquared(myLocation, targetLocation);
 
             // Bodies whose spheres overlap get no pull. Only this object's sphere gates the check;
             // a target without a sphere counts as radius 0.
-            if (Sphere.HasValue && distance < (otherRadius + Sphere.Value.Radius) * (otherRadius + Sphere.Value.Radius))
+            if (Sphere.HasValue && distanceSquared < (otherRadius + Sphere.Value.Radius) * (otherRadius + Sphere.Value.Radius))
                 return;
 
             // Coincident positions would divide by zero below and give no direction.
-            if (distance == 0)
+            if (distanceSquared == 0)
                 return;
 
             // This points from the target toward this object, so adding it to the target's
@@ -233,7 +233,7 @@ namespace Yargis.Components
             // Force is G*M*m*ratio^2/d^2, and dividing by d normalises the unscaled direction
             // vector. For example, at a distance of 10 the squared distance is 100, so the
             // direction (length 10) is multiplied by G*M*m*ratio^2/100/10*dt.
-            float result = (float)(GRAVITATIONAL_CONSTANT * (Value * target.Value * massRatio / distance) * XEL.Xel.DeltaTime / Math.Sqrt(distance));
+            float result = (float)(GRAVITATIONAL_CONSTANT * (Value * target.Value * massRatio / distanceSquared) * XEL.Xel.DeltaTime / Math.Sqrt(distanceSquared));
             direction *= result;
 
             // The Z pull is dropped only for targets not already moving in Z, so flat objects stay
@@ -261,15 +261,15 @@ namespace Yargis.Components
                 return 0;
 
             Vector3 myLocation = World.Value.Location;
-            float distance = Vector3.DistanceSquared(myLocation, targetLoc);
+            float distanceSquared = Vector3.DistanceSquared(myLocation, targetLoc);
 
-            if (distance == 0)
+            if (distanceSquared == 0)
                 return 0;
 
             float massRatio = Global.Session.Level.Rules.MassRatio;
             massRatio *= massRatio; // Compared to distance squared, each value is linear and needs to be squared
 
-            float result = (float)(GRAVITATIONAL_CONSTANT * (this.Value * Global.Settings.AIRemoteMass * massRatio / distance));
+            float result = (float)(GRAVITATIONAL_CONSTANT * (this.Value * Global.Settings.AIRemoteMass * massRatio / distanceSquared));
 
             return result;
         }
