@@ -122,19 +122,19 @@ namespace Yargis.Components
             basic.ApplyDefaultPass();
 
             // The first assignment is overwritten; only the triangle count is used.
-            int num = Vertices.Length;
+            int triangleCount = Vertices.Length;
             // TriangleList takes three vertices per triangle, so 36 vertices draw 12 triangles.
-            num = Vertices.Length / 3;
+            triangleCount = Vertices.Length / 3;
 
-            VertexPositionColor[] loc = new VertexPositionColor[Vertices.Length];
+            VertexPositionColor[] coloredVertices = new VertexPositionColor[Vertices.Length];
 
-            for (int i = 0; i < loc.Length; i++)
+            for (int i = 0; i < coloredVertices.Length; i++)
             {
-                loc[i].Position = Vertices[i];
-                loc[i].Color = Color.White;
+                coloredVertices[i].Position = Vertices[i];
+                coloredVertices[i].Color = Color.White;
             }
 
-            Xel.Graphics.Device.DrawUserPrimitives<VertexPositionColor>(PrimitiveType.TriangleList, loc, 0, num);
+            Xel.Graphics.Device.DrawUserPrimitives<VertexPositionColor>(PrimitiveType.TriangleList, coloredVertices, 0, triangleCount);
         }
 
         public List<SelectionPoint> GetSelectionPoints()
