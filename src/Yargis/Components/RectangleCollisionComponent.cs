@@ -114,9 +114,9 @@ namespace Yargis.Components
         {
             Vector3 min = new Vector3(Center.X - Width / 2f, Center.Y - Height / 2f, 0);
             Vector3 max = new Vector3(Center.X + Width / 2f, Center.Y + Height / 2f, 0);
-            BoundingBox asBot = new BoundingBox(min, max);
+            BoundingBox asBox = new BoundingBox(min, max);
 
-            if (!frustum.Intersects(asBot)) return null;
+            if (!frustum.Intersects(asBox)) return null;
             return float.MaxValue;
         }
 
