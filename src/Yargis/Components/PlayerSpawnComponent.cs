@@ -139,13 +139,13 @@ namespace Yargis.Components
 				if(Global.Session.RoundEnded == true)
 					return;
 
-				var c = Rectangle.Value.Center;
+				var center = Rectangle.Value.Center;
 				var width = Rectangle.Value.Width;
 				var height = Rectangle.Value.Height;
 				// These are the corners of the rectangle in its centre plane. For example, a
 				// centre X of 100 and a width of 40 give an X range of 80 to 120.
-				var p1 = new Vector3(c.X - width / 2, c.Y - height / 2, c.Z);
-				var p2 = new Vector3(c.X + width / 2, c.Y + height / 2, c.Z);
+				var p1 = new Vector3(center.X - width / 2, center.Y - height / 2, center.Z);
+				var p2 = new Vector3(center.X + width / 2, center.Y + height / 2, center.Z);
 
 				SpawnTeam(p1, p2);
 			}
@@ -154,19 +154,19 @@ namespace Yargis.Components
 		bool SpawnTeam(Vector3 r1, Vector3 r2)
 		{
 			//Start with the current team
-			long team = this.Team;
+			long lastTeam = this.Team;
 
 			//If this is a catchall team, apply the max team value so we catch the maximum value. If everyone's
 			//at less than this value we're set, if not, the search continues until they all spawn.
 			if(CatchAllZone)
-				team = Yargis.Teams.GetMaxTeamInGame(Global.Session.Players);
+				lastTeam = Yargis.Teams.GetMaxTeamInGame(Global.Session.Players);
 
 			// The loop scans teams from Team up to the highest team in game. When CatchAllZone is
 			// off, only Team itself is scanned. When the highest team is below Team, nothing in
 			// the loop runs.
 			bool hasSpawned = false;
 			//Different code to optimize CatchAllZone.
-			for(long i = this.Team; i <= team; i++)
+			for(long i = this.Team; i <= lastTeam; i++)
 			{
 				if(HasPlayerAwaitingRespawn(i))
 				{
@@ -228,11 +228,11 @@ namespace Yargis.Components
 		/// </summary>
 		bool HasPlayerAwaitingRespawn(long team)
 		{
-			var ps = Global.Session.Players;
+			var players = Global.Session.Players;
 
-			for(int i = 0; i < ps.Count; i++)
+			for(int i = 0; i < players.Count; i++)
 			{
-				if(ps[i].Team == team && IsPlayerAwaitingRespawn(ps[i]))
+				if(players[i].Team == team && IsPlayerAwaitingRespawn(players[i]))
 				{
 					return true;
 				}
@@ -242,15 +242,15 @@ namespace Yargis.Components
 		}
 		bool SpawnActualPlayer(long team, Vector3 loc)
 		{
-			var g =  Global.Session;
-			for(int p = 0; p < g.Players.Count; p++)
-				if(g.Players[p].Team == team && IsPlayerAwaitingRespawn(g.Players[p]))
+			var session =  Global.Session;
+			for(int p = 0; p < session.Players.Count; p++)
+				if(session.Players[p].Team == team && IsPlayerAwaitingRespawn(session.Players[p]))
 				{
 					// A player also has to be out of the match and have a ship template, otherwise
 					// they are skipped and the next candidate on the team is tried.
-					if(g.Players[p].Location == NetLocation.Local && g.Players[p].CurrentShip != null)
+					if(session.Players[p].Location == NetLocation.Local && session.Players[p].CurrentShip != null)
 					 {
-						SpawnPlayer(g.Players[p], loc);
+						SpawnPlayer(session.Players[p], loc);
 						// Returning here limits this call to one spawned player per team.
 						return true;
 					}
