@@ -55,26 +55,26 @@ namespace Yargis.Components
 		{
 			get
 			{
-				ValueComponent<float> VComp = GetPower();
-				if(VComp != null)
-					return VComp.Value;
+				ValueComponent<float> power = GetPower();
+				if(power != null)
+					return power.Value;
 				return 0;
 			}
 		}
 
 		public bool TakePower()
 		{
-			ValueComponent<float> VComp = GetPower();
+			ValueComponent<float> power = GetPower();
 
-			if(VComp != null && TargetHasEnough)
+			if(power != null && TargetHasEnough)
 			{
 				// For over-time costs the check still compares against the full Value while the
 				// drain is only one frame's share. For example, a cost of 30 with a delta of 0.02
 				// needs at least 30 power but drains 0.6.
 				if(ApplyOverTime)
-					VComp.Value  -= Value * XEL.Xel.DeltaTime;
+					power.Value  -= Value * XEL.Xel.DeltaTime;
 				else
-					VComp.Value  -= Value;
+					power.Value  -= Value;
 				return true;
 
 			}
@@ -89,10 +89,10 @@ namespace Yargis.Components
 		public ValueComponent<float> GetPower()
 		{
 			TargetFilter.User = Owner;
-			var s = TargetFilter.First(Global.Objects);
-			if(s != null)
+			var target = TargetFilter.First(Global.Objects);
+			if(target != null)
 			{
-				return _PowerComp.First(s.Components) as ValueComponent<float>;
+				return _PowerComp.First(target.Components) as ValueComponent<float>;
 			}
 			return null;
 		}
