@@ -77,7 +77,7 @@ namespace Yargis.Components
             if (World.HasValue)
             {
                 // Locate repulser if applicable.
-                RepulserComponent otherR = null;
+                RepulserComponent otherRepulser = null;
                 // The whole component list is scanned because an immovable component anywhere must
                 // cancel the push even after a repulser was found.
                 for (int i = 0; i < e.Components.Count; i++)
@@ -87,11 +87,11 @@ namespace Yargis.Components
                         return;
                     // Else check if repulser.
                     if (e.Components[i] is RepulserComponent)
-                        otherR = e.Components[i] as RepulserComponent;
+                        otherRepulser = e.Components[i] as RepulserComponent;
                 }
                 // If repulser found or if repulse is not required, begin action.
-                if (otherR != null || !RepulseRequireRepulse)
-                    ApplyRepulse(e, otherR);
+                if (otherRepulser != null || !RepulseRequireRepulse)
+                    ApplyRepulse(e, otherRepulser);
             }
         }
 
@@ -101,13 +101,13 @@ namespace Yargis.Components
                 Apply(e[i]);
         }
 
-        protected void ApplyRepulse(Entity other, RepulserComponent otherR)
+        protected void ApplyRepulse(Entity other, RepulserComponent otherRepulser)
         {
-            WorldComponent w = World.Value;
-            WorldComponent oW = other.GetComp<WorldComponent>();
-            if (oW != null)
+            WorldComponent world = World.Value;
+            WorldComponent otherWorld = other.GetComp<WorldComponent>();
+            if (otherWorld != null)
             {
-                Vector3 pushDir = oW.Location - w.Location;
+                Vector3 pushDir = otherWorld.Location - world.Location;
                 // Z is dropped so pushes stay in the 2D play plane.
                 pushDir.Z = 0;
                 float length;
@@ -117,17 +117,17 @@ namespace Yargis.Components
                 if (length != 0)
                 {
                     float mod = 1;
-                    if (otherR != null)
-                        mod = otherR.RepulseRemoteForce;
+                    if (otherRepulser != null)
+                        mod = otherRepulser.RepulseRemoteForce;
                     // The constant acceleration always applies, while the speed-based part scales
                     // with this entity's speed, both force coefficients and frame time; e.g. speed
                     // 100, force 2, remote 1 and delta 0.016 give 15 + 3.2 = 18.2.
-                    float accel = RepulseAcceleration + (w.Speed * RepulseForce * mod) * Xel.DeltaTime;
+                    float accel = RepulseAcceleration + (world.Speed * RepulseForce * mod) * Xel.DeltaTime;
                     // The velocity change is deferred so that collision handling in the same frame
                     // still sees unchanged velocities.
                     Global.Game.Deferrer.Defer(() =>
                     {
-                        oW.Velocity += pushDir * accel;
+                        otherWorld.Velocity += pushDir * accel;
                     });
                 }
             }
