@@ -25,7 +25,7 @@ namespace Yargis.Components
         /// and the decode thread.
         /// </summary>
         private object locker = new object();
-        private bool stopOnPause;
+        private bool wasPaused;
         private string componentName;
         private System.Threading.ManualResetEvent stopper = new System.Threading.ManualResetEvent(false);
         /// <summary>
@@ -109,11 +109,11 @@ namespace Yargis.Components
             {
                 if (!string.IsNullOrEmpty(value))
                 {
-                    // The value is expected as "name,base64"; without a comma n[1] throws
+                    // The value is expected as "name,base64"; without a comma parts[1] throws
                     // IndexOutOfRangeException.
-                    string[] n = value.Split(new char[] { ',' }, 2);
-                    Name = n[0];
-                    AudioData = n[1];
+                    string[] parts = value.Split(new char[] { ',' }, 2);
+                    Name = parts[0];
+                    AudioData = parts[1];
                 }
             }
         }
@@ -308,17 +308,17 @@ namespace Yargis.Components
                                 if (Pausable)
                                 {
                                     var isPaused = (Global.Session == null || Global.Session.Paused);
-                                    // stopOnPause holds the previous paused state, so Pause and
+                                    // wasPaused holds the previous paused state, so Pause and
                                     // Resume run only when that state changes.
-                                    if (isPaused && !stopOnPause)
+                                    if (isPaused && !wasPaused)
                                     {
                                         soundEffectInstance.Pause();
                                     }
-                                    else if (!isPaused && stopOnPause)
+                                    else if (!isPaused && wasPaused)
                                     {
                                         soundEffectInstance.Resume();
                                     }
-                                    stopOnPause = isPaused;
+                                    wasPaused = isPaused;
                                 }
                                 soundEffectInstance.Volume = Volume * this.Mixing.GetVolume();
                                 soundEffectInstance.Pitch = Pitch;
