@@ -66,7 +66,7 @@ namespace Yargis.Components
         public bool preserveMode;
         public RateType preserveModeType;
 
-        private float GetMsPredict = 300f;
+        private float predictMs = 300f;
 
         public NetSmoother(Info3D start)
             : base(start)
@@ -85,9 +85,9 @@ namespace Yargis.Components
             get { return this.goalFrame.Velocity; }
         }
 
-        protected override Info3D FrameAtPercent(float f)
+        protected override Info3D FrameAtPercent(float percent)
         {
-            var ret = Info3D.Lerp(this.lastFrame, this.goalFrame, f);
+            var ret = Info3D.Lerp(this.lastFrame, this.goalFrame, percent);
             if (this.preserveMode)
             {
                 // Copies the chosen rate components straight from the goal, so they jump there and
@@ -114,7 +114,7 @@ namespace Yargis.Components
             if (this.predict)
             {
                 // Projects the goal 300 ms forward along its rates to make up for latency.
-                this.goalFrame.UpdateAll(this.GetMsPredict / 1000f);
+                this.goalFrame.UpdateAll(this.predictMs / 1000f);
             }
             this.smoothStartTime = DateTime.UtcNow;
         }
@@ -166,11 +166,11 @@ namespace Yargis.Components
             }
         }
 
-        protected override Info3D FrameAtPercent(float f)
+        protected override Info3D FrameAtPercent(float percent)
         {
             lock (this.locker)
             {
-                var ret = Info3D.Lerp(this.lastFrame, this.goalFrame, f);
+                var ret = Info3D.Lerp(this.lastFrame, this.goalFrame, percent);
                 return ret;
             }
         }
