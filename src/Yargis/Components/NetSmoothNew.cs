@@ -170,8 +170,7 @@ namespace Yargis.Components
         {
             lock (this.locker)
             {
-                var ret = Info3D.Lerp(this.lastFrame, this.goalFrame, percent);
-                return ret;
+                return Info3D.Lerp(this.lastFrame, this.goalFrame, percent);
             }
         }
 
