@@ -25,9 +25,9 @@ namespace Yargis.Components
 		[IgnoreDataMember]
 		bool dirtyTiles = true;
 		[IgnoreDataMember]
-		float width = 0;
+		float tiledWidth = 0;
 		[IgnoreDataMember]
-		float height = 0;
+		float tiledHeight = 0;
 
 		/// <summary>
 		/// The objects that are being drawn/adjusted/etc. when in tiled mode.
@@ -55,10 +55,10 @@ namespace Yargis.Components
 		[Category("Size")]
 		public float TiledWidth
 		{
-			get { return width; }
+			get { return tiledWidth; }
 			set
 			{
-				width = value;
+				tiledWidth = value;
 				dirtyTiles = true;
 			}
 		}
@@ -69,10 +69,10 @@ namespace Yargis.Components
 		[Category("Size")]
 		public float TiledHeight
 		{
-			get { return height; }
+			get { return tiledHeight; }
 			set
 			{
-				height = value;
+				tiledHeight = value;
 				dirtyTiles = true;
 			}
 		}
