@@ -111,11 +111,11 @@ namespace Yargis.Components
 		public void UpdateTiles(Info3D objectWorld, Vector2 neededSize)
 		{
 			//we always want an odd number of ceilings
-			var sz = GetTileSize(objectWorld);
+			var tileSize = GetTileSize(objectWorld);
 			// A zero tile size gives infinity and a NaN or huge int here, which is why negative
 			// counts are clamped below.
-			int tilesWidth = (int)Math.Ceiling(neededSize.X / sz.X);
-			int tilesHeight = (int)Math.Ceiling(neededSize.Y / sz.Y);
+			int tilesWidth = (int)Math.Ceiling(neededSize.X / tileSize.X);
+			int tilesHeight = (int)Math.Ceiling(neededSize.Y / tileSize.Y);
 			// Counts are forced odd so that, after centering, one tile sits exactly on the middle.
 			// For example 4x3 tiles become 5x3.
 			if (tilesWidth % 2 == 0)
@@ -129,8 +129,8 @@ namespace Yargis.Components
 
 			//now find the world matrices of the pieces AFTER determining the new size.
 			Vector2 finalCoverSize = new Vector2(
-				tilesWidth * sz.X, 
-				tilesHeight * sz.Y);
+				tilesWidth * tileSize.X, 
+				tilesHeight * tileSize.Y);
 
 			//step 1: middle
 			Vector3 middle = (finalCoverSize / 2f).ToVector3();
@@ -161,7 +161,7 @@ namespace Yargis.Components
 				for(int j=0; j<tilesHeight; j++)
 				{
 					//location of current piece
-					Vector3 loc = new Vector3(i * sz.X + sz.X/2f, j * sz.Y + sz.Y/2f, 0) - middle;
+					Vector3 loc = new Vector3(i * tileSize.X + tileSize.X/2f, j * tileSize.Y + tileSize.Y/2f, 0) - middle;
 
 					//orientation
 					Quaternion ori = Quaternion.Identity;
