@@ -82,7 +82,7 @@ namespace Yargis.Components
             UseInterceptors = true;
         }
 
-        bool ignoreAsPart = false;
+        bool ignoreAsProperty = false;
         /// <summary>
         /// Whether to ignore for display in the hangar. False to display.
         /// </summary>
@@ -91,8 +91,8 @@ namespace Yargis.Components
         [Description("Whether to ignore for display in the hangar. False to display.")]
         public bool IgnoreAsProperty
         {
-            get { return ignoreAsPart; }
-            set { ignoreAsPart = value; }
+            get { return ignoreAsProperty; }
+            set { ignoreAsProperty = value; }
         }
 
         ShowAsFormat showAs = ShowAsFormat.Number;
