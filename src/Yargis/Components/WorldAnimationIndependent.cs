@@ -167,18 +167,18 @@ namespace Yargis.Components
                 }
                 Draw3D.Cross(Color.Blue, Matrix.CreateScale(10) * Matrix.CreateTranslation(Location[i].Value), Global.Camera.View, Global.Camera.Projection);
             }
-            var ttot = TimeSpan.Zero;
+            var startTime = TimeSpan.Zero;
             // Each rotation keyframe is drawn at the location sampled at that keyframe's start
             // time, since the tracks have separate timings.
             for (int i = 0; i < RotationDegrees.Count; i++)
             {
-                var vloc = Location.GetElapsedValue(ttot);
-                var rdg = RotationDegrees[i].Value.ToQuaternionFromDegrees();
-                Draw3D.Line(Color.White, vloc, vloc + Vector3.Transform(Vector3.Right * 8.75f, rdg), Global.Camera.View, Global.Camera.Projection);
-                Draw3D.Line(Color.Red, vloc, vloc + Vector3.Transform(Vector3.Backward * 15, rdg), Global.Camera.View, Global.Camera.Projection);
-                // Accumulates keyframe durations so ttot is the next rotation keyframe's start
+                var sampledLocation = Location.GetElapsedValue(startTime);
+                var orientation = RotationDegrees[i].Value.ToQuaternionFromDegrees();
+                Draw3D.Line(Color.White, sampledLocation, sampledLocation + Vector3.Transform(Vector3.Right * 8.75f, orientation), Global.Camera.View, Global.Camera.Projection);
+                Draw3D.Line(Color.Red, sampledLocation, sampledLocation + Vector3.Transform(Vector3.Backward * 15, orientation), Global.Camera.View, Global.Camera.Projection);
+                // Accumulates keyframe durations so startTime is the next rotation keyframe's start
                 // time.
-                ttot += RotationDegrees[i].Duration;
+                startTime += RotationDegrees[i].Duration;
             }
         }
 
