@@ -99,9 +99,9 @@ namespace Yargis.Components
                 }
                 Draw3D.Cross(Color.Blue, Matrix.CreateScale(10) * Matrix.CreateTranslation(val.Location), Global.Camera.View, Global.Camera.Projection);
                 // White and red lines show each keyframe's right and backward axes.
-                var relPoint = val.RotationDegrees.ToQuaternionFromDegrees();
-                Draw3D.Line(Color.White, val.Location, val.Location + Vector3.Transform(Vector3.Right * 8.75f, relPoint), Global.Camera.View, Global.Camera.Projection);
-                Draw3D.Line(Color.Red, val.Location, val.Location + Vector3.Transform(Vector3.Backward * 15, relPoint), Global.Camera.View, Global.Camera.Projection);
+                var orientation = val.RotationDegrees.ToQuaternionFromDegrees();
+                Draw3D.Line(Color.White, val.Location, val.Location + Vector3.Transform(Vector3.Right * 8.75f, orientation), Global.Camera.View, Global.Camera.Projection);
+                Draw3D.Line(Color.Red, val.Location, val.Location + Vector3.Transform(Vector3.Backward * 15, orientation), Global.Camera.View, Global.Camera.Projection);
             }
         }
 
