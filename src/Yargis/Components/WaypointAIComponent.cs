@@ -113,9 +113,9 @@ namespace Yargis.Components
                 case WaypointAIEndMode.ReplaceWithAI:
                     // The replacement AI is added before this component removes itself, so the
                     // ship is never left without control.
-                    IEntityComponent aigive = CompFactory.AI();
-                    Owner.Components.Add(aigive);
-                    aigive.Owner = Owner;
+                    IEntityComponent replacementAI = CompFactory.AI();
+                    Owner.Components.Add(replacementAI);
+                    replacementAI.Owner = Owner;
                     Owner.Components.Remove(this as IEntityComponent);
                     break;
                 case WaypointAIEndMode.Stop:
