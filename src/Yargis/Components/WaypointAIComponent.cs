@@ -116,7 +116,7 @@ namespace Yargis.Components
                     IEntityComponent replacementAI = CompFactory.AI();
                     Owner.Components.Add(replacementAI);
                     replacementAI.Owner = Owner;
-                    Owner.Components.Remove(this as IEntityComponent);
+                    Owner.Components.Remove(this);
                     break;
                 case WaypointAIEndMode.Stop:
                     // Stop brakes again every update, since CurrentWaypoint stays at Count.
