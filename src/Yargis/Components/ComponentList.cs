@@ -153,7 +153,7 @@ namespace Yargis.Components
         public IEntityComponent Get(Type t, string name)
         {
             for (int i = 0; i < Count; i++)
-                if (t.IsInstanceOfType(this[i]) && ((IEntityComponent)this[i]).Name.Equals(name, StringComparison.OrdinalIgnoreCase))
+                if (t.IsInstanceOfType(this[i]) && this[i].Name.Equals(name, StringComparison.OrdinalIgnoreCase))
                     return this[i];
 
             return null;
