@@ -381,7 +381,7 @@ namespace Yargis.Components
             // own action is applied.
             for (int i = 0; i < Owner.Objects.Count; i++)
             {
-                DeathComponent child = (DeathComponent)Owner.Objects[i].GetComp<DeathComponent>();
+                DeathComponent child = Owner.Objects[i].GetComp<DeathComponent>();
 
                 if (child != null)
                     child.Die();
