@@ -312,12 +312,12 @@ namespace Yargis.Components
 		{
 			
 			if (UseMinimumBound)
-				if (typeof(ValueType) == typeof(float) && (float)(object)otherVal >= (float)(object)MinimumBound)
+				if (typeof(ValueType) == typeof(float) && (float)otherVal >= (float)(object)MinimumBound)
 				{
 					return otherVal; 
 				}
 			if (UseMaximumBound)
-				if (typeof(ValueType) == typeof(float) && (float)(object)otherVal <= (float)(object)MaximumBound)
+				if (typeof(ValueType) == typeof(float) && (float)otherVal <= (float)(object)MaximumBound)
 				{
 					return otherVal;
 				}
