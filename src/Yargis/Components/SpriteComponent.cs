@@ -100,7 +100,7 @@ namespace Yargis.Components
 					{
 						// Switching on keeps any color already set and only falls back to blue
 						// when there is none.
-						OverrideColor = (IColor)HSL.Blue;
+						OverrideColor = HSL.Blue;
 					}
 				}
 			}
