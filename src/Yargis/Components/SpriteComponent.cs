@@ -624,8 +624,8 @@ namespace Yargis.Components
 			}
 
 			GraphicsDevice gd = Global.Game.GraphicsDevice;
-			RenderSettings r = this.Settings;
-			r.Update(gd);
+			RenderSettings settings = this.Settings;
+			settings.Update(gd);
 
 			//initialize the effect, if not retained during device reset or otherwise
 			if (drawingEffect == null || drawingEffect.GraphicsDevice != gd)
