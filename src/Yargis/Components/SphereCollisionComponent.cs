@@ -140,26 +140,26 @@ namespace Yargis.Components
         public float? Intersects(SphereCollisionComponent sphere)
         {
             // Account for velocity (projected).
-            BoundingSphere otherP = sphere.Sphere;
+            BoundingSphere projected = sphere.Sphere;
             // First test this sphere against the other sphere moved one frame ahead.
-            otherP.Center += sphere.World.Value.Velocity * Xel.DeltaTime;
+            projected.Center += sphere.World.Value.Velocity * Xel.DeltaTime;
 
-            if (Sphere.Intersects(otherP))
+            if (Sphere.Intersects(projected))
             {
                 // The result is the center distance minus the other radius, which can be negative
                 // when deeply overlapped.
                 float dist = Vector3.Distance(Center, sphere.Center);
-                dist -= otherP.Radius;
+                dist -= projected.Radius;
                 return dist;
             }
 
             // Account for velocity (projected).
-            otherP = this.sphere;
-            otherP.Center += World.Value.Velocity * Xel.DeltaTime;
+            projected = this.sphere;
+            projected.Center += World.Value.Velocity * Xel.DeltaTime;
 
             // The other side reads its cached field directly, so its center and radius are
             // whatever was last stored there, not necessarily its current values.
-            if (otherP.Intersects(sphere.sphere))
+            if (projected.Intersects(sphere.sphere))
             {
                 float dist = Vector3.Distance(Center, sphere.Center);
                 dist -= sphere.Radius;
@@ -167,9 +167,9 @@ namespace Yargis.Components
             }
 
             // Check normal projectile intersections.
-            float? itsc = sphere.TryProjectRay(this);
-            if (itsc != null)
-                return itsc;
+            float? rayHit = sphere.TryProjectRay(this);
+            if (rayHit != null)
+                return rayHit;
 
             return TryProjectRay(sphere);
         }
@@ -182,10 +182,10 @@ namespace Yargis.Components
         public float? Intersects(BoxCollisionComponent box)
         {
             // Account for velocity (projected).
-            BoundingSphere otherP = Sphere;
-            otherP.Center += World.Value.Velocity * Xel.DeltaTime;
+            BoundingSphere projected = Sphere;
+            projected.Center += World.Value.Velocity * Xel.DeltaTime;
 
-            if (otherP.Intersects(box.Box))
+            if (projected.Intersects(box.Box))
             {
                 // Box hits report no distance, only float.MaxValue.
                 return float.MaxValue;
