@@ -149,7 +149,7 @@ namespace Yargis.Components
 
 			if (regionStart == -1) return default(KeyframeType);
 
-			TimeSpan overallElapsed = elapsed - regionStartTime;
+			TimeSpan elapsedInRegion = elapsed - regionStartTime;
 
 			KeyFrame<KeyframeType> frameBeforeStart = Frames[regionStart];
 			// At frame 0 there is no previous frame, so the Catmull-Rom lead-in falls back to the
@@ -168,7 +168,7 @@ namespace Yargis.Components
 			if (frameAfterEndIndex != -1) frameAfterEnd = Frames[frameAfterEndIndex];
 
 			// figure out the percentage completed within the frame and ease it
-			float amount = Math.Min(1f, (float)(overallElapsed.TotalSeconds / frameStart.Duration.TotalSeconds));
+			float amount = Math.Min(1f, (float)(elapsedInRegion.TotalSeconds / frameStart.Duration.TotalSeconds));
 			return EaseValue(frameBeforeStart.Value, frameStart.Value, frameEnd.Value, frameAfterEnd.Value, amount, frameStart.Easing);
 		}
 		/// <summary> The index of the next keyframe. </summary>
