@@ -320,18 +320,15 @@ namespace Yargis.Components
 
 		public override int GetHashCode()
 		{
-			Vector3 loc = Location;
 			// Uses the same three fields as Equals, so equal frames hash alike.
-			return loc.GetHashCode() ^ RotationDegrees.GetHashCode() * 17 ^ Scale.GetHashCode() * 17;
+			return Location.GetHashCode() ^ RotationDegrees.GetHashCode() * 17 ^ Scale.GetHashCode() * 17;
 		}
 
 		public bool Equals(AnimationFrame other)
 		{
-			Vector3 loc = Location;
-			if (loc.Equals(other.Location))
+			if (Location.Equals(other.Location))
 			{
-				Vector3 rot = RotationDegrees;
-				if (rot.Equals(other.RotationDegrees)) return Scale.Equals(other.Scale);
+				if (RotationDegrees.Equals(other.RotationDegrees)) return Scale.Equals(other.Scale);
 			}
 			return false;
 		}
