@@ -11,12 +11,12 @@ namespace Yargis.Components
     {
         static internal ICollisionEffect MakeContinualTimer()
         {
-            string l = "";
+            string emptyScript = "";
             // Runs an empty script on the entity itself; the collide filter limits it to entities
             // that have an HP component.
             CollisionEffect<float> eff = new CollisionEffect<float>()
             {
-                Effect = (LuaRunner)l,
+                Effect = (LuaRunner)emptyScript,
                 TargetFilter = EntitySelector.Self,
                 Name = "TimerEffect",
                 TargetCollidedOnly = false,
