@@ -245,16 +245,16 @@ namespace Yargis.Components
         /// </summary>
         public static implicit operator ComponentReferencer<ComponentType>(ComponentReferencer<IEntityComponent> r)
         {
-            ComponentReferencer<ComponentType> temp = new ComponentReferencer<ComponentType>();
-            temp.Name = r.Name;
-            return temp;
+            ComponentReferencer<ComponentType> converted = new ComponentReferencer<ComponentType>();
+            converted.Name = r.Name;
+            return converted;
         }
 
         public static implicit operator ComponentReferencer<IEntityComponent>(ComponentReferencer<ComponentType> r)
         {
-            ComponentReferencer<IEntityComponent> temp = new ComponentReferencer<IEntityComponent>();
-            temp.Name = r.Name;
-            return temp;
+            ComponentReferencer<IEntityComponent> converted = new ComponentReferencer<IEntityComponent>();
+            converted.Name = r.Name;
+            return converted;
         }
 
         #endregion Operators
