@@ -223,7 +223,7 @@ namespace Yargis.Components
 
 		private void DoCollide(WorldComponent objectToCollide)
 		{
-			var oldSpeed = objectToCollide.Velocity;
+			var oldVelocity = objectToCollide.Velocity;
 			WorldComponent worldToAffect = World.Value;
 			switch (Type)
 			{
@@ -277,7 +277,7 @@ namespace Yargis.Components
 
 			// Z is cleared only if it was zero before and became nonzero, so existing vertical
 			// motion is kept.
-			if (Prevent3D && objectToCollide.Velocity.Z != 0 && oldSpeed.Z == 0)
+			if (Prevent3D && objectToCollide.Velocity.Z != 0 && oldVelocity.Z == 0)
 			{
 				objectToCollide.Velocity = new Vector3(objectToCollide.Velocity.X, objectToCollide.Velocity.Y, 0);
 			}
