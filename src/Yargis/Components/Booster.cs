@@ -96,8 +96,8 @@ namespace Yargis.Components
 			WorldComponent world = ship.World;
 			SpeedComponent speed = ship.Speed;
 
-			float cur = speed.Max;
-			float boostedMax = cur * BoostMult;
+			float maxSpeed = speed.Max;
+			float boostedMax = maxSpeed * BoostMult;
 
 			// Power is charged per second of boosting. With PowerRequirement 30 at 0.1s, each
 			// boosted frame costs 3.
