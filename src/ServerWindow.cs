@@ -96,8 +96,7 @@ internal static class ServerWindow
         panel.Style.Location = new Gui.Scalar2(new Scalar(0f, 10f), new Scalar(0f, 50f));
         panel.Style.Size = new Gui.Scalar2(new Scalar(1f, -30f), new Scalar(1f, -60f));
         window.Add(panel);
-        int num = index;
-        switch (num)
+        switch (index)
         {
             case 0:
                 BuildServerInfoTab(panel);
@@ -120,59 +119,55 @@ internal static class ServerWindow
 
     private static void BuildServerInfoTab(Panel panel)
     {
-        Panel panel2 = panel;
         // Every tab builder gives its panel this same Name and Group. That lets ShowTab find and
         // replace whichever tab is showing through one selector.
-        panel2.Name = br.vc(1083405615);
-        panel2.Group = br.vc(1083384066);
-        panel2.Text = Yargis.Global.Network.Client.ServerName;
-        panel2.Style.OverflowY = OverflowMode.Scroll;
+        panel.Name = br.vc(1083405615);
+        panel.Group = br.vc(1083384066);
+        panel.Text = Yargis.Global.Network.Client.ServerName;
+        panel.Style.OverflowY = OverflowMode.Scroll;
         Label label = new Label();
         label.Name = br.vc(1083394775);
         label.Text = string.Empty;
-        Label label2 = label;
         // Newline markers in the message of the day are swapped for the form the label renders.
         // The height update below swaps them back before measuring.
         string text = Yargis.Global.Network.Client.MessageOfTheDay;
         text = text.Replace(br.vc(1083387365), br.vc(1083383825));
-        label2.Text = text;
-        label2.Style.Width = new Scalar(1f, -20f);
-        label2.Style.Location = new Gui.Scalar2(new Scalar(0f, 10f), new Scalar(0f, 25f));
-        label2.Style.TextWrap = true;
-        label2.Style.TextAlignVert = VerticalAlign.Top;
-        label2.Events.OnUpdate += delegate
+        label.Text = text;
+        label.Style.Width = new Scalar(1f, -20f);
+        label.Style.Location = new Gui.Scalar2(new Scalar(0f, 10f), new Scalar(0f, 25f));
+        label.Style.TextWrap = true;
+        label.Style.TextAlignVert = VerticalAlign.Top;
+        label.Events.OnUpdate += delegate
         {
-            string text2 = label2.Text.Replace(br.vc(1083383825), br.vc(1083387365));
+            string text2 = label.Text.Replace(br.vc(1083383825), br.vc(1083387365));
             // Text is measured at the panel width minus 20, which matches the label's Width of
             // (100%, -20). The label grows with wrapped text, and the panel's vertical scroll can
             // reach all of it.
-            float height = Gui.Layers.TextLayer.Measure(label2.CascadedStyle.Text.SFont, text2, true, (float)(panel.RenderStyle.Width - 20f), 1f).Y;
+            float height = Gui.Layers.TextLayer.Measure(label.CascadedStyle.Text.SFont, text2, true, (float)(panel.RenderStyle.Width - 20f), 1f).Y;
             // Height is written only on change, so an unchanged size causes no restyle on each
             // update.
-            if (label2.Style.Height != (Scalar)height)
+            if (label.Style.Height != (Scalar)height)
             {
-                label2.Style.Height = (Scalar)height;
+                label.Style.Height = (Scalar)height;
             }
         };
-        panel2.Add(label2);
+        panel.Add(label);
     }
 
     private static void BuildNetworkTab(Panel panel)
     {
-        Panel panel2 = panel;
-        panel2.Name = br.vc(1083405615);
-        panel2.Group = br.vc(1083384066);
-        panel2.Text = br.vc(1083405778);
-        panel2.Style.OverflowY = OverflowMode.Scroll;
+        panel.Name = br.vc(1083405615);
+        panel.Group = br.vc(1083384066);
+        panel.Text = br.vc(1083405778);
+        panel.Style.OverflowY = OverflowMode.Scroll;
         Label label = new Label();
         label.Name = br.vc(1083394775);
         label.Text = string.Empty;
-        Label label2 = label;
-        label2.Style.Width = new Scalar(1f, -20f);
-        label2.Style.Location = new Gui.Scalar2(new Scalar(0f, 10f), new Scalar(0f, 25f));
-        label2.Style.TextWrap = true;
-        label2.Style.TextAlignVert = VerticalAlign.Top;
-        label2.Events.OnUpdate += delegate
+        label.Style.Width = new Scalar(1f, -20f);
+        label.Style.Location = new Gui.Scalar2(new Scalar(0f, 10f), new Scalar(0f, 25f));
+        label.Style.TextWrap = true;
+        label.Style.TextAlignVert = VerticalAlign.Top;
+        label.Events.OnUpdate += delegate
         {
             // The third value is sync updates per second, for example a 50 ms ShipSyncDelayMs
             // gives 1000 / 50 = 20. The division is in float, so a zero delay gives infinity
@@ -192,18 +187,18 @@ internal static class ServerWindow
             }
             // The label is reassigned only when the text changed, which avoids reformatting
             // identical content each frame.
-            if (label2.Text != text)
+            if (label.Text != text)
             {
-                label2.Text = text;
+                label.Text = text;
             }
-            string text2 = label2.Text.Replace(br.vc(1083383825), br.vc(1083387365));
-            float height = Gui.Layers.TextLayer.Measure(label2.CascadedStyle.Text.SFont, text2, true, (float)(panel.RenderStyle.Width - 20f), 1f).Y;
-            if (label2.Style.Height != (Scalar)height)
+            string text2 = label.Text.Replace(br.vc(1083383825), br.vc(1083387365));
+            float height = Gui.Layers.TextLayer.Measure(label.CascadedStyle.Text.SFont, text2, true, (float)(panel.RenderStyle.Width - 20f), 1f).Y;
+            if (label.Style.Height != (Scalar)height)
             {
-                label2.Style.Height = (Scalar)height;
+                label.Style.Height = (Scalar)height;
             }
         };
-        panel2.Add(label2);
+        panel.Add(label);
         // This extra button exists only when the advanced network setting is on.
         if (Yargis.Global.Settings.UIShowAdvancedNetworkButtons)
         {
@@ -219,17 +214,16 @@ internal static class ServerWindow
             {
                 Yargis.Global.Network.Client.UdpPing();
             };
-            panel2.Add(button);
+            panel.Add(button);
         }
     }
 
     private static void BuildAdminLoginTab(Panel panel, Window window)
     {
-        Panel panel2 = panel;
-        panel2.Name = br.vc(1083405615);
-        panel2.Group = br.vc(1083384066);
-        panel2.Text = br.vc(1083405592);
-        panel2.Style.OverflowY = OverflowMode.Scroll;
+        panel.Name = br.vc(1083405615);
+        panel.Group = br.vc(1083384066);
+        panel.Text = br.vc(1083405592);
+        panel.Style.OverflowY = OverflowMode.Scroll;
         Label label = new Label
         {
             Name = br.vc(1083405764),
@@ -242,12 +236,12 @@ internal static class ServerWindow
         };
         label2.Style.Size = new Gui.Scalar2(new Scalar(1f, -20f), 30);
         label2.Style.Location = new Gui.Scalar2(new Scalar(0f, 10f), new Scalar(0f, 25f));
-        panel2.Add(label2);
+        panel.Add(label2);
         TextBox textBox = new TextBox();
         textBox.Style.Size = new Gui.Scalar2((Scalar)200f, (Scalar)30);
         textBox.Style.Location = new Gui.Scalar2((Scalar)10, (Scalar)60);
         textBox.IsPassword = true;
-        panel2.Add(textBox);
+        panel.Add(textBox);
         Button button = new Button
         {
             Text = br.vc(1083405719),
@@ -264,7 +258,7 @@ internal static class ServerWindow
             TransmitNetworkGame.SendAdminLogin(textValue);
             label.Text = br.vc(1083406241);
         };
-        panel2.Add(button);
+        panel.Add(button);
         label.Style.Size = new Gui.Scalar2(new Scalar(1f, -20f), (Scalar)30);
         label.Style.Location = new Gui.Scalar2(new Scalar(0f, 10f), new Scalar(0f, 100f));
         label.Events.OnUpdate += delegate
@@ -288,16 +282,15 @@ internal static class ServerWindow
                 }
             }
         };
-        panel2.Add(label);
+        panel.Add(label);
     }
 
     private static void BuildAdminTab(Panel panel, Window window)
     {
-        Panel panel2 = panel;
-        panel2.Name = br.vc(1083405615);
-        panel2.Group = br.vc(1083384066);
-        panel2.Text = br.vc(1083405592);
-        panel2.Style.OverflowY = OverflowMode.Scroll;
+        panel.Name = br.vc(1083405615);
+        panel.Group = br.vc(1083384066);
+        panel.Text = br.vc(1083405592);
+        panel.Style.OverflowY = OverflowMode.Scroll;
         // num is the running y offset. Each row adds 35, a 30 px control plus a 5 px gap.
         float num = 25f;
         // The remote console row is added only when the server allows it. Otherwise every later
@@ -310,12 +303,12 @@ internal static class ServerWindow
             };
             label.Style.Size = new Gui.Scalar2(new Scalar(1f, -20f), (Scalar)30);
             label.Style.Location = new Gui.Scalar2(new Scalar(0f, 10f), new Scalar(0f, num));
-            panel2.Add(label);
+            panel.Add(label);
             num += 35f;
             TextBox textBox = new TextBox();
             textBox.Style.Size = new Gui.Scalar2((Scalar)400f, (Scalar)30);
             textBox.Style.Location = new Gui.Scalar2((Scalar)10, (Scalar)num);
-            panel2.Add(textBox);
+            panel.Add(textBox);
             Button button = new Button
             {
                 Text = br.vc(1083405749)
@@ -328,7 +321,7 @@ internal static class ServerWindow
                 textBox.ClearText();
                 Yargis.Global.Network.Client.SendToServer(Command.ADMINREMOTE, message);
             };
-            panel2.Add(button);
+            panel.Add(button);
             // Enter fires the same click handler as the button. SkipUIInput then stops the same
             // key press from also being handled as game input.
             textBox.Events.OnKeyPress += delegate
@@ -347,21 +340,21 @@ internal static class ServerWindow
         };
         label2.Style.Size = new Gui.Scalar2(new Scalar(1f, -20f), (Scalar)30);
         label2.Style.Location = new Gui.Scalar2((Scalar)10, (Scalar)num);
-        panel2.Add(label2);
+        panel.Add(label2);
         Label label3 = new Label
         {
             Text = br.vc(1083405386)
         };
         label3.Style.Size = new Gui.Scalar2(new Scalar(1f, -20f), (Scalar)30);
         label3.Style.Location = new Gui.Scalar2((Scalar)240, (Scalar)num);
-        panel2.Add(label3);
+        panel.Add(label3);
         Label label4 = new Label
         {
             Text = br.vc(1083405433)
         };
         label4.Style.Size = new Gui.Scalar2(new Scalar(1f, -20f), (Scalar)30);
         label4.Style.Location = new Gui.Scalar2((Scalar)470, (Scalar)num);
-        panel2.Add(label4);
+        panel.Add(label4);
         num += 35f;
         DropDownMenu dropDownMenu = new DropDownMenu();
         dropDownMenu.Style.Size = new Gui.Scalar2((Scalar)225f, (Scalar)30);
@@ -374,11 +367,11 @@ internal static class ServerWindow
         {
             dropDownMenu.AddItem(item.Name);
         }
-        panel2.Add(dropDownMenu);
+        panel.Add(dropDownMenu);
         TextBox textBox2 = new TextBox();
         textBox2.Style.Size = new Gui.Scalar2((Scalar)225f, (Scalar)30);
         textBox2.Style.Location = new Gui.Scalar2((Scalar)240f, (Scalar)num);
-        panel2.Add(textBox2);
+        panel.Add(textBox2);
         DropDownMenu dropDownMenu2 = new DropDownMenu();
         dropDownMenu2.Style.Size = new Gui.Scalar2((Scalar)200, (Scalar)30);
         dropDownMenu2.Style.Location = new Gui.Scalar2((Scalar)470, (Scalar)num);
@@ -393,7 +386,7 @@ internal static class ServerWindow
         dropDownMenu2.AddItem(br.vc(1083405509)).Style.Set(br.vc(1083405923), TimeSpan.FromDays(7.0));
         // The last choice carries TimeSpan.Zero, which is sent as 0 ticks.
         dropDownMenu2.AddItem(br.vc(1083405558)).Style.Set(br.vc(1083405923), TimeSpan.Zero);
-        panel2.Add(dropDownMenu2);
+        panel.Add(dropDownMenu2);
         num += 35f;
         Button button2 = new Button
         {
@@ -410,7 +403,7 @@ internal static class ServerWindow
                 ShowTab(window, 3);
             }
         };
-        panel2.Add(button2);
+        panel.Add(button2);
         textBox2.Events.OnKeyPress += delegate
         {
             if (XEL.Xel.Input.Keyboard.Current.IsDown(Keys.Enter))
@@ -444,7 +437,7 @@ internal static class ServerWindow
                 };
             }
         };
-        panel2.Add(button3);
+        panel.Add(button3);
         num += 35f;
         Label label5 = new Label
         {
@@ -452,12 +445,12 @@ internal static class ServerWindow
         };
         label5.Style.Size = new Gui.Scalar2(new Scalar(1f, -20f), (Scalar)30);
         label5.Style.Location = new Gui.Scalar2((Scalar)10, (Scalar)num);
-        panel2.Add(label5);
+        panel.Add(label5);
         num += 35f;
         TextBox textBox3 = new TextBox();
         textBox3.Style.Size = new Gui.Scalar2((Scalar)400f, (Scalar)30);
         textBox3.Style.Location = new Gui.Scalar2((Scalar)10f, (Scalar)num);
-        panel2.Add(textBox3);
+        panel.Add(textBox3);
         Button button4 = new Button
         {
             Text = br.vc(1083405444)
@@ -473,7 +466,7 @@ internal static class ServerWindow
                 textBox3.ClearText();
             }
         };
-        panel2.Add(button4);
+        panel.Add(button4);
         textBox3.Events.OnKeyPress += delegate
         {
             if (XEL.Xel.Input.Keyboard.Current.IsDown(Keys.Enter))
@@ -489,12 +482,12 @@ internal static class ServerWindow
         };
         label6.Style.Size = new Gui.Scalar2(new Scalar(1f, -20f), (Scalar)30);
         label6.Style.Location = new Gui.Scalar2((Scalar)10, (Scalar)num);
-        panel2.Add(label6);
+        panel.Add(label6);
         num += 35f;
         TextBox textBox4 = new TextBox();
         textBox4.Style.Size = new Gui.Scalar2((Scalar)400f, (Scalar)30);
         textBox4.Style.Location = new Gui.Scalar2((Scalar)10f, (Scalar)num);
-        panel2.Add(textBox4);
+        panel.Add(textBox4);
         Button button5 = new Button
         {
             Text = br.vc(1083405151)
@@ -511,7 +504,7 @@ internal static class ServerWindow
                 ShowTab(window, 3);
             }
         };
-        panel2.Add(button5);
+        panel.Add(button5);
         textBox4.Events.OnKeyPress += delegate
         {
             if (XEL.Xel.Input.Keyboard.Current.IsDown(Keys.Enter))
@@ -527,7 +520,7 @@ internal static class ServerWindow
         };
         label7.Style.Size = new Gui.Scalar2(new Scalar(1f, -20f), (Scalar)30);
         label7.Style.Location = new Gui.Scalar2((Scalar)10, (Scalar)num);
-        panel2.Add(label7);
+        panel.Add(label7);
         num += 35f;
         Button button6 = new Button
         {
@@ -539,7 +532,7 @@ internal static class ServerWindow
         {
             Yargis.Global.Network.Client.SendToServer(Command.ADMINLISTIPS);
         };
-        panel2.Add(button6);
+        panel.Add(button6);
         num += 35f;
         // This steps back two rows, so the reload-bans label and button sit at x = 180 on the same
         // rows as the list-IPs label and button.
@@ -551,7 +544,7 @@ internal static class ServerWindow
         };
         label8.Style.Size = new Gui.Scalar2(new Scalar(1f, -20f), (Scalar)30);
         label8.Style.Location = new Gui.Scalar2((Scalar)180, (Scalar)num);
-        panel2.Add(label8);
+        panel.Add(label8);
         num += 35f;
         Button button7 = new Button
         {
@@ -563,7 +556,7 @@ internal static class ServerWindow
         {
             Yargis.Global.Network.Client.SendToServer(Command.ADMINRELOADBANS);
         };
-        panel2.Add(button7);
+        panel.Add(button7);
         num += 35f;
     }
 }
