@@ -173,7 +173,7 @@ internal static class ServerWindow
             // gives 1000 / 50 = 20. The division is in float, so a zero delay gives infinity
             // rather than an exception. The last value is filled only when this machine is the
             // server.
-            string text = string.Format(br.vc(1083406121).Replace(br.vc(1083387365), br.vc(1083383825)), Yargis.Global.Network.Client.RemoteHost(), Yargis.Global.Network.Client.RemotePort(), 1000f / (float)Yargis.Global.Network.ShipSyncDelayMs, Math.Round(Yargis.Global.Network.Client.PingAverageTime.TotalMilliseconds, 2), Math.Round((double)Yargis.Global.Network.Client.PingCurrentDeviation, 2), Yargis.Global.Network.Client.RemoteVersion, Yargis.Global.Network.IsServer ? br.vc(1083406224) : string.Empty);
+            string text = string.Format(br.vc(1083406121).Replace(br.vc(1083387365), br.vc(1083383825)), Yargis.Global.Network.Client.RemoteHost(), Yargis.Global.Network.Client.RemotePort(), 1000f / Yargis.Global.Network.ShipSyncDelayMs, Math.Round(Yargis.Global.Network.Client.PingAverageTime.TotalMilliseconds, 2), Math.Round((double)Yargis.Global.Network.Client.PingCurrentDeviation, 2), Yargis.Global.Network.Client.RemoteVersion, Yargis.Global.Network.IsServer ? br.vc(1083406224) : string.Empty);
             text += br.vc(1083394707);
             // The text is rebuilt on every update, so joins, leaves and ping changes appear live.
             for (int i = 0; i < Yargis.Global.Session.Players.Count; i++)
