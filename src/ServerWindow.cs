@@ -23,7 +23,7 @@ internal static class ServerWindow
                 Location = new Gui.Scalar2(Scalar.Pct(0.125f), Scalar.Pct(0.125f))
             }
         };
-        Button button = new Button
+        Button serverInfoButton = new Button
         {
             Name = br.vc(1083405992),
             Style = new Style
@@ -33,12 +33,12 @@ internal static class ServerWindow
                 TextValue = br.vc(1083405662)
             }
         };
-        button.Events.OnLeftClick += delegate
+        serverInfoButton.Events.OnLeftClick += delegate
         {
             ShowTab(window, 0);
         };
-        window.Add(button);
-        Button button2 = new Button
+        window.Add(serverInfoButton);
+        Button networkButton = new Button
         {
             Name = br.vc(1083405639),
             Style = new Style
@@ -48,15 +48,15 @@ internal static class ServerWindow
                 TextValue = br.vc(1083393353)
             }
         };
-        button2.Events.OnLeftClick += delegate
+        networkButton.Events.OnLeftClick += delegate
         {
             ShowTab(window, 1);
         };
-        window.Add(button2);
+        window.Add(networkButton);
         // The admin tab button appears only when the server enables admin login.
         if (Yargis.Global.Network.Client.AdminLoginEnabled)
         {
-            Button button3 = new Button
+            Button adminButton = new Button
             {
                 Name = br.vc(1083405685),
                 Style = new Style
@@ -66,13 +66,13 @@ internal static class ServerWindow
                     TextValue = br.vc(1083405592)
                 }
             };
-            button3.Events.OnLeftClick += delegate
+            adminButton.Events.OnLeftClick += delegate
             {
                 // IsAdmin is a nullable flag. Null (no answer yet) and false both open the login
                 // tab (2); only a confirmed true opens the admin tab (3).
                 ShowTab(window, Yargis.Global.Network.Client.IsAdmin.GetValueOrDefault() ? 3 : 2);
             };
-            window.Add(button3);
+            window.Add(adminButton);
         }
         Panel panel = new Panel();
         // The content panel sits 50 px down, below the 30 px tab buttons. Its size of (100% - 30,
@@ -139,11 +139,11 @@ internal static class ServerWindow
         label.Style.TextAlignVert = VerticalAlign.Top;
         label.Events.OnUpdate += delegate
         {
-            string text2 = label.Text.Replace(br.vc(1083383825), br.vc(1083387365));
+            string measuredText = label.Text.Replace(br.vc(1083383825), br.vc(1083387365));
             // Text is measured at the panel width minus 20, which matches the label's Width of
             // (100%, -20). The label grows with wrapped text, and the panel's vertical scroll can
             // reach all of it.
-            float height = Gui.Layers.TextLayer.Measure(label.CascadedStyle.Text.SFont, text2, true, (float)(panel.RenderStyle.Width - 20f), 1f).Y;
+            float height = Gui.Layers.TextLayer.Measure(label.CascadedStyle.Text.SFont, measuredText, true, (float)(panel.RenderStyle.Width - 20f), 1f).Y;
             // Height is written only on change, so an unchanged size causes no restyle on each
             // update.
             if (label.Style.Height != (Scalar)height)
@@ -191,8 +191,8 @@ internal static class ServerWindow
             {
                 label.Text = text;
             }
-            string text2 = label.Text.Replace(br.vc(1083383825), br.vc(1083387365));
-            float height = Gui.Layers.TextLayer.Measure(label.CascadedStyle.Text.SFont, text2, true, (float)(panel.RenderStyle.Width - 20f), 1f).Y;
+            string measuredText = label.Text.Replace(br.vc(1083383825), br.vc(1083387365));
+            float height = Gui.Layers.TextLayer.Measure(label.CascadedStyle.Text.SFont, measuredText, true, (float)(panel.RenderStyle.Width - 20f), 1f).Y;
             if (label.Style.Height != (Scalar)height)
             {
                 label.Style.Height = (Scalar)height;
@@ -202,19 +202,19 @@ internal static class ServerWindow
         // This extra button exists only when the advanced network setting is on.
         if (Yargis.Global.Settings.UIShowAdvancedNetworkButtons)
         {
-            Button button = new Button
+            Button pingButton = new Button
             {
                 Text = br.vc(1083392327)
             };
-            button.Style.Size = new Gui.Scalar2((Scalar)60f, (Scalar)30);
+            pingButton.Style.Size = new Gui.Scalar2((Scalar)60f, (Scalar)30);
             // (100%, -40) anchors the button 40 px above the panel's bottom edge, whatever the
             // panel height.
-            button.Style.Location = new Gui.Scalar2((Scalar)10f, new Scalar(1f, -40f));
-            button.Events.OnLeftClick += delegate
+            pingButton.Style.Location = new Gui.Scalar2((Scalar)10f, new Scalar(1f, -40f));
+            pingButton.Events.OnLeftClick += delegate
             {
                 Yargis.Global.Network.Client.UdpPing();
             };
-            panel.Add(button);
+            panel.Add(pingButton);
         }
     }
 
@@ -224,7 +224,7 @@ internal static class ServerWindow
         panel.Group = br.vc(1083384066);
         panel.Text = br.vc(1083405592);
         panel.Style.OverflowY = OverflowMode.Scroll;
-        Label label = new Label
+        Label statusLabel = new Label
         {
             Name = br.vc(1083405764),
             Text = string.Empty
@@ -237,31 +237,31 @@ internal static class ServerWindow
         label2.Style.Size = new Gui.Scalar2(new Scalar(1f, -20f), 30);
         label2.Style.Location = new Gui.Scalar2(new Scalar(0f, 10f), new Scalar(0f, 25f));
         panel.Add(label2);
-        TextBox textBox = new TextBox();
-        textBox.Style.Size = new Gui.Scalar2((Scalar)200f, (Scalar)30);
-        textBox.Style.Location = new Gui.Scalar2((Scalar)10, (Scalar)60);
-        textBox.IsPassword = true;
-        panel.Add(textBox);
-        Button button = new Button
+        TextBox passwordBox = new TextBox();
+        passwordBox.Style.Size = new Gui.Scalar2((Scalar)200f, (Scalar)30);
+        passwordBox.Style.Location = new Gui.Scalar2((Scalar)10, (Scalar)60);
+        passwordBox.IsPassword = true;
+        panel.Add(passwordBox);
+        Button loginButton = new Button
         {
             Text = br.vc(1083405719),
             Group = Button.ACCEPT_BUTTON_GROUP
         };
-        button.Style.Size = new Gui.Scalar2((Scalar)60f, (Scalar)30);
-        button.Style.Location = new Gui.Scalar2((Scalar)215, (Scalar)60);
-        button.Events.OnLeftClick += delegate
+        loginButton.Style.Size = new Gui.Scalar2((Scalar)60f, (Scalar)30);
+        loginButton.Style.Location = new Gui.Scalar2((Scalar)215, (Scalar)60);
+        loginButton.Events.OnLeftClick += delegate
         {
-            string textValue = textBox.Style.TextValue;
+            string textValue = passwordBox.Style.TextValue;
             // The box is cleared before the send, so the password does not stay in the control
             // after it is submitted.
-            textBox.ClearText();
+            passwordBox.ClearText();
             TransmitNetworkGame.SendAdminLogin(textValue);
-            label.Text = br.vc(1083406241);
+            statusLabel.Text = br.vc(1083406241);
         };
-        panel.Add(button);
-        label.Style.Size = new Gui.Scalar2(new Scalar(1f, -20f), (Scalar)30);
-        label.Style.Location = new Gui.Scalar2(new Scalar(0f, 10f), new Scalar(0f, 100f));
-        label.Events.OnUpdate += delegate
+        panel.Add(loginButton);
+        statusLabel.Style.Size = new Gui.Scalar2(new Scalar(1f, -20f), (Scalar)30);
+        statusLabel.Style.Location = new Gui.Scalar2(new Scalar(0f, 10f), new Scalar(0f, 100f));
+        statusLabel.Events.OnUpdate += delegate
         {
             // While IsAdmin is null the login reply has not arrived, so the status text set by the
             // button stays as it is.
@@ -269,9 +269,9 @@ internal static class ServerWindow
             {
                 string text = (Yargis.Global.Network.Client.IsAdmin == true) ? br.vc(1083405939) : br.vc(1083405909);
                 // Text is assigned only when it differs, so the label is not reset on every frame.
-                if (label.Text != text)
+                if (statusLabel.Text != text)
                 {
-                    label.Text = text;
+                    statusLabel.Text = text;
                 }
                 if (Yargis.Global.Network.Client.IsAdmin == true)
                 {
@@ -282,7 +282,7 @@ internal static class ServerWindow
                 }
             }
         };
-        panel.Add(label);
+        panel.Add(statusLabel);
     }
 
     private static void BuildAdminTab(Panel panel, Window window)
