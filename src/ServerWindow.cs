@@ -291,8 +291,8 @@ internal static class ServerWindow
         panel.Group = br.vc(1083384066);
         panel.Text = br.vc(1083405592);
         panel.Style.OverflowY = OverflowMode.Scroll;
-        // num is the running y offset. Each row adds 35, a 30 px control plus a 5 px gap.
-        float num = 25f;
+        // rowY is the running y offset. Each row adds 35, a 30 px control plus a 5 px gap.
+        float rowY = 25f;
         // The remote console row is added only when the server allows it. Otherwise every later
         // row starts 70 px higher.
         if (Yargis.Global.Network.Client.AdminRemoteConsole)
@@ -302,128 +302,128 @@ internal static class ServerWindow
                 Text = br.vc(1083405699)
             };
             label.Style.Size = new Gui.Scalar2(new Scalar(1f, -20f), (Scalar)30);
-            label.Style.Location = new Gui.Scalar2(new Scalar(0f, 10f), new Scalar(0f, num));
+            label.Style.Location = new Gui.Scalar2(new Scalar(0f, 10f), new Scalar(0f, rowY));
             panel.Add(label);
-            num += 35f;
-            TextBox textBox = new TextBox();
-            textBox.Style.Size = new Gui.Scalar2((Scalar)400f, (Scalar)30);
-            textBox.Style.Location = new Gui.Scalar2((Scalar)10, (Scalar)num);
-            panel.Add(textBox);
-            Button button = new Button
+            rowY += 35f;
+            TextBox consoleBox = new TextBox();
+            consoleBox.Style.Size = new Gui.Scalar2((Scalar)400f, (Scalar)30);
+            consoleBox.Style.Location = new Gui.Scalar2((Scalar)10, (Scalar)rowY);
+            panel.Add(consoleBox);
+            Button consoleSendButton = new Button
             {
                 Text = br.vc(1083405749)
             };
-            button.Style.Size = new Gui.Scalar2((Scalar)120f, (Scalar)30);
-            button.Style.Location = new Gui.Scalar2((Scalar)415, (Scalar)num);
-            button.Events.OnLeftClick += delegate
+            consoleSendButton.Style.Size = new Gui.Scalar2((Scalar)120f, (Scalar)30);
+            consoleSendButton.Style.Location = new Gui.Scalar2((Scalar)415, (Scalar)rowY);
+            consoleSendButton.Events.OnLeftClick += delegate
             {
-                string message = textBox.Text;
-                textBox.ClearText();
+                string message = consoleBox.Text;
+                consoleBox.ClearText();
                 Yargis.Global.Network.Client.SendToServer(Command.ADMINREMOTE, message);
             };
-            panel.Add(button);
+            panel.Add(consoleSendButton);
             // Enter fires the same click handler as the button. SkipUIInput then stops the same
             // key press from also being handled as game input.
-            textBox.Events.OnKeyPress += delegate
+            consoleBox.Events.OnKeyPress += delegate
             {
                 if (XEL.Xel.Input.Keyboard.Current.IsDown(Keys.Enter))
                 {
-                    button.Events.Invoke(br.vc(1083383916), textBox);
+                    consoleSendButton.Events.Invoke(br.vc(1083383916), consoleBox);
                     Yargis.GUI.UIInput.SkipUIInput = true;
                 }
             };
-            num += 35f;
+            rowY += 35f;
         }
         Label label2 = new Label
         {
             Text = br.vc(1083405735)
         };
         label2.Style.Size = new Gui.Scalar2(new Scalar(1f, -20f), (Scalar)30);
-        label2.Style.Location = new Gui.Scalar2((Scalar)10, (Scalar)num);
+        label2.Style.Location = new Gui.Scalar2((Scalar)10, (Scalar)rowY);
         panel.Add(label2);
         Label label3 = new Label
         {
             Text = br.vc(1083405386)
         };
         label3.Style.Size = new Gui.Scalar2(new Scalar(1f, -20f), (Scalar)30);
-        label3.Style.Location = new Gui.Scalar2((Scalar)240, (Scalar)num);
+        label3.Style.Location = new Gui.Scalar2((Scalar)240, (Scalar)rowY);
         panel.Add(label3);
         Label label4 = new Label
         {
             Text = br.vc(1083405433)
         };
         label4.Style.Size = new Gui.Scalar2(new Scalar(1f, -20f), (Scalar)30);
-        label4.Style.Location = new Gui.Scalar2((Scalar)470, (Scalar)num);
+        label4.Style.Location = new Gui.Scalar2((Scalar)470, (Scalar)rowY);
         panel.Add(label4);
-        num += 35f;
-        DropDownMenu dropDownMenu = new DropDownMenu();
-        dropDownMenu.Style.Size = new Gui.Scalar2((Scalar)225f, (Scalar)30);
-        dropDownMenu.Style.Location = new Gui.Scalar2((Scalar)10, (Scalar)num);
-        dropDownMenu.SetItemHeight(40f);
-        dropDownMenu.InitialText = br.vc(1083405423);
+        rowY += 35f;
+        DropDownMenu playerMenu = new DropDownMenu();
+        playerMenu.Style.Size = new Gui.Scalar2((Scalar)225f, (Scalar)30);
+        playerMenu.Style.Location = new Gui.Scalar2((Scalar)10, (Scalar)rowY);
+        playerMenu.SetItemHeight(40f);
+        playerMenu.InitialText = br.vc(1083405423);
         // The player list is read once, when the tab is built. Kick and ban rebuild the tab
         // through ShowTab(window, 3) so the list reflects the change.
         foreach (Player item in Yargis.Global.Session.Players)
         {
-            dropDownMenu.AddItem(item.Name);
+            playerMenu.AddItem(item.Name);
         }
-        panel.Add(dropDownMenu);
-        TextBox textBox2 = new TextBox();
-        textBox2.Style.Size = new Gui.Scalar2((Scalar)225f, (Scalar)30);
-        textBox2.Style.Location = new Gui.Scalar2((Scalar)240f, (Scalar)num);
-        panel.Add(textBox2);
-        DropDownMenu dropDownMenu2 = new DropDownMenu();
-        dropDownMenu2.Style.Size = new Gui.Scalar2((Scalar)200, (Scalar)30);
-        dropDownMenu2.Style.Location = new Gui.Scalar2((Scalar)470, (Scalar)num);
-        dropDownMenu2.SetItemHeight(40f);
-        dropDownMenu2.InitialText = br.vc(1083405334);
+        panel.Add(playerMenu);
+        TextBox reasonBox = new TextBox();
+        reasonBox.Style.Size = new Gui.Scalar2((Scalar)225f, (Scalar)30);
+        reasonBox.Style.Location = new Gui.Scalar2((Scalar)240f, (Scalar)rowY);
+        panel.Add(reasonBox);
+        DropDownMenu banLengthMenu = new DropDownMenu();
+        banLengthMenu.Style.Size = new Gui.Scalar2((Scalar)200, (Scalar)30);
+        banLengthMenu.Style.Location = new Gui.Scalar2((Scalar)470, (Scalar)rowY);
+        banLengthMenu.SetItemHeight(40f);
+        banLengthMenu.InitialText = br.vc(1083405334);
         // Each ban length is stored on its item's style under one key and read back when the ban
         // is sent.
-        dropDownMenu2.AddItem(br.vc(1083405373)).Style.Set(br.vc(1083405923), TimeSpan.FromMinutes(1.0));
-        dropDownMenu2.AddItem(br.vc(1083405356)).Style.Set(br.vc(1083405923), TimeSpan.FromMinutes(5.0));
-        dropDownMenu2.AddItem(br.vc(1083405532)).Style.Set(br.vc(1083405923), TimeSpan.FromDays(1.0));
-        dropDownMenu2.AddItem(br.vc(1083405512)).Style.Set(br.vc(1083405923), TimeSpan.FromDays(3.0));
-        dropDownMenu2.AddItem(br.vc(1083405509)).Style.Set(br.vc(1083405923), TimeSpan.FromDays(7.0));
+        banLengthMenu.AddItem(br.vc(1083405373)).Style.Set(br.vc(1083405923), TimeSpan.FromMinutes(1.0));
+        banLengthMenu.AddItem(br.vc(1083405356)).Style.Set(br.vc(1083405923), TimeSpan.FromMinutes(5.0));
+        banLengthMenu.AddItem(br.vc(1083405532)).Style.Set(br.vc(1083405923), TimeSpan.FromDays(1.0));
+        banLengthMenu.AddItem(br.vc(1083405512)).Style.Set(br.vc(1083405923), TimeSpan.FromDays(3.0));
+        banLengthMenu.AddItem(br.vc(1083405509)).Style.Set(br.vc(1083405923), TimeSpan.FromDays(7.0));
         // The last choice carries TimeSpan.Zero, which is sent as 0 ticks.
-        dropDownMenu2.AddItem(br.vc(1083405558)).Style.Set(br.vc(1083405923), TimeSpan.Zero);
-        panel.Add(dropDownMenu2);
-        num += 35f;
-        Button button2 = new Button
+        banLengthMenu.AddItem(br.vc(1083405558)).Style.Set(br.vc(1083405923), TimeSpan.Zero);
+        panel.Add(banLengthMenu);
+        rowY += 35f;
+        Button kickButton = new Button
         {
             Text = br.vc(1083396803)
         };
-        button2.Style.Size = new Gui.Scalar2((Scalar)100f, (Scalar)30);
-        button2.Style.Location = new Gui.Scalar2((Scalar)470, (Scalar)num);
-        button2.Events.OnLeftClick += delegate
+        kickButton.Style.Size = new Gui.Scalar2((Scalar)100f, (Scalar)30);
+        kickButton.Style.Location = new Gui.Scalar2((Scalar)470, (Scalar)rowY);
+        kickButton.Events.OnLeftClick += delegate
         {
             // Kick needs a selected player. The reason box may be empty.
-            if (dropDownMenu.SelectedDisplay != null)
+            if (playerMenu.SelectedDisplay != null)
             {
-                Yargis.Global.Network.Client.SendToServer(Command.KICK, dropDownMenu.SelectedDisplay.Text, textBox2.Text);
+                Yargis.Global.Network.Client.SendToServer(Command.KICK, playerMenu.SelectedDisplay.Text, reasonBox.Text);
                 ShowTab(window, 3);
             }
         };
-        panel.Add(button2);
-        textBox2.Events.OnKeyPress += delegate
+        panel.Add(kickButton);
+        reasonBox.Events.OnKeyPress += delegate
         {
             if (XEL.Xel.Input.Keyboard.Current.IsDown(Keys.Enter))
             {
-                button2.Events.Invoke(br.vc(1083383916), textBox2);
+                kickButton.Events.Invoke(br.vc(1083383916), reasonBox);
                 Yargis.GUI.UIInput.SkipUIInput = true;
             }
         };
-        Button button3 = new Button
+        Button banButton = new Button
         {
             Text = br.vc(1083405541)
         };
-        button3.Style.Size = new Gui.Scalar2((Scalar)80f, (Scalar)30);
-        button3.Style.Location = new Gui.Scalar2((Scalar)575, (Scalar)num);
-        button3.Events.OnLeftClick += delegate
+        banButton.Style.Size = new Gui.Scalar2((Scalar)80f, (Scalar)30);
+        banButton.Style.Location = new Gui.Scalar2((Scalar)575, (Scalar)rowY);
+        banButton.Events.OnLeftClick += delegate
         {
             // Ban needs both a player and a duration. Without either, no confirmation is shown.
-            if (dropDownMenu.SelectedDisplay != null && dropDownMenu2.SelectedDisplay != null)
+            if (playerMenu.SelectedDisplay != null && banLengthMenu.SelectedDisplay != null)
             {
-                DialogWindow dialogWindow = DialogWindow.YesNo(Yargis.Global.GUI.Screen, br.vc(1083405840) + dropDownMenu.SelectedDisplay.Text, br.vc(1083405887), 450, 200);
+                DialogWindow dialogWindow = DialogWindow.YesNo(Yargis.Global.GUI.Screen, br.vc(1083405840) + playerMenu.SelectedDisplay.Text, br.vc(1083405887), 450, 200);
                 dialogWindow.Events.OnDialogResponse += delegate
                 {
                     if (dialogWindow.ResponseBool)
@@ -431,132 +431,132 @@ internal static class ServerWindow
                         // The duration travels as ticks: 1 minute is 600,000,000 ticks and 1 day
                         // is 864,000,000,000. The selections are read when the answer arrives, not
                         // when the dialog opens.
-                        Yargis.Global.Network.Client.SendToServer(Command.ADMINBANIP, dropDownMenu.SelectedDisplay.Text, textBox2.Text, dropDownMenu2.SelectedDisplay.Style.GetAs<TimeSpan>(br.vc(1083405923)).Ticks);
+                        Yargis.Global.Network.Client.SendToServer(Command.ADMINBANIP, playerMenu.SelectedDisplay.Text, reasonBox.Text, banLengthMenu.SelectedDisplay.Style.GetAs<TimeSpan>(br.vc(1083405923)).Ticks);
                         ShowTab(window, 3);
                     }
                 };
             }
         };
-        panel.Add(button3);
-        num += 35f;
+        panel.Add(banButton);
+        rowY += 35f;
         Label label5 = new Label
         {
             Text = br.vc(1083405459)
         };
         label5.Style.Size = new Gui.Scalar2(new Scalar(1f, -20f), (Scalar)30);
-        label5.Style.Location = new Gui.Scalar2((Scalar)10, (Scalar)num);
+        label5.Style.Location = new Gui.Scalar2((Scalar)10, (Scalar)rowY);
         panel.Add(label5);
-        num += 35f;
-        TextBox textBox3 = new TextBox();
-        textBox3.Style.Size = new Gui.Scalar2((Scalar)400f, (Scalar)30);
-        textBox3.Style.Location = new Gui.Scalar2((Scalar)10f, (Scalar)num);
-        panel.Add(textBox3);
-        Button button4 = new Button
+        rowY += 35f;
+        TextBox broadcastBox = new TextBox();
+        broadcastBox.Style.Size = new Gui.Scalar2((Scalar)400f, (Scalar)30);
+        broadcastBox.Style.Location = new Gui.Scalar2((Scalar)10f, (Scalar)rowY);
+        panel.Add(broadcastBox);
+        Button broadcastButton = new Button
         {
             Text = br.vc(1083405444)
         };
-        button4.Style.Size = new Gui.Scalar2((Scalar)160f, (Scalar)30);
-        button4.Style.Location = new Gui.Scalar2((Scalar)415, (Scalar)num);
-        button4.Events.OnLeftClick += delegate
+        broadcastButton.Style.Size = new Gui.Scalar2((Scalar)160f, (Scalar)30);
+        broadcastButton.Style.Location = new Gui.Scalar2((Scalar)415, (Scalar)rowY);
+        broadcastButton.Events.OnLeftClick += delegate
         {
             // Empty broadcasts are ignored, and the box is cleared only after a send.
-            if (!string.IsNullOrEmpty(textBox3.Text))
+            if (!string.IsNullOrEmpty(broadcastBox.Text))
             {
-                Yargis.Global.Network.Client.SendToServer(Command.ADMINMESSAGE, textBox3.Text);
-                textBox3.ClearText();
+                Yargis.Global.Network.Client.SendToServer(Command.ADMINMESSAGE, broadcastBox.Text);
+                broadcastBox.ClearText();
             }
         };
-        panel.Add(button4);
-        textBox3.Events.OnKeyPress += delegate
+        panel.Add(broadcastButton);
+        broadcastBox.Events.OnKeyPress += delegate
         {
             if (XEL.Xel.Input.Keyboard.Current.IsDown(Keys.Enter))
             {
-                button4.Events.Invoke(br.vc(1083383916), textBox3);
+                broadcastButton.Events.Invoke(br.vc(1083383916), broadcastBox);
                 Yargis.GUI.UIInput.SkipUIInput = true;
             }
         };
-        num += 35f;
+        rowY += 35f;
         Label label6 = new Label
         {
             Text = br.vc(1083405483)
         };
         label6.Style.Size = new Gui.Scalar2(new Scalar(1f, -20f), (Scalar)30);
-        label6.Style.Location = new Gui.Scalar2((Scalar)10, (Scalar)num);
+        label6.Style.Location = new Gui.Scalar2((Scalar)10, (Scalar)rowY);
         panel.Add(label6);
-        num += 35f;
-        TextBox textBox4 = new TextBox();
-        textBox4.Style.Size = new Gui.Scalar2((Scalar)400f, (Scalar)30);
-        textBox4.Style.Location = new Gui.Scalar2((Scalar)10f, (Scalar)num);
-        panel.Add(textBox4);
-        Button button5 = new Button
+        rowY += 35f;
+        TextBox levelNameBox = new TextBox();
+        levelNameBox.Style.Size = new Gui.Scalar2((Scalar)400f, (Scalar)30);
+        levelNameBox.Style.Location = new Gui.Scalar2((Scalar)10f, (Scalar)rowY);
+        panel.Add(levelNameBox);
+        Button changeLevelButton = new Button
         {
             Text = br.vc(1083405151)
         };
-        button5.Style.Size = new Gui.Scalar2((Scalar)160f, (Scalar)30);
-        button5.Style.Location = new Gui.Scalar2((Scalar)415, (Scalar)num);
-        button5.Events.OnLeftClick += delegate
+        changeLevelButton.Style.Size = new Gui.Scalar2((Scalar)160f, (Scalar)30);
+        changeLevelButton.Style.Location = new Gui.Scalar2((Scalar)415, (Scalar)rowY);
+        changeLevelButton.Events.OnLeftClick += delegate
         {
             // An empty level name sends nothing. After a send the tab is rebuilt, which also
             // clears the box.
-            if (!string.IsNullOrEmpty(textBox4.Text))
+            if (!string.IsNullOrEmpty(levelNameBox.Text))
             {
-                Yargis.Global.Network.Client.SendToServer(Command.ADMINCHANGELEVEL, textBox4.Text);
+                Yargis.Global.Network.Client.SendToServer(Command.ADMINCHANGELEVEL, levelNameBox.Text);
                 ShowTab(window, 3);
             }
         };
-        panel.Add(button5);
-        textBox4.Events.OnKeyPress += delegate
+        panel.Add(changeLevelButton);
+        levelNameBox.Events.OnKeyPress += delegate
         {
             if (XEL.Xel.Input.Keyboard.Current.IsDown(Keys.Enter))
             {
-                button5.Events.Invoke(br.vc(1083383916), textBox4);
+                changeLevelButton.Events.Invoke(br.vc(1083383916), levelNameBox);
                 Yargis.GUI.UIInput.SkipUIInput = true;
             }
         };
-        num += 35f;
-        Label label7 = new Label
+        rowY += 35f;
+        Label listIpsLabel = new Label
         {
             Text = br.vc(1083405122)
         };
-        label7.Style.Size = new Gui.Scalar2(new Scalar(1f, -20f), (Scalar)30);
-        label7.Style.Location = new Gui.Scalar2((Scalar)10, (Scalar)num);
-        panel.Add(label7);
-        num += 35f;
-        Button button6 = new Button
+        listIpsLabel.Style.Size = new Gui.Scalar2(new Scalar(1f, -20f), (Scalar)30);
+        listIpsLabel.Style.Location = new Gui.Scalar2((Scalar)10, (Scalar)rowY);
+        panel.Add(listIpsLabel);
+        rowY += 35f;
+        Button listIpsButton = new Button
         {
             Text = br.vc(1083405173)
         };
-        button6.Style.Size = new Gui.Scalar2((Scalar)160f, (Scalar)30);
-        button6.Style.Location = new Gui.Scalar2((Scalar)10, (Scalar)num);
-        button6.Events.OnLeftClick += delegate
+        listIpsButton.Style.Size = new Gui.Scalar2((Scalar)160f, (Scalar)30);
+        listIpsButton.Style.Location = new Gui.Scalar2((Scalar)10, (Scalar)rowY);
+        listIpsButton.Events.OnLeftClick += delegate
         {
             Yargis.Global.Network.Client.SendToServer(Command.ADMINLISTIPS);
         };
-        panel.Add(button6);
-        num += 35f;
+        panel.Add(listIpsButton);
+        rowY += 35f;
         // This steps back two rows, so the reload-bans label and button sit at x = 180 on the same
         // rows as the list-IPs label and button.
-        num -= 35f;
-        num -= 35f;
-        Label label8 = new Label
+        rowY -= 35f;
+        rowY -= 35f;
+        Label reloadBansLabel = new Label
         {
             Text = br.vc(1083405087)
         };
-        label8.Style.Size = new Gui.Scalar2(new Scalar(1f, -20f), (Scalar)30);
-        label8.Style.Location = new Gui.Scalar2((Scalar)180, (Scalar)num);
-        panel.Add(label8);
-        num += 35f;
-        Button button7 = new Button
+        reloadBansLabel.Style.Size = new Gui.Scalar2(new Scalar(1f, -20f), (Scalar)30);
+        reloadBansLabel.Style.Location = new Gui.Scalar2((Scalar)180, (Scalar)rowY);
+        panel.Add(reloadBansLabel);
+        rowY += 35f;
+        Button reloadBansButton = new Button
         {
             Text = br.vc(1083405062)
         };
-        button7.Style.Size = new Gui.Scalar2((Scalar)160f, (Scalar)30);
-        button7.Style.Location = new Gui.Scalar2((Scalar)180, (Scalar)num);
-        button7.Events.OnLeftClick += delegate
+        reloadBansButton.Style.Size = new Gui.Scalar2((Scalar)160f, (Scalar)30);
+        reloadBansButton.Style.Location = new Gui.Scalar2((Scalar)180, (Scalar)rowY);
+        reloadBansButton.Events.OnLeftClick += delegate
         {
             Yargis.Global.Network.Client.SendToServer(Command.ADMINRELOADBANS);
         };
-        panel.Add(button7);
-        num += 35f;
+        panel.Add(reloadBansButton);
+        rowY += 35f;
     }
 }
