@@ -17,7 +17,7 @@ static class EngineStore
         // Each engine follows one pattern: base speed and power as blueprint values, a power
         // generator, three upgrade paths, mass, model and unlock terms, then category,
         // description, model adjustment and adding to the cart.
-        Entity newEntityC = new Entity(
+        Entity tortoise = new Entity(
             "Tortoise, Angel",
             new IEntityComponent[]
         {
@@ -33,13 +33,13 @@ static class EngineStore
         });
         // Category is set after construction, so an entity is not marked as an engine until this
         // line runs.
-        newEntityC.Category = CategoryEnum.Engine;
-        newEntityC.Description = "Updated engine designed around a legendary beast capped at 300.";
+        tortoise.Category = CategoryEnum.Engine;
+        tortoise.Description = "Updated engine designed around a legendary beast capped at 300.";
 
         // The model component is fetched back from the entity to adjust scale and rotation after
         // construction; the same local is reused for each engine below, so each block must
         // reassign it before adjusting.
-        ModelComponent model = newEntityC.GetComp<ModelComponent>();
+        ModelComponent model = tortoise.GetComp<ModelComponent>();
         // Scale is uniform on all three axes; each engine has its own factor, so the factors are
         // not comparable between models.
         model.Adjust.Scale = Vector3.One * 6.337489f;
@@ -48,11 +48,11 @@ static class EngineStore
         model.Adjust.RotationInDegrees = new Vector3(90, 0, 0);
         // The entity is added only after all adjustments, so nothing in the cart is left half
         // configured.
-        cart.Add(newEntityC);
+        cart.Add(tortoise);
 
         // Dragon through Ruin rise in speed, power, generation, mass, price and level together;
         // keep new entries in that order so the catalogue stays ordered by progression.
-        Entity currentEntity = new Entity(
+        Entity dragon = new Entity(
             "Dragon",
             new IEntityComponent[]
         {
@@ -66,15 +66,15 @@ static class EngineStore
             new ModelComponent("Dragon"),
             new Unlockable(2000, new UnlockReqs(4))
         });
-        currentEntity.Category = CategoryEnum.Engine;
-        currentEntity.Description = "Updated engine designed around the brute momentum capped at 300.";
+        dragon.Category = CategoryEnum.Engine;
+        dragon.Description = "Updated engine designed around the brute momentum capped at 300.";
 
-        model = currentEntity.GetComp<ModelComponent>();
+        model = dragon.GetComp<ModelComponent>();
         model.Adjust.Scale = Vector3.One * 20.3054f;
         model.Adjust.RotationInDegrees = new Vector3(0, 0, 0);
-        cart.Add(currentEntity);
+        cart.Add(dragon);
 
-        Entity newEntityB = new Entity(
+        Entity kraken = new Entity(
             "Kraken",
             new IEntityComponent[]
         {
@@ -88,17 +88,17 @@ static class EngineStore
             new ModelComponent("Kraken"),
             new Unlockable(3500, new UnlockReqs(7))
         });
-        newEntityB.Category = CategoryEnum.Engine;
-        newEntityB.Description = "Updated engine designed like a true cephalopod, capped at 300.";
+        kraken.Category = CategoryEnum.Engine;
+        kraken.Description = "Updated engine designed like a true cephalopod, capped at 300.";
 
-        model = newEntityB.GetComp<ModelComponent>();
+        model = kraken.GetComp<ModelComponent>();
         model.Adjust.Scale = Vector3.One * 19.53753f;
         model.Adjust.RotationInDegrees = new Vector3(0, 0, 0);
-        cart.Add(newEntityB);
+        cart.Add(kraken);
 
         // The display name differs from the model asset name; the model string must match a loaded
         // asset, not the entity name.
-        Entity newEntityD = new Entity(
+        Entity hellfire = new Entity(
             "Hellfire",
             new IEntityComponent[]
         {
@@ -112,15 +112,15 @@ static class EngineStore
             new ModelComponent("Kronos"),
             new Unlockable(5000, new UnlockReqs(10))
         });
-        newEntityD.Category = CategoryEnum.Engine;
-        newEntityD.Description = "Updated engine designed to burn up Yarg'Dantis with brute forcing the EM drive to narrow the wavelength with a focused beam, capped at 300.";
+        hellfire.Category = CategoryEnum.Engine;
+        hellfire.Description = "Updated engine designed to burn up Yarg'Dantis with brute forcing the EM drive to narrow the wavelength with a focused beam, capped at 300.";
 
-        model = newEntityD.GetComp<ModelComponent>();
+        model = hellfire.GetComp<ModelComponent>();
         model.Adjust.Scale = Vector3.One * 4.978982f;
         model.Adjust.RotationInDegrees = new Vector3(90, 0, 0);
-        cart.Add(newEntityD);
+        cart.Add(hellfire);
 
-        Entity newEntityE = new Entity(
+        Entity bahamut = new Entity(
             "Bahamut",
             new IEntityComponent[]
         {
@@ -134,17 +134,17 @@ static class EngineStore
             new ModelComponent("HerbiSlayer"),
             new Unlockable(6500, new UnlockReqs(13))
         });
-        newEntityE.Category = CategoryEnum.Engine;
-        newEntityE.Description = "Updated engine attuned to the largest entities but still refined, but will heat the ship up faster, capped at 300.";
+        bahamut.Category = CategoryEnum.Engine;
+        bahamut.Description = "Updated engine attuned to the largest entities but still refined, but will heat the ship up faster, capped at 300.";
 
-        model = newEntityE.GetComp<ModelComponent>();
+        model = bahamut.GetComp<ModelComponent>();
         model.Adjust.Scale = Vector3.One * 4.469546f;
         model.Adjust.RotationInDegrees = new Vector3(90, 0, 0);
-        cart.Add(newEntityE);
+        cart.Add(bahamut);
 
         // Ruin turns its model 180 degrees about Y instead of 90 about X, so its model is oriented
         // differently from the others.
-        Entity newEntity = new Entity(
+        Entity ruin = new Entity(
             "Ruin",
             new IEntityComponent[]
         {
@@ -158,13 +158,13 @@ static class EngineStore
             new ModelComponent("Draco"),
             new Unlockable(7500, new UnlockReqs(15))
         });
-        newEntity.Category = CategoryEnum.Engine;
-        newEntity.Description = "Updated engine made to super boost the entire crew and ship and further like Yargkea, capped at 300.";
+        ruin.Category = CategoryEnum.Engine;
+        ruin.Description = "Updated engine made to super boost the entire crew and ship and further like Yargkea, capped at 300.";
 
-        model = newEntity.GetComp<ModelComponent>();
+        model = ruin.GetComp<ModelComponent>();
         model.Adjust.Scale = Vector3.One * 8.846597f;
         model.Adjust.RotationInDegrees = new Vector3(0, 180, 0);
-        cart.Add(newEntity);
+        cart.Add(ruin);
 
         return cart;
     }
