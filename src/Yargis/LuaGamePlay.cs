@@ -570,8 +570,8 @@ namespace Yargis
 				{
 					// Powerups are counted by the SPAWN_AS_ITEM flag, matching the types
 					// GetPowerupList draws from.
-					var obj = Global.Session.Objects[i].GetComp<ValueComponent<bool>>(CompNames.SPAWN_AS_ITEM);
-					if(obj != null && obj.Value)
+					var spawnAsItem = Global.Session.Objects[i].GetComp<ValueComponent<bool>>(CompNames.SPAWN_AS_ITEM);
+					if(spawnAsItem != null && spawnAsItem.Value)
 					{
 						count++;
 					}
@@ -683,18 +683,18 @@ namespace Yargis
 		{
 			for(int i = 0; i < e.Components.Count; i++)
 			{
-				var t = e.Components[i] as ParticleEffect;
-				if(t != null)
+				var effect = e.Components[i] as ParticleEffect;
+				if(effect != null)
 				{
 					// Only logo and logo burst particle systems have a flare state; other effects
 					// are left alone.
-					if(t.System is LogoPS)
+					if(effect.System is LogoPS)
 					{
-						(t.Options as LogoOptions).State = LogoPSState.Flare;
+						(effect.Options as LogoOptions).State = LogoPSState.Flare;
 					}
-					else if(t.System is LogoBurstPS)
+					else if(effect.System is LogoBurstPS)
 					{
-						(t.Options as LogoBurstOptions).State = LogoPSState.Flare;
+						(effect.Options as LogoBurstOptions).State = LogoPSState.Flare;
 					}
 				}
 			}
@@ -704,18 +704,18 @@ namespace Yargis
 		{
 			for(int i = 0; i < e.Components.Count; i++)
 			{
-				var t = e.Components[i] as ParticleTemplate;
-				if(t != null)
+				var template = e.Components[i] as ParticleTemplate;
+				if(template != null)
 				{
 					// Same as FlareAllEffects but for templates, so entities created from them
 					// start flared.
-					if(t.SystemType == typeof(LogoPS))
+					if(template.SystemType == typeof(LogoPS))
 					{
-						(t.Options as LogoOptions).State = LogoPSState.Flare;
+						(template.Options as LogoOptions).State = LogoPSState.Flare;
 					}
-					else if(t.SystemType == typeof(LogoBurstPS))
+					else if(template.SystemType == typeof(LogoBurstPS))
 					{
-						(t.Options as LogoBurstOptions).State = LogoPSState.Flare;
+						(template.Options as LogoBurstOptions).State = LogoPSState.Flare;
 					}
 				}
 			}
