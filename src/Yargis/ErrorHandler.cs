@@ -183,14 +183,14 @@ namespace Yargis
         /// </summary>
         public static string GetThreadData()
         {
-            string gett = "Failed to get thread data!";
+            string threadData = "Failed to get thread data!";
             try
             {
                 System.Threading.Thread t = System.Threading.Thread.CurrentThread;
-                gett = string.Format("Thread: Name: {0}", t.Name);
+                threadData = string.Format("Thread: Name: {0}", t.Name);
             }
             catch { }
-            return gett;
+            return threadData;
         }
 
         public static string GetMemoryData()
@@ -237,9 +237,9 @@ namespace Yargis
         public static string GenerateErrorMessage(string company, string product, string component, Exception e)
         {
             //Get the exception data
-            string eee = e == null ? string.Empty : e.ToString();
+            string message = e == null ? string.Empty : e.ToString();
 
-            eee += "\n" + component +
+            message += "\n" + component +
                 " runtime: " + Environment.Version.ToString() + "; " + Environment.OSVersion +
                 "; 64BitOS: " + Environment.Is64BitOperatingSystem +
                 "; #Processors: " + Environment.ProcessorCount +
@@ -252,7 +252,7 @@ namespace Yargis
                 + "\n" + GetThreadData().Trim() + "\n" + GetMemoryData().Trim()
                 + "\n" + GetCultureData().Trim() + "\nTamperBit= " + TamperBit;
 
-            return eee;
+            return message;
         }
 
         /// <summary>
@@ -268,13 +268,13 @@ namespace Yargis
 
             // The handler runs on an unhandled exception from any thread. Exiting with code 1
             // stops the runtime's default crash handling after the report is made.
-            System.AppDomain.CurrentDomain.UnhandledException += new UnhandledExceptionEventHandler(delegate(Object ss, UnhandledExceptionEventArgs ee)
+            System.AppDomain.CurrentDomain.UnhandledException += new UnhandledExceptionEventHandler(delegate(Object sender, UnhandledExceptionEventArgs args)
             {
                 // Shows the cursor and closes the loading screens first so the window that follows
                 // can be seen and used.
                 Cursor.Show();
                 FrmLoadingScreen.CloseThem();
-                ReportError(company1, product1, component1, ee.ExceptionObject as Exception);
+                ReportError(company1, product1, component1, args.ExceptionObject as Exception);
                 Environment.Exit(1);
             });
             
@@ -291,14 +291,14 @@ namespace Yargis
 
 
                 //Craft the file name
-                string fn;
-                DateTime Now = DateTime.Now;
+                string fileName;
+                DateTime now = DateTime.Now;
                 // Appending a new GUID keeps reports from the same minute from overwriting each
                 // other.
-                fn = string.Format("AUTO_{0}-{1}-{2}_{3}_{4}-{5}.txt",
-                    new object[] {Now.Year, Now.Month,
-                                  Now.Day, Now.Hour,
-                                  Now.Minute, Guid.NewGuid().ToString("N") });
+                fileName = string.Format("AUTO_{0}-{1}-{2}_{3}_{4}-{5}.txt",
+                    new object[] {now.Year, now.Month,
+                                  now.Day, now.Hour,
+                                  now.Minute, Guid.NewGuid().ToString("N") });
 
                 //Determine and create the path
                 DirectoryInfo dir = new DirectoryInfo(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData));
@@ -307,23 +307,23 @@ namespace Yargis
                 dir = dir.CreateSubdirectory(product);
 
                 //Write to said file
-                string fname = Path.Combine(dir.FullName, fn);
-                File.WriteAllText(fname, errorDetail);
+                string filePath = Path.Combine(dir.FullName, fileName);
+                File.WriteAllText(filePath, errorDetail);
 
                 //Show message box saying we got you, and feedback methods
-                System.Diagnostics.Process.Start("explorer.exe", "\"" + fname + "\" \"" + System.Reflection.Assembly.GetEntryAssembly().Location + "\"");
+                System.Diagnostics.Process.Start("explorer.exe", "\"" + filePath + "\" \"" + System.Reflection.Assembly.GetEntryAssembly().Location + "\"");
             }
-            catch (Exception eee)
+            catch (Exception saveError)
             {
                 Console.WriteLine("Exceptions generating exception handler report");
                 Console.WriteLine(e == null ? string.Empty : e.ToString());
                 // After running out of memory, the memory statistics are written to the console.
-                if (eee is OutOfMemoryException)
+                if (saveError is OutOfMemoryException)
                 {
                     Console.WriteLine(GetMemoryData());
                 }
                 MessageBox.Show(component + " crashed and was unable to save a detailed crash report!\n\n" +
-                    eee.ToString(), "Whoa, PANIC! :O ", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    saveError.ToString(), "Whoa, PANIC! :O ", MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
         }
 
@@ -334,17 +334,17 @@ namespace Yargis
         private static string getLoadedAssemblies()
         {
             string str = string.Empty;
-            var a1 = AppDomain.CurrentDomain.GetAssemblies();
+            var loadedAssemblies = AppDomain.CurrentDomain.GetAssemblies();
             int i;
-            for (i = 0; i < a1.Length; i++)
+            for (i = 0; i < loadedAssemblies.Length; i++)
             {
-                str += "Loaded " + a1[i].ToString() + " from " + (a1[i].IsDynamic ? "(dynamic)" : a1[i].Location) + "; ";
+                str += "Loaded " + loadedAssemblies[i].ToString() + " from " + (loadedAssemblies[i].IsDynamic ? "(dynamic)" : loadedAssemblies[i].Location) + "; ";
             }
 
-            var a2 = System.Reflection.Assembly.GetExecutingAssembly().GetReferencedAssemblies();
-            for (i = 0; i < a2.Length; i++)
+            var referencedAssemblies = System.Reflection.Assembly.GetExecutingAssembly().GetReferencedAssemblies();
+            for (i = 0; i < referencedAssemblies.Length; i++)
             {
-                str += "Ref " + a2[i].ToString();
+                str += "Ref " + referencedAssemblies[i].ToString();
             }
             return str;
         }
