@@ -17,7 +17,7 @@ namespace Yargis
         /// is the input plus 0.2 and the end colour is the input minus 0.2. For example, with scale
         /// 110 and Color.Red, the glow fades from a lighter red to a darker red.
         /// </summary>
-        static ParticleTemplate InvinParticle(float scale, Color color)
+        static ParticleTemplate PickupGlow(float scale, Color color)
         {
             var template = new ParticleTemplate(br.vc(2158), typeof(GlowPS), new GlowPSOptions(
                 color.Add(0.2f),
@@ -67,7 +67,7 @@ namespace Yargis
             {
                 // invincible
                 {
-                    var invParticle = InvinParticle(110, Color.LightGreen);
+                    var invParticle = PickupGlow(110, Color.LightGreen);
                     var invEff = new EffectComponent<float>(CompNames.SLOT_ACTIVATE, 0.3f, new LuaRunner(br.vc(2160)), EntitySelector.Parent);
 
                     var ent = new Entity(br.vc(2159), new IEntityComponent[]
@@ -107,7 +107,7 @@ namespace Yargis
                 // health
                 {
                     var healthEff = new EffectComponent<float>(CompNames.SLOT_ACTIVATE, 0.3f, new LuaRunner(br.vc(2166)), EntitySelector.Parent);
-                    var healthParticle = InvinParticle(110, Color.Red);
+                    var healthParticle = PickupGlow(110, Color.Red);
                     var ent = new Entity(br.vc(2165), new IEntityComponent[]
                     {
                         new ImmovableComponent(),
@@ -145,7 +145,7 @@ namespace Yargis
                 // energy
                 {
                     var energyEff = new EffectComponent<float>(CompNames.SLOT_ACTIVATE, 0.5f, new LuaRunner(br.vc(2170)), EntitySelector.Parent);
-                    var particle = InvinParticle(110, Color.LightBlue);
+                    var particle = PickupGlow(110, Color.LightBlue);
                     var ent = new Entity(br.vc(2169), new IEntityComponent[]
                     {
                         new ImmovableComponent(),
@@ -183,7 +183,7 @@ namespace Yargis
                 // RANDOM
                 {
                     randomEffect = new EffectComponent<float>(CompNames.SLOT_ACTIVATE, 0.3f, new LuaRunner(br.vc(2174)), EntitySelector.Parent);
-                    var particle = InvinParticle(110, Color.Violet);
+                    var particle = PickupGlow(110, Color.Violet);
                     var ent = new Entity(br.vc(2173), new IEntityComponent[]
                     {
                         new ImmovableComponent(),
@@ -277,7 +277,7 @@ namespace Yargis
                         emitter,
                         CompFactory.Mass(10),
 
-                        InvinParticle(110, Color.White),
+                        PickupGlow(110, Color.White),
 
                         // on pressed
                         CompFactory.InputOnPress(emitter),
@@ -358,7 +358,7 @@ namespace Yargis
                         // on pressed
                         CompFactory.InputOnPress(effect),
 
-                        InvinParticle(110, Color.Orange),
+                        PickupGlow(110, Color.Orange),
 
                         new ValueComponent<bool>(CompNames.SPAWN_AS_ITEM, true),
 
@@ -383,7 +383,7 @@ namespace Yargis
             {
                 {
                     var effect = new EffectComponent<float>(CompNames.SLOT_ACTIVATE, 0.3f, new LuaRunner(br.vc(2190)), EntitySelector.Parent);
-                    var particle = InvinParticle(110, Color.Gray);
+                    var particle = PickupGlow(110, Color.Gray);
 
                     var ent = new Entity(br.vc(2189),
                         new ImmovableComponent(),
@@ -512,7 +512,7 @@ namespace Yargis
 
                         itemTarget,
 
-                        InvinParticle(110, Color.Yellow),
+                        PickupGlow(110, Color.Yellow),
 
                         CompFactory.InputOnPress(randomEffect),
 
