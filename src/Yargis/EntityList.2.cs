@@ -173,16 +173,16 @@ namespace Yargis
         /// Searches depth first, checking each entity before its children, so a match near the
         /// front of the list wins over a deeper match.
         /// </summary>
-        public Entity DeepGet(Guid i)
+        public Entity DeepGet(Guid id)
         {
             foreach(Entity e in this)
             {
-                if (e.ID == i)
+                if (e.ID == id)
                     return e;
 
-                Entity f = e.Objects.DeepGet(i);
-                if (f != null)
-                    return f;
+                Entity found = e.Objects.DeepGet(id);
+                if (found != null)
+                    return found;
             }
             return null;
         }
@@ -221,22 +221,22 @@ namespace Yargis
         /// </summary>
         public EntityList GetAll(string name)
         {
-            EntityList f = new EntityList();
+            EntityList matches = new EntityList();
             for (int i = 0; i < Count; i++)
             {
-                if (this[i].Name.Equals(name,StringComparison.OrdinalIgnoreCase)) f.Add(this[i]);
+                if (this[i].Name.Equals(name,StringComparison.OrdinalIgnoreCase)) matches.Add(this[i]);
             }
-            return f;
+            return matches;
         }
 
         public EntityList GetAll(Guid id)
         {
-            EntityList f = new EntityList();
+            EntityList matches = new EntityList();
             for (int i = 0; i < Count; i++)
             {
-                if (this[i].ID == id) f.Add(this[i]);
+                if (this[i].ID == id) matches.Add(this[i]);
             }
-            return f;
+            return matches;
         }
 
         /// <summary>
@@ -244,12 +244,12 @@ namespace Yargis
         /// </summary>
         public EntityList GetAllExcept(string name)
         {
-            EntityList f = new EntityList();
+            EntityList matches = new EntityList();
             for (int i = 0; i < Count; i++)
             {
-                if (!this[i].Name.Equals(name, StringComparison.OrdinalIgnoreCase)) f.Add(this[i]);
+                if (!this[i].Name.Equals(name, StringComparison.OrdinalIgnoreCase)) matches.Add(this[i]);
             }
-            return f;
+            return matches;
         }
 
         /// <summary>
@@ -279,8 +279,8 @@ namespace Yargis
 
             // Example: locations (0,0,5) and (4,2,5) average to (2,1,5); with Z cleared the offset
             // is (-2,-1,0), so recentering on (10,10,0) gives (8,9,5) and (12,11,5).
-            Vector3 Center = oldCenter.Value;
-            Center.Z = 0f;
+            Vector3 center = oldCenter.Value;
+            center.Z = 0f;
 
             for (int i = 0; i < Count; i++)
             {
@@ -288,7 +288,7 @@ namespace Yargis
 
                 WorldComponent wc = e.GetComp<WorldComponent>();
                 if (wc != null)
-                    wc.Location = (wc.Location - Center) + newCenter;
+                    wc.Location = (wc.Location - center) + newCenter;
 
                 // Walls are rebuilt after the move so they follow the new world location.
                 WallManager wm = e.GetComp<WallManager>();
@@ -366,10 +366,10 @@ namespace Yargis
         {
             // The descendants are collected before any destruction, so destroying one entity does
             // not change the list being iterated.
-            EntityList l = DeepGetAll();
-            for (int i = 0; i < l.Count; i++)
+            EntityList descendants = DeepGetAll();
+            for (int i = 0; i < descendants.Count; i++)
             {
-                l[i].DestroyNow();
+                descendants[i].DestroyNow();
             }
         }
     }
