@@ -22,11 +22,11 @@ namespace Yargis
         internal static EntityList defaults(EntityList entities)
         {
             //*       Utility entities
-            Entity temp;
+            Entity part;
             // Every mass below is a multiple of this unit. For example 200*250 = 50000 is what the
             // descriptions call 2t, and 150*250 = 37500 is what they call 1.5t. Changing it
             // rescales every part at once.
-            float mphUnit = 250f;
+            float massUnit = 250f;
 
             //-shield generator, engine, power storage, health
 
@@ -54,7 +54,7 @@ namespace Yargis
             // The power current/max of 20 is what the shield draws. With the radius, HP
             // interceptor and outside interceptor it makes the shield's behaviour, and all of it
             // is tied to this one entity.
-            temp =
+            part =
                 new Entity("Shield Generator", CategoryEnum.Utility, typeEnum.shieldGenerator,
                            new ModelComponent("Generator")
                                {
@@ -67,17 +67,17 @@ namespace Yargis
                            shieldInterceptor,
                            outsideInterceptor,
                            // super heavy..
-                           CompFactory.Mass(200*mphUnit));
+                           CompFactory.Mass(200*massUnit));
 
             // The text is shown to the player as written. Its numbers are not taken from the
             // components, so it must be edited by hand whenever a stat changes.
-            temp.Description =
+            part.Description =
                 "The Shield Generator absorbs incoming damage by appending it's strength to the entity's Health.\nIts effec redius scales with amount of power available(constant at max already).\nThe sheild radius depends on the entity radius. Entities only take damage on contact with the shield every 1 second.";
-            entities.Add(temp);
+            entities.Add(part);
 
             // The power generator feeds its 1.5 to the parent, which matches the 1.5W stated in
             // the description.
-            temp =
+            part =
                 new Entity("Engine", CategoryEnum.Utility, typeEnum.engine,
                            new ModelComponent("Reactor")
                                {
@@ -86,15 +86,15 @@ namespace Yargis
                                },
                            CompFactory.PowerGenerator(1.5f, EntitySelector.Parent),
                            new Unlockable(2000, new UnlockReqs(4)),
-                           CompFactory.Mass(200*mphUnit)
+                           CompFactory.Mass(200*massUnit)
                            );
-            temp.Description =
+            part.Description =
                 "The Eninge generates 1.5W of PowerGen and provides the chassis of the Entity. Increases Mass by 2t.";
-            entities.Add(temp);
+            entities.Add(part);
 
             // The key is built as "extra" plus a space plus CompNames.POWER. Whatever reads it
             // must build exactly the same string.
-            temp =
+            part =
                 new Entity("Power Storage", CategoryEnum.Utility, typeEnum.powerStorage,
                            new ModelComponent("Storage")
                                {
@@ -102,24 +102,24 @@ namespace Yargis
                                },
                            new ValueComponent<float>("extra" + " " + CompNames.POWER, 100f),
                            new Unlockable(2000, new UnlockReqs(4)),
-                           CompFactory.Mass(200*mphUnit));
-            temp.Description =
+                           CompFactory.Mass(200*massUnit));
+            part.Description =
                 "The Power Storage Device allows storage of up to 100 Watts of Power throughout the flight. Increases Mass by 2t.";
-            entities.Add(temp);
+            entities.Add(part);
 
             // This is the only entry without a ModelComponent, so it has no visual model of its
             // own.
-            temp =
+            part =
                 new Entity("Health", CategoryEnum.Utility, typeEnum.health,
                            CompFactory.HPGenerator(3, EntitySelector.Parent), new Unlockable(10000, new UnlockReqs(10)),
-                           CompFactory.Mass(150*mphUnit)
+                           CompFactory.Mass(150*massUnit)
                            );
-            temp.Description = "The Health Generator supplies the Entity with 3hp. Increases Mass by 1.5t.";
-            entities.Add(temp);
+            part.Description = "The Health Generator supplies the Entity with 3hp. Increases Mass by 1.5t.";
+            entities.Add(part);
 
             // The negative mass lowers the parent's total. According to its description this entry
             // is a hint only and cannot be installed.
-            temp = new Entity("Engine", CategoryEnum.Utility, typeEnum.engine,
+            part = new Entity("Engine", CategoryEnum.Utility, typeEnum.engine,
                               new ModelComponent("ServerStand")
                                   {
                                       Adjust =
@@ -129,12 +129,12 @@ namespace Yargis
                                           }
                                   },
                               // negative for mass
-                              CompFactory.Mass(-200*mphUnit), new Unlockable(12000, new UnlockReqs(12))
+                              CompFactory.Mass(-200*massUnit), new Unlockable(12000, new UnlockReqs(12))
                               )
                        {
                            Description = "Reduces Mass by 2t - cannot be installed but gives hint."
                        };
-            entities.Add(temp);
+            entities.Add(part);
 
             return entities;
         }
