@@ -26,7 +26,7 @@ namespace Yargis
             Entity entity;
             SphereCollisionComponent scc_bottom_anim;
             DeathComponent deathanim;
-            Entity entity_anim_money;
+            Entity animatedRock;
             Entity entity2;
             ModelComponent modelcomp;
             SphereCollisionComponent scc_anim2;
@@ -38,7 +38,7 @@ namespace Yargis
             EntitySelector fleetFilter = new EntitySelector(
                 new PropertyEqualCriteria<Entity>("type", typeEnum.building) { Exclusion = true },
                 new PropertyEqualCriteria<Entity>("type", typeEnum.wall) { Exclusion = true });
-            Entity wall, wall1, utilEnt;
+            Entity wall, wall1, portal;
 
             #region ast1
 
@@ -117,7 +117,7 @@ namespace Yargis
             #region model
 
             modelcomp = new ModelComponent("Model/Planets/ast2");
-            // Only this outer model spins, at Vector3.Up / 5 (0.2 about Y). The mc2 core below has
+            // Only this outer model spins, at Vector3.Up / 5 (0.2 about Y). The coreModel below has
             // no rotation speed.
             modelcomp.Adjust = Info3D.FromScale(1) + Info3D.FromRotationDegrees(90, 0, 0) + Info3D.FromRotationSpeed(Vector3.Up / 5);
             modelcomp.SettingsCustom = modelcomp.Settings;
@@ -126,17 +126,17 @@ namespace Yargis
 
             #endregion
 
-            ModelComponent mc2 = new ModelComponent("Model/Planets/ast2_1");
-            mc2.Adjust = Info3D.FromScale(1) + Info3D.FromRotationDegrees(90, 0, 0);
-            mc2.SettingsCustom = mc2.Settings;
-            mc2.Settings.Blend = BlendStateEnum.Alpha;
-            mc2.Alpha = 1;
+            ModelComponent coreModel = new ModelComponent("Model/Planets/ast2_1");
+            coreModel.Adjust = Info3D.FromScale(1) + Info3D.FromRotationDegrees(90, 0, 0);
+            coreModel.SettingsCustom = coreModel.Settings;
+            coreModel.Settings.Blend = BlendStateEnum.Alpha;
+            coreModel.Alpha = 1;
 
             // Two models share one entity: the still core and the spinning shell. A single 400
             // sphere covers both.
             entity2 = new Entity("Model/Planets/ast2",
                  #region components
-    mc2 as IEntityComponent,
+    coreModel as IEntityComponent,
     modelcomp as IEntityComponent,
     new ImmovableComponent(),
     CompFactory.World(),
@@ -241,7 +241,7 @@ namespace Yargis
 
             #endregion
 
-            entity_anim_money = new Entity("Model/Planets/ast_anim",
+            animatedRock = new Entity("Model/Planets/ast_anim",
                  #region components
     modelcomp as IEntityComponent,
     new ImmovableComponent(),
@@ -260,10 +260,10 @@ namespace Yargis
     })
 		#endregion
                 );
-            entity_anim_money.type = typeEnum.building;
-            entity_anim_money.Category = CategoryEnum.spaceBody;
+            animatedRock.type = typeEnum.building;
+            animatedRock.Category = CategoryEnum.spaceBody;
             // Unlike the other rocks, this one sets no NetSync here.
-            placeholder = (DefaultEntity)entity_anim_money;
+            placeholder = (DefaultEntity)animatedRock;
             placeholder.HP.Restore();
             list.Add(placeholder);
 
@@ -336,7 +336,7 @@ namespace Yargis
 
             // The portal has collisions off and is categorised as graphics, yet it is still typed
             // as a wall so the filters exclude it.
-            utilEnt = new Entity("Model/Planets/ast3_portal",
+            portal = new Entity("Model/Planets/ast3_portal",
                  #region components
 
                  modelcomp as IEntityComponent,
@@ -350,9 +350,9 @@ namespace Yargis
              #endregion
 
            );
-            utilEnt.type = typeEnum.wall;
-            utilEnt.Category = CategoryEnum.graphics;
-            placeholder = (DefaultEntity)utilEnt;
+            portal.type = typeEnum.wall;
+            portal.Category = CategoryEnum.graphics;
+            placeholder = (DefaultEntity)portal;
             list.Add(placeholder);
 
             #endregion
