@@ -534,7 +534,7 @@ namespace Yargis
 					// if drawing culled item flag is on draw a cross over this entity...
 					if (Global.Game.DebugFlags[DebugFlag.DrawCulledItemFlag] == true)
 					{
-						WorldComponent w = (WorldComponent) GetComp<WorldComponent>();
+						WorldComponent w = GetComp<WorldComponent>();
 						if (w != null)
 						{
 							Draw3D.DrawCross3D(Global.Camera, Global.Game.GraphicsDevice, Microsoft.Xna.Framework.Color.Red, w.Location, 100.0f);
