@@ -574,16 +574,16 @@ namespace Yargis
 		{
 			if (Global.Game.DebugFlags[DebugFlag.ShowNetSmoothing] == true)
 			{
-				WorldComponent temp = GetComp<WorldComponent>();
-				if (temp != null)
+				WorldComponent world = GetComp<WorldComponent>();
+				if (world != null)
 				{
-					NetSmootherBase B = temp.smoother;
-					if (B != null)
+					NetSmootherBase smoother = world.smoother;
+					if (smoother != null)
 					{
-						Draw3D.DrawCross3D(Global.Camera, Global.Game.GraphicsDevice, Microsoft.Xna.Framework.Color.Cyan, B.lastFrame.location, 100.0f);
-						Draw3D.DrawCross3D(Global.Camera, Global.Game.GraphicsDevice, Microsoft.Xna.Framework.Color.Green, B.CurrentFrame2.location, 100.0f);
-						Draw3D.DrawCross3D(Global.Camera, Global.Game.GraphicsDevice, Microsoft.Xna.Framework.Color.Orange, B.goalFrame.location, 100.0f);
-						Draw3D.DrawCross3D(Global.Camera, Global.Game.GraphicsDevice, Microsoft.Xna.Framework.Color.White, B.CurrentFrame.location, 75.0f);
+						Draw3D.DrawCross3D(Global.Camera, Global.Game.GraphicsDevice, Microsoft.Xna.Framework.Color.Cyan, smoother.lastFrame.location, 100.0f);
+						Draw3D.DrawCross3D(Global.Camera, Global.Game.GraphicsDevice, Microsoft.Xna.Framework.Color.Green, smoother.CurrentFrame2.location, 100.0f);
+						Draw3D.DrawCross3D(Global.Camera, Global.Game.GraphicsDevice, Microsoft.Xna.Framework.Color.Orange, smoother.goalFrame.location, 100.0f);
+						Draw3D.DrawCross3D(Global.Camera, Global.Game.GraphicsDevice, Microsoft.Xna.Framework.Color.White, smoother.CurrentFrame.location, 75.0f);
 					}
 				}
 			}
@@ -600,13 +600,13 @@ namespace Yargis
 
 			if (Global.Game.DebugFlags[DebugFlag.VisiblePerTickVelocity] == true)
 			{
-				WorldComponent temp = GetComp<WorldComponent>();
-				if (temp != null)
+				WorldComponent world = GetComp<WorldComponent>();
+				if (world != null)
 				{
 					// Normalizing a zero velocity gives NaN components; the ray length is speed
 					// times frame time, so it shows the distance travelled in one tick.
-					Ray r = new Ray(temp.Location, Vector3.Normalize(temp.Velocity));
-					RayRenderer.Render(r, temp.Velocity.Length() * Xel.DeltaTime, Global.Game.GraphicsDevice, Global.Camera.View, Global.Camera.Projection, Color.White);
+					Ray r = new Ray(world.Location, Vector3.Normalize(world.Velocity));
+					RayRenderer.Render(r, world.Velocity.Length() * Xel.DeltaTime, Global.Game.GraphicsDevice, Global.Camera.View, Global.Camera.Projection, Color.White);
 				}
 			}
 
@@ -667,10 +667,10 @@ namespace Yargis
 			{
 				for (int index = 0; index < Components.Count; index++)
 				{
-					BuiltInPrimitiveCollisionComponent colision = Components[index] as BuiltInPrimitiveCollisionComponent;
-					if (colision != null)
+					BuiltInPrimitiveCollisionComponent primitiveCollision = Components[index] as BuiltInPrimitiveCollisionComponent;
+					if (primitiveCollision != null)
 					{
-						colision.DrawDebug();
+						primitiveCollision.DrawDebug();
 					}
 				}
 			}
@@ -690,11 +690,11 @@ namespace Yargis
 		{
 			WorldComponent world = GetComp<WorldComponent>();
 
-			EnhancedAIComponent enhai = GetComp<EnhancedAIComponent>();
+			EnhancedAIComponent enhancedAI = GetComp<EnhancedAIComponent>();
 
-			if (enhai != null && world != null)
+			if (enhancedAI != null && world != null)
 			{
-				PathNavSteering steering = enhai.Steering;
+				PathNavSteering steering = enhancedAI.Steering;
 
 				if (steering != null)
 				{
@@ -742,23 +742,23 @@ namespace Yargis
 					}
 				}
 
-				if (enhai.Target is Vector3 || enhai.Target is Entity || enhai.Target is IEntityComponent)
+				if (enhancedAI.Target is Vector3 || enhancedAI.Target is Entity || enhancedAI.Target is IEntityComponent)
 				{
 					Vector3 target = Vector3.Zero;
 
-					if (enhai.Target is Vector3)
+					if (enhancedAI.Target is Vector3)
 					{
-						target = (Vector3)enhai.Target;
+						target = (Vector3)enhancedAI.Target;
 					}
-					else if (enhai.Target is Entity)
+					else if (enhancedAI.Target is Entity)
 					{
 						// These lookups assume the target has a WorldComponent; a target without
 						// one throws here.
-						target = ((Entity)enhai.Target).GetComp<WorldComponent>().Location;
+						target = ((Entity)enhancedAI.Target).GetComp<WorldComponent>().Location;
 					}
-					else if (enhai.Target is IEntityComponent)
+					else if (enhancedAI.Target is IEntityComponent)
 					{
-						target = ((IEntityComponent)enhai.Target).Owner.GetComp<WorldComponent>().Location;
+						target = ((IEntityComponent)enhancedAI.Target).Owner.GetComp<WorldComponent>().Location;
 					}
 
 					float length = Vector3.Distance(world.Location, target);
@@ -767,15 +767,15 @@ namespace Yargis
 					RayRenderer.Render(r, length, Global.Game.GraphicsDevice, Global.Camera.View, Global.Camera.Projection, Color.MediumVioletRed);
 				}
 
-				if (enhai.CurrentPath != null)
+				if (enhancedAI.CurrentPath != null)
 				{
-					float length = Vector3.Distance(world.Location, enhai.CurrentPath.Area.Location);
+					float length = Vector3.Distance(world.Location, enhancedAI.CurrentPath.Area.Location);
 
-					Ray r = new Ray(world.Location, Vector3.Normalize(enhai.CurrentPath.Area.Location - world.Location));
+					Ray r = new Ray(world.Location, Vector3.Normalize(enhancedAI.CurrentPath.Area.Location - world.Location));
 					RayRenderer.Render(r, length, Global.Game.GraphicsDevice, Global.Camera.View, Global.Camera.Projection, Color.MediumSeaGreen);
 				}
 
-				PathNavSteering steer = enhai.Steering;
+				PathNavSteering steer = enhancedAI.Steering;
 				if (steer != null && steer.CurrentPath != null)
 				{
 					float length = Vector3.Distance(world.Location, steer.CurrentPath.Area.Location);
@@ -785,32 +785,32 @@ namespace Yargis
 				}
 			}
 
-			FollowAIComponent fai = GetComp<FollowAIComponent>();
-			if (fai != null)
+			FollowAIComponent followAI = GetComp<FollowAIComponent>();
+			if (followAI != null)
 			{
 				// world may be null here, because this block does not sit inside the null check
 				// above.
-				Entity followzore = Global.Session.Objects[fai.EntityToFollowID];
-				if (followzore != null)
+				Entity followed = Global.Session.Objects[followAI.EntityToFollowID];
+				if (followed != null)
 				{
-					WorldComponent followzorew = followzore.GetComp<WorldComponent>();
-					if (followzorew != null)
+					WorldComponent followedWorld = followed.GetComp<WorldComponent>();
+					if (followedWorld != null)
 					{
-						float length = Vector3.Distance(world.Location, followzorew.Location);
+						float length = Vector3.Distance(world.Location, followedWorld.Location);
 
-						Ray r = new Ray(world.Location, Vector3.Normalize(followzorew.Location - world.Location));
+						Ray r = new Ray(world.Location, Vector3.Normalize(followedWorld.Location - world.Location));
 						RayRenderer.Render(r, length, Global.Game.GraphicsDevice, Global.Camera.View, Global.Camera.Projection, Color.MediumVioletRed);
 					}
 				}
 
-				if (fai.CurrentlyFollowing != null)
+				if (followAI.CurrentlyFollowing != null)
 				{
-					WorldComponent followzorew = fai.CurrentlyFollowing.GetComp<WorldComponent>();
-					if (followzorew != null)
+					WorldComponent followedWorld = followAI.CurrentlyFollowing.GetComp<WorldComponent>();
+					if (followedWorld != null)
 					{
-						float length = Vector3.Distance(world.Location, followzorew.Location);
+						float length = Vector3.Distance(world.Location, followedWorld.Location);
 
-						Ray r = new Ray(world.Location, Vector3.Normalize(followzorew.Location - world.Location));
+						Ray r = new Ray(world.Location, Vector3.Normalize(followedWorld.Location - world.Location));
 						RayRenderer.Render(r, length, Global.Game.GraphicsDevice, Global.Camera.View, Global.Camera.Projection, Color.MediumSeaGreen);
 					}
 				}
