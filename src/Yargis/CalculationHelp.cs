@@ -404,9 +404,9 @@ namespace Yargis
             if (X == 0)
             {
                 if (Y > 0)
-                    return (float)MathHelper.PiOver2;
+                    return MathHelper.PiOver2;
                 else
-                    return -(float)MathHelper.PiOver2;
+                    return -MathHelper.PiOver2;
             }
             // Results fall in (-Pi, Pi], matching Math.Atan2(Y, X) for nonzero X.
             if (X > 0)
