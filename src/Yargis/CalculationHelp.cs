@@ -89,9 +89,9 @@ namespace Yargis
         public static Vector3 TranslatePoint(Vector3 center, double theta, float distance)
         {
             // Works in the XY plane only; the input Z is dropped and the result always has Z = 0.
-            Vector2 temp = TranslatePoint(new Vector2(center.X, center.Y), theta, distance);
+            Vector2 translated = TranslatePoint(new Vector2(center.X, center.Y), theta, distance);
 
-            return new Vector3(temp.X, temp.Y, 0);
+            return new Vector3(translated.X, translated.Y, 0);
         }
         /// <summary>
         /// Calculates the 2D angle of a direction vector
@@ -224,13 +224,13 @@ namespace Yargis
             /* 
              * d = sqrt(   (x2 - x1)^2 + (y2 - y1)^2  )
              */
-            double x = 0;
+            double distance = 0;
             double pow1 = Math.Pow(x2 - x1, 2);
             double pow2 = Math.Pow(y2 - y1, 2);
-            double count = pow1 + pow2;
-            x = Math.Sqrt(count);
+            double sumOfSquares = pow1 + pow2;
+            distance = Math.Sqrt(sumOfSquares);
 
-            return x;
+            return distance;
         }
         public static double Distance2D(Vector2 a, Vector2 b)
         {
@@ -370,27 +370,27 @@ namespace Yargis
         /// <param name="z2"></param>
         public static float Distance3D(int x1, int y1, int z1, int x2, int y2, int z2)
         {
-            float x = 0;
+            float distance = 0;
             // The int differences are computed in int before Math.Pow, so very large coordinates
             // can overflow.
             double pow1 = Math.Pow(x2 - x1, 2);
             double pow2 = Math.Pow(y2 - y1, 2);
             double pow3 = Math.Pow(z2 - z1, 2);
-            double count = pow1 + pow2 + pow3;
-            x = (float)Math.Sqrt(count);
+            double sumOfSquares = pow1 + pow2 + pow3;
+            distance = (float)Math.Sqrt(sumOfSquares);
 
-            return x;
+            return distance;
         }
         public static float Distance3D(Vector3 loc1, Vector3 loc2)
         {
-            float x = 0;
+            float distance = 0;
             double pow1 = Math.Pow(loc2.X - loc1.X, 2);
             double pow2 = Math.Pow(loc2.Y - loc1.Y, 2);
             double pow3 = Math.Pow(loc2.Z - loc1.Z, 2);
-            double count = pow1 + pow2 + pow3;
-            x = (float)Math.Sqrt(count);
+            double sumOfSquares = pow1 + pow2 + pow3;
+            distance = (float)Math.Sqrt(sumOfSquares);
 
-            return x;
+            return distance;
         }
         /// <summary>
         /// "fixed" version of Math.Atan(Y/X) that returns an angle in all four quadrants.
@@ -432,10 +432,10 @@ namespace Yargis
         {
             Vector3 angle = new Vector3();
             // Normalizing a zero vector gives NaN, so from and location must differ.
-            Vector3 v3 = Vector3.Normalize(location - from);
-            angle.X = (float)Math.Asin(v3.Y);
+            Vector3 direction = Vector3.Normalize(location - from);
+            angle.X = (float)Math.Asin(direction.Y);
             // Yaw is measured so that facing -Z (XNA's Forward) gives 0.
-            angle.Y = ArcTanAngle(-v3.Z, -v3.X);
+            angle.Y = ArcTanAngle(-direction.Z, -direction.X);
 
             return angle;
         }
@@ -500,20 +500,20 @@ namespace Yargis
         {
             // Half-angles, because quaternion components encode half the rotation. The angles map
             // as yaw = Y, roll = Z, pitch = X.
-            float t0 = (float)Math.Cos(euler.Y * 0.5);
-            float t1 = (float)Math.Cos(euler.Z * 0.5);
-            float t2 = (float)Math.Cos(euler.X * 0.5);
+            float cosYaw = (float)Math.Cos(euler.Y * 0.5);
+            float cosRoll = (float)Math.Cos(euler.Z * 0.5);
+            float cosPitch = (float)Math.Cos(euler.X * 0.5);
 
-            float t3 = (float)Math.Sin(euler.Y * 0.5);
-            float t4 = (float)Math.Sin(euler.Z * 0.5);
-            float t5 = (float)Math.Sin(euler.X * 0.5);
+            float sinYaw = (float)Math.Sin(euler.Y * 0.5);
+            float sinRoll = (float)Math.Sin(euler.Z * 0.5);
+            float sinPitch = (float)Math.Sin(euler.X * 0.5);
 
             return new Quaternion()
             {
-                X = t3 * t4 * t2 + t0 * t1 * t5,
-                Y = t3 * t1 * t2 + t0 * t4 * t5,
-                Z = t0 * t4 * t2 - t3 * t1 * t5,
-                W = t0 * t1 * t2 - t3 * t4 * t5
+                X = sinYaw * sinRoll * cosPitch + cosYaw * cosRoll * sinPitch,
+                Y = sinYaw * cosRoll * cosPitch + cosYaw * sinRoll * sinPitch,
+                Z = cosYaw * sinRoll * cosPitch - sinYaw * cosRoll * sinPitch,
+                W = cosYaw * cosRoll * cosPitch - sinYaw * sinRoll * sinPitch
             };
         }
 
@@ -521,31 +521,31 @@ namespace Yargis
         {
             Vector3 toReturn = new Vector3();
 
-            Vector3 tempVector = Vector3.Transform(Vector3.Forward, rotation);
-            Vector3 tempUp = Vector3.Transform(Vector3.Up, rotation);
+            Vector3 forward = Vector3.Transform(Vector3.Forward, rotation);
+            Vector3 up = Vector3.Transform(Vector3.Up, rotation);
 
-            toReturn = AngleTo(Vector3.Zero, tempVector);
+            toReturn = AngleTo(Vector3.Zero, forward);
 
             // When looking straight up or down, yaw and roll share an axis, so roll is fixed at 0
             // and the rest is recovered from the up vector. An exact float equality is needed to
             // take this branch.
             if (toReturn.X == MathHelper.PiOver2)
             {
-                toReturn.Y = ArcTanAngle(tempUp.Z, tempUp.X);
+                toReturn.Y = ArcTanAngle(up.Z, up.X);
                 toReturn.Z = 0;
             }
             else if (toReturn.X == -MathHelper.PiOver2)
             {
-                toReturn.Y = ArcTanAngle(-tempUp.Z, -tempUp.X);
+                toReturn.Y = ArcTanAngle(-up.Z, -up.X);
                 toReturn.Z = 0;
             }
             else
             {
                 // Undoes the first two angles so the up vector that remains holds only the roll.
-                tempUp = Vector3.Transform(tempUp, Matrix.CreateRotationY(-toReturn.Y));
-                tempUp = Vector3.Transform(tempUp, Matrix.CreateRotationX(-toReturn.X));
+                up = Vector3.Transform(up, Matrix.CreateRotationY(-toReturn.Y));
+                up = Vector3.Transform(up, Matrix.CreateRotationX(-toReturn.X));
 
-                toReturn.Z = ArcTanAngle(tempUp.Y, -tempUp.X);
+                toReturn.Z = ArcTanAngle(up.Y, -up.X);
             }
 
             return toReturn;
