@@ -186,9 +186,8 @@ namespace Yargis
                 Global.Session.Dispose();
             }
 
-            var session = newSession;
-            Global.Session = session;
-            return session;
+            Global.Session = newSession;
+            return newSession;
         }
 
         protected void LoadLevelObjects()
