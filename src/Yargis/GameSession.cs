@@ -334,14 +334,14 @@ namespace Yargis
                 Players[i].StartRound(this);
             }
 
-            var msgX = "Round " + (Round) + "/" + Level.Rules.RoundsPerGame;
+            var roundMessage = "Round " + (Round) + "/" + Level.Rules.RoundsPerGame;
 
             if (Level.SinglePlayer)
-                msgX = null;
+                roundMessage = null;
 
-            if (msgX != null)
+            if (roundMessage != null)
             {
-                Global.Game.CenterText.SetText(msgX, TimeSpan.FromSeconds(2.5));
+                Global.Game.CenterText.SetText(roundMessage, TimeSpan.FromSeconds(2.5));
             }
 
             TimeInGame = TimeSpan.Zero;
@@ -408,17 +408,17 @@ namespace Yargis
 
             Level.EndRound();
 
-            var timeMsg = TimeSpan.FromSeconds(2);
+            var messageDuration = TimeSpan.FromSeconds(2);
             // A winningTeam of -1 is used for a failed round with no winner. The message then
             // stays up for 3 s instead of 2 s, and the next step waits the same time.
             if (winningTeam == -1)
             {
-                timeMsg = TimeSpan.FromSeconds(3);
+                messageDuration = TimeSpan.FromSeconds(3);
             }
 
-            Global.Game.CenterText.SetText(Scores.GetRoundWinnerMessage(Players), timeMsg);
+            Global.Game.CenterText.SetText(Scores.GetRoundWinnerMessage(Players), messageDuration);
 
-            // One-shot timer: a period of -1 ms means it fires once after timeMsg. Its callback
+            // One-shot timer: a period of -1 ms means it fires once after messageDuration. Its callback
             // runs on a thread-pool thread, so the work is handed to Invoker and runs on the game
             // thread during Update. The timer disposes itself from inside that queued delegate.
             Timer timer = null;
@@ -450,7 +450,7 @@ namespace Yargis
                     timer.Dispose();
                 });
 
-            }, null, timeMsg, TimeSpan.FromMilliseconds(-1));
+            }, null, messageDuration, TimeSpan.FromMilliseconds(-1));
 
             Sound.PlaySound(SoundTag.RoundEnd);
 
