@@ -40,7 +40,7 @@ namespace Yargis
             this.loc = loc;
             centText = text;
             if (!string.IsNullOrWhiteSpace(centText))
-                clearTimer = new Timer(TimerClear, null, length, TimeSpan.FromMilliseconds(-1)); // sure it can only happen one time.
+                clearTimer = new Timer(TimerClear, null, length, Timeout.InfiniteTimeSpan); // sure it can only happen one time.
         }
         public void Draw()
         {

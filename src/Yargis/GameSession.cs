@@ -450,7 +450,7 @@ namespace Yargis
                     timer.Dispose();
                 });
 
-            }, null, messageDuration, TimeSpan.FromMilliseconds(-1));
+            }, null, messageDuration, Timeout.InfiniteTimeSpan);
 
             Sound.PlaySound(SoundTag.RoundEnd);
 
