@@ -73,10 +73,10 @@ namespace Yargis
       GameplayAction act, params MouseButtons[] btns) {
       // The mouse buttons are added after construction, so the default trigger state comes from an
       // empty condition list.
-      InputAction act2 = new InputAction(act);
+      InputAction inputAction = new InputAction(act);
       for (int i = 0; i < btns.Length; i++)
-        act2.Conditions.Add(new MouseButtonCondition(btns[i]));
-      return act2;
+        inputAction.Conditions.Add(new MouseButtonCondition(btns[i]));
+      return inputAction;
     }
     /// <summary>
     /// Creates a new <see cref="InputAction"/> object suitable for
@@ -91,10 +91,10 @@ namespace Yargis
     /// <returns>An InputAction with those conditions.</returns>
     public static InputAction FromMouseButtons(GameplayAction act,
       InputChange triggerState, params MouseButtons[] btns) {
-      InputAction act2 = new InputAction(act, triggerState);
+      InputAction inputAction = new InputAction(act, triggerState);
       for (int i = 0; i < btns.Length; i++)
-        act2.Conditions.Add(new MouseButtonCondition(btns[i]));
-      return act2;
+        inputAction.Conditions.Add(new MouseButtonCondition(btns[i]));
+      return inputAction;
     }
     /// <summary>
     /// Creates a new <see cref="InputAction"/> object suitable for
@@ -109,10 +109,10 @@ namespace Yargis
     /// <returns>An InputAction with those conditions.</returns>
     public static InputAction FromKeys(GameplayAction act,
       InputChange triggerState, params Keys[] keys) {
-      InputAction act2 = new InputAction(act, triggerState);
+      InputAction inputAction = new InputAction(act, triggerState);
       for (int i = 0; i < keys.Length; i++)
-        act2.Conditions.Add(new KeyCondition(keys[i]));
-      return act2;
+        inputAction.Conditions.Add(new KeyCondition(keys[i]));
+      return inputAction;
     }
     /// <summary>
     /// Creates a new <see cref="InputAction"/> object suitable for
@@ -124,10 +124,10 @@ namespace Yargis
     /// this action on,</param>
     /// <returns>An InputAction with those conditions.</returns>
     public static InputAction FromKeys(GameplayAction act, params Keys[] keys) {
-      InputAction act2 = new InputAction(act);
+      InputAction inputAction = new InputAction(act);
       for (int i = 0; i < keys.Length; i++)
-        act2.Conditions.Add(new KeyCondition(keys[i]));
-      return act2;
+        inputAction.Conditions.Add(new KeyCondition(keys[i]));
+      return inputAction;
     }
     /// <summary>
     /// Creates a new <see cref="InputAction"/> object suitable for
@@ -139,10 +139,10 @@ namespace Yargis
     /// this action on,</param>
     /// <returns>An InputAction with those conditions.</returns>
     public static InputAction FromButtons(GameplayAction act, params Buttons[] buttons) {
-      InputAction act2 = new InputAction(act);
+      InputAction inputAction = new InputAction(act);
       for (int i = 0; i < buttons.Length; i++)
-        act2.Conditions.Add(new ButtonCondition(buttons[i]));
-      return act2;
+        inputAction.Conditions.Add(new ButtonCondition(buttons[i]));
+      return inputAction;
     }
     /// <summary>
     /// Determines whether this action has been met by the specified player.
@@ -207,7 +207,7 @@ namespace Yargis
       if (!index.HasValue) return 1.0f;
       // Stays at one when no thumbstick direction is bound, which covers keys, mouse buttons and
       // ordinary gamepad buttons.
-      float final = 1.0f;
+      float intensity = 1.0f;
       var buttonVals = new Buttons[] { Buttons.LeftThumbstickDown, Buttons.LeftThumbstickLeft,
         Buttons.LeftThumbstickRight, Buttons.LeftThumbstickUp, Buttons.RightThumbstickDown,
         Buttons.RightThumbstickLeft, Buttons.RightThumbstickRight, Buttons.RightThumbstickUp};
@@ -223,35 +223,35 @@ namespace Yargis
             case Buttons.LeftThumbstickDown:
               // Down and Left negate the axis so that pushing in the bound direction gives a
               // positive factor; for example, a stick Y of -0.8 bound to Down gives 0.8.
-              final *= -input.GamePad[index.Value].Current.LeftThumbStick.Y;
+              intensity *= -input.GamePad[index.Value].Current.LeftThumbStick.Y;
               break;
             case Buttons.LeftThumbstickLeft:
-              final *= -input.GamePad[index.Value].Current.LeftThumbStick.X;
+              intensity *= -input.GamePad[index.Value].Current.LeftThumbStick.X;
               break;
             case Buttons.LeftThumbstickRight:
-              final *= input.GamePad[index.Value].Current.LeftThumbStick.X;
+              intensity *= input.GamePad[index.Value].Current.LeftThumbStick.X;
               break;
             case Buttons.LeftThumbstickUp:
-              final *= input.GamePad[index.Value].Current.LeftThumbStick.Y;
+              intensity *= input.GamePad[index.Value].Current.LeftThumbStick.Y;
               break;
             case Buttons.RightThumbstickDown:
-              final *= -input.GamePad[index.Value].Current.RightThumbStick.Y;
+              intensity *= -input.GamePad[index.Value].Current.RightThumbStick.Y;
               break;
             case Buttons.RightThumbstickLeft:
-              final *= -input.GamePad[index.Value].Current.RightThumbStick.X;
+              intensity *= -input.GamePad[index.Value].Current.RightThumbStick.X;
               break;
             case Buttons.RightThumbstickRight:
-              final *= input.GamePad[index.Value].Current.RightThumbStick.X;
+              intensity *= input.GamePad[index.Value].Current.RightThumbStick.X;
               break;
             case Buttons.RightThumbstickUp:
-              final *= input.GamePad[index.Value].Current.RightThumbStick.Y;
+              intensity *= input.GamePad[index.Value].Current.RightThumbStick.Y;
               break;
             default:
               break;
           }
         }
       }
-      return final;
+      return intensity;
     }
     /// <summary>
     /// Determines whether the current session is a valid "play session" and whether
@@ -305,9 +305,9 @@ namespace Yargis
     /// <param name="k">The <see cref="Keys"/> to set the first <see cref="KeyCondition"/> 
     /// to.</param>
     public void SetFirstKey(Keys k) {
-      var fk = FirstKey;
+      var firstKey = FirstKey;
       // Does nothing when the action has no key condition.
-      if(fk != null) fk.SetKey(k);
+      if(firstKey != null) firstKey.SetKey(k);
     }
     /// <summary>
     /// First <see cref="KeyCondition"/> of this object.
