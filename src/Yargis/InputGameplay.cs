@@ -256,7 +256,7 @@ namespace Yargis
             
             Vector2 point = new Vector2(dmouse.Current.X, dmouse.Current.Y);
 
-            float shield_intensity = 1f;
+            float thrust_intensity = 1f;
 
             if (AcceptMouseTurn)
             {
@@ -307,18 +307,18 @@ namespace Yargis
                             // it is 1, which moves and boosts.
                             if (dist < 1000)
                             {
-                                shield_intensity = 0;
+                                thrust_intensity = 0;
                             }
                             else if (dist > min_edge * 0.8f)
                             {
-                                shield_intensity = 1;
+                                thrust_intensity = 1;
                             }
                             else
                             {
                                 // Squared distance over squared radius, so thrust grows with the
                                 // square of the finger's offset; half of the 80% radius gives
                                 // 0.25.
-                                shield_intensity = dist / (min_edge * 0.8f);
+                                thrust_intensity = dist / (min_edge * 0.8f);
                             }
                         }
 
@@ -352,18 +352,18 @@ namespace Yargis
                 {
                     if (dmouse.Current.AnyPressed)
                     {
-                        if (shield_intensity == 0)
+                        if (thrust_intensity == 0)
                         {
                             GameplayHelp.ShipBrake((Ship)player.CurrentShipInSession);
                         }
-                        else if (shield_intensity == 1)
+                        else if (thrust_intensity == 1)
                         {
-                            GameplayHelp.ShipMove((Ship)player.CurrentShipInSession, true, shield_intensity);
+                            GameplayHelp.ShipMove((Ship)player.CurrentShipInSession, true, thrust_intensity);
                             GameplayHelp.ShipBoost((Ship)player.CurrentShipInSession);
                         }
                         else
                         {
-                            GameplayHelp.ShipMove((Ship)player.CurrentShipInSession, true, shield_intensity);
+                            GameplayHelp.ShipMove((Ship)player.CurrentShipInSession, true, thrust_intensity);
                         }
                     }
                 }
