@@ -399,30 +399,30 @@ namespace Yargis
 
             // Slot indices follow the action: weapon 1 to 3 map to slots 0 to 2 and the power to
             // slot 3, the same slots the mouse buttons use.
-            ActionMap.Add(GameplayAction.fireWeapon1, delegate(InputAction a, Player b, float c)
+            ActionMap.Add(GameplayAction.fireWeapon1, delegate(InputAction act, Player player, float intensity)
             {
-                GameplayHelp.ActivateSlot((Ship) b.CurrentShipInSession, 0, a);
+                GameplayHelp.ActivateSlot((Ship) player.CurrentShipInSession, 0, act);
             });
 
             ActionMap.Add(GameplayAction.fireWeapon2, Action_FireWeapon2);
 
-            ActionMap.Add(GameplayAction.fireWeapon3, delegate(InputAction a, Player b, float c)
+            ActionMap.Add(GameplayAction.fireWeapon3, delegate(InputAction act, Player player, float intensity)
             {
-                GameplayHelp.ActivateSlot((Ship) b.CurrentShipInSession, 2, a);
+                GameplayHelp.ActivateSlot((Ship) player.CurrentShipInSession, 2, act);
             });
 
             ActionMap.Add(GameplayAction.fireWeapon4, Action_FirePower);
 
-            ActionMap.Add(GameplayAction.rotateLeft, delegate(InputAction a, Player b, float c)
+            ActionMap.Add(GameplayAction.rotateLeft, delegate(InputAction act, Player player, float intensity)
             {
                 // Keyboard turning pushes the last mouse move back to MinValue, so mouse steering
                 // sleeps and does not fight the key turn.
-                if (Global.Settings.CombatHideMouseOnTurn && b.InputByMouse)
+                if (Global.Settings.CombatHideMouseOnTurn && player.InputByMouse)
                 {
                     timeLastMove = DateTime.MinValue;
                 }
                 
-                GameplayHelp.ShipTurn((Ship) b.CurrentShipInSession, false, 3f, c);
+                GameplayHelp.ShipTurn((Ship) player.CurrentShipInSession, false, 3f, intensity);
             });
 
             ActionMap.Add(GameplayAction.rotateRight, Action_RotateRight);
@@ -437,11 +437,11 @@ namespace Yargis
             ActionMap.Add(GameplayAction.showScores, ShowScoresAction);
             ActionMap.Add(GameplayAction.chat, ChatAction);
             ActionMap.Add(GameplayAction.zoomOut, Action_ZoomOut);
-            ActionMap.Add(GameplayAction.zoomIn, delegate(InputAction a, Player b, float c)
+            ActionMap.Add(GameplayAction.zoomIn, delegate(InputAction act, Player player, float intensity)
             {
                 // Zoom-in is the negated zoom-out rate: 125*18 = 2250 units per second, scaled by
                 // input intensity.
-                Zoom.ManualZoomChange((-Xel.DeltaTime * 125f) * 18f * c, Global.Session);
+                Zoom.ManualZoomChange((-Xel.DeltaTime * 125f) * 18f * intensity, Global.Session);
             });
 
             return ActionMap;
@@ -652,59 +652,59 @@ namespace Yargis
             Global.Game.Updater.Add(br.vc(1083404891), whiledo);
         }
         #endregion
-        static void Action_FireWeapon2(InputAction a, Player b, float c)
+        static void Action_FireWeapon2(InputAction act, Player player, float intensity)
         {
-            GameplayHelp.ActivateSlot((Ship) b.CurrentShipInSession, 1, a);
+            GameplayHelp.ActivateSlot((Ship) player.CurrentShipInSession, 1, act);
         }
 
-        static void Action_FirePower(InputAction a, Player b, float c)
+        static void Action_FirePower(InputAction act, Player player, float intensity)
         {
-            GameplayHelp.ActivateSlot((Ship) b.CurrentShipInSession, 3, a);
+            GameplayHelp.ActivateSlot((Ship) player.CurrentShipInSession, 3, act);
         }
 
-        static void Action_RotateRight(InputAction a, Player b, float c)
+        static void Action_RotateRight(InputAction act, Player player, float intensity)
         {
-            if (Global.Settings.CombatHideMouseOnTurn && b.InputByMouse)
+            if (Global.Settings.CombatHideMouseOnTurn && player.InputByMouse)
             {
                 timeLastMove = DateTime.MinValue;
             }
             
-            GameplayHelp.ShipTurn((Ship) b.CurrentShipInSession, true, 3f, c);
+            GameplayHelp.ShipTurn((Ship) player.CurrentShipInSession, true, 3f, intensity);
         }
 
-        static void Action_MoveForward(InputAction a, Player b, float c)
+        static void Action_MoveForward(InputAction act, Player player, float intensity)
         {
-            GameplayHelp.ShipMove((Ship) b.CurrentShipInSession, true, c);
+            GameplayHelp.ShipMove((Ship) player.CurrentShipInSession, true, intensity);
         }
 
-        static void Action_MoveBackward(InputAction a, Player b, float c)
+        static void Action_MoveBackward(InputAction act, Player player, float intensity)
         {
-            GameplayHelp.ShipMove((Ship) b.CurrentShipInSession, false, c);
+            GameplayHelp.ShipMove((Ship) player.CurrentShipInSession, false, intensity);
         }
 
-        static void Action_StrafeLeft(InputAction a, Player b, float c)
+        static void Action_StrafeLeft(InputAction act, Player player, float intensity)
         {
-            GameplayHelp.ShipStrafe((Ship) b.CurrentShipInSession, true, c);
+            GameplayHelp.ShipStrafe((Ship) player.CurrentShipInSession, true, intensity);
         }
 
-        static void Action_StrafeRight(InputAction a, Player b, float c)
+        static void Action_StrafeRight(InputAction act, Player player, float intensity)
         {
-            GameplayHelp.ShipStrafe((Ship) b.CurrentShipInSession, false, c);
+            GameplayHelp.ShipStrafe((Ship) player.CurrentShipInSession, false, intensity);
         }
 
-        static void Action_Boost(InputAction a, Player b, float c)
+        static void Action_Boost(InputAction act, Player player, float intensity)
         {
-            GameplayHelp.ShipBoost((Ship) b.CurrentShipInSession);
+            GameplayHelp.ShipBoost((Ship) player.CurrentShipInSession);
         }
 
-        static void Action_Brake(InputAction a, Player b, float c)
+        static void Action_Brake(InputAction act, Player player, float intensity)
         {
-            GameplayHelp.ShipBrake((Ship) b.CurrentShipInSession);
+            GameplayHelp.ShipBrake((Ship) player.CurrentShipInSession);
         }
 
-        static void Action_ZoomOut(InputAction a, Player b, float c)
+        static void Action_ZoomOut(InputAction act, Player player, float intensity)
         {
-            Zoom.ManualZoomChange(Xel.DeltaTime * 125f * 18f * c, Global.Session);
+            Zoom.ManualZoomChange(Xel.DeltaTime * 125f * 18f * intensity, Global.Session);
         }
     }
 }
