@@ -46,7 +46,7 @@ namespace Yargis
             Size = new Vector3(borders.Max.X - borders.Min.X, borders.Max.Y - borders.Min.Y, (borders.Max.Z - borders.Min.Z));
             // Cell depth is the border depth minus 500. Borders less than 500 deep produce a
             // negative Z size.
-            Vector3 gridSize = new Vector3((float)Math.Abs(caseX), (float)Math.Abs(caseY), (float)Math.Abs(caseZ) - 500);
+            Vector3 gridSize = new Vector3(Math.Abs(caseX), Math.Abs(caseY), Math.Abs(caseZ) - 500);
             float startX = borders.Min.X + caseX/2;
             float startY = borders.Min.Y + caseY/2;
             float startZ = borders.Min.Z + caseZ/2;
@@ -267,8 +267,8 @@ namespace Yargis
             HashSet<Yargis.Components.CollisionComponent> existing = new HashSet<Yargis.Components.CollisionComponent>();
             // Gather the current collision components of our tracked entities.
             for (j = 0; j < keep.Count; j++) {
-                for(i = 0; i < ((List<Entity>)keep)[j].Components.Count; i++) {
-                    Yargis.Components.CollisionComponent component = ((List<Entity>)keep)[j].Components[i] as Yargis.Components.CollisionComponent;
+                for(i = 0; i < keep[j].Components.Count; i++) {
+                    Yargis.Components.CollisionComponent component = keep[j].Components[i] as Yargis.Components.CollisionComponent;
                     if (component != null) {
                         existing.Add(component);
                     }
@@ -346,7 +346,7 @@ namespace Yargis
         {
             for (int j = 0; j < a.Objects.Count; j++)
             {
-                Entity e = (Entity)a.Objects[j];
+                Entity e = a.Objects[j];
                 for (int i = 0; i < e.Components.Count; i++)
                 {
                     Yargis.Components.CollisionComponent component = e.Components[i] as Yargis.Components.CollisionComponent;
