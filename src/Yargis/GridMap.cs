@@ -34,9 +34,9 @@ namespace Yargis
             int lengthX = (int)Math.Abs(Math.Ceiling((double)((borders.Max.X - borders.Min.X) / width)));
             int lengthY = (int)Math.Abs(Math.Ceiling((double)((borders.Max.Y - borders.Min.Y) / height)));
             int lengthZ = depth;
-            float caseX = (borders.Max.X - borders.Min.X) / lengthX;
-            float caseY = (borders.Max.Y - borders.Min.Y) / lengthY;
-            float caseZ = (borders.Max.Z - borders.Min.Z) / depth;
+            float cellSizeX = (borders.Max.X - borders.Min.X) / lengthX;
+            float cellSizeY = (borders.Max.Y - borders.Min.Y) / lengthY;
+            float cellSizeZ = (borders.Max.Z - borders.Min.Z) / depth;
             Spaces = new GridArea[lengthX * lengthY * lengthZ];
             LengthX = lengthX;
             LengthY = lengthY;
@@ -46,17 +46,17 @@ namespace Yargis
             Size = new Vector3(borders.Max.X - borders.Min.X, borders.Max.Y - borders.Min.Y, (borders.Max.Z - borders.Min.Z));
             // Cell depth is the border depth minus 500. Borders less than 500 deep produce a
             // negative Z size.
-            Vector3 gridSize = new Vector3(Math.Abs(caseX), Math.Abs(caseY), Math.Abs(caseZ) - 500);
-            float startX = borders.Min.X + caseX/2;
-            float startY = borders.Min.Y + caseY/2;
-            float startZ = borders.Min.Z + caseZ/2;
+            Vector3 gridSize = new Vector3(Math.Abs(cellSizeX), Math.Abs(cellSizeY), Math.Abs(cellSizeZ) - 500);
+            float startX = borders.Min.X + cellSizeX/2;
+            float startY = borders.Min.Y + cellSizeY/2;
+            float startZ = borders.Min.Z + cellSizeZ/2;
             for (i = 0; i < lengthX; i++)
             {
                 for (j = 0; j < lengthY; j++)
                 {
                     for (k = 0; k < lengthZ; k++)
                     {
-                        space = new GridArea(new Vector3(startX + (caseX * i), startY + (caseY * j), startZ + (caseZ * k)), gridSize);
+                        space = new GridArea(new Vector3(startX + (cellSizeX * i), startY + (cellSizeY * j), startZ + (cellSizeZ * k)), gridSize);
                         space.Map = this;
                         space.XIndex = i;
                         space.YIndex = j;
@@ -260,7 +260,7 @@ namespace Yargis
         /// cells and OutOfBounds are scanned.
         /// </summary>
         public void DeregisterNonexistant(EntityList keep) {
-            GridArea gridComponent;
+            GridArea area;
             int i;
             int j;
             // A HashSet is a fast way to keep track of what entities are still valid.
@@ -276,16 +276,16 @@ namespace Yargis
             }
             for (i = RelevantSpaces.Count - 1; i >= 0; i--)
             {
-                gridComponent = RelevantSpaces[i];
-                for (j = gridComponent.Occupants.Count - 1; j >= 0; j--)
+                area = RelevantSpaces[i];
+                for (j = area.Occupants.Count - 1; j >= 0; j--)
                 {
-                    if (!existing.Contains(gridComponent.Occupants[j]))
+                    if (!existing.Contains(area.Occupants[j]))
                     {
                         // Deregister can take the cell out of RelevantSpaces while the outer loop
                         // is running over it. The inner index then restarts from the end because
                         // the list shrank.
-                        gridComponent.Deregister(gridComponent.Occupants[j]);
-                        j = gridComponent.Occupants.Count;
+                        area.Deregister(area.Occupants[j]);
+                        j = area.Occupants.Count;
                     }
                 }
             }
@@ -325,37 +325,37 @@ namespace Yargis
         public void RegisterEntities(IEnumerable<Entity> list)
         {
             // Entities register in parallel, and only the RelevantSpaces list is locked.
-            Parallel.ForEach(list, a =>
+            Parallel.ForEach(list, entity =>
             {
-                for (int i = 0; i < a.Components.Count; i++)
+                for (int i = 0; i < entity.Components.Count; i++)
                 {
-                    Yargis.Components.CollisionComponent component = a.Components[i] as Yargis.Components.CollisionComponent;
+                    Yargis.Components.CollisionComponent component = entity.Components[i] as Yargis.Components.CollisionComponent;
                     if (component != null)
                     {
                         component.RegisterToGrid(this);
                     }
                 }
-                RegisterChildren(a);
+                RegisterChildren(entity);
             });
         }
 
         /// <summary>
         /// Recurses through nested child entities, so the whole hierarchy is registered.
         /// </summary>
-        private void RegisterChildren(Entity a)
+        private void RegisterChildren(Entity parent)
         {
-            for (int j = 0; j < a.Objects.Count; j++)
+            for (int j = 0; j < parent.Objects.Count; j++)
             {
-                Entity e = a.Objects[j];
-                for (int i = 0; i < e.Components.Count; i++)
+                Entity child = parent.Objects[j];
+                for (int i = 0; i < child.Components.Count; i++)
                 {
-                    Yargis.Components.CollisionComponent component = e.Components[i] as Yargis.Components.CollisionComponent;
+                    Yargis.Components.CollisionComponent component = child.Components[i] as Yargis.Components.CollisionComponent;
                     if (component != null)
                     {
                         component.RegisterToGrid(this);
                     }
                 }
-                RegisterChildren(e);
+                RegisterChildren(child);
             }
         }
     }
