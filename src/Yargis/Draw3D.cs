@@ -21,7 +21,6 @@ namespace Yargis
         {
             // One radius is used on both axes, so the screen box is square in world space around
             // the point.
-            float xywh = radius;
             Matrix p = camera.Projection;
             Matrix v = camera.View;
             // Returns three projected points in order: top-left corner, centre, bottom-right
@@ -30,10 +29,10 @@ namespace Yargis
                 obj, p, v, Matrix.Identity);
             Vector2 t = new Vector2(a.X, a.Y);
             a = viewport.Project(
-                new Vector3(obj.X - xywh, obj.Y + xywh, obj.Z), p, v, Matrix.Identity);
+                new Vector3(obj.X - radius, obj.Y + radius, obj.Z), p, v, Matrix.Identity);
             Vector2 tL = new Vector2(a.X, a.Y);
             a = viewport.Project(
-                new Vector3(obj.X + xywh, obj.Y - xywh, obj.Z), p, v, Matrix.Identity);
+                new Vector3(obj.X + radius, obj.Y - radius, obj.Z), p, v, Matrix.Identity);
             Vector2 bR = new Vector2(a.X, a.Y);
             return new Vector2[] { tL, t, bR };
         }
