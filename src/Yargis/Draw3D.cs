@@ -25,16 +25,16 @@ namespace Yargis
             Matrix v = camera.View;
             // Returns three projected points in order: top-left corner, centre, bottom-right
             // corner; the Z screen depth is dropped.
-            Vector3 a = viewport.Project(
+            Vector3 projected = viewport.Project(
                 obj, p, v, Matrix.Identity);
-            Vector2 t = new Vector2(a.X, a.Y);
-            a = viewport.Project(
+            Vector2 center = new Vector2(projected.X, projected.Y);
+            projected = viewport.Project(
                 new Vector3(obj.X - radius, obj.Y + radius, obj.Z), p, v, Matrix.Identity);
-            Vector2 tL = new Vector2(a.X, a.Y);
-            a = viewport.Project(
+            Vector2 tL = new Vector2(projected.X, projected.Y);
+            projected = viewport.Project(
                 new Vector3(obj.X + radius, obj.Y - radius, obj.Z), p, v, Matrix.Identity);
-            Vector2 bR = new Vector2(a.X, a.Y);
-            return new Vector2[] { tL, t, bR };
+            Vector2 bR = new Vector2(projected.X, projected.Y);
+            return new Vector2[] { tL, center, bR };
         }
 
         /// <summary>
