@@ -36,9 +36,9 @@ namespace Yargis
         /// </summary>
         public static object GetAtIndex(object list, int idx)
         {
-            IList idxObj = list as IList;
-            if(idxObj != null)
-                return idxObj[idx];
+            IList asList = list as IList;
+            if(asList != null)
+                return asList[idx];
             throw new ArgumentException("GetAtIndex", "List is not a valid type.");
         }
         /// <summary>
@@ -211,8 +211,8 @@ namespace Yargis
                     // covered by the Properties list.
                     if (method.IsSpecialName)
                         continue;
-                    var dk = method.GetCustomAttributes(typeof(System.Runtime.CompilerServices.CompilerGeneratedAttribute), true);
-                    if (dk != null && dk.Length > 0)
+                    var compilerGenerated = method.GetCustomAttributes(typeof(System.Runtime.CompilerServices.CompilerGeneratedAttribute), true);
+                    if (compilerGenerated != null && compilerGenerated.Length > 0)
                         continue;
                     sb.AppendLine(" " + method.Name);
                 }
