@@ -68,18 +68,18 @@ namespace Yargis
         /// backslash, then cuts at the first dot. "levels\Cave.v2.xml" gives "Cave", and "a\b/c.x"
         /// gives "b/c". A null name throws.
         /// </summary>
-        internal static string FilterDisplayName(string z)
+        internal static string FilterDisplayName(string name)
         {
-            int sep = z.LastIndexOf('\\');
+            int sep = name.LastIndexOf('\\');
             if (sep == -1)
-                sep = z.LastIndexOf('/');
+                sep = name.LastIndexOf('/');
             if (sep != -1)
-                z = z.Substring(sep + 1);
+                name = name.Substring(sep + 1);
 
-            sep = z.IndexOf('.');
+            sep = name.IndexOf('.');
             if (sep != -1)
-                z = z.Substring(0, sep);
-            return z;
+                name = name.Substring(0, sep);
+            return name;
         }
 
         public static bool operator ==(LoadableLevel l1, LoadableLevel l2)
