@@ -341,12 +341,11 @@ namespace Yargis
         /// </summary>
         public static Entity FindNearestEnemy(Entity startObj, EntityList objects)
         {
-            Entity start = startObj;
             // Targets ships, destroyable walls and trap mines; unlike FindNearestEnemyShip, owner
             // type is not checked.
-            return FindNearest((DefaultEntity)start, objects.Where(_ => (_.Category == CategoryEnum.ship || _.type == typeEnum.destroyableWall
+            return FindNearest((DefaultEntity)startObj, objects.Where(_ => (_.Category == CategoryEnum.ship || _.type == typeEnum.destroyableWall
                                                         || _.type == typeEnum.trapMine)
-                                                        && _.Team != start.Team
+                                                        && _.Team != startObj.Team
                                                         && _.status == EntityStatus.alive && _.Team >= Teams.LOWEST_NON_TEAM));
         }
 
@@ -393,7 +392,7 @@ namespace Yargis
                     if (distTemp < nearestDistance)
                     {
                         nearestDistance = distTemp;
-                        target = (Entity)curObj;
+                        target = curObj;
                     }
                 }
             }
