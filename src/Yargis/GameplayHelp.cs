@@ -371,7 +371,7 @@ namespace Yargis
             float nearestDistance = float.MaxValue;     // return value
             Entity target = null;                       // return value
             Vector3 startPosition = ship.Location;    // position of the master
-            float distTemp = 0f;
+            float distanceSquared = 0f;
             DefaultEntity curObj;               // the current object being checked
             WorldComponent curWorld;            // the location of the object
 
@@ -387,11 +387,11 @@ namespace Yargis
                     Vector3 tempLocation = curWorld.Location;
 
                     // find distance + sets the return value to the closest object
-                    distTemp = Vector3.DistanceSquared(startPosition, tempLocation);
+                    distanceSquared = Vector3.DistanceSquared(startPosition, tempLocation);
 
-                    if (distTemp < nearestDistance)
+                    if (distanceSquared < nearestDistance)
                     {
-                        nearestDistance = distTemp;
+                        nearestDistance = distanceSquared;
                         target = curObj;
                     }
                 }
