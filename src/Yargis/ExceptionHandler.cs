@@ -29,13 +29,13 @@ namespace Yargis
         {
             get
             {
-                long num;
+                long delta;
                 lock (myLock)
                 {
-                    num = ExceptionCount - lastExcept;
+                    delta = ExceptionCount - lastExcept;
                     lastExcept = ExceptionCount;
                 }
-                return num;
+                return delta;
             }
         }
 
@@ -90,7 +90,7 @@ namespace Yargis
         {
             try
             {
-                NewMethod(handler);
+                HookFirstChanceException(handler);
             }
             catch (MissingMethodException)
             {
@@ -102,7 +102,7 @@ namespace Yargis
         /// The hook sits in its own method so a missing FirstChanceException member throws when
         /// this method is compiled at call time, where AppDomainHook can catch it.
         /// </summary>
-        static void NewMethod(EventHandler<FirstChanceExceptionEventArgs> handler)
+        static void HookFirstChanceException(EventHandler<FirstChanceExceptionEventArgs> handler)
         {
             AppDomain.CurrentDomain.FirstChanceException += handler;
         }
