@@ -84,12 +84,12 @@ namespace Yargis
             Vector3 point = Vector3.Zero;
             for (int i = 0; i < Triangles.Length; i++)
             {
-                var info2 = Triangles[i].Intersects(ref ray);
-                if (info2 != null && info2.Distance < dist)
+                var triangleHit = Triangles[i].Intersects(ref ray);
+                if (triangleHit != null && triangleHit.Distance < dist)
                 {
-                    dist = info2.Distance;
-                    hit = info2.Face;
-                    point = info2.Point;
+                    dist = triangleHit.Distance;
+                    hit = triangleHit.Face;
+                    point = triangleHit.Point;
                 }
             }
             // dist only drops below MaxValue after a hit, so hit is set whenever this is true.
@@ -112,21 +112,21 @@ namespace Yargis
                 Ray P0P1 = new Ray(P0, (P1 - P0).NormalizeSafelyAndLength(out distP01));
                 Ray P1P2 = new Ray(P1, (P2 - P1).NormalizeSafelyAndLength(out distP12));
                 Ray P0P2 = new Ray(P0, (P2 - P0).NormalizeSafelyAndLength(out distP02));
-                float? n;
-                n = frustum.Intersects(P0P1);
+                float? hitDistance;
+                hitDistance = frustum.Intersects(P0P1);
                 // The ray is infinite, so the hit must lie within the edge length to count as
                 // touching the segment.
-                if (n.HasValue && n.Value <= distP01)
+                if (hitDistance.HasValue && hitDistance.Value <= distP01)
                 {
                     return true;
                 }
-                n = frustum.Intersects(P1P2);
-                if (n.HasValue && n.Value <= distP12)
+                hitDistance = frustum.Intersects(P1P2);
+                if (hitDistance.HasValue && hitDistance.Value <= distP12)
                 {
                     return true;
                 }
-                n = frustum.Intersects(P0P2);
-                if (n.HasValue && n.Value <= distP02)
+                hitDistance = frustum.Intersects(P0P2);
+                if (hitDistance.HasValue && hitDistance.Value <= distP02)
                 {
                     return true;
                 }
@@ -159,21 +159,21 @@ namespace Yargis
                 Ray P0P1 = new Ray(P0, (P1 - P0).NormalizeSafelyAndLength(out distP01));
                 Ray P1P2 = new Ray(P1, (P2 - P1).NormalizeSafelyAndLength(out distP12));
                 Ray P0P2 = new Ray(P0, (P2 - P0).NormalizeSafelyAndLength(out distP02));
-                float? n;
-                n = box.Intersects(P0P1);
-                if (n.HasValue && n.Value <= distP01)
+                float? hitDistance;
+                hitDistance = box.Intersects(P0P1);
+                if (hitDistance.HasValue && hitDistance.Value <= distP01)
                 {
-                    return n.Value;
+                    return hitDistance.Value;
                 }
-                n = box.Intersects(P1P2);
-                if (n.HasValue && n.Value <= distP12)
+                hitDistance = box.Intersects(P1P2);
+                if (hitDistance.HasValue && hitDistance.Value <= distP12)
                 {
-                    return n.Value;
+                    return hitDistance.Value;
                 }
-                n = box.Intersects(P0P2);
-                if (n.HasValue && n.Value <= distP02)
+                hitDistance = box.Intersects(P0P2);
+                if (hitDistance.HasValue && hitDistance.Value <= distP02)
                 {
-                    return n.Value;
+                    return hitDistance.Value;
                 }
             }
             return null;
