@@ -20,7 +20,7 @@ namespace Yargis
             // Iron plating has a base armor value of 200. It costs 2000 and needs 4 as its unlock
             // requirement. Its mass is 200 * 500 = 100000. The interceptor's multiplier of 0.05
             // sets the Defense+HP value that is applied to the parent's HP.
-            Entity arm11 = new Entity(
+            Entity iron = new Entity(
                 name: "Iron Plating",
                 components: new IEntityComponent[]
                 {
@@ -67,17 +67,17 @@ namespace Yargis
             };
            // The scale and rotation are set after construction, so they apply to this entity's
            // model component.
-           var arm11m = arm11.GetComp<ModelComponent>();
-            arm11m.Adjust.Scale = new Vector3(18.05142f);
-            arm11m.Adjust.RotationInDegrees = new Vector3(90, 0, 0);
-            armor.Add(arm11);
+           var ironModel = iron.GetComp<ModelComponent>();
+            ironModel.Adjust.Scale = new Vector3(18.05142f);
+            ironModel.Adjust.RotationInDegrees = new Vector3(90, 0, 0);
+            armor.Add(iron);
             #endregion
             #region Aluminium
             // Aluminium plating uses a value-upgrade factor of 6 where Iron uses 2, and a mass
             // pattern allowing 6 levels. Its upgrade names repeat "Iron Hull" and the others.
             // FixEntityList2 matches upgrades by name, so renaming them stops saved levels from
             // carrying over.
-            Entity arm12 = new Entity(
+            Entity aluminium = new Entity(
                 name: "Aluminium Plating",
                 components: new IEntityComponent[]
                 {
@@ -119,16 +119,16 @@ namespace Yargis
                 Description =
 @"Bonus: [STAT Armor]10%[BLACK] increase, Hull [STAT Armor]10%[BLACK] increase, Value [STAT Armor]30%[BLACK] increase, Mass [STAT Mass]6%[BLACK] increase per level."
             };
-            var arm12m = arm12.GetComp<ModelComponent>();
+            var aluminiumModel = aluminium.GetComp<ModelComponent>();
             // This scale differs slightly from the other platings.
-            arm12m.Adjust.Scale = new Vector3(18.11413f);
-            arm12m.Adjust.RotationInDegrees = new Vector3(90, 0, 0);
-            armor.Add(arm12);
+            aluminiumModel.Adjust.Scale = new Vector3(18.11413f);
+            aluminiumModel.Adjust.RotationInDegrees = new Vector3(90, 0, 0);
+            armor.Add(aluminium);
             #endregion
             #region Titanium
             // Titanium plating also adds a 20 power generator on the parent, with a power upgrade
             // and a Defense+POWER value of 200.
-            Entity arm13 = new Entity(
+            Entity titanium = new Entity(
                 name: "Titanium Plating",
                 components: new IEntityComponent[]
                 {
@@ -179,16 +179,16 @@ namespace Yargis
                 Description = 
 @"Bonus: [STAT Armor]10%[BLACK] increase, Hull [STAT Armor]10%[BLACK] increase, Value [STAT Armor]30%[BLACK] increase, Power [STAT Power]10%[BLACK] increase, Mass [STAT Mass]6%[BLACK] increase per level."
             };
-            var arm13m = arm13.GetComp<ModelComponent>();
-            arm13m.Adjust.Scale = new Vector3(18.05142f);
-            arm13m.Adjust.RotationInDegrees = new Vector3(90, 0, 0);
-            armor.Add(arm13);
+            var titaniumModel = titanium.GetComp<ModelComponent>();
+            titaniumModel.Adjust.Scale = new Vector3(18.05142f);
+            titaniumModel.Adjust.RotationInDegrees = new Vector3(90, 0, 0);
+            armor.Add(titanium);
             #endregion
             #region Steel
             // Steel plating has a base value of 350, but its mass is 300 * 500 = 150000, so the
             // mass factor does not follow the value as it does for the other platings. It costs
             // 10000 and needs 22 to unlock. Its interceptor multiplier is 0.15.
-            Entity arm14 = new Entity(
+            Entity steel = new Entity(
                 name: "Steel Plating",
                 components: new IEntityComponent[]
                 {
@@ -230,10 +230,10 @@ namespace Yargis
                 Description =
 @"Bonus: [STAT Armor]15%[BLACK] increase, Hull [STAT Armor]10%[BLACK] increase, Value [STAT Armor]10%[BLACK] increase, Mass [STAT Mass]5%[BLACK] increase per level."
             };
-            var arm14m = arm14.GetComp<ModelComponent>();
-            arm14m.Adjust.Scale = new Vector3(18.05142f);
-            arm14m.Adjust.RotationInDegrees = new Vector3(90, 0, 0);
-            armor.Add(arm14);
+            var steelModel = steel.GetComp<ModelComponent>();
+            steelModel.Adjust.Scale = new Vector3(18.05142f);
+            steelModel.Adjust.RotationInDegrees = new Vector3(90, 0, 0);
+            armor.Add(steel);
             #endregion
             // The list that was passed in is returned after being changed in place.
             return armor;
