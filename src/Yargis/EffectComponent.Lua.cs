@@ -13,7 +13,7 @@ namespace Yargis.Components
         /// <summary>The HP component is checked for being alive before it is changed.</summary>
         private const string LuaCompHPPostLetters = "if comp ~= nil and comp.Current <= 0 then comp = nil end\n";
         private const string LuaMiddleLetters = "if comp ~= nil then\n";
-        private const string valom = "comp.";
+        private const string LuaCompMemberPrefix = "comp.";
         private const string LuaOperatorLetters = "LuaRunner.PeekLuaThis().Value";
         private const string LuaTimePostLetters = " * Xel.DeltaTime";
         /// <summary>{0} the value, {1} the operator, {2} the effect's value: the value as it is now (after interceptors).</summary>

@@ -90,22 +90,22 @@ namespace Yargis
 					res += LuaCompHPPostLetters;
 
 				// make a block for the value
-				string block2 = LuaOperatorLetters + (useTime ? LuaTimePostLetters : string.Empty);
+				string effectValue = LuaOperatorLetters + (useTime ? LuaTimePostLetters : string.Empty);
 
 				// get value
-				string block3 = valom + valName;
+				string componentValue = LuaCompMemberPrefix + valName;
 
-				string block1 = string.Empty;
+				string valueStatement = string.Empty;
 
 				// Passing true uses the modified value and false the unmodified one; the operator
 				// is put between the value read and the value block.
 				if (after)
-					block1 = string.Format(LuaModifiedValueSnippet, block3, _operator, block2);
+					valueStatement = string.Format(LuaModifiedValueSnippet, componentValue, _operator, effectValue);
 				else
-					block1 = string.Format(LuaUnModifiedValueSnippet, block3, _operator, block2);
+					valueStatement = string.Format(LuaUnModifiedValueSnippet, componentValue, _operator, effectValue);
 
 				// put it all together
-				res += LuaMiddleLetters + block1;
+				res += LuaMiddleLetters + valueStatement;
 
 				res += LuaPostLetters;
 
@@ -201,15 +201,15 @@ namespace Yargis
 
 			public void Activate(List<Entity> e)
 			{
-				var e2 = e;
+				var targets = e;
 				if (TargetFilter != null)
 				{
 					TargetFilter.User = Owner;
 					// Only the entities the filter selects are passed on; the input list itself is
 					// left unchanged.
-					e2 = e.AllSel(TargetFilter);
+					targets = e.AllSel(TargetFilter);
 				}
-				Apply(e2);
+				Apply(targets);
 			}
 
 			public void Activate()
