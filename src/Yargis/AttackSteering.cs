@@ -76,12 +76,12 @@ namespace Yargis
             if( this.Target != null)
             {
                 // Find our other ship's[s] physics component
-                WorldComponent targetMass = this.Target.GetComp<WorldComponent>();
+                WorldComponent targetWorld = this.Target.GetComp<WorldComponent>();
 
-                if( targetMass != null)
+                if( targetWorld != null)
                 {
                     // Extract their location, and distance to us
-                    Vector3 targetLocation = targetMass.Location;
+                    Vector3 targetLocation = targetWorld.Location;
                     float distanceToTarget2 = Vector3.DistanceSquared( this.World.Value.Location, targetLocation);
 
                     // Do our updates
@@ -153,11 +153,11 @@ namespace Yargis
 
 
         /// <summary>
-        /// maxDistance2 is the squared distance to the target, so a side is acted on only when it
+        /// distanceToTarget2 is the squared distance to the target, so a side is acted on only when it
         /// lies closer to the target than the ship's centre. Right moves backward when close and
         /// forward otherwise, and left does the reverse.
         /// </summary>
-        private void MovementDecisionHelper( Vector3 pos, float maxDistance2)
+        private void MovementDecisionHelper( Vector3 pos, float distanceToTarget2)
         {
             Vector3 myPosition = World.Value.Location;
             float distanceToRight = 0.0f, distanceToLeft = 0.0f, distanceToUp = 0.0f, distanceToDown = 0.0f;
@@ -172,7 +172,7 @@ namespace Yargis
             distanceToUp = Vector3.DistanceSquared( up, pos);
             distanceToDown = Vector3.DistanceSquared( down, pos);
             //Find best direction to go and go
-            if( distanceToRight < distanceToLeft && distanceToRight < maxDistance2)
+            if( distanceToRight < distanceToLeft && distanceToRight < distanceToTarget2)
             {
                 if( distanceToRight < ClosestDistanceBeforeReverse2)
                 {
@@ -183,7 +183,7 @@ namespace Yargis
                     this.MoveForward();
                 }
             }
-            else if( distanceToLeft < distanceToRight && distanceToLeft < maxDistance2)
+            else if( distanceToLeft < distanceToRight && distanceToLeft < distanceToTarget2)
             {
                 if( distanceToLeft < ClosestDistanceBeforeReverse2)
                 {
@@ -194,18 +194,18 @@ namespace Yargis
                     this.MoveBackward();
                 }
             }
-            if( distanceToUp < distanceToDown && distanceToUp < maxDistance2)
+            if( distanceToUp < distanceToDown && distanceToUp < distanceToTarget2)
             {
                 this.MoveLeft();
             }
-            else if( distanceToDown < distanceToUp && distanceToDown < maxDistance2)
+            else if( distanceToDown < distanceToUp && distanceToDown < distanceToTarget2)
             {
                 this.MoveRight();
             }
         }
 
 
-        private void BoostingHelper( Vector3 pos, float maxDistance2)
+        private void BoostingHelper( Vector3 pos, float distanceToTarget2)
         {
             //Find two points to test. One is in front of me, the second is the isBoost threshold
             Vector3 myPosition = World.Value.Location;
@@ -216,7 +216,7 @@ namespace Yargis
             
 			//Boost when the target is within DistanceBeforeBoost and our possible movement
 			// direction brings us closer to the target
-			if( maxDistance2 <= DistanceBeforeBoost*DistanceBeforeBoost && distanceToBoost2 < maxDistance2)
+			if( distanceToTarget2 <= DistanceBeforeBoost*DistanceBeforeBoost && distanceToBoost2 < distanceToTarget2)
 			{
 				this.MoveBoost();
 			}
