@@ -65,9 +65,9 @@ namespace Yargis
         {
             TimeSpan bestTotal = TimeSpan.Zero;
             // Sums only levels that have a recorded time.
-            foreach (TimeSpan spans in LowestTimes.Values)
+            foreach (TimeSpan time in LowestTimes.Values)
             {
-                bestTotal += spans;
+                bestTotal += time;
             }
 
             return bestTotal;
