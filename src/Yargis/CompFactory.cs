@@ -180,8 +180,8 @@ namespace Yargis
 		{
 			// The template holds the system type and its options rather than a live system, so the
 			// effect is built later from them.
-			Type t = typeof(PlasmaBoltPS);
-			PlasmaBoltPSOptions o = new PlasmaBoltPSOptions()
+			Type systemType = typeof(PlasmaBoltPS);
+			PlasmaBoltPSOptions options = new PlasmaBoltPSOptions()
 			{
 				Radius = _Radius,
 				StartColor = _StartColor,
@@ -190,7 +190,7 @@ namespace Yargis
 				UseRings = _UseRings,
 				RandomDirection = _RandomDirection
 			};
-			return new ParticleTemplate(t, o);
+			return new ParticleTemplate(systemType, options);
 		}
 
 		#endregion
@@ -328,18 +328,18 @@ namespace Yargis
 				return null;
 			// Also returns null when the barrier system is missing or lacks multiple-emitter
 			// support.
-			var mpe = Global.Particles[typeof(BarrierPS)] as IMultipleEmitterPS;
-			if (mpe != null)
+			var barrierSystem = Global.Particles[typeof(BarrierPS)] as IMultipleEmitterPS;
+			if (barrierSystem != null)
 			{
-				var o = new BarrierOptions();
-				o.Radius = 85;
-				o.StartColor = ColorHelp.AddGreen(Color.Silver, .1f);
-				o.EndColor = ColorHelp.AddGreen(Color.Gold, .1f);
-				o.IsInvincible = true;
-				var e = mpe.CreateEffect(o);
+				var options = new BarrierOptions();
+				options.Radius = 85;
+				options.StartColor = ColorHelp.AddGreen(Color.Silver, .1f);
+				options.EndColor = ColorHelp.AddGreen(Color.Gold, .1f);
+				options.IsInvincible = true;
+				var shield = barrierSystem.CreateEffect(options);
 				// The shield is named so it can be found again by name later.
-				e.Name = Terms.SHIELD;
-				return e;
+				shield.Name = Terms.SHIELD;
+				return shield;
 			}
 			return null;
 		}
