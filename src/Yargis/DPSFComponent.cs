@@ -21,8 +21,8 @@ namespace Yargis
     [EditorForceUpdate]
     public abstract class DPSFComponent<ParticleSystemType> : DrawableEntityComponent where ParticleSystemType: IDPSFParticleSystem
     {
-        private ParticleSystemType s;
-        private ParticleEmitter e;
+        private ParticleSystemType system;
+        private ParticleEmitter emitter;
         private IEmitterOptions emitOps;
 
         private bool drawComp;
@@ -112,15 +112,15 @@ namespace Yargis
         [Browsable(false)]
         public virtual ParticleSystemType System
         {
-            get { return s; }
-            set { s = value; }
+            get { return system; }
+            set { system = value; }
         }
 
         [IgnoreDataMember] [Browsable(false)]
         public virtual ParticleEmitter Emitter
         {
-            get { return e; }
-            set { e = value; }
+            get { return emitter; }
+            set { emitter = value; }
         }
 
         public virtual IEmitterOptions Options
