@@ -179,9 +179,9 @@ namespace Yargis
 					// check has passed.
 					TakeCost();
 					
-					WorldComponent firingArtWBC = objectToEmitFrom.GetComp<WorldComponent>();
+					WorldComponent sourceWorld = objectToEmitFrom.GetComp<WorldComponent>();
 					
-					res = (DefaultEntity)Template.CreateInstance(firingArtWBC.World);
+					res = (DefaultEntity)Template.CreateInstance(sourceWorld.World);
 
 					// The new entity takes the owner of this component's owner and that owner's
 					// team, so hits can be credited to the right side.
@@ -189,20 +189,20 @@ namespace Yargis
 					if (res.Owner != null)
 						res.Object.Team = res.Owner.Team;
 					
-					WorldComponent createdWBC = res.World;
+					WorldComponent createdWorld = res.World;
 					
-					createdWBC.Location = firingArtWBC.Location;
+					createdWorld.Location = sourceWorld.Location;
 					
 					if (UseObjectRight)
 					{
-						createdWBC.Orientation = firingArtWBC.Orientation;
+						createdWorld.Orientation = sourceWorld.Orientation;
 						// The launch velocity runs along the shooter's right axis, scaled by
 						// LaunchSpeed.
-						createdWBC.Velocity = firingArtWBC.Matrix.Right * LaunchSpeed;
+						createdWorld.Velocity = sourceWorld.Matrix.Right * LaunchSpeed;
 					}
 					
 					if (AddObjectSpeed)
-						GameplayHelp.SetFiringSpeed(firingArtWBC, createdWBC, LaunchSpeed);
+						GameplayHelp.SetFiringSpeed(sourceWorld, createdWorld, LaunchSpeed);
 				
 					// Setting heat to the cooldown locks out further emits until Update has
 					// counted it back to zero.
