@@ -59,8 +59,7 @@ namespace Yargis
         {
             get
             {
-                HPComponent c = Object.GetComp<HPComponent>(CompNames.HP); 
-                return c;
+                return Object.GetComp<HPComponent>(CompNames.HP);
             }
         }
 
