@@ -181,7 +181,7 @@ namespace Yargis
 			bool _getPath = true;
 			bool _setPath = true;
 
-			void result(object sender, TimeSlicedAlgorithmEventArgs e)
+			void OnPathResult(object sender, TimeSlicedAlgorithmEventArgs e)
 			{
 				CurrentPath = e.Result as AI.PathFindingNode;
 
@@ -204,9 +204,9 @@ namespace Yargis
 				}
 			}
 
-			static internal Entity getNonComponentEntityOwner(IEntityComponent wbcomp)
+			static internal Entity getNonComponentEntityOwner(IEntityComponent component)
 			{
-				Entity e = wbcomp.Owner;
+				Entity e = component.Owner;
 				
 				// get from components to entities
 				for (; e.Parent != null; e = e.Parent) ;
@@ -239,11 +239,11 @@ namespace Yargis
 
 				if (Target is AITargetComponent)
 				{
-					var c = Target as AITargetComponent;
-					if (c.Owner == null || c.Owner.status == EntityStatus.dead || c.Owner.status == EntityStatus.destroyed ||
-						!Global.Session.Objects.Contains(c.Owner) || c.Owner == Owner)
+					var targetComponent = Target as AITargetComponent;
+					if (targetComponent.Owner == null || targetComponent.Owner.status == EntityStatus.dead || targetComponent.Owner.status == EntityStatus.destroyed ||
+						!Global.Session.Objects.Contains(targetComponent.Owner) || targetComponent.Owner == Owner)
 						Target = null;
-					else if (!c.CanEntityTarget(Owner))
+					else if (!targetComponent.CanEntityTarget(Owner))
 						Target = null;
 				}
 				else if (Target is Entity)
@@ -255,11 +255,11 @@ namespace Yargis
 						Target = null;
 					else if (e.Team == Owner.Team)
 					{
-						var aic = e.GetComp<EnhancedAIComponent>();
-						if (aic != null)
+						var allyAI = e.GetComp<EnhancedAIComponent>();
+						if (allyAI != null)
 						{
-							var ategy = aic.Target as Entity;
-							if (ategy != null && ategy.Team == Owner.Team)
+							var allyTarget = allyAI.Target as Entity;
+							if (allyTarget != null && allyTarget.Team == Owner.Team)
 								Target = null;
 						}
 					}
@@ -303,7 +303,7 @@ namespace Yargis
 							// A new target or an entity target uses the faster inadmissible
 							// heuristic; otherwise the admissible one is used.
 							EntitySearch.Heuristic = _newTarget || Target is Entity ? AStarHeuristic.InadmissibleEuclidean : AStarHeuristic.AdmissibleEuclidean;
-							Global.Session.AICentralMind.SubmitWork(EntitySearch, result);
+							Global.Session.AICentralMind.SubmitWork(EntitySearch, OnPathResult);
 							_getPath = false;
 							var e = Target as Entity;
 							// Ship targets keep _newTarget set so later searches go on using the
