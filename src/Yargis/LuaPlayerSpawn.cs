@@ -30,7 +30,7 @@ namespace Yargis
             if(Global.Session.Round == 0 || Global.Session.RoundEnded)
                 return;
             
-            LuaRunner callbackii = callback;
+            LuaRunner runner = callback;
 
             for(int i = 0; i < Global.Session.Players.Count; i++)
             {
@@ -42,7 +42,7 @@ namespace Yargis
                 LuaRunner.PushContext(player, null, "LuaPlayerSpawn.ForSpawnablePlayers");
                 try
                 {
-                    callbackii.Run();
+                    runner.Run();
                 }
                 finally
                 {
@@ -69,7 +69,7 @@ namespace Yargis
                 return false;
             // endTeam -1 means every team up to the highest in the game. In that case team 0 also
             // gets one spawn afterwards.
-            bool HACK_ParticipantSimultaneousBugdropsHACKHACKHACK = endTeam == -1;
+            bool alsoSpawnTeamZero = endTeam == -1;
             if(endTeam == -1)
                 endTeam = Teams.GetMaxTeamInGame(Global.Session.Players);
             bool spawned = false;
@@ -80,7 +80,7 @@ namespace Yargis
                 Vector3 where = Rand.Float3(topLeft, bottomRight);
                 spawned |= TryGridTeamSpawn(i, where, facing, scaling);
             }
-            if(HACK_ParticipantSimultaneousBugdropsHACKHACKHACK && ExistsCandidateOnTeam(0))
+            if(alsoSpawnTeamZero && ExistsCandidateOnTeam(0))
             {
                 Vector3 spawnObserver = Rand.Float3(topLeft, bottomRight);
                 spawned |= TryGridTeamSpawn(0, spawnObserver, facing, scaling);
