@@ -12,7 +12,7 @@ namespace Yargis
         /// <summary>
         /// Returns true if a non-walkable grid area lies between the entity and the given location.
         /// </summary>
-        public static bool IsEmptyAbove(GridMap GridMap, Entity Entity, Vector3 Component)
+        public static bool IsEmptyAbove(GridMap GridMap, Entity Entity, Vector3 TargetLocation)
         {
             // An entity without a world component has no location, so the check falls through and
             // returns false.
@@ -23,7 +23,7 @@ namespace Yargis
 
                 Vector3 Location = World.Location;
                 float Length;
-                Vector3 Diff = Component - Location;
+                Vector3 Diff = TargetLocation - Location;
                 // Each step is one grid cell along the direction; with 10 x 10 x 10 cells and a
                 // diagonal direction, one step is about 10 units long.
                 Vector3 Normal = Diff.NormalizeSafelyAndLength(out Length);
@@ -38,15 +38,15 @@ namespace Yargis
                 // The first probe starts one step out, so the entity's own cell is not tested.
                 Length -= MoveLength;
 
-                GridArea Temp;
+                GridArea Cell;
 
                 do
                 {
-                    Temp = GridMap.GetClosestFromLocation(Out);
+                    Cell = GridMap.GetClosestFromLocation(Out);
 
                     // Cells that hold the target point or the entity are skipped, so only blockers
                     // strictly between them count.
-                    if (!Temp.Contains(Component) && !Temp.Contains(Entity) && !Temp.IsWalkable(Entity))
+                    if (!Cell.Contains(TargetLocation) && !Cell.Contains(Entity) && !Cell.IsWalkable(Entity))
                     {
                         return true;
                     }
