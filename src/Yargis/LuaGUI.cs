@@ -33,12 +33,10 @@ namespace Yargis
 			if (OnDone == null)
 				OnDone = (a) => { Global.Session.Paused = false; };
 			
-			var handDoneFunc = OnDone;
-			
 			// Both closing by response and by the exit button unpause; either path may fire, and
 			// each sets Paused to false.
-			briefingWindow.Events.OnDialogResponse += handDoneFunc;
-			briefingWindow.ExitButton.Events.OnLeftClick += handDoneFunc;
+			briefingWindow.Events.OnDialogResponse += OnDone;
+			briefingWindow.ExitButton.Events.OnLeftClick += OnDone;
 
 			return briefingWindow;
 		}
@@ -51,10 +49,8 @@ namespace Yargis
 			if (OnDoneShowMessage == null)
 				OnDoneShowMessage = (a) => { Global.Session.Paused = false; };
 			
-			var handDoneFunc = OnDoneShowMessage;
-			
-			dialogWindow.Events.OnDialogResponse += handDoneFunc;
-			dialogWindow.ExitButton.Events.OnLeftClick += handDoneFunc;
+			dialogWindow.Events.OnDialogResponse += OnDoneShowMessage;
+			dialogWindow.ExitButton.Events.OnLeftClick += OnDoneShowMessage;
 			
 			return dialogWindow;
 		}
