@@ -66,9 +66,9 @@ namespace Yargis
         /// </summary>
         public static EntitySelector Union(EntitySelector first, EntitySelector second)
         {
-            var f = new EntitySelector(first);
-            f.Add(second);
-            return f;
+            var union = new EntitySelector(first);
+            union.Add(second);
+            return union;
         }
 
         public override string ToString()
