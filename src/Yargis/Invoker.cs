@@ -63,14 +63,14 @@ namespace Yargis
       // The marker action is queued behind every task already waiting. The queue runs in FIFO
       // order, so once the marker sets the event, every task queued before this call has already
       // run.
-      ManualResetEvent m = new ManualResetEvent(false);
+      ManualResetEvent markerRan = new ManualResetEvent(false);
       Invoke(() =>
       {
-        m.Set();
+        markerRan.Set();
       });
       // There is no timeout, so this must not be called on the thread that runs Update. That
       // thread would block before it could run the marker, and the call would never return.
-      return m.WaitOne();
+      return markerRan.WaitOne();
 
     }
     /// <summary>
@@ -79,14 +79,14 @@ namespace Yargis
     /// </summary>
     public bool Wait(int timeoutMs)
     {
-      ManualResetEvent m = new ManualResetEvent(false);
+      ManualResetEvent markerRan = new ManualResetEvent(false);
       Invoke(() =>
       {
-        m.Set();
+        markerRan.Set();
       });
       // Returns false if the timeout expires first. The marker stays queued and will still set the
       // event whenever Update next runs.
-      return m.WaitOne(timeoutMs);
+      return markerRan.WaitOne(timeoutMs);
     }
   }
 }
