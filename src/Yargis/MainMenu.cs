@@ -55,7 +55,7 @@ namespace Yargis
                 exitButton.Events.OnLeftClick += _ => { Global.GUI.Screen = new Hangar( Global.Session != null && Global.Session.Level != null ? Global.Session.Level._singlePlayerLevel : -1 ); };
                 mainMenu.Add( exitButton );
 
-                Button backButton = new Button()
+                Button acceptButton = new Button()
                 {
                     Name  = "ACCEPT_BUTTON",
                     Group = Button.ACCEPT_BUTTON_GROUP,
@@ -67,8 +67,8 @@ namespace Yargis
                         TextValue = "Next",
                     }
                 };
-                backButton.Events.OnLeftClick += ( Control c ) => { mainMenu.ExitButton.Events.Invoke( "OnLeftClick", c ); };
-                mainMenu.Add( backButton );
+                acceptButton.Events.OnLeftClick += ( Control c ) => { mainMenu.ExitButton.Events.Invoke( "OnLeftClick", c ); };
+                mainMenu.Add( acceptButton );
 
 
                 var objectivesPanel = new Panel()
