@@ -149,8 +149,8 @@ namespace Yargis
         }
         public void TransferPreservedFrom(ManagedGroup<ManagedType> group)
         {
-            var obj = group.GetPreserved();
-            this.items.AddRange(obj);
+            var preserved = group.GetPreserved();
+            this.items.AddRange(preserved);
         }
         #endregion
         #region Adjusting
@@ -294,12 +294,12 @@ namespace Yargis
         /// </summary>
         public void MoveInList(ManagedType obj, int offset)
         {
-            int i1 = IndexOf(obj);
+            int index = IndexOf(obj);
 
-            var item = this.items[i1];
+            var item = this.items[index];
 
-            this.items.RemoveAt(i1);
-            this.items.Insert(Math.Min(Math.Max(i1 + offset, 0), this.Count), item);
+            this.items.RemoveAt(index);
+            this.items.Insert(Math.Min(Math.Max(index + offset, 0), this.Count), item);
         }
         public void UpdateAllAdjustments(TimeSpan time)
         {
