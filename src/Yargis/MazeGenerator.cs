@@ -339,12 +339,12 @@ namespace Yargis
                 {
                     // Manhattan distance of the wall centre from the top-left corner, then from
                     // the bottom-right corner.
-                    float total = (float)Math.Abs(wm.Center.X - this.gameBorders.Left) + (float)Math.Abs(wm.Center.Y - this.gameBorders.Top);
-                    float r = (float)Math.Abs(wm.Center.X - this.gameBorders.Right) + (float)Math.Abs(wm.Center.Y - this.gameBorders.Bottom);
-                    // A wall at the top-left corner gets l = 1, one at the bottom-right corner
+                    float fromTopLeft = (float)Math.Abs(wm.Center.X - this.gameBorders.Left) + (float)Math.Abs(wm.Center.Y - this.gameBorders.Top);
+                    float fromBottomRight = (float)Math.Abs(wm.Center.X - this.gameBorders.Right) + (float)Math.Abs(wm.Center.Y - this.gameBorders.Bottom);
+                    // A wall at the top-left corner gets amount = 1, one at the bottom-right corner
                     // gets 0, and one midway gets 0.5.
-                    float l = r / (total + r);
-                    HSL color = HSL.Lerp(topLeft, bottomRight, l);
+                    float amount = fromBottomRight / (fromTopLeft + fromBottomRight);
+                    HSL color = HSL.Lerp(topLeft, bottomRight, amount);
                     prim.Color = color;
                     var prim2 = wall.Components.Get<Primitive3D>("colorlit");
                     if (prim2 != null)
