@@ -339,8 +339,8 @@ namespace Yargis
                 {
                     // Manhattan distance of the wall centre from the top-left corner, then from
                     // the bottom-right corner.
-                    float fromTopLeft = (float)Math.Abs(wm.Center.X - this.gameBorders.Left) + (float)Math.Abs(wm.Center.Y - this.gameBorders.Top);
-                    float fromBottomRight = (float)Math.Abs(wm.Center.X - this.gameBorders.Right) + (float)Math.Abs(wm.Center.Y - this.gameBorders.Bottom);
+                    float fromTopLeft = Math.Abs(wm.Center.X - this.gameBorders.Left) + Math.Abs(wm.Center.Y - this.gameBorders.Top);
+                    float fromBottomRight = Math.Abs(wm.Center.X - this.gameBorders.Right) + Math.Abs(wm.Center.Y - this.gameBorders.Bottom);
                     // A wall at the top-left corner gets amount = 1, one at the bottom-right corner
                     // gets 0, and one midway gets 0.5.
                     float amount = fromBottomRight / (fromTopLeft + fromBottomRight);
@@ -406,7 +406,7 @@ namespace Yargis
         /// </summary>
         public float ConvertX( float x )
 		{
-			float newx = x * cellSize - (float) (width / 2f) * cellSize;
+			float newx = x * cellSize - (width / 2f) * cellSize;
 			return newx;
 		}
 		
@@ -414,7 +414,7 @@ namespace Yargis
 		{
             // Negated because rows grow downward. With height 6 and cellSize 500, y = 0 gives 1500
             // and y = 6 gives -1500.
-            float newy = -y * cellSize + (float) (height / 2f) * cellSize;
+            float newy = -y * cellSize + (height / 2f) * cellSize;
 			return newy;
         }
         
