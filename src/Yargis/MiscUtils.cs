@@ -115,11 +115,11 @@ namespace Yargis
         {
             foreach (FileInfo file in dir.GetFiles())
             {
-                string withName = Path.GetFileNameWithoutExtension(file.Name);
-                T obj = LoadOrReadTexture<T>(content, game, file, contentPath + @"\" + withName);
+                string baseName = Path.GetFileNameWithoutExtension(file.Name);
+                T resource = LoadOrReadTexture<T>(content, game, file, contentPath + @"\" + baseName);
                 // Files that fail to load come back as default and are skipped.
-                if (obj != null)
-                    files[keyPrefix + withName] = obj;
+                if (resource != null)
+                    files[keyPrefix + baseName] = resource;
             }
 
             foreach (DirectoryInfo subdir in dir.GetDirectories())
@@ -183,28 +183,28 @@ namespace Yargis
             // "/sub/name".
             String
                 basePath = contentPath + @"/",
-                basePath2 = keyPath + (!String.IsNullOrEmpty(keyPath) ? @"/" : String.Empty);
+                baseKeyPath = keyPath + (!String.IsNullOrEmpty(keyPath) ? @"/" : String.Empty);
 
             foreach (FileInfo file in files)
             {
                 String
                     path = basePath + Path.GetFileNameWithoutExtension(file.Name),
-                    path2 = basePath2 + Path.GetFileNameWithoutExtension(file.Name);
+                    key = baseKeyPath + Path.GetFileNameWithoutExtension(file.Name);
 
                 path = ConvertFileNameSlashes(path);
-                path2 = ConvertFileNameSlashes(path2);
+                key = ConvertFileNameSlashes(key);
 
                 var resource = LoadOrReadTexture<T>(content, game, file, path);
                 if (resource != null)
-                    result.Add(path2, resource);
+                    result.Add(key, resource);
             }
 
             foreach (DirectoryInfo subdir in subDirs)
             {
                 string
-                    sPath = basePath + subdir.Name,
-                    sPath2 = basePath2 + subdir.Name;
-                var dict = recursiveLoadFilesPreservePath<T>(content, game, subdir, sPath, sPath2);
+                    subContentPath = basePath + subdir.Name,
+                    subKeyPath = baseKeyPath + subdir.Name;
+                var dict = recursiveLoadFilesPreservePath<T>(content, game, subdir, subContentPath, subKeyPath);
                 foreach (var newItem in dict)
                 {
                     result.Add(newItem.Key, newItem.Value);
