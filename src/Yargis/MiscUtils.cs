@@ -164,13 +164,11 @@ namespace Yargis
         /// </summary>
         public static Dictionary<string, T> LoadFileTreePreservePath<T>(this ContentManager content, Game game, string contentFolder)
         {
-            Dictionary<string, T> dict;
             DirectoryInfo dir = new DirectoryInfo(Path.Combine(content.RootDirectory, contentFolder));
             if (!dir.Exists)
                 throw new DirectoryNotFoundException();
 
-            dict = recursiveLoadFilesPreservePath<T>(content, game, dir, contentFolder, string.Empty);
-            return dict;
+            return recursiveLoadFilesPreservePath<T>(content, game, dir, contentFolder, string.Empty);
         }
 
         static Dictionary<string, T> recursiveLoadFilesPreservePath<T>(ContentManager content, Game game, DirectoryInfo dir, string contentPath, string keyPath)
