@@ -38,24 +38,24 @@ namespace Yargis
 
 							foreach (var type in types)
 							{
-                                object obj = null;
+                                object instance = null;
                                 if (type.IsAbstract || type.IsInterface)
                                     continue;
 								//Add Yargis Mods
 								if (typeof(IYargisMod).IsAssignableFrom(type))
 								{
-                                    if (obj == null)
-										obj = Activator.CreateInstance(type);
-									var mod = obj as IYargisMod;
+                                    if (instance == null)
+										instance = Activator.CreateInstance(type);
+									var mod = instance as IYargisMod;
 									mods.Add(mod);
 								}
 
                                 //Add network mods
                                 if (typeof(INetworkMod).IsAssignableFrom(type))
                                 {
-									if (obj == null)
-										obj = Activator.CreateInstance(type);
-                                    INetworkMod mod = obj as INetworkMod;
+									if (instance == null)
+										instance = Activator.CreateInstance(type);
+                                    INetworkMod mod = instance as INetworkMod;
                                     NetworkModSupport.RegisterMod(mod);
                                 }
 
@@ -63,9 +63,9 @@ namespace Yargis
                                 //will be used to customize the session itself rather than the game)
                                 if (typeof(ISessionMod).IsAssignableFrom(type))
                                 {
-									if (obj == null)
-										obj = Activator.CreateInstance(type);
-                                    ISessionMod mod = obj as ISessionMod;
+									if (instance == null)
+										instance = Activator.CreateInstance(type);
+                                    ISessionMod mod = instance as ISessionMod;
                                     SessionModSupport.RegisterMod(mod);
                                 }
 							}
