@@ -30,8 +30,8 @@ namespace Yargis
 			{
 				if(this[i].Equals(o))
 				{
-					Objective o2 = this[i];
-					o2.CurrentValue = o.CurrentValue;
+					Objective existing = this[i];
+					existing.CurrentValue = o.CurrentValue;
 					found = true;
 				}
 			}
@@ -50,8 +50,8 @@ namespace Yargis
 			{
 				if(this[i].Equals(o))
 				{
-					Objective o2 = this[i];
-					o2.CurrentValue += o.CurrentValue;
+					Objective existing = this[i];
+					existing.CurrentValue += o.CurrentValue;
 					found = true;
 				}
 			}
