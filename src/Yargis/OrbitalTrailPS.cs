@@ -93,7 +93,7 @@ namespace Yargis
 			this.ParticleEvents.AddEveryTimeEvent(UpdateParticleToFaceTheCamera);
 
 			this.ParticleSystemEvents.AddEveryTimeEvent(UpdateParticleSystemDynamicallyUpdateParticlesEmittedBasedOnSpeed);
-			this.ParticleSystemEvents.AddEveryTimeEvent(Proppa);
+			this.ParticleSystemEvents.AddEveryTimeEvent(AdvanceSegment);
 			this.ParticleSystemEvents.AddEveryTimeEvent((float elapsedTime) =>
 				{
 					this.Position = Vector3.CatmullRom(LocQueue[0], LocQueue[1], LocQueue[2], LocQueue[3], GetNormalizedIndex());
@@ -117,7 +117,7 @@ namespace Yargis
 		/// Advances the curve and, after each 1/speed seconds, starts a new segment with a fresh
 		/// control point.
 		/// </summary>
-		void Proppa(float elapsedTime)
+		void AdvanceSegment(float elapsedTime)
 		{
 			elapsed += elapsedTime;
 			totalElapsed += elapsedTime;
@@ -146,8 +146,8 @@ namespace Yargis
 		{
 			// sin² gives a value between 0 and 1 that cycles every 12π seconds, sweeping both
 			// angles across the full circle.
-			float v = (float)Math.Pow(Math.Sin(totalElapsed / 12), 2);
-			Push(DPSF.DPSFHelper.PointOnSphere(MathHelper.Lerp(0, MathHelper.TwoPi, v), MathHelper.Lerp(0, MathHelper.TwoPi, v), radius));
+			float sweep = (float)Math.Pow(Math.Sin(totalElapsed / 12), 2);
+			Push(DPSF.DPSFHelper.PointOnSphere(MathHelper.Lerp(0, MathHelper.TwoPi, sweep), MathHelper.Lerp(0, MathHelper.TwoPi, sweep), radius));
 		}
 	}
 }
