@@ -85,16 +85,16 @@ namespace Yargis
             {
                 // This timer spans the whole parallel loop for each producer.
                 Global.Perf.monitors["Gravity"].Start();
-                MassComponent a = GravityProducingObjs[i];
+                MassComponent producer = GravityProducingObjs[i];
                 // Apply runs on many threads at once, so it must be safe to call concurrently with
                 // the same producer against different receivers.
-                System.Threading.Tasks.Parallel.ForEach<MassComponent>(GravityAcceptingObjs, b =>
+                System.Threading.Tasks.Parallel.ForEach<MassComponent>(GravityAcceptingObjs, receiver =>
                     {
                         // An object that both produces and receives gravity is never pulled by
                         // itself.
-                        if (a == b)
+                        if (producer == receiver)
                             return;
-                        a.Apply(b);
+                        producer.Apply(receiver);
                     });
                 Global.Perf.monitors["Gravity"].Stop();
             }
@@ -353,14 +353,14 @@ namespace Yargis
             if (CurrentPass == Global.Settings.PhysicsMaxPasses)
             {
                 Console.WriteLine("---WARNING--- Collision re-passing is too shallow for this many objects in collision.");
-                foreach (var j in reprocess)
+                foreach (var comp in reprocess)
                 {
-                    Console.WriteLine("--Collision component, owner: {0}, {1}", j, j.Owner);
+                    Console.WriteLine("--Collision component, owner: {0}, {1}", comp, comp.Owner);
                 }
                 Console.WriteLine("--Entity reprocess list:");
-                foreach (var j in rePoll)
+                foreach (var entity in rePoll)
                 {
-                    Console.WriteLine("--Entity {0}", j);
+                    Console.WriteLine("--Entity {0}", entity);
                 }
             }
 
@@ -421,17 +421,17 @@ namespace Yargis
                             if (!isFlagged)
                             {
                                 // Time of collision.
-                                float? times = a.Intersects(b);
+                                float? collisionTime = a.Intersects(b);
 
                                 // If a collision is possible, add to the list (should be inserted in sorted time order).
-                                if (times != null)
+                                if (collisionTime != null)
                                 {
                                     lock (flagged)
                                     {
                                         flagged.Add(p);
                                         // Inserted under the flagged lock so the set and the time
                                         // tree change together.
-                                        collisionTimes.Add(times.Value, p);
+                                        collisionTimes.Add(collisionTime.Value, p);
                                     }
                                     flaggedCollision = true;
                                 }
@@ -455,13 +455,13 @@ namespace Yargis
         /// <summary>
         /// A helper function.  Flags collision candidates among the objects contained in the given grid space.
         /// </summary>
-        /// <param name="x">The grid area to check.</param>
-        private void CollideRepresentative(GridArea x)
+        /// <param name="area">The grid area to check.</param>
+        private void CollideRepresentative(GridArea area)
         {
             {
-                for (int p = 0; p < x.Occupants.Count; p++)
+                for (int p = 0; p < area.Occupants.Count; p++)
                 {
-                    var collA = x.Occupants[p];
+                    var collA = area.Occupants[p];
                     if (CurrentPass > 0 && collA.IgnoreWhenReprocessing)
                         continue;
 
@@ -470,9 +470,9 @@ namespace Yargis
                     // against queued ones.
                     if (CurrentPass == 0 || reprocessTemp.Contains(collA))
                     {
-                        for (int q = 0; q < x.Occupants.Count; q++)
+                        for (int q = 0; q < area.Occupants.Count; q++)
                         {
-                            var collB = x.Occupants[q];
+                            var collB = area.Occupants[q];
                             FlagCollisionCandidates(collA, collB);
                         }
                         for (int q = 0; q < Grid.OutOfBounds.Occupants.Count; q++)
@@ -483,10 +483,10 @@ namespace Yargis
                     }
                     else
                     {
-                        for (int q = 0; q < x.Occupants.Count; q++)
+                        for (int q = 0; q < area.Occupants.Count; q++)
                         {
-                            if (reprocessTemp.Contains(x.Occupants[q]))
-                                FlagCollisionCandidates(collA, x.Occupants[q]);
+                            if (reprocessTemp.Contains(area.Occupants[q]))
+                                FlagCollisionCandidates(collA, area.Occupants[q]);
                         }
                         for (int q = 0; q < Grid.OutOfBounds.Occupants.Count; q++)
                         {
