@@ -612,22 +612,22 @@ namespace Yargis
             amount = r.xp;
             if (amount != 0 && CurrentShipInSession != null && CurrentShipInSession.status == EntityStatus.alive)
             {
-                string moneystr = "+";
+                string expstr = "+";
                 Color c = Color.LightGreen;
                 if (amount < 0)
                 {
                     // r.xp is negative and prints its own minus sign, so this gives "--5 exp" for
                     // -5.
-                    moneystr = "-";
+                    expstr = "-";
                     c = Color.Red;
                 }
-                moneystr = moneystr + r.xp + " exp";
+                expstr = expstr + r.xp + " exp";
 
                 Components.WorldComponent wc = CurrentShipInSession.GetComp<Components.WorldComponent>();
 
                 if (wc != null && Global.Particles != null)
                 {
-                    Global.Particles.showText(moneystr, wc.Location + Vector3.Up * (45 + ypos), c, 1.0f);
+                    Global.Particles.showText(expstr, wc.Location + Vector3.Up * (45 + ypos), c, 1.0f);
                     ypos -= 40;
                 }
             }
