@@ -580,7 +580,7 @@ namespace Yargis
             // show particles showing the player gained something
 
             // money
-            float amount = (float)(decimal)r.money;
+            float amount = (float)r.money;
 
             float ypos = 0;
 
