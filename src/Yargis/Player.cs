@@ -513,7 +513,7 @@ namespace Yargis
             if (this.CanLevelUp)
             {
                 this.ExpPoints -= ExpForLv(this.Level + 1);
-                this.ExpPoints = (int) MathHelper.Clamp(this.ExpPoints, 0f, 2147483647f);
+                this.ExpPoints = (int) MathHelper.Clamp(this.ExpPoints, 0f, int.MaxValue);
 
                 this.Level++;
 
