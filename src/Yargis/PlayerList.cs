@@ -187,13 +187,12 @@ namespace Yargis
             Player bot = new Player("YargisAI");
             bot.Team = Teams.NO_TEAM;
 
-            var botname = bot;
             int counter = 2;
             // Tries "Bot-N-YargisAI" names from N=2 and stops at RENAME_GIVEUP, even if the name
             // is still a duplicate.
-            while (this.GetPlayerByName(botname.Name) != null)
+            while (this.GetPlayerByName(bot.Name) != null)
             {
-                botname.Name = "Bot-" + counter + "-YargisAI";
+                bot.Name = "Bot-" + counter + "-YargisAI";
                 counter++;
                 if (counter == RENAME_GIVEUP)
                     break;
