@@ -163,12 +163,12 @@ namespace Yargis
 
         public Scores SumTotalScores()
         {
-            Scores t = new Scores();
+            Scores total = new Scores();
             for (int i = 0; i < Count; i++)
             {
-                t += this[i].currentTotalScores;
+                total += this[i].currentTotalScores;
             }
-            return t;
+            return total;
         }
 
         #endregion
@@ -272,7 +272,7 @@ namespace Yargis
             if (Global.Session != null)
             {
                 // Die runs before DestroyNow so kill rewards and the explosion happen.
-                Action a = () =>
+                Action destroyShip = () =>
                 {
                     Entity ship = p.CurrentShipInSession;
                     if (ship != null)
@@ -291,9 +291,9 @@ namespace Yargis
                 // By default the destruction is queued on the session invoker rather than done
                 // immediately.
                 if (destroyNow)
-                    a();
+                    destroyShip();
                 else
-                    Global.Session.Invoker.Invoke(a);
+                    Global.Session.Invoker.Invoke(destroyShip);
 
             }
 
