@@ -121,18 +121,18 @@ namespace Yargis
 
 			if (pInfo != null)
 			{
-				object me = pInfo.GetValue(obj, null);
+				object targetValue = pInfo.GetValue(obj, null);
 
-				if (me is Enum)
+				if (targetValue is Enum)
 				{
 					// Check integral first, because strings may return non-integrals.
 					if ((equalTo is int || equalTo is long))
 					{
-						int val = (int)me;
+						int intValue = (int)targetValue;
 						if (equalTo is long)
-							me = (long)val;
+							targetValue = (long)intValue;
 						else
-							me = val;
+							targetValue = intValue;
 					}
 
 					else if (equalTo is string)
@@ -151,14 +151,14 @@ namespace Yargis
 					}
 				}
 
-				else if (me is int || me is long || me is Guid)
+				else if (targetValue is int || targetValue is long || targetValue is Guid)
 				{
 					if (equalTo is string)
-						me = me.ToString();
+						targetValue = targetValue.ToString();
 				}
 
-				if (me == null && equalTo == null ||
-					equalTo != null && me != null && me.Equals(equalTo))
+				if (targetValue == null && equalTo == null ||
+					equalTo != null && targetValue != null && targetValue.Equals(equalTo))
 					return true;
 			}
 
