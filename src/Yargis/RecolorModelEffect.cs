@@ -503,28 +503,28 @@ namespace Yargis
 				// The index is built as: fog off +1, vertex color +2, texture +4, then lighting
 				// adds 24 for per-pixel, 16 for one light or 8 otherwise. For example, fog on with
 				// a texture and a single light gives 4 + 16 = 20.
-				int shaderIndices = 0;
+				int shaderIndex = 0;
 
 				if (!fogEnabled)
-					shaderIndices++;
+					shaderIndex++;
 
 				if (vertexColorEnabled)
-					shaderIndices += 2;
+					shaderIndex += 2;
 
 				if (textureEnabled)
-				    shaderIndices += 4;
+				    shaderIndex += 4;
 
 				if (lightingEnabled)
 				{
 					if (preferPerPixelLighting)
-						shaderIndices += 24;
+						shaderIndex += 24;
 					else if (oneLight)
-						shaderIndices += 16;
+						shaderIndex += 16;
 					else
-						shaderIndices += 8;
+						shaderIndex += 8;
 				}
 
-				shaderIndexParam.SetValue(shaderIndices);
+				shaderIndexParam.SetValue(shaderIndex);
 
 				// Cleared only after the upload, so the next Apply skips the rebuild until a
 				// setter flags it again.
