@@ -83,17 +83,17 @@ namespace Yargis
 			if (pInfo != null)
 			{
 
-				string cCheck = (string)pInfo.GetValue(obj, null);
+				string propertyValue = (string)pInfo.GetValue(obj, null);
 
 				// A null value returns false before any regex is built.
-				if (cCheck != null)
+				if (propertyValue != null)
 				{
 					// An invalid pattern raises its error here, on the first evaluation, rather
 					// than when Pattern is set.
 					if (CachedRegex == null)
 						CachedRegex = new Regex(Pattern, RegexOptions);
 
-					return CachedRegex.IsMatch(cCheck);
+					return CachedRegex.IsMatch(propertyValue);
 				}
 			}
 
