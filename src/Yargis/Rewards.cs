@@ -298,7 +298,7 @@ namespace Yargis
         public string FormatForScoresList()
         {
             StringBuilder builder = new StringBuilder();
-            Objective obj = null;
+            Objective objective = null;
             // RemoveTop is called on localList, not on this.Objectives.
             ObjectiveList localList = new ObjectiveList(this.Objectives);
             localList.AddValue(new Objective()
@@ -311,10 +311,10 @@ namespace Yargis
             );
             // At most 15 entries are taken. Hidden ones still count toward the 15, and the loop
             // stops early when RemoveTop returns null.
-            for (int i = 0; i < 15 && (obj = localList.RemoveTop()) != null; i++)
+            for (int i = 0; i < 15 && (objective = localList.RemoveTop()) != null; i++)
             {
-                if (obj.ShowInScoresList())
-                    builder.AppendLine(obj.ColumnName + ": " + obj.GetColumnDisplayValue());
+                if (objective.ShowInScoresList())
+                    builder.AppendLine(objective.ColumnName + ": " + objective.GetColumnDisplayValue());
             }
             return builder.ToString();
         }
