@@ -118,16 +118,16 @@ namespace Yargis
 		{
 			foreach (SelectionType current in list)
 			{
-				bool flag = true;
+				bool matches = true;
 				for (int i = 0; i < Criteria.Count; i++)
 				{
 					if (!Criteria[i].IsMatch(current))
 					{
-						flag = false;
+						matches = false;
 						break;
 					}
 				}
-				if (flag)
+				if (matches)
 				{
 					return current;
 				}
@@ -145,16 +145,16 @@ namespace Yargis
 			SelectionType result = default(SelectionType);
 			foreach (SelectionType current in list)
 			{
-				bool flag = true;
+				bool matches = true;
 				for (int i = 0; i < Criteria.Count; i++)
 				{
 					if (!Criteria[i].IsMatch(current))
 					{
-						flag = false;
+						matches = false;
 						break;
 					}
 				}
-				if (flag)
+				if (matches)
 				{
 					result = current;
 				}
@@ -166,12 +166,12 @@ namespace Yargis
 		{
 			// Copies the input first so the caller's sequence is never modified; each criterion
 			// then narrows the previous result in turn.
-			List<SelectionType> list2 = list.ToList();
+			List<SelectionType> result = list.ToList();
 			for (int i = 0; i < Criteria.Count; i++)
 			{
-				list2 = Criteria[i].All(list2);
+				result = Criteria[i].All(result);
 			}
-			return list2;
+			return result;
 		}
 
 		public override string ToString()
