@@ -116,10 +116,10 @@ namespace Yargis
             string players = response.ExtractHeader(YargisSSDP.HEADER_YARGIS_PLAYERS);
             // Only whether the header is present matters; its value is ignored.
             bool passworded = response.ExtractHeader(YargisSSDP.HEADER_YARGIS_PASSWORDED) != null;
-            var tmp = ParsePlayerCounts(players);
+            var playerCounts = ParsePlayerCounts(players);
             int ping = YargisSSDP.GetPingTime(response);
             return new ServerData(ServerListServerSource.SSDP, serverName, serverIP.ToString(), serverPort, 
-                level, null, tmp.Item1, tmp.Item2, passworded, ping);
+                level, null, playerCounts.Item1, playerCounts.Item2, passworded, ping);
         }
 
         /// <summary>
