@@ -150,7 +150,7 @@ namespace Yargis
             ship.Components.Add(new TrailComponent() { Trail = new XEL.Graphics.Trail() { StartColor = c1.ToHSL().Lerp(c2.ToHSL(), 0.5f).Fade(-0.5f), EndColor = HSL.Transparent, StartHeight = 52.5f, EndHeight = 1.0f, Length = 42 }, Adjust = Info3D.FromLocation(Vector3.Forward * 10 + radius * 0.5f * Vector3.Left) });
 
             // Appended rather than assigned so any death script already on the ship still runs.
-            ship.Death.DeathScript += @"Yargis.ShipExplosionScript(self.Graphics.ModelInstance.World.Translation, self);";
+            ship.Death.DeathScript += DeathScript;
 
             AddShipDamageFire_HPBasedUpdate(ship);
 
