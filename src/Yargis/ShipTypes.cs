@@ -103,8 +103,7 @@ namespace Yargis
         {
             s.Components.Add(CreateDamageFire(s));
 
-            string script = HPChangeScriptDamageFire;
-            s.HP.ChangeScript = script;
+            s.HP.ChangeScript = HPChangeScriptDamageFire;
         }
 
         /// <summary>
