@@ -44,12 +44,12 @@ namespace Yargis
 
             // The Reach profile uses a separate version of the image, which is
             // loaded and converted into a TextureCube that the effect can use.
-            string ctex = "SpaceBoxTexture";
+            string textureName = "SpaceBoxTexture";
             // The Reach profile needs its own copy of the image, loaded from a name with a suffix.
-            if (Xel.Graphics.Profile == GraphicsProfile.Reach) ctex += "_OpenGL";
+            if (Xel.Graphics.Profile == GraphicsProfile.Reach) textureName += "_OpenGL";
 
             // Load the image and convert it to a TextureCube
-            SetTexture(CreateTextureCubeFromTexture2D(Content.Load<Texture2D>(ctex)));
+            SetTexture(CreateTextureCubeFromTexture2D(Content.Load<Texture2D>(textureName)));
 
             // This must follow the effect load, since it gives every mesh part that effect.
             SetModelEffect();
