@@ -90,17 +90,17 @@ namespace Yargis
         /// <summary>
         /// Determine if this slot can consume the specified object for the purposes of this slot
         /// </summary>
-        /// <param name="a">object to consume</param>
+        /// <param name="item">object to consume</param>
         /// <returns>Entity object to consume if consumption is allowed, otherwise null</returns>
-        Entity getAcceptableItem(Entity a)
+        Entity getAcceptableItem(Entity item)
         {
             // Action slots take both Items and Weapons. Every other slot takes only its own
             // category. This matches CanHold, so the two must be changed together.
-            if (a == null)
+            if (item == null)
                 return null;
-            else if ((Category == CategoryEnum.Action && (a.Category == CategoryEnum.Item || a.Category == CategoryEnum.Weapon))
-                     || a.Category == this.Category)
-                return a;
+            else if ((Category == CategoryEnum.Action && (item.Category == CategoryEnum.Item || item.Category == CategoryEnum.Weapon))
+                     || item.Category == this.Category)
+                return item;
             else
                 return null;
         }
@@ -219,9 +219,9 @@ namespace Yargis
         {
             // The old link is returned even when toSwapIn is rejected by the category filter and
             // the slot ends up empty.
-            Entity temp = Link;
+            Entity oldLink = Link;
             Link = toSwapIn;
-            return temp;
+            return oldLink;
         }
         /// <summary>
         /// XEL environment method/event.
@@ -261,9 +261,9 @@ namespace Yargis
         public Entity Empty()
         {
             // Emptying through the setter also resets LinkID. The lock is left as it was.
-            Entity temp = Link;
+            Entity oldLink = Link;
             Link = null;
-            return temp;
+            return oldLink;
         }
 
         /// <summary>
