@@ -283,9 +283,9 @@ namespace Yargis
         {
             // Guid.Parse throws on null or badly formed text. It does not return null in those
             // cases.
-            Guid tempID = Guid.Parse(id);
+            Guid guid = Guid.Parse(id);
 
-            return List.FirstOrDefault(a => a.Link != null && a.Link.ID == tempID );
+            return List.FirstOrDefault(a => a.Link != null && a.Link.ID == guid );
         }
 
         /// <summary>
@@ -415,20 +415,20 @@ namespace Yargis
         {
             // This snapshot decides how many action slots are built. With 3 weapon slots, 4 action
             // slots are created, numbered 0–3.
-            List<Slot> tweap = this[CategoryEnum.Weapon];
+            List<Slot> weaponSlots = this[CategoryEnum.Weapon];
 
             //Essentially we just copy all weapon slots over and change the category of the copies to the action category.
-            for (int i = 0; i < tweap.Count; i++)
+            for (int i = 0; i < weaponSlots.Count; i++)
             {
                 // The copy carries the weapon's link, so each action slot starts holding the same
                 // entity as the weapon slot with the same number.
-                Slot temp = new Slot(tweap[i]);
-                temp.Category = CategoryEnum.Action;
-                List.Add(temp);
+                Slot actionSlot = new Slot(weaponSlots[i]);
+                actionSlot.Category = CategoryEnum.Action;
+                List.Add(actionSlot);
             }
             // The extra slot takes the next number after the copies. With the default three
             // weapons this reaches the limit of four action slots.
-            List.Add(new Slot(CategoryEnum.Action, tweap.Count));   //Add an extra empty action slot.
+            List.Add(new Slot(CategoryEnum.Action, weaponSlots.Count));   //Add an extra empty action slot.
         }
 
         /// <summary>
@@ -662,10 +662,10 @@ namespace Yargis
         {
             // Destroy runs only if something was actually unslotted. An empty or missing slot
             // leaves everything untouched.
-            Entity slotd = Remove(cat, slotNo);
-            if (slotd != null)
+            Entity unslotted = Remove(cat, slotNo);
+            if (unslotted != null)
             {
-                slotd.Destroy();
+                unslotted.Destroy();
                 return true;
             }
             return false;
@@ -678,10 +678,10 @@ namespace Yargis
         /// <returns>True if unslotted and destroyed, false if entity isn't present, or different kind of error.</returns>
         public bool Delete(CategoryEnum cat, Entity toRemove)
         {
-            Entity slotd = Remove(cat, toRemove);
-            if (slotd != null)
+            Entity unslotted = Remove(cat, toRemove);
+            if (unslotted != null)
             {
-                slotd.Destroy();
+                unslotted.Destroy();
                 return true;
             }
             return false;
