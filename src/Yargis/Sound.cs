@@ -91,11 +91,11 @@ namespace Yargis
                 {
                     // Unmuting restores the defaults from a new GameSettings, not the volumes in
                     // use before muting.
-                    GameSettings g_default = new GameSettings();
-                    s.SoundGameVolume = g_default.SoundGameVolume;
-                    s.SoundMusicVolume = g_default.SoundMusicVolume;
-                    s.SoundInterfaceVolume = g_default.SoundInterfaceVolume;
-                    s.SoundMessagesVolume = g_default.SoundMessagesVolume;
+                    GameSettings defaults = new GameSettings();
+                    s.SoundGameVolume = defaults.SoundGameVolume;
+                    s.SoundMusicVolume = defaults.SoundMusicVolume;
+                    s.SoundInterfaceVolume = defaults.SoundInterfaceVolume;
+                    s.SoundMessagesVolume = defaults.SoundMessagesVolume;
                 }
                 else
                 {
