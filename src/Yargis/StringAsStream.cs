@@ -88,11 +88,11 @@ namespace Yargis
             sb.Clear();
             // Each non-blank line becomes its own CHAT packet, so "a\n\nb" sends two messages, "a"
             // and "b".
-            foreach (string c in s.Split('\n'))
+            foreach (string line in s.Split('\n'))
             {
-                if (!string.IsNullOrWhiteSpace(c))
+                if (!string.IsNullOrWhiteSpace(line))
                 {
-                    conn.SendData(NetPack.Pack2(Yargis.Network.Command.CHAT, c.Trim()), false);
+                    conn.SendData(NetPack.Pack2(Yargis.Network.Command.CHAT, line.Trim()), false);
                 }
             }
         }
