@@ -51,14 +51,14 @@ namespace Yargis
             // a team scoring zero.
             bool exists = false;
             Scores totals = new Scores();
-            int maxRoundsWon = 0;
+            int teamRoundsWon = 0;
             for (int i = 0; i < players.Count; i++)
             {
                 if (players[i].Team == team)
                 {
                     // RoundsWon is taken from the last matching player rather than summed, since
                     // every team member gets the same round wins through AssignRoundWin.
-                    maxRoundsWon = players[i].currentGameScores.RoundsWon;
+                    teamRoundsWon = players[i].currentGameScores.RoundsWon;
                     // Totals are summed from currentTotalScores, while RoundsWon comes from
                     // currentGameScores.
                     totals += players[i].currentTotalScores;
@@ -67,7 +67,7 @@ namespace Yargis
             }
             // This overwrites the RoundsWon that the += sum produced, which would otherwise be the
             // player count times the wins.
-            totals.RoundsWon = maxRoundsWon;
+            totals.RoundsWon = teamRoundsWon;
             if (!exists)
                 return null;
             return totals;
@@ -83,19 +83,19 @@ namespace Yargis
         {
             bool exists = false;
             Scores totals = new Scores();
-            int maxRoundsWon = 0;
+            int teamRoundsWon = 0;
             for (int i = 0; i < players.Count; i++)
             {
                 if (players[i].Team == team)
                 {
                     // As in the game totals, RoundsWon is copied from one member so the sum does
                     // not multiply it.
-                    maxRoundsWon = players[i].currentRoundScores.RoundsWon;
+                    teamRoundsWon = players[i].currentRoundScores.RoundsWon;
                     totals += players[i].currentRoundScores;
                     exists = true;
                 }
             }
-            totals.RoundsWon = maxRoundsWon;
+            totals.RoundsWon = teamRoundsWon;
             if (!exists)
                 return null;
             return totals;
@@ -144,13 +144,13 @@ namespace Yargis
         /// <returns>A list of players in the game session whose team matches the specified team</returns>
         public static PlayerList GetPlayersOnTeam(PlayerList players, long team)
         {
-            PlayerList players1 = new PlayerList();
+            PlayerList teamPlayers = new PlayerList();
             for (int t = 0; t < players.Count; t++)
             {
                 if (players[t].Team == team)
-                    players1.Add(players[t]);
+                    teamPlayers.Add(players[t]);
             }
-            return players1;
+            return teamPlayers;
         }
 
         /// <summary>
