@@ -221,7 +221,7 @@ namespace Yargis
             Add(bot); // adding it to the list itself
 
             // adds player to game, should do nothing if the client is doing this
-            bot.Team = -1; // force player addition
+            bot.Team = Teams.NO_TEAM; // force player addition
             if (Global.Session != null)
                 Teams.EnsurePlayerHasTeam(Global.Session, bot);
 
