@@ -35,10 +35,7 @@ namespace Yargis
             Matrix lookAtMatrix = Matrix.CreateWorld(Vector3.Zero, eye, target);
             Quaternion q = lookAtMatrix.ToQuaternion();
 
-            Vector3 v;
-            v = q.ToVector3().ToDegrees();
-
-            return v;
+            return q.ToVector3().ToDegrees();
         }
 
         /// <summary>
