@@ -64,22 +64,22 @@ namespace Yargis
                 e.World.Location = new Vector3(500, 500, 0);
                 l.Objects.Add(e);
                 //Special - Used as spawner
-                DefaultEntity testParticle = (DefaultEntity)types[GUID.VAL_SPLITTER].CreateInstance();
-                l.Objects.Add(testParticle);
+                DefaultEntity wall = (DefaultEntity)types[GUID.VAL_SPLITTER].CreateInstance();
+                l.Objects.Add(wall);
                 //Testing wall
-                testParticle.Components.Get<WallManager>().P1 = new Vector3(300, -600, 0);
-                testParticle.Components.Get<WallManager>().P2 = new Vector3(700, -300, 0);
-                testParticle.Components.Get<WallManager>().Center = new Vector3(500, -450, 0);
-                testParticle.Components.Get<WallManager>().UpdateWorld();
+                wall.Components.Get<WallManager>().P1 = new Vector3(300, -600, 0);
+                wall.Components.Get<WallManager>().P2 = new Vector3(700, -300, 0);
+                wall.Components.Get<WallManager>().Center = new Vector3(500, -450, 0);
+                wall.Components.Get<WallManager>().UpdateWorld();
                 //Walls
-                testParticle = (DefaultEntity)CreateWall(types, Vector3.Left * 3000, Vector3.Right * 3000, Vector3.Down * 2500, 50f, 250f);
-                l.Objects.Add(testParticle);
-                testParticle = (DefaultEntity)CreateWall(types, Vector3.Left * 3000, Vector3.Right * 3000, Vector3.Up * 2500, 50f, 250f);
-                l.Objects.Add(testParticle);
-                testParticle = (DefaultEntity)CreateWall(types, Vector3.Up * 2500, Vector3.Down * 2500, Vector3.Left * 3000, 50f, 250f);
-                l.Objects.Add(testParticle);
-                testParticle = (DefaultEntity)CreateWall(types, Vector3.Up * 2500, Vector3.Down * 2500, Vector3.Right * 3000, 50f, 250f);
-                l.Objects.Add(testParticle);
+                wall = (DefaultEntity)CreateWall(types, Vector3.Left * 3000, Vector3.Right * 3000, Vector3.Down * 2500, 50f, 250f);
+                l.Objects.Add(wall);
+                wall = (DefaultEntity)CreateWall(types, Vector3.Left * 3000, Vector3.Right * 3000, Vector3.Up * 2500, 50f, 250f);
+                l.Objects.Add(wall);
+                wall = (DefaultEntity)CreateWall(types, Vector3.Up * 2500, Vector3.Down * 2500, Vector3.Left * 3000, 50f, 250f);
+                l.Objects.Add(wall);
+                wall = (DefaultEntity)CreateWall(types, Vector3.Up * 2500, Vector3.Down * 2500, Vector3.Right * 3000, 50f, 250f);
+                l.Objects.Add(wall);
                 //Functions
                 l.OnDeath = new LuaRunner("Game/Scripts/ScoreObjectiveAssistWhenPlayerDied.lua");
                 l.OnKill = new LuaRunner("Game/Scripts/ScoreObjectiveWhenPlayerKilled.lua");
@@ -158,16 +158,16 @@ namespace Yargis
             // around the offset.
             width = width / 2;
             height = height / 2;
-            Entity test = CreateWall(types, Vector3.Left * width, Vector3.Right * width, Vector3.Down * height + offset, thickness, depth);
-            instances.Add(test);
-            test = CreateWall(types, Vector3.Left * width, Vector3.Right * width, Vector3.Up * height + offset, thickness, depth);
-            instances.Add(test);
+            Entity wall = CreateWall(types, Vector3.Left * width, Vector3.Right * width, Vector3.Down * height + offset, thickness, depth);
+            instances.Add(wall);
+            wall = CreateWall(types, Vector3.Left * width, Vector3.Right * width, Vector3.Up * height + offset, thickness, depth);
+            instances.Add(wall);
             // The side walls get the offset only on their x position, and the top and bottom walls
             // only on their y position, because the offset is added to locOffset.
-            test = CreateWall(types, Vector3.Up * height, Vector3.Down * height, Vector3.Left * width + offset, thickness, depth);
-            instances.Add(test);
-            test = CreateWall(types, Vector3.Up * height, Vector3.Down * height, Vector3.Right * width + offset, thickness, depth);
-            instances.Add(test);
+            wall = CreateWall(types, Vector3.Up * height, Vector3.Down * height, Vector3.Left * width + offset, thickness, depth);
+            instances.Add(wall);
+            wall = CreateWall(types, Vector3.Up * height, Vector3.Down * height, Vector3.Right * width + offset, thickness, depth);
+            instances.Add(wall);
 
         }
 
