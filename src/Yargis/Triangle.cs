@@ -90,27 +90,27 @@ namespace Yargis
             // Same test as Contains with the cross and dot products written out: for each edge,
             // the point and the centroid must lie on the same side.
             Vector3 leg = P1 - P0;
-            Vector3 vec = point - P0;
-            Vector3 vec2 = Center - P0;
-            float num1 = (leg.Y * vec.Z - leg.Z * vec.Y) * (leg.Y * vec2.Z - leg.Z * vec2.Y) + (leg.Z * vec.X - leg.X * vec.Z) * (leg.Z * vec2.X - leg.X * vec2.Z) + (leg.X * vec.Y - leg.Y * vec.X) * (leg.X * vec2.Y - leg.Y * vec2.X);
+            Vector3 toPoint = point - P0;
+            Vector3 toCenter = Center - P0;
+            float dot1 = (leg.Y * toPoint.Z - leg.Z * toPoint.Y) * (leg.Y * toCenter.Z - leg.Z * toCenter.Y) + (leg.Z * toPoint.X - leg.X * toPoint.Z) * (leg.Z * toCenter.X - leg.X * toCenter.Z) + (leg.X * toPoint.Y - leg.Y * toPoint.X) * (leg.X * toCenter.Y - leg.Y * toCenter.X);
             // A result of exactly zero (point on the edge line) counts as inside.
-            if (num1 < 0.0)
+            if (dot1 < 0.0)
                 return false;
 
             leg = P2 - P1;
-            vec = point - P1;
-            vec2 = Center - P1;
+            toPoint = point - P1;
+            toCenter = Center - P1;
 
-            float num2 = (leg.Y * vec.Z - leg.Z * vec.Y) * (leg.Y * vec2.Z - leg.Z * vec2.Y) + (leg.Z * vec.X - leg.X * vec.Z) * (leg.Z * vec2.X - leg.X * vec2.Z) + (leg.X * vec.Y - leg.Y * vec.X) * (leg.X * vec2.Y - leg.Y * vec2.X);
-            if (num2 < 0.0)
+            float dot2 = (leg.Y * toPoint.Z - leg.Z * toPoint.Y) * (leg.Y * toCenter.Z - leg.Z * toCenter.Y) + (leg.Z * toPoint.X - leg.X * toPoint.Z) * (leg.Z * toCenter.X - leg.X * toCenter.Z) + (leg.X * toPoint.Y - leg.Y * toPoint.X) * (leg.X * toCenter.Y - leg.Y * toCenter.X);
+            if (dot2 < 0.0)
                 return false;
 
             leg = P0 - P2;
-            vec = point - P2;
-            vec2 = Center - P2;
+            toPoint = point - P2;
+            toCenter = Center - P2;
 
-            float num3 = (leg.Y * vec.Z - leg.Z * vec.Y) * (leg.Y * vec2.Z - leg.Z * vec2.Y) + (leg.Z * vec.X - leg.X * vec.Z) * (leg.Z * vec2.X - leg.X * vec2.Z) + (leg.X * vec.Y - leg.Y * vec.X) * (leg.X * vec2.Y - leg.Y * vec2.X);
-            if (num3 < 0.0)
+            float dot3 = (leg.Y * toPoint.Z - leg.Z * toPoint.Y) * (leg.Y * toCenter.Z - leg.Z * toCenter.Y) + (leg.Z * toPoint.X - leg.X * toPoint.Z) * (leg.Z * toCenter.X - leg.X * toCenter.Z) + (leg.X * toPoint.Y - leg.Y * toPoint.X) * (leg.X * toCenter.Y - leg.Y * toCenter.X);
+            if (dot3 < 0.0)
                 return false;
 
             return true;
