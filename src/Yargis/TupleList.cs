@@ -17,7 +17,7 @@ namespace Yargis
 		/// A new entry goes before any existing equal keys. With keys [1,3,3], adding 3 inserts at
 		/// index 1. If Item2 is already present anywhere, nothing is added.
 		/// </summary>
-		public void Add(T1 key, T2 Item2)
+		public void Add(T1 key, T2 value)
 		{
 
             int index = 0;
@@ -33,14 +33,14 @@ namespace Yargis
                         foundIndex = true;
                 }
 
-                if (this[i].Item2.Equals(Item2))
+                if (this[i].Item2.Equals(value))
                     return;
             }
 
             if (!foundIndex)
                 index = this.Count;
 
-            Insert(index, new Tuple<T1, T2>(key, Item2));
+            Insert(index, new Tuple<T1, T2>(key, value));
             return;
 		}
 	}
