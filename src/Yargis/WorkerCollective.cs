@@ -13,13 +13,13 @@ namespace Yargis
         {
             // Chunk size is at least 1. The Count/groups remainder can create one extra thread;
             // for example 10 items in 3 groups gives chunks of 3, so four threads.
-            int start_i = Math.Max(1, list.Count / groups);
-            for (int i = 0; i < list.Count; i += start_i)
+            int chunkSize = Math.Max(1, list.Count / groups);
+            for (int i = 0; i < list.Count; i += chunkSize)
             {
                 // The bounds are copied into locals so each thread's lambda gets its own range
                 // rather than the shared loop variable.
                 int groupStart = i;
-                int groupEnd = Math.Min(groupStart + start_i, list.Count);
+                int groupEnd = Math.Min(groupStart + chunkSize, list.Count);
                 // Threads are started without being joined; the method returns before the work
                 // finishes, and list must not change meanwhile.
                 new Thread(() => ListGroupWork(list, groupStart, groupEnd, eachItem)).Start();
