@@ -403,9 +403,8 @@ namespace Yargis
                 // The GUI is attached to XEL and styled before the post-processing chains are
                 // built and before graphics settings are applied, because applying the settings
                 // can act on the GUI and the chains.
-                var temp = this;
-                temp.GUI = new GUIManager();
-                temp.GUI.ShowPerformance = false;
+                this.GUI = new GUIManager();
+                this.GUI.ShowPerformance = false;
                 Xel.GUI = this.GUI;
                 GUIHelp.init(this.GUI);
                 this.LoadGraphicsChain();
