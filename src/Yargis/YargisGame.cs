@@ -1180,40 +1180,40 @@ namespace Yargis
                     Session.CurrentCameraLocation,
                     drawHeight += 15f * Vector2.UnitY, Color.White);
 
-                var player = (Ship)Global.ActivePlayer.CurrentShipInSession;
-                if (player != null && player.Object != null)
+                var ship = (Ship)Global.ActivePlayer.CurrentShipInSession;
+                if (ship != null && ship.Object != null)
                 {
-                    if (player.HP != null)
+                    if (ship.HP != null)
                     {
                         Xel.Graphics.SpriteBatch.DrawString(Global.DefaultFont, "HP: " +
-                            player.HP.Current + "/" + player.HP.Max,
+                            ship.HP.Current + "/" + ship.HP.Max,
                             drawHeight += 15f * Vector2.UnitY, Color.White);
                     }
 
-                    if (player.Power != null)
+                    if (ship.Power != null)
                     {
                         Xel.Graphics.SpriteBatch.DrawString(Global.DefaultFont, "Power: " +
-                            (int)player.Power.Current + "/" + player.Power.Max,
+                            (int)ship.Power.Current + "/" + ship.Power.Max,
                             drawHeight += 15f * Vector2.UnitY, Color.White);
                     }
 
                     Xel.Graphics.SpriteBatch.DrawString(Global.DefaultFont, "Location: " +
-                        player.World.Location,
+                        ship.World.Location,
                         drawHeight += 15f * Vector2.UnitY, Color.White);
 
-                    if (player.Speed != null)
+                    if (ship.Speed != null)
                     {
                         Xel.Graphics.SpriteBatch.DrawString(Global.DefaultFont, "Speed: " +
-                            (int)player.Speed.Current,
+                            (int)ship.Speed.Current,
                             drawHeight += 15f * Vector2.UnitY, Color.White);
                     }
 
-                    if (player.Slots != null)
+                    if (ship.Slots != null)
                     {
                         string extraAbilities = string.Empty;
-                        for (int i = 0; i < player.Slots.Action.Count; i++)
+                        for (int i = 0; i < ship.Slots.Action.Count; i++)
                         {
-                            extraAbilities += player.Slots.Action[i].ToString() + ";";
+                            extraAbilities += ship.Slots.Action[i].ToString() + ";";
                         }
 
                         Xel.Graphics.SpriteBatch.DrawString(Global.DefaultFont, "Additional Abilities: " +
@@ -1221,9 +1221,9 @@ namespace Yargis
                             drawHeight += 15f * Vector2.UnitY, Color.White);
                     }
 
-                    if (player.Owner != null)
+                    if (ship.Owner != null)
                     {
-                        Xel.Graphics.SpriteBatch.DrawString(Global.DefaultFont, "Score: " + player.Owner.currentTotalScores,
+                        Xel.Graphics.SpriteBatch.DrawString(Global.DefaultFont, "Score: " + ship.Owner.currentTotalScores,
                             drawHeight += 15f * Vector2.UnitY, Color.White);
                     }
                     else
@@ -1266,14 +1266,14 @@ namespace Yargis
                         drawHeight += 15f * Vector2.UnitY, Color.White);
                 }
 
-                var player = (Ship)Global.ActivePlayer.CurrentShipInSession;
-                if(player != null && player.Object != null)
+                var ship = (Ship)Global.ActivePlayer.CurrentShipInSession;
+                if(ship != null && ship.Object != null)
                 {
                     foreach(var ga in Session.Physics.Grid.Spaces)
                     {
                         foreach(var col in ga.Occupants)
                         {
-                            if(player.Components.Contains(col))
+                            if(ship.Components.Contains(col))
                             {
                                 Xel.Graphics.SpriteBatch.DrawString(Global.DefaultFont, "  with player " + ga + " " 
                                     + ga.Occupants.Count, 
@@ -1428,13 +1428,13 @@ namespace Yargis
                 Action<Control, int> drawControlTree = null;
                 drawControlTree = delegate(Control c, int level)
                 {
-                    foreach (var a in c.Children)
+                    foreach (var child in c.Children)
                     {
                         Xel.Graphics.SpriteBatch.DrawString(Global.DefaultFont, 
-                            new string('-', level) + ">" + a.GetType() + " " + a.Name,
+                            new string('-', level) + ">" + child.GetType() + " " + child.Name,
                             drawHeight += 15f * Vector2.UnitY, Color.White);
 
-                        drawControlTree(a, level + 1);
+                        drawControlTree(child, level + 1);
                     }
                 };
                 
@@ -1564,20 +1564,20 @@ namespace Yargis
                             (ai.Weapon.ControllingRotation? "True" : "False"), ai.Weapon.LastIsBlocked),
                         drawHeight += 15f * Vector2.UnitY, Color.White);
 
-                    string t = "None";
+                    string targetText = "None";
                     if (ai.Target != null)
                     {
-                        t = ai.Target.ToString();
+                        targetText = ai.Target.ToString();
                     }
                     // An AI target component is shown by its owner's name, overriding the general
                     // text set above.
                     if (ai.Target is AITargetComponent)
                     {
-                        t = ((AITargetComponent)ai.Target).Owner.Name + " - alive";
+                        targetText = ((AITargetComponent)ai.Target).Owner.Name + " - alive";
                     }
 
                     Xel.Graphics.SpriteBatch.DrawString(Global.DefaultFont,
-                        string.Format("target: {0}; mode: {1}", t, ai.Goal),
+                        string.Format("target: {0}; mode: {1}", targetText, ai.Goal),
                         drawHeight += 15f * Vector2.UnitY, Color.White);
 
                     Xel.Graphics.SpriteBatch.DrawString(Global.DefaultFont,
