@@ -20,16 +20,16 @@ namespace Yargis
         /// <summary>
         /// Switches the current session to a title screen session, generating the proper level if necessary.
         /// </summary>
-        /// <param name="intoShown">True if the intro animation and sound have already been shown, false to show it.</param>
+        /// <param name="introShown">True if the intro animation and sound have already been shown, false to show it.</param>
         /// <returns>The set up TitleScreenSession.</returns>
-        public static TitleScreenSession SwitchToTitleScreen(bool intoShown, bool forceNoLoad)
+        public static TitleScreenSession SwitchToTitleScreen(bool introShown, bool forceNoLoad)
         {
             // The session is switched in before the level is chosen, so everything below fills in
             // the session that is already current.
-            TitleScreenSession t;
-            GameSession.Switch(t = new TitleScreenSession());
+            TitleScreenSession session;
+            GameSession.Switch(session = new TitleScreenSession());
 
-            t.IntroAnimationShown = intoShown;
+            session.IntroAnimationShown = introShown;
 
             // Set only when a title screen level file loads without throwing; otherwise a level is
             // generated in code.
@@ -51,8 +51,8 @@ namespace Yargis
                     LoadableFile open = openings[Rand.Index(openings)];
                     try
                     {
-                        t.Level = Level.LoadDeserializeAndUpdate(open, Global.Game.SinglePlayerLevelList);
-                        t.LoadedLevel = open;
+                        session.Level = Level.LoadDeserializeAndUpdate(open, Global.Game.SinglePlayerLevelList);
+                        session.LoadedLevel = open;
                         generate = true;
                     }
                     catch
@@ -64,9 +64,9 @@ namespace Yargis
 
             // forceNoLoad always generates, even though the load step above was skipped.
             if (!generate || forceNoLoad)
-                GenerateTitleScreen(t);
+                GenerateTitleScreen(session);
 
-            return t;
+            return session;
         }
 
         /// <summary>
