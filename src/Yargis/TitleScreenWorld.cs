@@ -33,7 +33,7 @@ namespace Yargis
 
             // Set only when a title screen level file loads without throwing; otherwise a level is
             // generated in code.
-            bool generate = false;
+            bool loaded = false;
             if (!forceNoLoad)
             {
                 List<LoadableFile> openings = new List<LoadableFile>();
@@ -53,17 +53,17 @@ namespace Yargis
                     {
                         session.Level = Level.LoadDeserializeAndUpdate(open, Global.Game.SinglePlayerLevelList);
                         session.LoadedLevel = open;
-                        generate = true;
+                        loaded = true;
                     }
                     catch
                     {
-                        generate = false;
+                        loaded = false;
                     }
                 }
             }
 
             // forceNoLoad always generates, even though the load step above was skipped.
-            if (!generate || forceNoLoad)
+            if (!loaded || forceNoLoad)
                 GenerateTitleScreen(session);
 
             return session;
