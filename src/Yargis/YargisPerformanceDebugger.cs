@@ -28,25 +28,25 @@ namespace Yargis
             AddTimer("Update (ms)");
             AddTimer("    Level (ms)");
             // The variable is reused only to reach each monitor returned by AddTimer or AddCounter
-            // and set IsUpdate; the name does not mean physics.
-            var physics = AddTimer("    Network Rec (ms)");
+            // and set IsUpdate.
+            var monitor = AddTimer("    Network Rec (ms)");
             // With IsUpdate false this monitor is not handled on the update pass, unlike the
             // timers left at the default.
-            physics.IsUpdate = false;
-            physics = AddTimer("    Network Send (ms)");
-            physics.IsUpdate = false;
+            monitor.IsUpdate = false;
+            monitor = AddTimer("    Network Send (ms)");
+            monitor.IsUpdate = false;
             AddCounterTimer("Entities");
             AddCounter("Objects");
-            physics = AddTimer("Level Objects_GC (ms)");
-            physics.IsUpdate = false;
-            physics = AddCounter("Object Gens_GC");
-            physics.IsUpdate = false;
+            monitor = AddTimer("Level Objects_GC (ms)");
+            monitor.IsUpdate = false;
+            monitor = AddCounter("Object Gens_GC");
+            monitor.IsUpdate = false;
             AddTimer("Objects_GC (ms)");
             // Kept as a ManualSpeedMonitor so the draw loop can start and stop this timer itself;
             // the cast assumes AddManualTimer returns that type.
             DrawMonitor = (ManualSpeedMonitor)AddManualTimer("Draw (ms)");
-            physics = AddTimer("Total Objects_GC (ms)");
-            physics.IsUpdate = false;
+            monitor = AddTimer("Total Objects_GC (ms)");
+            monitor.IsUpdate = false;
             // The order of the Add calls is the order the rows appear on screen, and the indented
             // labels read as children of the row above.
             AddLineBreak();
