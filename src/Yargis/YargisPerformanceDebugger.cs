@@ -45,7 +45,7 @@ namespace Yargis
             // Kept as a ManualSpeedMonitor so the draw loop can start and stop this timer itself;
             // the cast assumes AddManualTimer returns that type.
             DrawMonitor = (ManualSpeedMonitor)AddManualTimer("Draw (ms)");
-            monitor = AddTimer("Total Objects_GC (ms)");
+            monitor = AddTimer(Metrics.GC);
             monitor.IsUpdate = false;
             // The order of the Add calls is the order the rows appear on screen, and the indented
             // labels read as children of the row above.
