@@ -28,7 +28,7 @@ namespace Yargis
             }
             // W holds the largest distance of a focus object from the centre, not a Z value; it is
             // fed into the zoom calculation.
-            float oldZ = newPosition.W;
+            float spread = newPosition.W;
             // Count the number of human ships
             int humanShips = 0;
             for (int i = 0; i < objects.Count; i++)
@@ -49,7 +49,7 @@ namespace Yargis
                 // object.
                 const float viewAngle = 45f;
                 // Calculate the zoom distance
-                newPosition.Z = CalculatePerfectZoom(viewAngle, session.Level.zoomMin, session.Level.zoomMax, oldZ, 240f);
+                newPosition.Z = CalculatePerfectZoom(viewAngle, session.Level.zoomMin, session.Level.zoomMax, spread, 240f);
             }
             else
             { // Keep the current zoom
@@ -148,13 +148,13 @@ namespace Yargis
             if (session.Level.zoomPreventUserChange)
                 return;
 
-            float tempZ = session.CurrentCameraLocation.Z + amountToChangeZoom;
+            float newZ = session.CurrentCameraLocation.Z + amountToChangeZoom;
             // A null or negative max or min means no limit on that side.
-            if (session.Level.zoomMax != null && session.Level.zoomMax >= 0 && tempZ > session.Level.zoomMax) tempZ = (float)session.Level.zoomMax;
-            if (session.Level.zoomMin != null && session.Level.zoomMin >= 0 && tempZ < session.Level.zoomMin) tempZ = (float)session.Level.zoomMin;
+            if (session.Level.zoomMax != null && session.Level.zoomMax >= 0 && newZ > session.Level.zoomMax) newZ = (float)session.Level.zoomMax;
+            if (session.Level.zoomMin != null && session.Level.zoomMin >= 0 && newZ < session.Level.zoomMin) newZ = (float)session.Level.zoomMin;
 
             session.CurrentCameraLocation = new Vector3(session.CurrentCameraLocation.X,
-                session.CurrentCameraLocation.Y, tempZ);
+                session.CurrentCameraLocation.Y, newZ);
         }
 
         // Calculates the camera position and zoom for the given set of Entities
