@@ -113,15 +113,15 @@ namespace Yargis
 			// Options is always null on this class, so the template gets no options unless a
 			// subclass overrides Options.
 			IEmitterOptions ops = Options;
-			ParticleTemplate t = new ParticleTemplate(this.System.GetType(), ops != null ? ops.Copy() : null);
-			t.LockEmitterToObjectLocation = this.LockEmitterToObjectLocation;
-			t.LockEmitterToObjectRotation = this.LockEmitterToObjectRotation;
-			t.DrawAsComponent = this.DrawAsComponent;
-			t.UpdateAsComponent = this.UpdateAsComponent;
-			t.Name = this.Name;
-			t.Adjust = this.Adjust;
-			t.Alpha = this.Alpha;
-			return t;
+			ParticleTemplate template = new ParticleTemplate(this.System.GetType(), ops != null ? ops.Copy() : null);
+			template.LockEmitterToObjectLocation = this.LockEmitterToObjectLocation;
+			template.LockEmitterToObjectRotation = this.LockEmitterToObjectRotation;
+			template.DrawAsComponent = this.DrawAsComponent;
+			template.UpdateAsComponent = this.UpdateAsComponent;
+			template.Name = this.Name;
+			template.Adjust = this.Adjust;
+			template.Alpha = this.Alpha;
+			return template;
 		}
 		
 		public override IEntityComponent Copy()
