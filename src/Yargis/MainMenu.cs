@@ -80,7 +80,7 @@ namespace Yargis
                     }
                 };
                 mainMenu.Add( objectivesPanel );
-                CreateObjectives_6v( objectivesPanel );
+                CreateObjectives( objectivesPanel );
 
                 var briefingPanel = new Panel()
                 {
@@ -91,12 +91,12 @@ namespace Yargis
                     }
                 };
                 mainMenu.Add( briefingPanel );
-                CreateBriefing_6v( briefingPanel );
+                CreateBriefing( briefingPanel );
 
                 return mainMenu;
             }
 
-            static void CreateBriefing_6v( Panel pan )
+            static void CreateBriefing( Panel pan )
             {
                 pan.Name   = "SubpanelBriefing";
                 pan.Group  = "Panel";
@@ -128,7 +128,7 @@ namespace Yargis
                 pan.Add( label );
             }
 
-            static void CreateObjectives_6v( Panel pan )
+            static void CreateObjectives( Panel pan )
             {
                 pan.Name   = "SubpanelObjectives";
                 pan.Group  = "Panel";
