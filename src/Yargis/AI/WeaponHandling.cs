@@ -197,8 +197,8 @@ namespace Yargis.AI
 		/// </param>
 		private void Track(Vector3 targ)
 		{
-			float angle1;
-			float dist, dist2;
+			float targetAngle;
+			float headingError, errorAfterTurn;
 			double dy, dx;
 			Vector2 me;
 
@@ -209,28 +209,28 @@ namespace Yargis.AI
 			// = pi/2.
 			dy = me.Y - targ.Y;
 			dx = targ.X - me.X;
-			angle1 = (float)(Math.Atan2(dx, dy) - Math.PI / 2);
-			// angle1 can fall in (-3pi/2, pi/2], so it is wrapped before comparing with the
+			targetAngle = (float)(Math.Atan2(dx, dy) - Math.PI / 2);
+			// targetAngle can fall in (-3pi/2, pi/2], so it is wrapped before comparing with the
 			// current rotation.
-			dist = World.Value.World.Rotation.Z - MathHelper.WrapAngle(angle1);
-			if (Math.Abs(dist) > AI_TURN_THRESHOLD)
+			headingError = World.Value.World.Rotation.Z - MathHelper.WrapAngle(targetAngle);
+			if (Math.Abs(headingError) > AI_TURN_THRESHOLD)
 			{
 				// Owner must be a Ship here and in ActivateSlot, or the cast throws.
 				GameplayHelp.ShipTurn((Ship)Owner,
-					!CalculationHelp.FindShortestDirection(angle1, World.Value.World.Rotation.Z, MathHelper.TwoPi * Xel.DeltaTime), AI_TURN_RATE);
+					!CalculationHelp.FindShortestDirection(targetAngle, World.Value.World.Rotation.Z, MathHelper.TwoPi * Xel.DeltaTime), AI_TURN_RATE);
 			}
 
 			// Error measured again after the turn. Both errors are wrapped into [-pi, pi] so their
 			// sizes are comparable.
-			dist2 = World.Value.World.Rotation.Z - MathHelper.WrapAngle(angle1);
-			dist2 = MathHelper.WrapAngle(dist2);
-			dist = MathHelper.WrapAngle(dist);
+			errorAfterTurn = World.Value.World.Rotation.Z - MathHelper.WrapAngle(targetAngle);
+			errorAfterTurn = MathHelper.WrapAngle(errorAfterTurn);
+			headingError = MathHelper.WrapAngle(headingError);
 			// If the turn left the heading further from the target than before, the orientation is
 			// set straight to the target angle instead.
-			if (Math.Abs(dist2) > Math.Abs(dist))
+			if (Math.Abs(errorAfterTurn) > Math.Abs(headingError))
 			{
 				// Roll is the rotation about Z, the same axis that Rotation.Z reads back.
-				World.Value.World.Orientation = Quaternion.CreateFromYawPitchRoll(0, 0, angle1);
+				World.Value.World.Orientation = Quaternion.CreateFromYawPitchRoll(0, 0, targetAngle);
 			}
 		}
 		/// <summary>
