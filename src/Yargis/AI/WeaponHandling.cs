@@ -163,7 +163,7 @@ namespace Yargis.AI
 			Entity ent = GameplayHelp.FindNearestEnemy(Owner, Global.Session.Objects);
 			if (ent != null)
 			{
-				WorldComponent wc = ent.GetComp<WorldComponent>() as WorldComponent;
+				WorldComponent wc = ent.GetComp<WorldComponent>();
 				Vector3 targ = wc.Location;
 				// Compared squared to avoid a square root. The default EngageDistance of 1000
 				// means a limit of 1,000,000.
@@ -298,7 +298,7 @@ namespace Yargis.AI
 			Entity ent;
 			IAIUsageHint ai;
 			ent = slot.Link;
-			ai = ent.GetComp<IAIUsageHint>() as IAIUsageHint;
+			ai = ent.GetComp<IAIUsageHint>();
 			// An entity without a usage hint is always activated. One with a hint is activated
 			// only if it reports itself usable by the owner.
 			if (ai != null && !ai.IsUsable(Owner)) { return; }
