@@ -53,11 +53,11 @@ namespace Yargis.AI
             {
                 for( int j = 0; j < area.Occupants[i].Owner.Components.Count; ++j)
                 {
-                    Yargis.Components.IAIWalkHintComponent temp
+                    Yargis.Components.IAIWalkHintComponent walkHint
                         = area.Occupants[i].Owner.Components[j] as Yargis.Components.IAIWalkHintComponent;
-                    if( temp != null)
+                    if( walkHint != null)
                     {
-                        if( !temp.IsWalkable( walker))
+                        if( !walkHint.IsWalkable( walker))
                         {
                             return false;
                         }
@@ -84,11 +84,11 @@ namespace Yargis.AI
             {
                 for( int j = 0; j < area.Occupants[i].Owner.Components.Count; ++j)
                 {
-                    IAIWalkHintComponent temp
+                    IAIWalkHintComponent walkHint
                         = area.Occupants[i].Owner.Components[j] as IAIWalkHintComponent;
-                    if( temp!= null)
+                    if( walkHint!= null)
                     {
-                        retV += temp.AIWalkScore( walker);
+                        retV += walkHint.AIWalkScore( walker);
                     }
                 }
             }
@@ -115,14 +115,14 @@ namespace Yargis.AI
             {
                 for( int j = 0; j < area.Occupants[i].Owner.Components.Count; ++j)
                 {
-                    IAIWalkHintComponent temp
+                    IAIWalkHintComponent walkHint
                         = area.Occupants[i].Owner.Components[j] as IAIWalkHintComponent;
-                    if( temp != null)
+                    if( walkHint != null)
                     {
                         // The score is added before the walkable test, so the blocking component's
                         // own score is part of the partial result.
-                        retV += temp.AIWalkScore( walker);
-                        if (!temp.IsWalkable(walker))
+                        retV += walkHint.AIWalkScore( walker);
+                        if (!walkHint.IsWalkable(walker))
                         {
                             score = retV;
                             return false;
