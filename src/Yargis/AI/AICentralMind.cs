@@ -99,7 +99,7 @@ namespace Yargis.AI
             int j;
             // Start index of the object flags inside targetsCantEngage, which equals
             // targets.Count.
-            int objsEntityCantTarget = targets.Count;
+            int objectFlagsStart = targets.Count;
             for( j = 0; j < Global.Session.Objects.Count; j++)
             {
                 Entity obj = Global.Session.Objects[j];
@@ -114,7 +114,7 @@ namespace Yargis.AI
                 }
                 else
                 {
-                    targetsCantEngage[objsEntityCantTarget + j] = true;
+                    targetsCantEngage[objectFlagsStart + j] = true;
                 }
             }
 
@@ -144,7 +144,7 @@ namespace Yargis.AI
             int l;
             for( l = 0; l < Global.Session.Objects.Count; l++)
             {
-                if( targetsCantEngage[objsEntityCantTarget + l])
+                if( targetsCantEngage[objectFlagsStart + l])
                 {
                     continue;
                 }
