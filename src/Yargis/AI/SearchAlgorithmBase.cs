@@ -95,20 +95,20 @@ namespace Yargis.AI
 			if (!AllowBestEffort)
 				return null;
 			PathFindingNode bestmatch = null;
-			float myScore = 0f;
+			float bestDist2 = 0f;
 			foreach (PathFindingNode node in nodes)
 			{
 				if (bestmatch == null)
 				{
-					myScore = Vector3.DistanceSquared(node.Area.Location, targetLoc);
+					bestDist2 = Vector3.DistanceSquared(node.Area.Location, targetLoc);
 					bestmatch = node;
 					continue;
 				}
 
 				float dist2 = Vector3.DistanceSquared(node.Area.Location, targetLoc);
-				if (dist2 < myScore)
+				if (dist2 < bestDist2)
 				{
-					myScore = dist2;
+					bestDist2 = dist2;
 					bestmatch = node;
 				}
 			}

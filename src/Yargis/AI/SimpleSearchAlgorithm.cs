@@ -51,14 +51,14 @@ namespace Yargis.AI
 			this.IsBestEffort = false;
 			while (this.frontier.Count > 0)
 			{
-				PathFindingNode temp = this.frontier[this.frontier.Count - 1];
+				PathFindingNode currentNode = this.frontier[this.frontier.Count - 1];
 				this.frontier.RemoveAt(this.frontier.Count - 1);
-				this.VisitedSet.Add(temp.Area, temp);
-				if (this.IsAreaTarget(temp.Area))
+				this.VisitedSet.Add(currentNode.Area, currentNode);
+				if (this.IsAreaTarget(currentNode.Area))
 				{
-					return temp;
+					return currentNode;
 				}
-				this.Expand(temp);
+				this.Expand(currentNode);
 			}
 
 			// Reached only when the frontier empties without hitting the target. The best visited

@@ -76,19 +76,19 @@ namespace Yargis.AI
             // from only one list would misalign every key.
             for(int i=0; frontier.Count>0 && i<maxIteration; i++)
             {
-                PathFindingNode temp = this.frontier[this.frontier.Count - 1];
+                PathFindingNode currentNode = this.frontier[this.frontier.Count - 1];
                 this.frontier.RemoveAt(this.frontier.Count - 1);
                 this.frontierKeys.RemoveAt(this.frontierKeys.Count - 1);
-                this.VisitedSet.Add(temp.Area, temp);
+                this.VisitedSet.Add(currentNode.Area, currentNode);
                 // The goal check happens when a node is taken from the frontier, not when it is
                 // inserted. A cheaper route found later can still replace a frontier entry before
                 // the goal is accepted.
-                if (this.IsAreaTarget(temp.Area))
+                if (this.IsAreaTarget(currentNode.Area))
                 {
                     IsComplete = true;
-                    return temp;
+                    return currentNode;
                 }
-                this.Expand(temp);
+                this.Expand(currentNode);
             }
 
             // An empty frontier means every reachable area was explored without finding the
