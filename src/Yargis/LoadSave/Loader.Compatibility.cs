@@ -218,14 +218,14 @@ namespace Yargis.LoadSave
             for (int i = 0; i < original.Count; i++)
             {
                 Entity e = original[i];
-                Entity neweo = Global.TypesStore[e.TemplateName].CreateInstance();
-                neweo.ID = e.ID;
-                neweo.Name = e.Name;
-                neweo.Parent = newparent;
-                neweo.Owner = owner;
-                neweo.Objects = FixEntityList(neweo.Objects, neweo, owner);
-                neweo.OnDeserialize();
-                list.Add(neweo);
+                Entity newEntity = Global.TypesStore[e.TemplateName].CreateInstance();
+                newEntity.ID = e.ID;
+                newEntity.Name = e.Name;
+                newEntity.Parent = newparent;
+                newEntity.Owner = owner;
+                newEntity.Objects = FixEntityList(newEntity.Objects, newEntity, owner);
+                newEntity.OnDeserialize();
+                list.Add(newEntity);
             }
 
             return list;
@@ -236,7 +236,7 @@ namespace Yargis.LoadSave
         /// </summary>
         static private EntityList FixEntityList2(EntityList original, Entity newparent, Player owner)
         {
-            Entity neweo;
+            Entity newEntity;
             int i;
 
             var list = new EntityList();
@@ -244,21 +244,21 @@ namespace Yargis.LoadSave
             for (i = 0; i < original.Count; i++)
             {
                 Entity e = original[i];
-                neweo = Global.TypesStore[e.TemplateName].CreateInstance();
-                neweo.ID = e.ID;
-                neweo.Name = e.Name;
-                neweo.Parent = newparent;
-                neweo.Owner = owner;
-                neweo.Objects = FixEntityList(neweo.Objects, neweo, owner);
-                neweo.OnDeserialize();
-                list.Add(neweo);
+                newEntity = Global.TypesStore[e.TemplateName].CreateInstance();
+                newEntity.ID = e.ID;
+                newEntity.Name = e.Name;
+                newEntity.Parent = newparent;
+                newEntity.Owner = owner;
+                newEntity.Objects = FixEntityList(newEntity.Objects, newEntity, owner);
+                newEntity.OnDeserialize();
+                list.Add(newEntity);
 
                 foreach (UpgradePattern u in e.Components.OfType<UpgradePattern>())
                 {
                     // An old level is copied only if it is strictly below NumberAllowed - 1. With
                     // NumberAllowed 5, levels 0 to 3 are kept. Level 4 or above is dropped,
                     // leaving the template's default.
-                    UpgradePattern newupgrade = neweo.GetComp<UpgradePattern>(u.Name);
+                    UpgradePattern newupgrade = newEntity.GetComp<UpgradePattern>(u.Name);
                     if (newupgrade != null) // there is a new version of this upgrade
                         if (u.CurrentLevel < newupgrade.NumberAllowed - 1) // if the old version had a lower level than our new max
                             newupgrade.CurrentLevel = u.CurrentLevel; // copy the upgrade level
