@@ -16,7 +16,7 @@ namespace Yargis.LoadSave
 		/// <summary>
 		/// Container opening and closing, and every read, go through this one storage manager.
 		/// </summary>
-		private StorageDeviceManager xmlFile = new StorageDeviceManager();
+		private StorageDeviceManager storage = new StorageDeviceManager();
 
 		public Loader()
 		{
@@ -55,12 +55,12 @@ namespace Yargis.LoadSave
 			// must already have it open.
 			if (alone)
 			{
-				xmlFile.UpdateStorageDevice();
+				storage.UpdateStorageDevice();
 			}
 			LoadPlayerDataFromStorage();
 			if (alone)
 			{
-				xmlFile.ClearDevice();
+				storage.ClearDevice();
 			}
 		}
 
@@ -72,7 +72,7 @@ namespace Yargis.LoadSave
 		{
 			// Reads settings without CorrectData or the version check done in
 			// LoadPlayerDataFromStorage.
-			return xmlFile.ReadFromJSONFile<GameSettings>(FileNames.Settings);
+			return storage.ReadFromJSONFile<GameSettings>(FileNames.Settings);
 		}
 
 		/// <summary>
@@ -86,7 +86,7 @@ namespace Yargis.LoadSave
 			// the old ones.
 			Global.Game.PlayersStore.Clear();
 
-			PlayerList pl = xmlFile.ReadFromJSONFile<PlayerList>(FileNames.Players);
+			PlayerList pl = storage.ReadFromJSONFile<PlayerList>(FileNames.Players);
 			if (pl != null)
 			{
 				pl.OnDeserialize();
@@ -98,21 +98,21 @@ namespace Yargis.LoadSave
 			}
 
 			// Each file is optional; a null result keeps the list already in place.
-			LevelCache lc = xmlFile.ReadFromJSONFile<LevelCache>(FileNames.LevelCache);
+			LevelCache lc = storage.ReadFromJSONFile<LevelCache>(FileNames.LevelCache);
 			if (lc != null)
 			{
 				lc.OnDeserialize();
 				Global.Game.MultiplayerLevelList = lc;
 			}
 
-			SinglePlayerLevelList slc = xmlFile.ReadFromJSONFile<SinglePlayerLevelList>(FileNames.SinglePlayerLevelCache);
+			SinglePlayerLevelList slc = storage.ReadFromJSONFile<SinglePlayerLevelList>(FileNames.SinglePlayerLevelCache);
 			if (slc != null)
 			{
 				slc.OnDeserialize();
 				Global.Game.SinglePlayerLevelList = slc;
 			}
 
-			GameSettings gs = xmlFile.ReadFromJSONFile<GameSettings>(FileNames.Settings);
+			GameSettings gs = storage.ReadFromJSONFile<GameSettings>(FileNames.Settings);
 			if (gs != null)
 			{
 				// Corrected before the version check. On a mismatch the settings are not applied,
@@ -124,12 +124,12 @@ namespace Yargis.LoadSave
 					// goes on without it.
 					foreach (string file in new[] { FileNames.Players, FileNames.LevelCache, FileNames.SinglePlayerLevelCache, FileNames.Settings })
 					{
-						if (!xmlFile.FileExists(file))
+						if (!storage.FileExists(file))
 							continue;
-						using (Stream from = xmlFile.Container.OpenFile(file, FileMode.Open, FileAccess.Read, FileShare.Read))
-						using (Stream to = xmlFile.Container.CreateFile(file + ".bak"))
+						using (Stream from = storage.Container.OpenFile(file, FileMode.Open, FileAccess.Read, FileShare.Read))
+						using (Stream to = storage.Container.CreateFile(file + ".bak"))
 							from.CopyTo(to);
-						xmlFile.DeleteFile(file);
+						storage.DeleteFile(file);
 					}
 					throw new IncompatibleSaveFileException("The game version of this save file is incompatible with the executing version.");
 				}

@@ -17,7 +17,7 @@ namespace Yargis.LoadSave
         /// <summary>
         /// Container opening and closing, and every write, go through this one storage manager.
         /// </summary>
-        private StorageDeviceManager xmlFile = new StorageDeviceManager();
+        private StorageDeviceManager storage = new StorageDeviceManager();
 
         public Saver()
         {
@@ -49,7 +49,7 @@ namespace Yargis.LoadSave
         public void DeleteGameData()
         {
             // Deletes only the players file; settings and level caches stay on disk.
-            xmlFile.DeleteFile(FileNames.Players);
+            storage.DeleteFile(FileNames.Players);
         }
 
         /// <summary>
@@ -67,22 +67,22 @@ namespace Yargis.LoadSave
                 Global.Game.TagXmlData();
 
                 Global.Game.PlayersStore.OnSerialize();
-                Player lastPlayer = Global.ActivePlayer;
+                Player activePlayer = Global.ActivePlayer;
                 // Move this player to the beginning of the list.
                 if (Global.Game.PlayersStore.Remove(Global.ActivePlayer))
                 {
-                    Global.Game.PlayersStore.Insert(0, lastPlayer);
+                    Global.Game.PlayersStore.Insert(0, activePlayer);
                 }
 
                 Global.Game.MultiplayerLevelList.OnSerialize();
 
-                this.xmlFile.UpdateStorageDevice();
-                this.xmlFile.SaveAsJSONToFile(Global.Game.PlayersStore, FileNames.Players);
-                this.xmlFile.SaveAsJSONToFile(Global.Game.Settings, FileNames.Settings);
+                this.storage.UpdateStorageDevice();
+                this.storage.SaveAsJSONToFile(Global.Game.PlayersStore, FileNames.Players);
+                this.storage.SaveAsJSONToFile(Global.Game.Settings, FileNames.Settings);
 
-                this.xmlFile.SaveAsJSONToFile(Global.Game.MultiplayerLevelList, FileNames.LevelCache);
-                this.xmlFile.SaveAsJSONToFile(Global.Game.SinglePlayerLevelList, FileNames.SinglePlayerLevelCache);
-                this.xmlFile.ClearDevice();
+                this.storage.SaveAsJSONToFile(Global.Game.MultiplayerLevelList, FileNames.LevelCache);
+                this.storage.SaveAsJSONToFile(Global.Game.SinglePlayerLevelList, FileNames.SinglePlayerLevelCache);
+                this.storage.ClearDevice();
                 Yargis.GUI.GUIHelp.OnGameSaved();
             }
             finally
