@@ -129,11 +129,9 @@ namespace Yargis.Network
 
         public void StartServer()
         {
-            var tcpConnect = TCPServ;
-            tcpConnect.ClientConnected += OnTcpClientConnected;
+            TCPServ.ClientConnected += OnTcpClientConnected;
 
-            var tcpReceive = TCPServ;
-            tcpReceive.MessageReceived += (conn, buffer, offset, count) =>
+            TCPServ.MessageReceived += (conn, buffer, offset, count) =>
             {
                 var data = NetPack.Unpack2(buffer, offset, count);
 
@@ -599,18 +597,15 @@ namespace Yargis.Network
                 NetworkModSupport.PostprocessServerMessage(conn, true, command, data);
             };
 
-            var udpConnect = UDPServ;
-            udpConnect.ClientConnected += OnUdpClientConnected;
+            UDPServ.ClientConnected += OnUdpClientConnected;
 
-            var udpAllow = UDPServ;
-            udpAllow.AllowConnection = (udpConn) =>
+            UDPServ.AllowConnection = (udpConn) =>
             {
                 long key;
                 return Int64.TryParse(udpConn.Password, out key) && TCPServ.ContainsClientKey(key);
             };
 
-            var udpReceive = UDPServ;
-            udpReceive.MessageReceived += OnUdpMessageReceived;
+            UDPServ.MessageReceived += OnUdpMessageReceived;
 
             TCPServ.StartServer();
             UDPServ.StartServer();
@@ -934,11 +929,10 @@ namespace Yargis.Network
 
         public void BroadcastExcluding(IServerConnection conn, params object[] data)
         {
-            var excluded = conn;
             byte[] packed = NetPack.Pack2(data);
             TCPServ.ForEachClient((client) =>
             {
-                if (client.Value != excluded) client.Value.SendData(packed, false);
+                if (client.Value != conn) client.Value.SendData(packed, false);
             });
         }      
 
