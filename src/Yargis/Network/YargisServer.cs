@@ -147,8 +147,8 @@ namespace Yargis.Network
                         {
                             var clientProtocolVersion = data[1];
                             var clientSoftwareVersion = data[2];
-                            var loginField3 = data[3];
-                            var loginField4 = data[4];
+                            var clientUsername = data[3];
+                            var clientPassword = data[4];
 
                             if (Global.Session.IsActive && !Global.Settings.NetMidgameJoins)
                             {
@@ -321,11 +321,11 @@ namespace Yargis.Network
 
                             if (EnablePlayerSync)
                             {
-                                int encodedLength;
+                                int compression;
                                 string encoded;
-                                TransmitNetworkGame.EncodeCompressed(player, out encodedLength, out encoded);
+                                TransmitNetworkGame.EncodeCompressed(player, out compression, out encoded);
 
-                                BroadcastExcluding(conn, Command.PLAYERJOIN, encodedLength, encoded);
+                                BroadcastExcluding(conn, Command.PLAYERJOIN, compression, encoded);
                                 BroadcastExcluding(conn, Command.CHAT, player.Name + br.vc(1083421947));
                             }
 
