@@ -454,15 +454,12 @@ namespace Yargis.Network
                         // 3 source name of kick
                         string sourceName = data[3];
 
-                        string currentArg1 = playerName;
-                        string currentArg2 = reasonid;
-                        string currentArg3 = sourceName;
                         Action kickAction = new Action(delegate ()
                             {
                                 // Remote and local kick (only used for system eg exit level, kick by server does a chat message)
                                 if (!Global.Network.IsServer && Global.Session != null)
                                 {
-                                    Global.Session.Players.KickPlayer(Global.Session.Players.GetPlayerByName(currentArg1), currentArg2, currentArg3, null, false);
+                                    Global.Session.Players.KickPlayer(Global.Session.Players.GetPlayerByName(playerName), reasonid, sourceName, null, false);
                                 }
 
                                 GameSetupScreen screen = Global.GUI.Screen as GameSetupScreen;
@@ -727,7 +724,7 @@ namespace Yargis.Network
                             GameSessionCapturePoint cp = Global.Session as GameSessionCapturePoint;
                             if (cp != null)
                             {
-                                Global.Session.Round = (int)Int32.Parse(data[1], NumberFormatInfo.InvariantInfo);
+                                Global.Session.Round = Int32.Parse(data[1], NumberFormatInfo.InvariantInfo);
                                 LevelGenerator.LevelGeneratorRandomSeed = Int32.Parse(data[2]);
                                 cp.StartScoreboard(roundStart);
                             }
