@@ -201,11 +201,11 @@ namespace Yargis.Network
             {
                 case Command.LOGINOK:
                     // 1 Secret code
-                    string csecret = data[1];
+                    string protocolVersion = data[1];
                     RemoteVersion = data[2];
                     ServerName = data[3];
                     int serverPort = int.Parse(data[4]);
-                    string usrpw = data[5];
+                    string clientKey = data[5];
                     if (data.Length > 6)
                     {
                         MessageOfTheDay = data[6];
@@ -395,7 +395,7 @@ namespace Yargis.Network
                         }
                     );
                     udpClient.Username = this.username;
-                    udpClient.Password = usrpw;
+                    udpClient.Password = clientKey;
                     udpClient.StartClient();
 
                     // Launch an UDP ping thread
@@ -902,10 +902,10 @@ namespace Yargis.Network
                     {
                         Global.Session.Players.Remove(Global.ActivePlayer);
                     }
-                    int csize;
+                    int compression;
                     string playerString;
-                    TransmitNetworkGame.EncodeCompressed(Global.ActivePlayer, out csize, out playerString);
-                    SendToServer(Command.PLAYERSEND, csize, playerString);
+                    TransmitNetworkGame.EncodeCompressed(Global.ActivePlayer, out compression, out playerString);
+                    SendToServer(Command.PLAYERSEND, compression, playerString);
                 }
             }
             ));
