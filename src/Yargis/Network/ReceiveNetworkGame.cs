@@ -522,8 +522,7 @@ namespace Yargis.Network
                     }
                 }
 
-                Info3D backup = fireLocation;
-                Info3D shooterLocation = backup;
+                Info3D shooterLocation = fireLocation;
 
                 if (shooter != null)
                 {
@@ -587,7 +586,6 @@ namespace Yargis.Network
                             fired.ID = fireID;
                             fired.NetLocation = NetLocation.Network;
 
-                            Info3D backup = fireLocation;
                             Info3D shooterLocation = shooter.GetComp<WorldComponent>().World;
 
                             // adjust weapon spawn point
@@ -599,7 +597,7 @@ namespace Yargis.Network
                                 worldComp.Initialize(fired);
                             }
 
-                            WeaponFireSetupVisually(fired, worldComp, shooterLocation, backup);
+                            WeaponFireSetupVisually(fired, worldComp, shooterLocation, fireLocation);
                         }
                     }
                 }
