@@ -379,7 +379,7 @@ namespace Yargis.Network
 
         public static void ReceiveEntityUpdate(string[] msg)
         {
-            long ticks = long.Parse(msg[2]);
+            long sequence = long.Parse(msg[2]);
             Guid EntityID = Guid.Parse(msg[3]);
             Dictionary<string, string> componentPayloads = JSON.Deserialize<Dictionary<string, string>>(msg[4]);
 
@@ -389,9 +389,9 @@ namespace Yargis.Network
                     Entity entity = Global.Session.Objects[EntityID];
                     if (entity != null)
                     {
-                        if (entity.IsolatedNetQueueCount < ticks)
+                        if (entity.IsolatedNetQueueCount < sequence)
                         {
-                            entity.IsolatedNetQueueCount = ticks;
+                            entity.IsolatedNetQueueCount = sequence;
                         }
                         else
                         {
@@ -424,7 +424,7 @@ namespace Yargis.Network
 
         public static void ReceiveEntityTeleport(string[] msg)
         {
-            long ticks = long.Parse(msg[2]);
+            long sequence = long.Parse(msg[2]);
             Guid EntityID = Guid.Parse(msg[3]);
             Info3D worldLocation = Info3D.FromNetworkPackedString(msg[4]);
 
@@ -434,11 +434,11 @@ namespace Yargis.Network
                     Entity entity = Global.Session.Objects[EntityID];
                     if (entity != null)
                     {
-                        if (entity.IsolatedNetQueueCount < ticks)
+                        if (entity.IsolatedNetQueueCount < sequence)
                         {
-                            entity.IsolatedNetQueueCount = ticks;
+                            entity.IsolatedNetQueueCount = sequence;
                         }
-                        else if (ticks > 0)
+                        else if (sequence > 0)
                         {
                             if (Global.Network.IsClient)
                             {
@@ -604,7 +604,7 @@ namespace Yargis.Network
             });
         }
 
-        private static void WeaponFireSetupVisually(Entity weapon, WorldComponent worldComp, Info3D shooterLocation, Info3D backup)
+        private static void WeaponFireSetupVisually(Entity weapon, WorldComponent worldComp, Info3D shooterLocation, Info3D fireLocation)
         {
             // adjust weapon spawn point
             NetSmoother smooth;
@@ -613,7 +613,7 @@ namespace Yargis.Network
             smooth.preserveMode = true;
             smooth.preserveModeType = RateType.Radial_Deg;
             worldComp.smoother = smooth;
-            worldComp.SetNetAbsolute(backup, 0);
+            worldComp.SetNetAbsolute(fireLocation, 0);
         }
 
         public static void ReceiveAwardPlayer(string[] msg)
@@ -636,12 +636,12 @@ namespace Yargis.Network
 
         public static void ReceiveScoreboardUpdate(string[] msg)
         {
-            Guid deadplayerID = Guid.Parse(msg[1]);
+            Guid playerID = Guid.Parse(msg[1]);
             Reward currentRewards = JSON.Deserialize<Reward>(msg[4]);
             float netPing = float.Parse(msg[5], System.Globalization.NumberFormatInfo.InvariantInfo);
 
             Global.Game.Invoker.Invoke(() => {
-                var player = Global.Session.Players.GetPlayerByID(deadplayerID);
+                var player = Global.Session.Players.GetPlayerByID(playerID);
                 if (player != null)
                 {
                     if (player.TempRewards.money < currentRewards.money)
@@ -686,7 +686,7 @@ namespace Yargis.Network
         public static void ReceiveComponentChange(string[] msg)
         {
             Guid EntityID = Guid.Parse(msg[1]);
-            Guid OwnerEntityID = Guid.Parse(msg[2]);
+            Guid EffectorID = Guid.Parse(msg[2]);
 
             Global.Game.Invoker.Invoke(() => {
                 if (Global.Session == null)
@@ -694,18 +694,18 @@ namespace Yargis.Network
                     return;
                 }
                 Entity entity = Global.Session.Objects[EntityID];
-                Entity ownerEnt = null;
-                if (OwnerEntityID != Guid.Empty)
+                Entity effector = null;
+                if (EffectorID != Guid.Empty)
                 {
-                    ownerEnt = Global.Session.Objects[OwnerEntityID];
+                    effector = Global.Session.Objects[EffectorID];
                 }
-                if (ownerEnt == null)
+                if (effector == null)
                 {
-                    Guid FakeID = Guid.Parse(msg[3]);
-                    var owner = Global.Session.Players.GetPlayerByID(FakeID);
+                    Guid EffectorOwnerID = Guid.Parse(msg[3]);
+                    var owner = Global.Session.Players.GetPlayerByID(EffectorOwnerID);
                     if (owner != null)
                     {
-                        ownerEnt = owner.CurrentShipInSession;
+                        effector = owner.CurrentShipInSession;
                     }
                 }
                 string componentKey = msg[4];
@@ -717,7 +717,7 @@ namespace Yargis.Network
 
                     if (comp != null)
                     {
-                        comp.NetChange(ownerEnt, componentValue);
+                        comp.NetChange(effector, componentValue);
                     }
                 }
             });
@@ -726,8 +726,8 @@ namespace Yargis.Network
 		public static void ReceiveEntityDeath(string[] msg)
 		{
             Guid EntityID = Guid.Parse(msg[1]);
-            Guid ShooterID = Guid.Parse(msg[2]);
-            Guid WeaponID = Guid.Parse(msg[3]);
+            Guid EffectorID = Guid.Parse(msg[2]);
+            Guid EffectorOwnerID = Guid.Parse(msg[3]);
             Guid ParentID = Guid.Empty;
             if (msg.Length > 4)
             {
