@@ -206,14 +206,14 @@ namespace Yargis.Network
                 Server.UDPServ.ForEachClient(a =>
                 {
                     var userConnection = a.Value;
-                    var nilDate = (a.Value.Tag2 as DateTime?);
-                    if (nilDate != null)
+                    var lastActivity = (a.Value.Tag2 as DateTime?);
+                    if (lastActivity != null)
                     {
                         // Tag2 holds the client's last-activity time and Tag3 marks a ping already
                         // sent, so an idle client gets one ping and no more until Tag3 is cleared;
                         // a setting of zero or less turns pinging off.
                         if (Global.Settings.NetServerIdlePingMs > 0 && (userConnection.Tag3) == null)
-                            if (Global.Now > nilDate.Value.AddMilliseconds(Global.Settings.NetServerIdlePingMs))
+                            if (Global.Now > lastActivity.Value.AddMilliseconds(Global.Settings.NetServerIdlePingMs))
                             {
                                 // The ping carries either a raw stopwatch timestamp or server-time
                                 // ticks, depending on NetPingStopwatch, so whatever reads it back
@@ -223,7 +223,7 @@ namespace Yargis.Network
                             }
                         // Disconnect if client has been idle too long
                         if (Global.Settings.NetServerIdleDisconnectMs > 0)
-                            if (Global.Now > nilDate.Value.AddMilliseconds(Global.Settings.NetServerIdleDisconnectMs))
+                            if (Global.Now > lastActivity.Value.AddMilliseconds(Global.Settings.NetServerIdleDisconnectMs))
                             {
                                 var uTcp = userConnection.Tag1 as TCPServerConnection;
                                 if (uTcp != null)
@@ -321,35 +321,35 @@ namespace Yargis.Network
         private static List<INetworkMod> _modSupport;
         public static void RegisterMod(INetworkMod mod) {_modSupport.Add(mod);}
 
-        internal static bool PreprocessClientMessage(bool containsPassword, Command network, string[] args)
+        internal static bool PreprocessClientMessage(bool tcp, Command command, string[] args)
         {
             // Mods run in the order they were registered; the first one that returns true handles
             // the message and the rest are skipped.
             for (int i = 0; i < _modSupport.Count; i++)
-                if (_modSupport[i].PreprocessClientMessage(containsPassword, network, args))
+                if (_modSupport[i].PreprocessClientMessage(tcp, command, args))
                     return true;
             return false;
         }
 
-        internal static bool PreprocessServerMessage(IServerConnection connection, bool containsPassword, Command network, string[] args)
+        internal static bool PreprocessServerMessage(IServerConnection connection, bool tcp, Command command, string[] args)
         {
             for (int i = 0; i < _modSupport.Count; i++)
-                if (_modSupport[i].PreprocessServerMessage(connection, containsPassword, network, args))
+                if (_modSupport[i].PreprocessServerMessage(connection, tcp, command, args))
                     return true;
             return false;
         }
 
-        internal static void PostprocessClientMessage(bool containsPassword, Command network, string[] args)
+        internal static void PostprocessClientMessage(bool tcp, Command command, string[] args)
         {
             // Every mod runs after processing; none can stop the others.
             for (int i = 0; i < _modSupport.Count; i++)
-                _modSupport[i].PostprocessClientMessage(containsPassword, network, args);
+                _modSupport[i].PostprocessClientMessage(tcp, command, args);
         }
 
-        internal static void PostprocessServerMessage(IServerConnection connection, bool containsPassword, Command network, string[] args)
+        internal static void PostprocessServerMessage(IServerConnection connection, bool tcp, Command command, string[] args)
         {
             for (int i = 0; i < _modSupport.Count; i++)
-                _modSupport[i].PostprocessServerMessage(connection, containsPassword, network, args);
+                _modSupport[i].PostprocessServerMessage(connection, tcp, command, args);
         }
     }
 }
