@@ -39,19 +39,19 @@ namespace Yargis.Network
 		/// </summary>
 		public static int GetPingTime(SSDPResponse response)
 		{
-			String pS = response.ExtractHeader(YargisSSDP.HEADER_YARGIS_PONG);
-			if(pS != null)
+			String pongHeader = response.ExtractHeader(YargisSSDP.HEADER_YARGIS_PONG);
+			if(pongHeader != null)
 			{
-				long pL = 0;
-				if(Int64.TryParse(pS, out pL))
+				long sentTicks = 0;
+				if(Int64.TryParse(pongHeader, out sentTicks))
 				{
 					// The client stamped the request with either Stopwatch ticks or DateTime ticks
 					// depending on this setting, so the same setting must pick the unit here; e.g.
 					// a difference of 5,000,000 DateTime ticks gives 500 ms.
 					if(Global.Settings.NetPingStopwatch)
-						return (int)Math.Round( (double)(response.recvTime-pL) / (double)Stopwatch.Frequency*1000.0 );
+						return (int)Math.Round( (double)(response.recvTime-sentTicks) / (double)Stopwatch.Frequency*1000.0 );
 					else
-						return (int)Math.Round((new TimeSpan(response.recvTime-pL)).TotalMilliseconds);
+						return (int)Math.Round((new TimeSpan(response.recvTime-sentTicks)).TotalMilliseconds);
 				}
 			}
 			// Zero is returned when the pong header is missing or not a number, so it cannot be
