@@ -84,10 +84,9 @@ namespace Yargis.Network
 
         public static void SyncObjects(EntityList Objects, NetSync level)
         {
-            NetSync syncLevel = level;
             Parallel.ForEach(Objects, (Entity o) =>
             {
-                if (o.NetLocation == NetLocation.Local && o.NetSync == syncLevel)
+                if (o.NetLocation == NetLocation.Local && o.NetSync == level)
                 {
                     if (o.NetSyncOnlyAtRest)
                     {
