@@ -308,14 +308,12 @@ namespace Yargis.GUI
 		}
 		private static XEL.GUI.Control DefaultPresetDDItem(XEL.GUI.Control ddItem, Player cw, int presetIndex, XEL.GUI.ControlEventHandler onClick)
 		{
-			var _cw = cw;
-			var _presetIndex = presetIndex;
 			ddItem.Name = "Preset"+presetIndex;
 			// The preset index is stored first. The caller's onClick, which replaces the maps, is
 			// subscribed after it, so it runs second on the same click.
 			ddItem.Events.OnLeftClick += (control) =>
 			{
-				_cw.InputPreset = _presetIndex;
+				cw.InputPreset = presetIndex;
 			};
 			ddItem.Events.OnLeftClick += onClick;
 			return ddItem;
