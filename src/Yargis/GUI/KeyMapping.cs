@@ -81,7 +81,7 @@ namespace Yargis.GUI
 			panel.Add(label);
 			return label;
 		}
-		static XEL.GUI.Controls.Panel InputPanel(Player cw)
+		static XEL.GUI.Controls.Panel InputPanel(Player player)
 		{
 			var panel = new XEL.GUI.Controls.Panel();
 			panel.Style = new XEL.GUI.Style
@@ -102,7 +102,7 @@ namespace Yargis.GUI
 				Location = new XEL.GUI.Scalar2(lblInput.Style.X + lblInput.Style.Width, lblInput.Style.Y)
 			};
 			ddInput.SetItemHeight(40);
-			CreateDropDown_Preset(cw, ddInput);
+			CreateDropDown_Preset(player, ddInput);
 			panel.Add(ddInput);
 			var lblPreset = Label(
 			panel,
@@ -126,11 +126,11 @@ namespace Yargis.GUI
 			{
 				// Choosing "N/A" sets InputPlayerIndex to null, which also disables the D-pad
 				// drop-down through its OnUpdate.
-				cw.InputPlayerIndex = null;
+				player.InputPlayerIndex = null;
 			};
 			// N/A is preselected only when no gamepad index is stored. Otherwise the matching
 			// gamepad item is selected inside the loop.
-			if (cw.InputPlayerIndex == null)
+			if (player.InputPlayerIndex == null)
 				ddMap.SelectChild(ctrlDDItem);
 			// GamePad Devices
 			for (int i = 0; i < pis.Length; i++)
@@ -142,7 +142,7 @@ namespace Yargis.GUI
 				ctrlDDItem = ddMap.AddItem(index.ToString());
 				ctrlDDItem.Events.OnLeftClick += (control) =>
 				{
-					cw.InputPlayerIndex = index;
+					player.InputPlayerIndex = index;
 				};
 				ctrlDDItem.Events.OnUpdate += (control) =>
 				{
@@ -150,7 +150,7 @@ namespace Yargis.GUI
 					if (control.Enabled != enabled)
 						control.Enabled = enabled;
 				};
-				if (cw.InputPlayerIndex == index)
+				if (player.InputPlayerIndex == index)
 					ddMap.SelectChild(ctrlDDItem);
 			}
 			ddMap.Events.OnUpdate += (control) =>
@@ -190,41 +190,41 @@ namespace Yargis.GUI
 			{
 				// Evaluated every frame, so the D-pad rotation choice is greyed out whenever the
 				// device is "N/A".
-				ctrlDD.Enabled = cw.InputPlayerIndex != null;
+				ctrlDD.Enabled = player.InputPlayerIndex != null;
 			};
 			ctrlDD.AddItem("Follow D-PAD Direction").Events.OnLeftClick += (control) =>
 			{
-				cw.InputTiltReverse = false;
-				cw.InputTiltToThumbstick = 0;
+				player.InputTiltReverse = false;
+				player.InputTiltToThumbstick = 0;
 			};
 			ctrlDD.AddItem("Rotate D-PAD Left x90 on Screen").Events.OnLeftClick += (control) =>
 			{
-				cw.InputTiltReverse = false;
-				cw.InputTiltToThumbstick = 1;
+				player.InputTiltReverse = false;
+				player.InputTiltToThumbstick = 1;
 			};
 			ctrlDD.AddItem("Rotate D-PAD Right x90 on Screen").Events.OnLeftClick += (control) =>
 			{
-				cw.InputTiltReverse = false;
-				cw.InputTiltToThumbstick = 2;
+				player.InputTiltReverse = false;
+				player.InputTiltToThumbstick = 2;
 			};
 			ctrlDD.AddItem("Reverse D-PAD Rotate Left x90 on Screen").Events.OnLeftClick += (control) =>
 			{
-				cw.InputTiltReverse = true;
-				cw.InputTiltToThumbstick = 1;
+				player.InputTiltReverse = true;
+				player.InputTiltToThumbstick = 1;
 			};
 			ctrlDD.AddItem("Reverse D-PAD Rotate Right x90 on Screen").Events.OnLeftClick += (control) =>
 			{
-				cw.InputTiltReverse = true;
-				cw.InputTiltToThumbstick = 2;
+				player.InputTiltReverse = true;
+				player.InputTiltToThumbstick = 2;
 			};
 			// The pair (InputTiltToThumbstick, InputTiltReverse) maps to items 0–4 in the same
 			// order they were added. A value other than 0, 1 or 2 leaves no item selected.
-			if (cw.InputTiltToThumbstick == 0)
+			if (player.InputTiltToThumbstick == 0)
 				ctrlDD.SelectChild(ctrlDD.Menu.Items[0]);
-			else if (cw.InputTiltToThumbstick == 1)
-				ctrlDD.SelectChild(cw.InputTiltReverse ? ctrlDD.Menu.Items[3] : ctrlDD.Menu.Items[1]);
-			else if (cw.InputTiltToThumbstick == 2)
-				ctrlDD.SelectChild(cw.InputTiltReverse ? ctrlDD.Menu.Items[4] : ctrlDD.Menu.Items[2]);
+			else if (player.InputTiltToThumbstick == 1)
+				ctrlDD.SelectChild(player.InputTiltReverse ? ctrlDD.Menu.Items[3] : ctrlDD.Menu.Items[1]);
+			else if (player.InputTiltToThumbstick == 2)
+				ctrlDD.SelectChild(player.InputTiltReverse ? ctrlDD.Menu.Items[4] : ctrlDD.Menu.Items[2]);
 			panel.Add(ctrlDD);
 			var lblMouse = Label(
 			panel,
@@ -235,10 +235,10 @@ namespace Yargis.GUI
 			var ctrlCB = new XEL.GUI.Controls.CheckBox();
 			ctrlCB.Group = "MOUSE_ONLY";
 			ctrlCB.Style.Location = lblMouse.Style.Location + new XEL.GUI.Scalar2(lblMouse.Style.Width, 0);
-			ctrlCB.IsChecked = cw.InputByMouse;
+			ctrlCB.IsChecked = player.InputByMouse;
 			ctrlCB.Events.OnCheckChanged += (control) =>
 			{
-				cw.InputByMouse = (control as XEL.GUI.Controls.CheckBox).IsChecked;
+				player.InputByMouse = (control as XEL.GUI.Controls.CheckBox).IsChecked;
 			};
 			panel.Add(ctrlCB);
 			var lblDirections = Label(
@@ -255,70 +255,70 @@ namespace Yargis.GUI
 			);
 			// The mapping panel starts 10 below the "D-PAD" label (210 + 30 + 10 = 250), and its
 			// height is the parent's height minus 250.
-			var inputMapkeyboard = InputPanelKeyboard(0f, lblKeys.Style.Y + lblKeys.Style.Height + 10, 860, new XEL.GUI.Scalar(1, -250f), cw);
+			var inputMapkeyboard = InputPanelKeyboard(0f, lblKeys.Style.Y + lblKeys.Style.Height + 10, 860, new XEL.GUI.Scalar(1, -250f), player);
 			panel.Add(inputMapkeyboard);
 			return panel;
 		}
-		private static void CreateDropDown_Preset(Player cw, XEL.GUI.Controls.DropDownMenu ddMenu)
+		private static void CreateDropDown_Preset(Player player, XEL.GUI.Controls.DropDownMenu ddMenu)
 		{
-			DefaultPresetDDItem(ddMenu.AddItem("All Preset #1 - WASD + LShift + LCtrl + Space"), cw, 0, (control) =>
+			DefaultPresetDDItem(ddMenu.AddItem("All Preset #1 - WASD + LShift + LCtrl + Space"), player, 0, (control) =>
 			{
 				// Every preset overwrites all three maps: the chosen layout goes into InputMap and
 				// fixed presets go into InputMap2 and InputMap3. Any custom bindings in those maps
 				// are replaced.
-				cw.InputMap.ReplaceWith(InputGamePlay.keyMapPreset[0]);
-				cw.InputMap2.ReplaceWith(InputGamePlay.keyMapPreset[5]); cw.InputMap3.ReplaceWith(InputGamePlay.keyMapPreset[7]);
+				player.InputMap.ReplaceWith(InputGamePlay.keyMapPreset[0]);
+				player.InputMap2.ReplaceWith(InputGamePlay.keyMapPreset[5]); player.InputMap3.ReplaceWith(InputGamePlay.keyMapPreset[7]);
 			});
-			DefaultPresetDDItem(ddMenu.AddItem("All Preset #2 - Arrows + RShift + RCtrl + Enter"), cw, 1, (control) =>
+			DefaultPresetDDItem(ddMenu.AddItem("All Preset #2 - Arrows + RShift + RCtrl + Enter"), player, 1, (control) =>
 			{
-				cw.InputMap.ReplaceWith(InputGamePlay.keyMapPreset[1]);
-				cw.InputMap2.ReplaceWith(InputGamePlay.keyMapPreset[5]); cw.InputMap3.ReplaceWith(InputGamePlay.keyMapPreset[7]);
+				player.InputMap.ReplaceWith(InputGamePlay.keyMapPreset[1]);
+				player.InputMap2.ReplaceWith(InputGamePlay.keyMapPreset[5]); player.InputMap3.ReplaceWith(InputGamePlay.keyMapPreset[7]);
 			});
-			DefaultPresetDDItem(ddMenu.AddItem("All Preset #3 - IJKL + U + O + P"), cw, 2, (control) =>
+			DefaultPresetDDItem(ddMenu.AddItem("All Preset #3 - IJKL + U + O + P"), player, 2, (control) =>
 			{
-				cw.InputMap.ReplaceWith(InputGamePlay.keyMapPreset[2]);
-				cw.InputMap2.ReplaceWith(InputGamePlay.keyMapPreset[5]); cw.InputMap3.ReplaceWith(InputGamePlay.keyMapPreset[7]);
+				player.InputMap.ReplaceWith(InputGamePlay.keyMapPreset[2]);
+				player.InputMap2.ReplaceWith(InputGamePlay.keyMapPreset[5]); player.InputMap3.ReplaceWith(InputGamePlay.keyMapPreset[7]);
 			});
-			DefaultPresetDDItem(ddMenu.AddItem("All Preset #4 - Numpad Direction + Numpad 7 + 1 + Numpad 2"), cw, 3, (control) =>
+			DefaultPresetDDItem(ddMenu.AddItem("All Preset #4 - Numpad Direction + Numpad 7 + 1 + Numpad 2"), player, 3, (control) =>
 			{
-				cw.InputMap.ReplaceWith(InputGamePlay.keyMapPreset[3]);
-				cw.InputMap2.ReplaceWith(InputGamePlay.keyMapPreset[5]); cw.InputMap3.ReplaceWith(InputGamePlay.keyMapPreset[7]);
+				player.InputMap.ReplaceWith(InputGamePlay.keyMapPreset[3]);
+				player.InputMap2.ReplaceWith(InputGamePlay.keyMapPreset[5]); player.InputMap3.ReplaceWith(InputGamePlay.keyMapPreset[7]);
 			});
-			DefaultPresetDDItem(ddMenu.AddItem("All Preset #5 - Numpad Direction + .Del + Numpad + + Enter"), cw, 4, (control) =>
+			DefaultPresetDDItem(ddMenu.AddItem("All Preset #5 - Numpad Direction + .Del + Numpad + + Enter"), player, 4, (control) =>
 			{
-				cw.InputMap.ReplaceWith(InputGamePlay.keyMapPreset[4]);
-				cw.InputMap2.ReplaceWith(InputGamePlay.keyMapPreset[5]); cw.InputMap3.ReplaceWith(InputGamePlay.keyMapPreset[7]);
+				player.InputMap.ReplaceWith(InputGamePlay.keyMapPreset[4]);
+				player.InputMap2.ReplaceWith(InputGamePlay.keyMapPreset[5]); player.InputMap3.ReplaceWith(InputGamePlay.keyMapPreset[7]);
 			});
-			DefaultPresetDDItem(ddMenu.AddItem("GamePad Preset - DPad + ABXY + Xbx Start"), cw, 5, (control) =>
+			DefaultPresetDDItem(ddMenu.AddItem("GamePad Preset - DPad + ABXY + Xbx Start"), player, 5, (control) =>
 			{
-				cw.InputMap.ReplaceWith(InputGamePlay.keyMapPreset[8]);
-				cw.InputMap2.ReplaceWith(InputGamePlay.keyMapPreset[5]); cw.InputMap3.ReplaceWith(InputGamePlay.keyMapPreset[7]);
+				player.InputMap.ReplaceWith(InputGamePlay.keyMapPreset[8]);
+				player.InputMap2.ReplaceWith(InputGamePlay.keyMapPreset[5]); player.InputMap3.ReplaceWith(InputGamePlay.keyMapPreset[7]);
 			});
 			// The "Custom" item still loads presets into all three maps: 8 into InputMap and
 			// InputMap3, and 6 into InputMap2.
-			DefaultPresetDDItem(ddMenu.AddItem("Custom (Choose Your Own Keys)"), cw, 6, (control) =>
+			DefaultPresetDDItem(ddMenu.AddItem("Custom (Choose Your Own Keys)"), player, 6, (control) =>
 			{
-				cw.InputMap.ReplaceWith(InputGamePlay.keyMapPreset[8]);
-				cw.InputMap2.ReplaceWith(InputGamePlay.keyMapPreset[6]); cw.InputMap3.ReplaceWith(InputGamePlay.keyMapPreset[8]);
+				player.InputMap.ReplaceWith(InputGamePlay.keyMapPreset[8]);
+				player.InputMap2.ReplaceWith(InputGamePlay.keyMapPreset[6]); player.InputMap3.ReplaceWith(InputGamePlay.keyMapPreset[8]);
 			});
 			// Skips the selection when the stored InputPreset is beyond the seven items (0–6), so
 			// the menu shows nothing instead of indexing past its end.
-			if (cw.InputPreset < ddMenu.Menu.Items.Count)
-				ddMenu.SelectChild(ddMenu.Menu.Items[cw.InputPreset]);
+			if (player.InputPreset < ddMenu.Menu.Items.Count)
+				ddMenu.SelectChild(ddMenu.Menu.Items[player.InputPreset]);
 		}
-		private static XEL.GUI.Control DefaultPresetDDItem(XEL.GUI.Control ddItem, Player cw, int presetIndex, XEL.GUI.ControlEventHandler onClick)
+		private static XEL.GUI.Control DefaultPresetDDItem(XEL.GUI.Control ddItem, Player player, int presetIndex, XEL.GUI.ControlEventHandler onClick)
 		{
 			ddItem.Name = "Preset"+presetIndex;
 			// The preset index is stored first. The caller's onClick, which replaces the maps, is
 			// subscribed after it, so it runs second on the same click.
 			ddItem.Events.OnLeftClick += (control) =>
 			{
-				cw.InputPreset = presetIndex;
+				player.InputPreset = presetIndex;
 			};
 			ddItem.Events.OnLeftClick += onClick;
 			return ddItem;
 		}
-		private static XEL.GUI.Controls.Panel InputPanelKeyboard(XEL.GUI.Scalar x, XEL.GUI.Scalar y, XEL.GUI.Scalar width, XEL.GUI.Scalar height, Player cw)
+		private static XEL.GUI.Controls.Panel InputPanelKeyboard(XEL.GUI.Scalar x, XEL.GUI.Scalar y, XEL.GUI.Scalar width, XEL.GUI.Scalar height, Player player)
 		{
 			var panel = new XEL.GUI.Controls.Panel();
 			// Scrolls vertically because the 17 action rows are stacked 40 apart from y = 40. The
@@ -373,7 +373,7 @@ namespace Yargis.GUI
 			ctrlLabel3.AcceptsInput = false;
 			ctrlLabel3.LayoutMode = XEL.GUI.LayoutMode.NoParent;
 			panel.Add(ctrlLabel3);
-			foreach (var x_ in CreateKeyMapPair((float)(ctrlLabel3.Style.X + ctrlLabel3.Style.Width + 5), (float)ctrlLabel3.Style.Y, 160, 30, "ActionFireWeapon1", GameplayAction.fireWeapon1, cw))
+			foreach (var x_ in CreateKeyMapPair((float)(ctrlLabel3.Style.X + ctrlLabel3.Style.Width + 5), (float)ctrlLabel3.Style.Y, 160, 30, "ActionFireWeapon1", GameplayAction.fireWeapon1, player))
 				panel.Add(x_);
 			var ctrlLabel4 = new XEL.GUI.Controls.Label();
 			ctrlLabel4.Name = "ActionFireWeapon2";
@@ -388,7 +388,7 @@ namespace Yargis.GUI
 			ctrlLabel4.AcceptsInput = false;
 			ctrlLabel4.LayoutMode = XEL.GUI.LayoutMode.NoParent;
 			panel.Add(ctrlLabel4);
-			foreach (var x_ in CreateKeyMapPair((float)(ctrlLabel4.Style.X + ctrlLabel4.Style.Width + 5), (float)ctrlLabel4.Style.Y, 160, 30, "ActionFireWeapon2", GameplayAction.fireWeapon2, cw))
+			foreach (var x_ in CreateKeyMapPair((float)(ctrlLabel4.Style.X + ctrlLabel4.Style.Width + 5), (float)ctrlLabel4.Style.Y, 160, 30, "ActionFireWeapon2", GameplayAction.fireWeapon2, player))
 				panel.Add(x_);
 			var ctrlLabel5 = new XEL.GUI.Controls.Label();
 			ctrlLabel5.Name = "ActionFireWeapon3";
@@ -401,7 +401,7 @@ namespace Yargis.GUI
 			ctrlLabel5.AcceptsInput = false;
 			ctrlLabel5.LayoutMode = XEL.GUI.LayoutMode.NoParent;
 			panel.Add(ctrlLabel5);
-			foreach (var x_ in CreateKeyMapPair((float)(ctrlLabel5.Style.X + ctrlLabel5.Style.Width + 5), (float)ctrlLabel5.Style.Y, 160, 30, "ActionFireWeapon3", GameplayAction.fireWeapon3, cw))
+			foreach (var x_ in CreateKeyMapPair((float)(ctrlLabel5.Style.X + ctrlLabel5.Style.Width + 5), (float)ctrlLabel5.Style.Y, 160, 30, "ActionFireWeapon3", GameplayAction.fireWeapon3, player))
 				panel.Add(x_);
 			var ctrlLabel6 = new XEL.GUI.Controls.Label();
 			ctrlLabel6.Name = "ActionFireWeapon4";
@@ -414,7 +414,7 @@ namespace Yargis.GUI
 			ctrlLabel6.AcceptsInput = false;
 			ctrlLabel6.LayoutMode = XEL.GUI.LayoutMode.NoParent;
 			panel.Add(ctrlLabel6);
-			foreach (var x_ in CreateKeyMapPair((float)(ctrlLabel6.Style.X + ctrlLabel6.Style.Width + 5), (float)ctrlLabel6.Style.Y, 160, 30, "ActionFireWeapon4", GameplayAction.fireWeapon4, cw))
+			foreach (var x_ in CreateKeyMapPair((float)(ctrlLabel6.Style.X + ctrlLabel6.Style.Width + 5), (float)ctrlLabel6.Style.Y, 160, 30, "ActionFireWeapon4", GameplayAction.fireWeapon4, player))
 				panel.Add(x_);
 			var ctrlLabel7 = new XEL.GUI.Controls.Label();
 			ctrlLabel7.Name = "ActionBoost";
@@ -427,7 +427,7 @@ namespace Yargis.GUI
 			ctrlLabel7.AcceptsInput = false;
 			ctrlLabel7.LayoutMode = XEL.GUI.LayoutMode.NoParent;
 			panel.Add(ctrlLabel7);
-			foreach (var x_ in CreateKeyMapPair((float)(ctrlLabel7.Style.X + ctrlLabel7.Style.Width + 5), (float)ctrlLabel7.Style.Y, 160, 30, "ActionBoost", GameplayAction.boost, cw))
+			foreach (var x_ in CreateKeyMapPair((float)(ctrlLabel7.Style.X + ctrlLabel7.Style.Width + 5), (float)ctrlLabel7.Style.Y, 160, 30, "ActionBoost", GameplayAction.boost, player))
 				panel.Add(x_);
 			var ctrlLabel8 = new XEL.GUI.Controls.Label();
 			ctrlLabel8.Name = "ActionBrake";
@@ -440,7 +440,7 @@ namespace Yargis.GUI
 			ctrlLabel8.AcceptsInput = false;
 			ctrlLabel8.LayoutMode = XEL.GUI.LayoutMode.NoParent;
 			panel.Add(ctrlLabel8);
-			foreach (var x_ in CreateKeyMapPair((float)(ctrlLabel8.Style.X + ctrlLabel8.Style.Width + 5), (float)ctrlLabel8.Style.Y, 160, 30, "ActionBrake", GameplayAction.brake, cw))
+			foreach (var x_ in CreateKeyMapPair((float)(ctrlLabel8.Style.X + ctrlLabel8.Style.Width + 5), (float)ctrlLabel8.Style.Y, 160, 30, "ActionBrake", GameplayAction.brake, player))
 				panel.Add(x_);
 			var ctrlLabel9 = new XEL.GUI.Controls.Label();
 			ctrlLabel9.Name = "ActionMoveForward";
@@ -453,7 +453,7 @@ namespace Yargis.GUI
 			ctrlLabel9.AcceptsInput = false;
 			ctrlLabel9.LayoutMode = XEL.GUI.LayoutMode.NoParent;
 			panel.Add(ctrlLabel9);
-			foreach (var x_ in CreateKeyMapPair((float)(ctrlLabel9.Style.X + ctrlLabel9.Style.Width + 5), (float)ctrlLabel9.Style.Y, 160, 30, "ActionMoveForward", GameplayAction.moveForward, cw))
+			foreach (var x_ in CreateKeyMapPair((float)(ctrlLabel9.Style.X + ctrlLabel9.Style.Width + 5), (float)ctrlLabel9.Style.Y, 160, 30, "ActionMoveForward", GameplayAction.moveForward, player))
 				panel.Add(x_);
 			var ctrlLabel10 = new XEL.GUI.Controls.Label();
 			ctrlLabel10.Name = "ActionMoveBackward";
@@ -466,7 +466,7 @@ namespace Yargis.GUI
 			ctrlLabel10.AcceptsInput = false;
 			ctrlLabel10.LayoutMode = XEL.GUI.LayoutMode.NoParent;
 			panel.Add(ctrlLabel10);
-			foreach (var x_ in CreateKeyMapPair((float)(ctrlLabel10.Style.X + ctrlLabel10.Style.Width + 5), (float)ctrlLabel10.Style.Y, 160, 30, "ActionMoveBackward", GameplayAction.moveBackward, cw))
+			foreach (var x_ in CreateKeyMapPair((float)(ctrlLabel10.Style.X + ctrlLabel10.Style.Width + 5), (float)ctrlLabel10.Style.Y, 160, 30, "ActionMoveBackward", GameplayAction.moveBackward, player))
 				panel.Add(x_);
 			var ctrlLabel11 = new XEL.GUI.Controls.Label();
 			ctrlLabel11.Name = "ActionRotateLeft";
@@ -479,7 +479,7 @@ namespace Yargis.GUI
 			ctrlLabel11.AcceptsInput = false;
 			ctrlLabel11.LayoutMode = XEL.GUI.LayoutMode.NoParent;
 			panel.Add(ctrlLabel11);
-			foreach (var x_ in CreateKeyMapPair((float)(ctrlLabel11.Style.X + ctrlLabel11.Style.Width + 5), (float)ctrlLabel11.Style.Y, 160, 30, "ActionRotateLeft", GameplayAction.rotateLeft, cw))
+			foreach (var x_ in CreateKeyMapPair((float)(ctrlLabel11.Style.X + ctrlLabel11.Style.Width + 5), (float)ctrlLabel11.Style.Y, 160, 30, "ActionRotateLeft", GameplayAction.rotateLeft, player))
 				panel.Add(x_);
 			var ctrlLabel12 = new XEL.GUI.Controls.Label();
 			ctrlLabel12.Name = "ActionRotateRight";
@@ -492,7 +492,7 @@ namespace Yargis.GUI
 			ctrlLabel12.AcceptsInput = false;
 			ctrlLabel12.LayoutMode = XEL.GUI.LayoutMode.NoParent;
 			panel.Add(ctrlLabel12);
-			foreach (var x_ in CreateKeyMapPair((float)(ctrlLabel12.Style.X + ctrlLabel12.Style.Width + 5), (float)ctrlLabel12.Style.Y, 160, 30, "ActionRotateRight", GameplayAction.rotateRight, cw))
+			foreach (var x_ in CreateKeyMapPair((float)(ctrlLabel12.Style.X + ctrlLabel12.Style.Width + 5), (float)ctrlLabel12.Style.Y, 160, 30, "ActionRotateRight", GameplayAction.rotateRight, player))
 				panel.Add(x_);
 			var ctrlLabel13 = new XEL.GUI.Controls.Label();
 			ctrlLabel13.Name = "ActionMoveLeft";
@@ -505,7 +505,7 @@ namespace Yargis.GUI
 			ctrlLabel13.AcceptsInput = false;
 			ctrlLabel13.LayoutMode = XEL.GUI.LayoutMode.NoParent;
 			panel.Add(ctrlLabel13);
-			foreach (var x_ in CreateKeyMapPair((float)(ctrlLabel13.Style.X + ctrlLabel13.Style.Width + 5), (float)ctrlLabel13.Style.Y, 160, 30, "ActionMoveLeft", GameplayAction.moveLeft, cw))
+			foreach (var x_ in CreateKeyMapPair((float)(ctrlLabel13.Style.X + ctrlLabel13.Style.Width + 5), (float)ctrlLabel13.Style.Y, 160, 30, "ActionMoveLeft", GameplayAction.moveLeft, player))
 				panel.Add(x_);
 			var ctrlLabel14 = new XEL.GUI.Controls.Label();
 			ctrlLabel14.Name = "ActionMoveRight";
@@ -518,7 +518,7 @@ namespace Yargis.GUI
 			ctrlLabel14.AcceptsInput = false;
 			ctrlLabel14.LayoutMode = XEL.GUI.LayoutMode.NoParent;
 			panel.Add(ctrlLabel14);
-			foreach (var x_ in CreateKeyMapPair((float)(ctrlLabel14.Style.X + ctrlLabel14.Style.Width + 5), (float)ctrlLabel14.Style.Y, 160, 30, "ActionMoveRight", GameplayAction.moveRight, cw))
+			foreach (var x_ in CreateKeyMapPair((float)(ctrlLabel14.Style.X + ctrlLabel14.Style.Width + 5), (float)ctrlLabel14.Style.Y, 160, 30, "ActionMoveRight", GameplayAction.moveRight, player))
 				panel.Add(x_);
 			var ctrlLabel15 = new XEL.GUI.Controls.Label();
 			ctrlLabel15.Name = "ActionPause";
@@ -531,7 +531,7 @@ namespace Yargis.GUI
 			ctrlLabel15.AcceptsInput = false;
 			ctrlLabel15.LayoutMode = XEL.GUI.LayoutMode.NoParent;
 			panel.Add(ctrlLabel15);
-			foreach (var x_ in CreateKeyMapPair((float)(ctrlLabel15.Style.X + ctrlLabel15.Style.Width + 5), (float)ctrlLabel15.Style.Y, 160, 30, "ActionPause", GameplayAction.pause, cw))
+			foreach (var x_ in CreateKeyMapPair((float)(ctrlLabel15.Style.X + ctrlLabel15.Style.Width + 5), (float)ctrlLabel15.Style.Y, 160, 30, "ActionPause", GameplayAction.pause, player))
 				panel.Add(x_);
 			var ctrlLabel16 = new XEL.GUI.Controls.Label();
 			ctrlLabel16.Name = "ActionShowScores";
@@ -544,7 +544,7 @@ namespace Yargis.GUI
 			ctrlLabel16.AcceptsInput = false;
 			ctrlLabel16.LayoutMode = XEL.GUI.LayoutMode.NoParent;
 			panel.Add(ctrlLabel16);
-			foreach (var x_ in CreateKeyMapPair((float)(ctrlLabel16.Style.X + ctrlLabel16.Style.Width + 5), (float)ctrlLabel16.Style.Y, 160, 30, "ActionShowScores", GameplayAction.showScores, cw))
+			foreach (var x_ in CreateKeyMapPair((float)(ctrlLabel16.Style.X + ctrlLabel16.Style.Width + 5), (float)ctrlLabel16.Style.Y, 160, 30, "ActionShowScores", GameplayAction.showScores, player))
 				panel.Add(x_);
 			var ctrlLabel17 = new XEL.GUI.Controls.Label();
 			ctrlLabel17.Name = "ActionChat";
@@ -557,7 +557,7 @@ namespace Yargis.GUI
 			ctrlLabel17.AcceptsInput = false;
 			ctrlLabel17.LayoutMode = XEL.GUI.LayoutMode.NoParent;
 			panel.Add(ctrlLabel17);
-			foreach (var x_ in CreateKeyMapPair((float)(ctrlLabel17.Style.X + ctrlLabel17.Style.Width + 5), (float)ctrlLabel17.Style.Y, 160, 30, "ActionChat", GameplayAction.chat, cw))
+			foreach (var x_ in CreateKeyMapPair((float)(ctrlLabel17.Style.X + ctrlLabel17.Style.Width + 5), (float)ctrlLabel17.Style.Y, 160, 30, "ActionChat", GameplayAction.chat, player))
 				panel.Add(x_);
 			var ctrlLabel18 = new XEL.GUI.Controls.Label();
 			ctrlLabel18.Name = "ActionZoomIn";
@@ -570,7 +570,7 @@ namespace Yargis.GUI
 			ctrlLabel18.AcceptsInput = false;
 			ctrlLabel18.LayoutMode = XEL.GUI.LayoutMode.NoParent;
 			panel.Add(ctrlLabel18);
-			foreach (var x_ in CreateKeyMapPair((float)(ctrlLabel18.Style.X + ctrlLabel18.Style.Width + 5), (float)ctrlLabel18.Style.Y, 160, 30, "ActionZoomIn", GameplayAction.zoomIn, cw))
+			foreach (var x_ in CreateKeyMapPair((float)(ctrlLabel18.Style.X + ctrlLabel18.Style.Width + 5), (float)ctrlLabel18.Style.Y, 160, 30, "ActionZoomIn", GameplayAction.zoomIn, player))
 				panel.Add(x_);
 			var ctrlLabel19 = new XEL.GUI.Controls.Label();
 			ctrlLabel19.Name = "ActionZoomOut";
@@ -583,11 +583,11 @@ namespace Yargis.GUI
 			ctrlLabel19.AcceptsInput = false;
 			ctrlLabel19.LayoutMode = XEL.GUI.LayoutMode.NoParent;
 			panel.Add(ctrlLabel19);
-			foreach (var x_ in CreateKeyMapPair((float)(ctrlLabel19.Style.X + ctrlLabel19.Style.Width + 5), (float)ctrlLabel19.Style.Y, 160, 30, "ActionZoomOut", GameplayAction.zoomOut, cw))
+			foreach (var x_ in CreateKeyMapPair((float)(ctrlLabel19.Style.X + ctrlLabel19.Style.Width + 5), (float)ctrlLabel19.Style.Y, 160, 30, "ActionZoomOut", GameplayAction.zoomOut, player))
 				panel.Add(x_);
 			return panel;
 		}
-		private static List<XEL.GUI.Control> CreateKeyMapPair(float x, float y, float width, float height, string name, GameplayAction action, Player cw)
+		private static List<XEL.GUI.Control> CreateKeyMapPair(float x, float y, float width, float height, string name, GameplayAction action, Player player)
 		{
 			var list = new List<XEL.GUI.Control>();
 			// Three columns per action, one for each of InputMap, InputMap2 and InputMap3. The
@@ -595,12 +595,12 @@ namespace Yargis.GUI
 			for (var i = 0; i < 3; i++)
 			{
 				// map
-				var map = cw.InputMap;
+				var map = player.InputMap;
 				switch (i)
 				{
-					case 0: map = cw.InputMap; break;
-					case 1: map = cw.InputMap2; break;
-					case 2: map = cw.InputMap3; break;
+					case 0: map = player.InputMap; break;
+					case 1: map = player.InputMap2; break;
+					case 2: map = player.InputMap3; break;
 				}
 				// toggle button - event
 				var ctrlToggleBtnML = new XEL.GUI.Controls.ToggleButton();
@@ -691,7 +691,7 @@ namespace Yargis.GUI
 						KeyMapping.activeToggleButton = ctrlToggleBtnML;
 						// Hands the capture to InputGamePlay. The pressed input is then bound to
 						// this action in this column's map, and this button is passed along.
-						InputGamePlay.WaitForThenAssignKeyMappingAnswer(action, cw, map, ctrlToggleBtnML, null);
+						InputGamePlay.WaitForThenAssignKeyMappingAnswer(action, player, map, ctrlToggleBtnML, null);
 					}
 				};
 				// Clearing any row also unchecks whichever button is waiting, even one in another
