@@ -62,10 +62,10 @@ namespace Yargis.GUI
         {
             if( Global.GUI.Screen != null )
             {
-                Control switchme = cancelbutton.GetReverse( Global.GUI.Screen );
-                if( switchme != null && switchme.Enabled )
+                Control button = cancelbutton.GetReverse( Global.GUI.Screen );
+                if( button != null && button.Enabled )
                 {
-                    switchme.Events.Invoke( "OnLeftClick", switchme );
+                    button.Events.Invoke( "OnLeftClick", button );
                     return true;
                 }
             }
@@ -76,10 +76,10 @@ namespace Yargis.GUI
         {
             if( Global.GUI.Screen != null )
             {
-                Control switchme = acceptbutton.GetReverse( Global.GUI.Screen );
-                if( switchme != null && switchme.Enabled )
+                Control button = acceptbutton.GetReverse( Global.GUI.Screen );
+                if( button != null && button.Enabled )
                 {
-                    switchme.Events.Invoke( "OnLeftClick", switchme );
+                    button.Events.Invoke( "OnLeftClick", button );
                     return true;
                 }
             }
@@ -94,10 +94,10 @@ namespace Yargis.GUI
                 return false;
             if( Global.GUI.Screen != null )
             {
-                Control switchme = acceptbutton.GetReverse( Global.GUI.Screen );
-                if( switchme != null && switchme.Enabled )
+                Control button = acceptbutton.GetReverse( Global.GUI.Screen );
+                if( button != null && button.Enabled )
                 {
-                    switchme.Events.Invoke( "OnLeftClick", switchme );
+                    button.Events.Invoke( "OnLeftClick", button );
                     return true;
                 }
             }
