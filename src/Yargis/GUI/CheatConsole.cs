@@ -219,16 +219,16 @@ namespace Yargis.GUI {
             for(int x = 0; x < 3; x++) {
                 for(int y = 0; y < 3; y++) {
                     // Local per iteration, so each button's closure inserts its own digit.
-                    int num = (x * 3 + y) + 1;
+                    int digit = (x * 3 + y) + 1;
                     wind.Add(new Button {
-                        Name = num + "Button",
+                        Name = digit + "Button",
                         Style = new Style { 
                             Location = new Scalar2(Scalar.Pct(0.3f * y) + 10, 90f + x * 30f),
                             Size = buttonSz
                         },
-                        Text = num.ToString(),
+                        Text = digit.ToString(),
                         Events = { OnLeftClick = c_ => {
-                            entryBox.InsertAtCursor(num.ToString());
+                            entryBox.InsertAtCursor(digit.ToString());
                         } }
                     });
                 }
