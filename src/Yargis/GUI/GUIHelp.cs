@@ -116,11 +116,11 @@ namespace Yargis.GUI {
 						var alpha = 1f;
 						// The start time and last alpha live in the label's style rather than in
 						// captured locals, so each update reads them back by key.
-						var td = Global.Now - c.Style.GetAs<DateTime>("GUIHelp.OnGameSaved.PromptLabel.lastTime"); // amount of time passed
+						var elapsed = Global.Now - c.Style.GetAs<DateTime>("GUIHelp.OnGameSaved.PromptLabel.lastTime"); // amount of time passed
 						
 						// Alpha falls linearly from 1 at the save time to 0 after fadeTime; e.g.
 						// 7.5 seconds in gives 1 - 7.5/15 = 0.5 before smoothing.
-						alpha = (1f - ((float)td.Ticks / TimeSpan.FromSeconds(fadeTime).Ticks));
+						alpha = (1f - ((float)elapsed.Ticks / TimeSpan.FromSeconds(fadeTime).Ticks));
 						
 						var lastAlpha = c.Style.GetAs<float>("GUIHelp.OnGameSaved.PromptLabel.lastAlpha");
 						
