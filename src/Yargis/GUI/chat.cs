@@ -68,7 +68,7 @@ namespace Yargis.GUI
                             // panel's height.
                             for (int i = 0; i < dialog.Children.Count; i++)
                             {
-                                dialog.Children[i].Style.Y = new global::XEL.GUI.Scalar(dialog.Children[i].Style.Y.Percent, (float) (((float) dialog.Children[i].Style.Y.Offset) - panel.Style.Height));
+                                dialog.Children[i].Style.Y = new global::XEL.GUI.Scalar(dialog.Children[i].Style.Y.Percent, (float) (dialog.Children[i].Style.Y.Offset - panel.Style.Height));
                             }
                             // This trims after the add, so the history ends at no more than
                             // NetChatMaxHistory - 1 panels. The Count > 0 guard ends the loop on
@@ -164,8 +164,8 @@ namespace Yargis.GUI
                                             // never from the current one, so repeated fades do not
                                             // compound.
                                             Color baseColor = control.Style.GetAs<Color>(br.vc(1083384185));
-                                            control.Style.TextColor = ColorHelp.ToRGB((Color) (baseColor * num));
-                                            control.Style.TextShadowColor = ColorHelp.ToRGB((Color) (ColorHelp.Invert(baseColor) * num));
+                                            control.Style.TextColor = ColorHelp.ToRGB(baseColor * num);
+                                            control.Style.TextShadowColor = ColorHelp.ToRGB(ColorHelp.Invert(baseColor) * num);
                                         }
                                     }
                                 }
@@ -175,7 +175,7 @@ namespace Yargis.GUI
                             panel.Style.Y = new global::XEL.GUI.Scalar(1f, (float) -panel.Style.Height);
                             for (int i = 0; i < dialog.Children.Count; i++)
                             {
-                                dialog.Children[i].Style.Y = new global::XEL.GUI.Scalar(dialog.Children[i].Style.Y.Percent, (float) (((float) dialog.Children[i].Style.Y.Offset) - panel.Style.Height));
+                                dialog.Children[i].Style.Y = new global::XEL.GUI.Scalar(dialog.Children[i].Style.Y.Percent, (float) (dialog.Children[i].Style.Y.Offset - panel.Style.Height));
                             }
                             // The trim runs before the add, so at most NetChatMaxHistory panels
                             // remain afterwards.
