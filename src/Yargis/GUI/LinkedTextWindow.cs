@@ -51,18 +51,17 @@ namespace Yargis.GUI
             };
             window.UseTitleBar = theLinkedText.ShowWindowFrame;
 
-            LinkedTextWindow lwindow = window;
             // Both style entries let other code recognise the window and reach its message from
             // the style alone.
-            lwindow.Style.Set("IsLinkedMessage", true);
-            lwindow.Style.Set("LinkedMessage", theLinkedText);
-            lwindow.Container.Style.Padding = new Scalar4(2);
+            window.Style.Set("IsLinkedMessage", true);
+            window.Style.Set("LinkedMessage", theLinkedText);
+            window.Container.Style.Padding = new Scalar4(2);
             if (theLinkedText.ShowWindowFrame)
             {
                 // The default close handler is cleared so the frame's exit button goes through
                 // CloseMessage like the Close button.
-                lwindow.ExitButton.Events.Clear("LeftClick");
-                lwindow.ExitButton.Events.OnLeftClick += delegate(Control c) { theLinkedText.CloseMessage(); };
+                window.ExitButton.Events.Clear("LeftClick");
+                window.ExitButton.Events.OnLeftClick += delegate(Control c) { theLinkedText.CloseMessage(); };
             }
 
             Button prevButton = new Button()
@@ -190,12 +189,10 @@ namespace Yargis.GUI
         /// </summary>
         private static void CreateCaption(Panel panel, LinkedMessage indicator)
         {
-            LinkedMessage indic = indicator;
             panel.Name = "CaptionPan";
             panel.Group = "LinkedMessageGroup";
-            panel.Text = indic.Caption;
+            panel.Text = indicator.Caption;
 
-            Canvas can;
             Canvas graphicPan = new Canvas()
             {
                 Name = "GraphicPan",
@@ -208,20 +205,18 @@ namespace Yargis.GUI
                 }
             };
 
-            can = graphicPan;
-
-            can.DrawAction += delegate(Matrix v, Matrix p, Matrix off)
+            graphicPan.DrawAction += delegate(Matrix v, Matrix p, Matrix off)
             {
                 // The graphic is read when the canvas draws, not when it is built, so a graphic
                 // set later still shows.
-                if (indic.Graphics != null && indic.Graphics.HasValue)
-                    indic.Graphics.Value.Draw(Info3D.FromMatrix(v), p, off);
+                if (indicator.Graphics != null && indicator.Graphics.HasValue)
+                    indicator.Graphics.Value.Draw(Info3D.FromMatrix(v), p, off);
             };
-            can.NeedRePaint = true;
+            graphicPan.NeedRePaint = true;
             // Moves the canvas camera sixteen times further out along its current position vector
             // so the graphic fits inside the small frame.
-            can.Camera.Position *= 16.0f;
-            panel.Add(can);
+            graphicPan.Camera.Position *= 16.0f;
+            panel.Add(graphicPan);
         }
     }
 }
