@@ -155,13 +155,13 @@ namespace Yargis.GUI
         /// Fills the message panel with a wrapping label whose height follows its text, so long
         /// messages scroll inside the panel.
         /// </summary>
-        private static void CreateMessage(Panel panel, LinkedMessage indicator)
+        private static void CreateMessage(Panel panel, LinkedMessage linkedMessage)
         {
             panel.Name = "MessagePan";
             panel.Group = "LinkedMessageGroup";
-            panel.Text = indicator.MessageCaption;
+            panel.Text = linkedMessage.MessageCaption;
             panel.Style.OverflowY = OverflowMode.Scroll;
-            string msg = indicator.Message;
+            string msg = linkedMessage.Message;
             // Turns literal backslash-n pairs in stored text into real line breaks before
             // placeholders are filled in.
             msg = msg.Replace(@"\n", "\n");
@@ -187,11 +187,11 @@ namespace Yargis.GUI
         /// Builds the caption panel and a canvas that draws the message's optional 3D graphic every
         /// frame.
         /// </summary>
-        private static void CreateCaption(Panel panel, LinkedMessage indicator)
+        private static void CreateCaption(Panel panel, LinkedMessage linkedMessage)
         {
             panel.Name = "CaptionPan";
             panel.Group = "LinkedMessageGroup";
-            panel.Text = indicator.Caption;
+            panel.Text = linkedMessage.Caption;
 
             Canvas graphicPan = new Canvas()
             {
@@ -209,8 +209,8 @@ namespace Yargis.GUI
             {
                 // The graphic is read when the canvas draws, not when it is built, so a graphic
                 // set later still shows.
-                if (indicator.Graphics != null && indicator.Graphics.HasValue)
-                    indicator.Graphics.Value.Draw(Info3D.FromMatrix(v), p, off);
+                if (linkedMessage.Graphics != null && linkedMessage.Graphics.HasValue)
+                    linkedMessage.Graphics.Value.Draw(Info3D.FromMatrix(v), p, off);
             };
             graphicPan.NeedRePaint = true;
             // Moves the canvas camera sixteen times further out along its current position vector
