@@ -36,8 +36,8 @@ namespace Yargis.GUI
                 if (Tex.Texture != null)
                 {
                     Matrix m = Matrix.CreateScale(Scale.X, Scale.Y, 1) * Matrix.CreateRotationZ(Rotation) * Matrix.CreateTranslation(Position);
-                    Texture2D text = Tex.Texture;
-                    XEL.Draw3D.TexturedQuad(Color.ToXNA(), text, m, cam.View, cam.Projection);
+                    Texture2D texture = Tex.Texture;
+                    XEL.Draw3D.TexturedQuad(Color.ToXNA(), texture, m, cam.View, cam.Projection);
                 }
             }
         }
@@ -115,12 +115,12 @@ namespace Yargis.GUI
                     // The map follows the main camera in X and Y; its height is 90% of CamHeight
                     // plus 10% of four times the camera height, so 5000 with a camera at 1000
                     // gives 4900.
-                    Vector3 uRed = new Vector3(Global.Camera.Position.ToVector2(), MathHelper.Lerp(CamHeight, Global.Camera.Position.Z * 4, 0.1f));
-                    Camera.Position = uRed;
+                    Vector3 cameraPosition = new Vector3(Global.Camera.Position.ToVector2(), MathHelper.Lerp(CamHeight, Global.Camera.Position.Z * 4, 0.1f));
+                    Camera.Position = cameraPosition;
                     // The depth range is kept at ±40% of the height (2940 to 6860 for 4900),
                     // enough to take in the play plane without crowding depth precision.
-                    Camera.Near = uRed.Z - uRed.Z * .4f;
-                    Camera.Far = uRed.Z + uRed.Z * .4f;
+                    Camera.Near = cameraPosition.Z - cameraPosition.Z * .4f;
+                    Camera.Far = cameraPosition.Z + cameraPosition.Z * .4f;
                     // The view direction is mostly straight down and leans 15% toward the main
                     // camera's heading, so the map tilts slightly with the view.
                     Camera.Forward = Vector3.Normalize(Vector3.Lerp(Vector3.Forward, Global.Camera.Forward, 0.15f));
