@@ -35,7 +35,6 @@ namespace Yargis.GUI.Debug
             CurrentSession = 0;
             OldDT = 0;
 
-            Window Out;
             Window Window = new Window()
             {
                 Title = "Session Travel Menu",
@@ -48,7 +47,6 @@ namespace Yargis.GUI.Debug
                     Y = 10
                 }
             };
-            Out = Window;
 
             Label Text = new Label()
             {
@@ -229,7 +227,7 @@ namespace Yargis.GUI.Debug
 
             Window.Add(RestoreTimeButton);
 
-            return Out;
+            return Window;
         }
 
         /// <summary>
