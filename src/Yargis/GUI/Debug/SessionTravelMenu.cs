@@ -48,7 +48,7 @@ namespace Yargis.GUI.Debug
                 }
             };
 
-            Label Text = new Label()
+            Label TimeScaleLabel = new Label()
             {
                 Style = new Style()
                 {
@@ -60,11 +60,11 @@ namespace Yargis.GUI.Debug
                     TextAlignVert = VerticalAlign.Center
                 }
             };
-            Text.Text = "Session Time Scale: ";
+            TimeScaleLabel.Text = "Session Time Scale: ";
 
-            Window.Add(Text);
+            Window.Add(TimeScaleLabel);
 
-            TextBox TextBox = new TextBox()
+            TextBox DeltaTimeBox = new TextBox()
             {
                 Style = new Style()
                 {
@@ -75,9 +75,9 @@ namespace Yargis.GUI.Debug
                 }
             };
 
-            Window.Add(TextBox);
+            Window.Add(DeltaTimeBox);
 
-            Label Text2 = new Label()
+            Label FrameCountLabel = new Label()
             {
                 Style = new Style()
                 {
@@ -89,13 +89,13 @@ namespace Yargis.GUI.Debug
                     TextAlignVert = VerticalAlign.Center
                 }
             };
-            Text2.Events.OnUpdate += delegate(Control c)
+            FrameCountLabel.Events.OnUpdate += delegate(Control c)
             {
-                Text2.Text = "FrameCount: " + CurrentSession + " / " + Sessions.Count;
+                FrameCountLabel.Text = "FrameCount: " + CurrentSession + " / " + Sessions.Count;
             };
-            Window.Add(Text2);
+            Window.Add(FrameCountLabel);
 
-            Button LeftBackArrow = new Button()
+            Button PreviousButton = new Button()
             {
                 Style = new Style()
                 {
@@ -105,9 +105,9 @@ namespace Yargis.GUI.Debug
                     Y = 50
                 }
             };
-            LeftBackArrow.Text = ">";
+            PreviousButton.Text = ">";
 
-            LeftBackArrow.Events.OnLeftClick += delegate(Control c)
+            PreviousButton.Events.OnLeftClick += delegate(Control c)
             {
                 if (Global.Session != null)
                 {
@@ -128,20 +128,20 @@ namespace Yargis.GUI.Debug
                         // so later updates cannot change the history entry.
                         oldSes.OnSerialize();
 
-                        var oldSes2 = JSON.Deserialize<GameSession>(
+                        var sessionCopy = JSON.Deserialize<GameSession>(
                             JSON.Serialize(oldSes,false));
-                        oldSes2.OnDeserialize();
+                        sessionCopy.OnDeserialize();
 
-                        oldSes = oldSes2;
+                        oldSes = sessionCopy;
                     }
 
                     Global.Session = oldSes;
                 }
             };
 
-            Window.Add(LeftBackArrow);
+            Window.Add(PreviousButton);
 
-            Button RightBackArrow = new Button()
+            Button StepButton = new Button()
             {
                 Style = new Style()
                 {
@@ -151,16 +151,16 @@ namespace Yargis.GUI.Debug
                     Y = 50
                 }
             };
-            RightBackArrow.Text = ">>";
+            StepButton.Text = ">>";
 
-            RightBackArrow.Events.OnLeftClick += delegate(Control c)
+            StepButton.Events.OnLeftClick += delegate(Control c)
             {
-                TravelBackward(TextBox);
+                TravelBackward(DeltaTimeBox);
             };
 
-            Window.Add(RightBackArrow);
+            Window.Add(StepButton);
 
-            Button CancelButton = new Button()
+            Button NextButton = new Button()
             {
                 Style = new Style()
                 {
@@ -170,16 +170,16 @@ namespace Yargis.GUI.Debug
                     Y = 50
                 }
             };
-            CancelButton.Text = ">|";
+            NextButton.Text = ">|";
 
-            CancelButton.Events.OnLeftClick += delegate(Control Control)
+            NextButton.Events.OnLeftClick += delegate(Control Control)
             {
                 TravelForward(Control);
             };
 
-            Window.Add(CancelButton);
+            Window.Add(NextButton);
 
-            Label Text3 = new Label()
+            Label DeltaTimeLabel = new Label()
             {
                 Style = new Style()
                 {
@@ -191,12 +191,12 @@ namespace Yargis.GUI.Debug
                     TextAlignVert = VerticalAlign.Center
                 }
             };
-            Text3.Events.OnUpdate += delegate(Control c)
+            DeltaTimeLabel.Events.OnUpdate += delegate(Control c)
             {
-                Text3.Text = "dt = " + OldDT;
+                DeltaTimeLabel.Text = "dt = " + OldDT;
             };
 
-            Window.Add(Text3);
+            Window.Add(DeltaTimeLabel);
 
             Button RestoreTimeButton = new Button()
             {
@@ -248,11 +248,11 @@ namespace Yargis.GUI.Debug
 
                     oldSes.OnSerialize();
 
-                    var oldSes2 = JSON.Deserialize<GameSession>(
+                    var sessionCopy = JSON.Deserialize<GameSession>(
                         JSON.Serialize(oldSes, false));
-                    oldSes2.OnDeserialize();
+                    sessionCopy.OnDeserialize();
 
-                    oldSes = oldSes2;
+                    oldSes = sessionCopy;
                 }
 
                 Global.Session = oldSes;
@@ -272,19 +272,19 @@ namespace Yargis.GUI.Debug
                 Global.Session = null;
 
                 oldSes.OnSerialize();
-                var oldSes2 = JSON.Deserialize<GameSession>(
+                var sessionCopy = JSON.Deserialize<GameSession>(
                     JSON.Serialize(oldSes, false));
-                oldSes2.OnDeserialize();
+                sessionCopy.OnDeserialize();
 
                 // At the end the history grows; otherwise the snapshot at the cursor is replaced
                 // and later ones stay until overwritten.
                 if (CurrentSession == Sessions.Count)
                 {
-                    Sessions.Add(oldSes2);
+                    Sessions.Add(sessionCopy);
                 }
                 else
                 {
-                    Sessions[CurrentSession] = oldSes2;
+                    Sessions[CurrentSession] = sessionCopy;
                 }
 
                 OldDT = Xel.DeltaTime;
