@@ -1100,7 +1100,7 @@ namespace Yargis.GUI.Screens {
 		public void SellAction(DefaultEntity target, SelectionType area) {
 			if (Global.Settings.UIUseConfirmDialogs) {
                 // With confirm dialogs turned on, the sale waits until the player answers Yes.
-                DialogWindow dw = DialogWindow.YesNo(this, "Sell Object", "Are you sure you want\nto sell " + target.Name + " for " + FormatMoney(((DefaultEntity)target).Unlock.SellPrice) + "Â¤", 500, 200);
+                DialogWindow dw = DialogWindow.YesNo(this, "Sell Object", "Are you sure you want\nto sell " + target.Name + " for " + FormatMoney(target.Unlock.SellPrice) + "Â¤", 500, 200);
 				dw.Events.OnDialogResponse += a => {
                     if (dw.ResponseBool)
                         sell(target, area);
