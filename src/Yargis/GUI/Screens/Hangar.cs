@@ -462,22 +462,22 @@ namespace Yargis.GUI.Screens {
             lblShip.Style.FontSize = 20;
             pnl.Add(lblShip);
 
-			// plywrshp holds the inventory list (left column) and plywr holds the store list
+			// inventoryList holds the inventory list (left column) and storeList holds the store list
 			// (right column); Reset methods use these fields.
-			plywrshp = new ListView(){ };
-			plywrshp.Style.Location = lblTag.Style.Rectangle.BottomLeft;
-            plywrshp.Style.Size = new Scalar2(new Scalar(0.5f, -5f), new Scalar(1f, 0f) - lblTag.Style.Height);
-            pnl.Add(plywrshp);
-            InventoryList(plywrshp);
+			inventoryList = new ListView(){ };
+			inventoryList.Style.Location = lblTag.Style.Rectangle.BottomLeft;
+            inventoryList.Style.Size = new Scalar2(new Scalar(0.5f, -5f), new Scalar(1f, 0f) - lblTag.Style.Height);
+            pnl.Add(inventoryList);
+            InventoryList(inventoryList);
 
-			plywr = new ListView(){ };
-			plywr.Style.Location = lblShip.Style.Rectangle.BottomLeft;
-            plywr.Style.Size = new Scalar2(new Scalar(0.5f, -5f), new Scalar(1f, 0f) - lblShip.Style.Height);
-            pnl.Add(plywr);
-            StoreList(plywr);
+			storeList = new ListView(){ };
+			storeList.Style.Location = lblShip.Style.Rectangle.BottomLeft;
+            storeList.Style.Size = new Scalar2(new Scalar(0.5f, -5f), new Scalar(1f, 0f) - lblShip.Style.Height);
+            pnl.Add(storeList);
+            StoreList(storeList);
         }
 
-		private ListView plywr;
+		private ListView storeList;
         public void StoreList(ListView pnl) {
 			DefaultEntity obj;
 
@@ -519,7 +519,7 @@ namespace Yargis.GUI.Screens {
 				}
 			};
         }
-		private ListView plywrshp;
+		private ListView inventoryList;
         public void InventoryList(ListView pnl) {
             pnl.Name = "invList";
             pnl.SetItemHeight(80);
@@ -721,19 +721,19 @@ namespace Yargis.GUI.Screens {
 		/// because the content changes.
 		/// </summary>
 		public void ResetInventory() {
-            if (plywrshp == null)
+            if (inventoryList == null)
                 return;
-			plywrshp.DestroyChildren();
-            plywrshp.Style.ScrollY = 0;
-            InventoryList(plywrshp);
+			inventoryList.DestroyChildren();
+            inventoryList.Style.ScrollY = 0;
+            InventoryList(inventoryList);
 		}
 
 		public void ResetStore() {
-            if (plywr == null)
+            if (storeList == null)
                 return;
-			plywr.DestroyChildren();
-			plywr.Style.ScrollY = 0;
-			StoreList(plywr);
+			storeList.DestroyChildren();
+			storeList.Style.ScrollY = 0;
+			StoreList(storeList);
 		}
 
 		#region Ship Editor
@@ -964,11 +964,11 @@ namespace Yargis.GUI.Screens {
 		}
 
 		/// <summary>
-		/// The guard tests plywr (the store list), not edit, so the editor is rebuilt only once the
+		/// The guard tests storeList (the store list), not edit, so the editor is rebuilt only once the
 		/// store list exists.
 		/// </summary>
 		public void ResetEditor() {
-            if (plywr == null)
+            if (storeList == null)
                 return;
 			edit.DestroyChildren();
 			EditorPanel(edit);
@@ -1210,7 +1210,7 @@ namespace Yargis.GUI.Screens {
 					Player.Inventory.Remove(toAdd);
 					// The list row is removed directly when it can be found; otherwise the whole
 					// list is rebuilt.
-					Control control = GetObjectControl(plywrshp, toAdd);
+					Control control = GetObjectControl(inventoryList, toAdd);
 					if(control != null){
 						control.Remove();
 					}else
@@ -1306,8 +1306,8 @@ namespace Yargis.GUI.Screens {
 				ResetItemDetails();
 				UpdateEnabledButtons();
 			}
-            if (plywr != null)
-			    plywr.DeselectAll();
+            if (storeList != null)
+			    storeList.DeselectAll();
 		}
 		public void DeselectInventory() {
 			if (SelectionArea == SelectionType.Inventory) {
@@ -1315,8 +1315,8 @@ namespace Yargis.GUI.Screens {
 				ResetItemDetails();
 				UpdateEnabledButtons();
 			}
-            if (plywrshp != null)
-			    plywrshp.DeselectAll();
+            if (inventoryList != null)
+			    inventoryList.DeselectAll();
 		}
 		public void DeselectEditor() {
 			if (SelectionArea == SelectionType.Ship) {
