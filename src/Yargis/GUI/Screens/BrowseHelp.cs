@@ -39,14 +39,14 @@ namespace Yargis.GUI.Screens
             Group = XEL.GUI.Controls.Button.CANCEL_BUTTON_GROUP;
             Events.OnLeftClick += controlExit;
 
-            Label t;
+            Label label;
             int i, j;
             Control last = null;
             float padding = 30;
-            float height = (float)Style.Height;
+            float y = (float)Style.Height;
             // Labels start at the screen's height, so the first one begins just below the visible
             // area and scrolls into view.
-            float width = (float)Style.X;
+            float x = (float)Style.X;
 
             for (i = 0; i < Order.Count; i++)
             {
@@ -54,21 +54,21 @@ namespace Yargis.GUI.Screens
                 // text.
                 if (!Order[i].StartsWith(br.vc(1083392235), StringComparison.OrdinalIgnoreCase))
                 {
-                    t = new Label();
-                    t.AcceptsInput = false;
-                    t.LayoutMode = LayoutMode.Independent;
-                    t.Text = Order[i];
-                    t.Style.X = width;
-                    t.Style.Y = height;
-                    t.Style.Width = Style.Width;
-                    t.Style.Height = 30;
-                    t.Style.TextAlign = HorizontalAlign.Center;
-                    t.Style.TextAlignVert = VerticalAlign.Middle;
-                    t.Style.FontStyle = FontStyle.Bold;
-                    t.Events.OnUpdate += this.ScrollBrowse;
-                    height += padding;
-                    Add(t);
-                    last = t;
+                    label = new Label();
+                    label.AcceptsInput = false;
+                    label.LayoutMode = LayoutMode.Independent;
+                    label.Text = Order[i];
+                    label.Style.X = x;
+                    label.Style.Y = y;
+                    label.Style.Width = Style.Width;
+                    label.Style.Height = 30;
+                    label.Style.TextAlign = HorizontalAlign.Center;
+                    label.Style.TextAlignVert = VerticalAlign.Middle;
+                    label.Style.FontStyle = FontStyle.Bold;
+                    label.Events.OnUpdate += this.ScrollBrowse;
+                    y += padding;
+                    Add(label);
+                    last = label;
                 }
 
                 // The shape of the first entry picks the layout: one-element entries form a single
@@ -76,91 +76,91 @@ namespace Yargis.GUI.Screens
                 // left-aligned right column.
                 if (Messages[Order[i]][0].Length == 1)
                 {
-                    t = new Label();
-                    t.AcceptsInput = false;
-                    t.LayoutMode = LayoutMode.Independent;
-                    t.Text = "";
-                    t.Style.X = width;
-                    t.Style.Y = height;
-                    t.Style.Width = Style.Width;
-                    t.Style.Height = 0;
-                    t.Style.TextAlign = HorizontalAlign.Center;
-                    t.Style.TextAlignVert = VerticalAlign.Top;
-                    t.Style.FontStyle = FontStyle.Regular;
-                    t.Events.OnUpdate += this.ScrollBrowse;
-                    Add(t);
-                    last = t;
+                    label = new Label();
+                    label.AcceptsInput = false;
+                    label.LayoutMode = LayoutMode.Independent;
+                    label.Text = "";
+                    label.Style.X = x;
+                    label.Style.Y = y;
+                    label.Style.Width = Style.Width;
+                    label.Style.Height = 0;
+                    label.Style.TextAlign = HorizontalAlign.Center;
+                    label.Style.TextAlignVert = VerticalAlign.Top;
+                    label.Style.FontStyle = FontStyle.Regular;
+                    label.Events.OnUpdate += this.ScrollBrowse;
+                    Add(label);
+                    last = label;
 
                     // All entries of the section are joined one per line into one label.
                     for (j = 0; j < Messages[Order[i]].Count; j++)
                     {
-                        if (j != 0) t.Text += "\n";
-                        t.Text += Messages[Order[i]][j][0];
+                        if (j != 0) label.Text += "\n";
+                        label.Text += Messages[Order[i]][j][0];
                     }
 
-                    t.Style.TextColor = ColorHelp.ToRGB(Color.LightBlue);
+                    label.Style.TextColor = ColorHelp.ToRGB(Color.LightBlue);
                     // Height is measured from the rendered text plus padding, so the next section
                     // starts below it; with a 20-pixel text height and 30 padding the next label
                     // sits 50 pixels lower.
-                    t.Style.Height = t.CascadedStyle.Text.SFont.MeasureString(t.Text).Y + padding;
-                    height = (float)(height + t.Style.Height);
+                    label.Style.Height = label.CascadedStyle.Text.SFont.MeasureString(label.Text).Y + padding;
+                    y = (float)(y + label.Style.Height);
                 }
                 else if (Messages[Order[i]][0].Length == 2)
                 {
                     float space = 6;
 
-                    Label t1_, t2_;
+                    Label leftLabel, rightLabel;
 
-                    t1_ = new Label();
-                    t2_ = new Label();
-                    t1_.AcceptsInput = false;
-                    t2_.AcceptsInput = false;
-                    t1_.LayoutMode = LayoutMode.Independent;
-                    t2_.LayoutMode = LayoutMode.Independent;
-                    t1_.Text = "";
-                    t2_.Text = "";
-                    t1_.Style.X = width;
+                    leftLabel = new Label();
+                    rightLabel = new Label();
+                    leftLabel.AcceptsInput = false;
+                    rightLabel.AcceptsInput = false;
+                    leftLabel.LayoutMode = LayoutMode.Independent;
+                    rightLabel.LayoutMode = LayoutMode.Independent;
+                    leftLabel.Text = "";
+                    rightLabel.Text = "";
+                    leftLabel.Style.X = x;
                     // The two columns sit either side of the centre with a 6-pixel gap on each
                     // side, so 12 pixels separate them.
-                    t2_.Style.X = width + Style.Width / 2 + space;
-                    t1_.Style.Y = height;
-                    t2_.Style.Y = height;
-                    t1_.Style.Width = Style.Width / 2 - space;
-                    t2_.Style.Width = Style.Width / 2 - space;
-                    t1_.Style.Height = 0;
-                    t2_.Style.Height = 0;
-                    t1_.Style.TextAlign = HorizontalAlign.Right;
-                    t2_.Style.TextAlign = HorizontalAlign.Left;
-                    t1_.Style.TextAlignVert = VerticalAlign.Top;
-                    t2_.Style.TextAlignVert = VerticalAlign.Top;
-                    t1_.Style.FontStyle = FontStyle.Regular;
-                    t2_.Style.FontStyle = FontStyle.Regular;
-                    t1_.Events.OnUpdate += this.ScrollBrowse;
-                    t2_.Events.OnUpdate += this.ScrollBrowse;
-                    Add(t1_);
-                    Add(t2_);
+                    rightLabel.Style.X = x + Style.Width / 2 + space;
+                    leftLabel.Style.Y = y;
+                    rightLabel.Style.Y = y;
+                    leftLabel.Style.Width = Style.Width / 2 - space;
+                    rightLabel.Style.Width = Style.Width / 2 - space;
+                    leftLabel.Style.Height = 0;
+                    rightLabel.Style.Height = 0;
+                    leftLabel.Style.TextAlign = HorizontalAlign.Right;
+                    rightLabel.Style.TextAlign = HorizontalAlign.Left;
+                    leftLabel.Style.TextAlignVert = VerticalAlign.Top;
+                    rightLabel.Style.TextAlignVert = VerticalAlign.Top;
+                    leftLabel.Style.FontStyle = FontStyle.Regular;
+                    rightLabel.Style.FontStyle = FontStyle.Regular;
+                    leftLabel.Events.OnUpdate += this.ScrollBrowse;
+                    rightLabel.Events.OnUpdate += this.ScrollBrowse;
+                    Add(leftLabel);
+                    Add(rightLabel);
                     // Only the left column is tracked as last, so the exit test uses its height,
                     // not the right column's.
-                    last = t1_;
+                    last = leftLabel;
 
                     for (j = 0; j < Messages[Order[i]].Count; j++)
                     {
                         if (j != 0)
                         {
-                            t1_.Text += "\n";
-                            t2_.Text += "\n";
+                            leftLabel.Text += "\n";
+                            rightLabel.Text += "\n";
                         }
-                        t1_.Text += Messages[Order[i]][j][0];
-                        t2_.Text += Messages[Order[i]][j][1];
+                        leftLabel.Text += Messages[Order[i]][j][0];
+                        rightLabel.Text += Messages[Order[i]][j][1];
                     }
 
-                    t2_.Style.TextColor = ColorHelp.ToRGB(Color.LightBlue);
-                    t1_.Style.Height = t1_.CascadedStyle.Text.SFont.MeasureString(t1_.Text).Y + padding;
-                    t2_.Style.Height = t2_.CascadedStyle.Text.SFont.MeasureString(t2_.Text).Y + padding;
+                    rightLabel.Style.TextColor = ColorHelp.ToRGB(Color.LightBlue);
+                    leftLabel.Style.Height = leftLabel.CascadedStyle.Text.SFont.MeasureString(leftLabel.Text).Y + padding;
+                    rightLabel.Style.Height = rightLabel.CascadedStyle.Text.SFont.MeasureString(rightLabel.Text).Y + padding;
                     // The taller column sets the advance, so columns with different wrapped
                     // heights never overlap the next section.
-                    float mix = Math.Max(t1_.Style.Height.Offset, t2_.Style.Height.Offset);
-                    height += mix;
+                    float tallest = Math.Max(leftLabel.Style.Height.Offset, rightLabel.Style.Height.Offset);
+                    y += tallest;
                 }
             }
 
