@@ -34,18 +34,18 @@ namespace Yargis.GUI.Screens
 
         private void CreateLabels(string text, string parenttitle)
         {
-            Panel pa = CreatePanel(parenttitle, "No Level", new Scalar(0.25f, 10), new Scalar(0.3f, 10), new Scalar(0.5f, -15), new Scalar(0.45f, -60));
-            pa.Group = "helpPanel";
-            this.Add(pa);
-            Label b = new Label() { Text = text };
-            b.Style.X = 10;
-            b.Style.Width = Scalar._100;
-            b.Style.Y = 40;
-            b.Style.Height = 30;
-            b.Style.TextAlign = HorizontalAlign.Left;
-            b.Style.TextAlignVert = VerticalAlign.Top;
-            b.Style.TextWrap = true;
-            pa.Add(b);
+            Panel panel = CreatePanel(parenttitle, "No Level", new Scalar(0.25f, 10), new Scalar(0.3f, 10), new Scalar(0.5f, -15), new Scalar(0.45f, -60));
+            panel.Group = "helpPanel";
+            this.Add(panel);
+            Label label = new Label() { Text = text };
+            label.Style.X = 10;
+            label.Style.Width = Scalar._100;
+            label.Style.Y = 40;
+            label.Style.Height = 30;
+            label.Style.TextAlign = HorizontalAlign.Left;
+            label.Style.TextAlignVert = VerticalAlign.Top;
+            label.Style.TextWrap = true;
+            panel.Add(label);
         }
     }
 }
