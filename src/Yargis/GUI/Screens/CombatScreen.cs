@@ -535,7 +535,6 @@ namespace Yargis.GUI.Screens
             // The label is filled once at creation. The update handler then compares against an
             // empty lastText, so a first non-empty list flashes when the screen opens.
             updateText.Invoke();
-            Action lastChangeAction = updateText;
             string lastText = String.Empty;
             TimeSpan changePeriod = TimeSpan.FromMilliseconds(Global.Settings.CombatFlashObjectivesTimeMs);
             DateTime endChangeTime = DateTime.MinValue;
@@ -564,7 +563,7 @@ namespace Yargis.GUI.Screens
                 // running on wall-clock time.
                 if (!Global.Session.Paused)
                 {
-                    lastChangeAction.Invoke();
+                    updateText.Invoke();
                 }
 
                 float textScale;
