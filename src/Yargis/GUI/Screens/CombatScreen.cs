@@ -66,8 +66,8 @@ namespace Yargis.GUI.Screens
                         }
                     });
 
-                Button b;
-                Add(b = new Button
+                Button button;
+                Add(button = new Button
                     {
                         Name = "pause-button",
                         Style =
@@ -82,8 +82,8 @@ namespace Yargis.GUI.Screens
                 {
                     // The pause button is shortened by 100 to make room for the 90-wide hangar
                     // button next to it.
-                    b.Style.Width -= 100;
-                    Add(b = new Button
+                    button.Style.Width -= 100;
+                    Add(button = new Button
                     {
                         Name = "back-button",
                         Style =
@@ -382,15 +382,15 @@ namespace Yargis.GUI.Screens
                     if (Global.Session.Level.Rules.TimeLimit != null)
                     {
                         TimeSpan timeRemaining = Global.Session.Level.Rules.TimeLimit.Value.Subtract(Global.Session.TimeInGame);
-                        int tensSeconds = timeRemaining.Milliseconds;
+                        int hundredths = timeRemaining.Milliseconds;
                         // Milliseconds are cut to hundredths of a second and shown with two
                         // digits. For example, 347 ms shows ".34".
-                        tensSeconds = (int)Math.Abs(Math.Floor(tensSeconds / 10.0f));
+                        hundredths = (int)Math.Abs(Math.Floor(hundredths / 10.0f));
                         // At exactly zero this test uses > while the main label uses a negative
                         // check, but both still show ".00" and "0:00".
                         if (timeRemaining.Ticks > 0L || Global.Settings.CombatShowNegativeTimes)
                         {
-                            timerInTensSecondsLabel.Text = "." + (tensSeconds < 10 ? "0" : string.Empty) + tensSeconds;
+                            timerInTensSecondsLabel.Text = "." + (hundredths < 10 ? "0" : string.Empty) + hundredths;
                         }
                         else
                         {
@@ -602,14 +602,14 @@ namespace Yargis.GUI.Screens
                     // Over the first half the scale is 1/f, rising from 1 at f = 1 to 2 at f =
                     // 0.5. Over the second half it is 1 + 2f, falling from 2 back to 1. With a
                     // 1000 ms period and 250 ms left, f = 0.25 and the scale is 1.5.
-                    float halfTimeLeft = (float)remainingGrowthTime.Ticks / changePeriod.Ticks;
-                    if (halfTimeLeft > 0.5)
+                    float fractionLeft = (float)remainingGrowthTime.Ticks / changePeriod.Ticks;
+                    if (fractionLeft > 0.5)
                     {
-                        textScale = 1.0f / halfTimeLeft;
+                        textScale = 1.0f / fractionLeft;
                     }
                     else
                     {
-                        textScale = 1.0f + 2.0f * halfTimeLeft;
+                        textScale = 1.0f + 2.0f * fractionLeft;
                     }
                 }
                 else if (endChangeTime != DateTime.MinValue)
