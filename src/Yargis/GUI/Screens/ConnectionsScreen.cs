@@ -403,10 +403,9 @@ namespace Yargis.GUI.Screens
             string[] hostNport = addy.Split(new char[] { ':' });
             string host = hostNport[0];
             int port = int.Parse(hostNport[1]);
-            string password = string.Empty;
             txtAddress.Text = host;
             txtPort.Text = port.ToString();
-            txtPassword.Text = password;
+            txtPassword.Text = string.Empty;
         }
 
         /// <summary>
