@@ -255,9 +255,9 @@ namespace Yargis.GUI.Screens
             List<ServerData> items = new List<ServerData>();
             if (Global.Network.ServerList != null)
             {
-                Wrappers.ServerSettings sc = new Wrappers.ServerSettings(txtSearch.Text, chkIncludeFull.IsChecked, true, true, chkInternet.IsChecked, chkLAN.IsChecked || chkLocal.IsChecked);
+                Wrappers.ServerSettings settings = new Wrappers.ServerSettings(txtSearch.Text, chkIncludeFull.IsChecked, true, true, chkInternet.IsChecked, chkLAN.IsChecked || chkLocal.IsChecked);
 
-                items = Global.Network.ServerList.GetItems(sc);
+                items = Global.Network.ServerList.GetItems(settings);
             }
 
             // Index 0 of the list is always the header row from AddServerListHeader, so server
@@ -288,11 +288,11 @@ namespace Yargis.GUI.Screens
                             Global.Game.Invoker.Invoke(new Action(() =>
                             {
                                 lbl1.Style.TextValue = maxPlayers.ToString();
-                                string maxPing = curPlayers.ToString();
+                                string playersText = curPlayers.ToString();
                                 // The players cell shows the current player count, followed by the
                                 // ping after a second separator when the server reported one.
-                                if (ping != null) maxPing += DefaultLanguage.GetKey("CONNECTION_SCREEN_SERVERS_SEPERATOR2") + ping;
-                                lbl2.Style.TextValue = maxPing;
+                                if (ping != null) playersText += DefaultLanguage.GetKey("CONNECTION_SCREEN_SERVERS_SEPERATOR2") + ping;
+                                lbl2.Style.TextValue = playersText;
                                 lbl3.Style.TextValue = mission;
                             }));
                         });
@@ -301,9 +301,9 @@ namespace Yargis.GUI.Screens
             }
         }
 
-        private Control AddServerListServer(ListView lhs, string caption, IPAddress ip, string name, string version, string modname, int? maxPlayers, Action<IPAddress, Control, Control, Control> additionalAction, bool serverFromMetaserver, bool requiresPw, bool isFull)
+        private Control AddServerListServer(ListView serverList, string caption, IPAddress ip, string name, string version, string modname, int? maxPlayers, Action<IPAddress, Control, Control, Control> additionalAction, bool serverFromMetaserver, bool requiresPw, bool isFull)
         {
-            Control itm = lhs.AddItem(string.Empty);
+            Control itm = serverList.AddItem(string.Empty);
             // The "serverIP" style value stores the row's host:port caption.
             itm.Style.Set("serverIP", caption);
 
@@ -346,7 +346,7 @@ namespace Yargis.GUI.Screens
 
             ControlEventHandler hostClick = c =>
             {
-                lhs.DeselectAll();
+                serverList.DeselectAll();
                 itm.Select();
 
                 SelectAddress(caption);
@@ -367,9 +367,9 @@ namespace Yargis.GUI.Screens
             return itm;
         }
 
-        private Control AddServerListHeader(ListView lhs)
+        private Control AddServerListHeader(ListView serverList)
         {
-            Control itm = lhs.AddItem(string.Empty);
+            Control itm = serverList.AddItem(string.Empty);
             itm.Group = "serverListHeader";
 
             Label ipAddy = new Label() { AcceptsInput = false };
@@ -501,7 +501,7 @@ namespace Yargis.GUI.Screens
             last = pnl.Add(btnStart);
 
 
-            ControlEventHandler cTxtPoC = c =>
+            ControlEventHandler connectOnEnter = c =>
                 {
                     // Key presses in any of the three boxes trigger Connect only while Enter is
                     // held. SkipUIInput then stops the same Enter from being handled again by
@@ -512,9 +512,9 @@ namespace Yargis.GUI.Screens
                         UIInput.SkipUIInput = true;
                     }
                 };
-            txtAddress.Events.OnKeyPress += cTxtPoC;
-            txtPort.Events.OnKeyPress += cTxtPoC;
-            txtPassword.Events.OnKeyPress += cTxtPoC;
+            txtAddress.Events.OnKeyPress += connectOnEnter;
+            txtPort.Events.OnKeyPress += connectOnEnter;
+            txtPassword.Events.OnKeyPress += connectOnEnter;
 
             return pnl;
         }
