@@ -468,9 +468,9 @@ namespace Yargis.GUI.Screens
 
                 btnKeys.Events.OnUpdate += delegate(Control c)
                 {
-                    bool c2 = KeyMapping.CanRemapPlayerKeys(player);
+                    bool canRemap = KeyMapping.CanRemapPlayerKeys(player);
 
-                    if (btnKeys.Enabled != c2) btnKeys.Enabled = c2;
+                    if (btnKeys.Enabled != canRemap) btnKeys.Enabled = canRemap;
                 };
 
                 btnKeys.Events.OnLeftClick += delegate(Control a)
@@ -595,14 +595,14 @@ namespace Yargis.GUI.Screens
                 // Only the host announces a newly added player to connected peers.
                 if (Global.Network.IsServer)
                 {
-                    int id;
-                    string binaryObj;
+                    int compression;
+                    string encoded;
 
                     TransmitNetworkGame.EncodeCompressed(
-                        a, out id, out binaryObj);
+                        a, out compression, out encoded);
 
                     Global.Network.Server.Broadcast(
-                        Command.PLAYERJOIN, id, binaryObj);
+                        Command.PLAYERJOIN, compression, encoded);
                 }
             };
 
@@ -834,7 +834,7 @@ namespace Yargis.GUI.Screens
         {
             pnl.Group = Language.GUIStyle.OPTIONS_;
 
-            Control lastLayout, lastLayout2;
+            Control lastLayout, previewCanvas;
 
             Label lblBattleTypeHeader = new Label()
             {
@@ -997,13 +997,13 @@ namespace Yargis.GUI.Screens
             {
                 txtRoundLimit.Style.TextColor = HSL.Red;
 
-                int rl;
+                int roundLimit;
 
                 // The text turns white only for a whole number from 1 to 999. Anything else stays
                 // red but is still accepted.
                 if (txtRoundLimit.Text.Length >= 1 &&
-                    int.TryParse(txtRoundLimit.Text, out rl) &&
-                    rl >= 1 && rl <= 999)
+                    int.TryParse(txtRoundLimit.Text, out roundLimit) &&
+                    roundLimit >= 1 && roundLimit <= 999)
                 {
                     txtRoundLimit.Style.TextColor = HSL.White;
                 }
@@ -1046,11 +1046,11 @@ namespace Yargis.GUI.Screens
             {
                 txtScoreLimit.Style.TextColor = HSL.Red;
 
-                int sl;
+                int scoreLimit;
 
                 if (txtScoreLimit.Text.Length >= 1 &&
-                    int.TryParse(txtScoreLimit.Text, out sl) &&
-                    sl >= 1 && sl <= 999)
+                    int.TryParse(txtScoreLimit.Text, out scoreLimit) &&
+                    scoreLimit >= 1 && scoreLimit <= 999)
                 {
                     txtScoreLimit.Style.TextColor = HSL.White;
                 }
@@ -1255,7 +1255,7 @@ namespace Yargis.GUI.Screens
             pnlEvents.Add(lblEvents);
 
             // Preview
-            lastLayout2 = new Canvas()
+            previewCanvas = new Canvas()
             {
                 Name = Language.GUIStyle.CNV_MAP_PREVIEW,
 
@@ -1271,9 +1271,9 @@ namespace Yargis.GUI.Screens
                 },
             };
 
-            lastLayout2.Style.BackColor = HSL.Black;
+            previewCanvas.Style.BackColor = HSL.Black;
 
-            lastLayout2.Events.OnUpdate += delegate(Control a)
+            previewCanvas.Events.OnUpdate += delegate(Control a)
             {
                 ImageStyle style;
 
@@ -1301,7 +1301,7 @@ namespace Yargis.GUI.Screens
                         Scalar._50,
                         GUIHelp.SizeToFit(
                             gp.LevelPreview.Bounds.Size(),
-                            lastLayout2.RenderStyle.Size.ToVector2()
+                            previewCanvas.RenderStyle.Size.ToVector2()
                         )
                     );
                 }
@@ -1312,13 +1312,13 @@ namespace Yargis.GUI.Screens
 
                 // The back image is replaced only when the texture changes. This avoids rebuilding
                 // the image on every frame.
-                if (lastLayout2.Style.BackImage.Texture != style.Texture)
+                if (previewCanvas.Style.BackImage.Texture != style.Texture)
                 {
-                    lastLayout2.Style.BackImage = style;
+                    previewCanvas.Style.BackImage = style;
                 }
             };
 
-            pnl.Add(lastLayout2);
+            pnl.Add(previewCanvas);
 
             Button btnStart = new Button()
             {
@@ -1538,35 +1538,35 @@ namespace Yargis.GUI.Screens
 
             btn.Events.OnUpdate += delegate(Control btnKick)
             {
-                bool c = true;
+                bool canKick = true;
 
                 // Kicking is blocked for a pure client unless it holds admin rights. It is also
                 // blocked when only one player remains, and when this is the last local player.
                 if (Global.Network.IsClient && !Global.Network.IsServer && !Global.Network.IsAdmin)
                 {
-                    c = false;
+                    canKick = false;
                 }
 
                 if (Global.Session.Players.Count == 1)
                 {
-                    c = false;
+                    canKick = false;
                 }
 
                 if (player.Location == NetLocation.Local)
                 {
                     if (Global.Session.Players.Where(
-                        delegate(Player c2)
+                        delegate(Player sessionPlayer)
                             {
-                                return c2.Location == NetLocation.Local;
+                                return sessionPlayer.Location == NetLocation.Local;
                             }).Count() == 1)
                     {
-                        c = false;
+                        canKick = false;
                     }
                 }
 
-                if (btn.Enabled != c)
+                if (btn.Enabled != canKick)
                 {
-                    btn.Enabled = c;
+                    btn.Enabled = canKick;
                 }
             };
         }
@@ -1574,14 +1574,14 @@ namespace Yargis.GUI.Screens
         /// <summary>
         /// Determines if a player can have their settings modified or not.
         /// </summary>
-        /// <param name="a">The player.</param>
+        /// <param name="player">The player.</param>
         /// <returns>True if it is possible, false otherwise.</returns>
-        static bool ShouldAllowChange(Player a)
+        static bool ShouldAllowChange(Player player)
         {
             // A change is allowed on a standalone game or the host, for a player on this machine,
             // or for any player when this client is an admin.
             return !Global.Network.IsClient || Global.Network.IsServer ||
-                (a.Location == NetLocation.Local) || Global.Network.IsAdmin;
+                (player.Location == NetLocation.Local) || Global.Network.IsAdmin;
         }
     }
 }
