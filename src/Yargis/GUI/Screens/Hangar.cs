@@ -27,62 +27,62 @@ namespace Yargis.GUI.Screens {
         /// The helpers below derive every tab and slot shade from one category colour: the plain
         /// shades lighten it and the "Pop" shades darken and fade it.
         /// </summary>
-        private static IColor backColor(IColor HSV) {
-            return HSV.Lighten(0.15f).Saturate(0.10f);
+        private static IColor backColor(IColor color) {
+            return color.Lighten(0.15f).Saturate(0.10f);
         }
 
-        private static IColor backColorPop(IColor HSV) {
-            return HSV.Lighten(-0.15f).Fade(0.4f);
+        private static IColor backColorPop(IColor color) {
+            return color.Lighten(-0.15f).Fade(0.4f);
         }
 
-        private static IColor borderColor(IColor HSV) {
-            return backColor(HSV).Lighten(0.20f);
+        private static IColor borderColor(IColor color) {
+            return backColor(color).Lighten(0.20f);
         }
 
-        private static IColor borderColorPop(IColor HSV) {
-            return backColorPop(HSV).Lighten(0.25f);
+        private static IColor borderColorPop(IColor color) {
+            return backColorPop(color).Lighten(0.25f);
         }
 
-        private static IColor innerBorderColor(IColor HSV) {
-            return backColor(HSV).Lighten(0.15f).Saturate(0.2f);
+        private static IColor innerBorderColor(IColor color) {
+            return backColor(color).Lighten(0.15f).Saturate(0.2f);
         }
 
-        private static IColor innerBorderColorPop(IColor HSV) {
-            return backColorPop(HSV).Fade(0.2f).Lighten(-0.15f).Saturate(0.2f);
+        private static IColor innerBorderColorPop(IColor color) {
+            return backColorPop(color).Fade(0.2f).Lighten(-0.15f).Saturate(0.2f);
         }
 
         /// <summary>Creates all reqired styles and adds them to the screen's theme.</summary>
-        private void generateTheme(CategoryEnum a) {
+        private void generateTheme(CategoryEnum category) {
             // Selectors are built as "." + lowercase category + "tab" or "slot", so they match the
             // Name and Group strings that FilterTab and EditorSlot give their controls; renaming
             // either side breaks the styling.
             Theme.Add(
                 new StyleDefinition(new Style() {
-                    BackColor = backColorPop(ColorMap[a]),
-                    Border = new Border(2, backColor(ColorMap[a])),
-                }, (ControlSelector)("." + a.ToString().ToLowerInvariant() + "tab")),
+                    BackColor = backColorPop(ColorMap[category]),
+                    Border = new Border(2, backColor(ColorMap[category])),
+                }, (ControlSelector)("." + category.ToString().ToLowerInvariant() + "tab")),
                 new StyleDefinition(new Style() {
-                    BackColor = borderColorPop(ColorMap[a]),
-                    Border = new Border(2, borderColor(ColorMap[a])),
-                }, (ControlSelector)("." + a.ToString().ToLowerInvariant() + "tab:hover")),
+                    BackColor = borderColorPop(ColorMap[category]),
+                    Border = new Border(2, borderColor(ColorMap[category])),
+                }, (ControlSelector)("." + category.ToString().ToLowerInvariant() + "tab:hover")),
                 new StyleDefinition(new Style() {
-                    BackColor = innerBorderColorPop(ColorMap[a]),
-                    Border = new Border(2, innerBorderColor(ColorMap[a])),
+                    BackColor = innerBorderColorPop(ColorMap[category]),
+                    Border = new Border(2, innerBorderColor(ColorMap[category])),
                     TextColor = HSL.White,
                     TextShadowColor = HSL.Black
-                }, (ControlSelector)("." + a.ToString().ToLowerInvariant() + "tab:checked"), (ControlSelector)("." + a.ToString().ToLowerInvariant() + "tab:active")),
+                }, (ControlSelector)("." + category.ToString().ToLowerInvariant() + "tab:checked"), (ControlSelector)("." + category.ToString().ToLowerInvariant() + "tab:active")),
                 new StyleDefinition(new Style() {
-                    BackColor = backColorPop(ColorMap[a]),
-                    Border = new Border(2, backColor(ColorMap[a])),
-                }, (ControlSelector)("canvas." + a.ToString().ToLowerInvariant() + "slot")),
+                    BackColor = backColorPop(ColorMap[category]),
+                    Border = new Border(2, backColor(ColorMap[category])),
+                }, (ControlSelector)("canvas." + category.ToString().ToLowerInvariant() + "slot")),
                 new StyleDefinition(new Style() {
-                    BackColor = borderColorPop(ColorMap[a]),
-                    Border = new Border(2, borderColor(ColorMap[a])),
-                }, (ControlSelector)("canvas." + a.ToString().ToLowerInvariant() + "slot:hover")),
+                    BackColor = borderColorPop(ColorMap[category]),
+                    Border = new Border(2, borderColor(ColorMap[category])),
+                }, (ControlSelector)("canvas." + category.ToString().ToLowerInvariant() + "slot:hover")),
                 new StyleDefinition(new Style() {
-                    BackColor = innerBorderColorPop(ColorMap[a]),
-                    Border = new Border(2, innerBorderColor(ColorMap[a])),
-                }, (ControlSelector)("canvas." + a.ToString().ToLowerInvariant() + "slot:active"), (ControlSelector)("canvas." + a.ToString().ToLowerInvariant() + "slot:checked")));
+                    BackColor = innerBorderColorPop(ColorMap[category]),
+                    Border = new Border(2, innerBorderColor(ColorMap[category])),
+                }, (ControlSelector)("canvas." + category.ToString().ToLowerInvariant() + "slot:active"), (ControlSelector)("canvas." + category.ToString().ToLowerInvariant() + "slot:checked")));
         }
 
         public enum SelectionType {
@@ -411,7 +411,7 @@ namespace Yargis.GUI.Screens {
         }
 
         protected void StoreButtons(Panel pnl) {
-			Button btn;
+			Button btnSell;
 			Control last;
 
 			// Each button is a quarter of the width minus 5, so the buttons and their 10-unit gaps
@@ -429,12 +429,12 @@ namespace Yargis.GUI.Screens {
             last = pnl.Add(btnPrev);
 
 			// Sell object
-			btn = new Button() { Name = "Sell", Text = "Sell From Ship" };
-			btn.Style.X = last.Style.Rectangle.Right + 10;
-			btn.Style.Y = 0;
-			btn.Style.Size = buttonSize;
-			btn.Events.OnLeftClick += a => { if (Object != null) SellAction(Object, SelectionArea); };
-			last = pnl.Add(btn);
+			btnSell = new Button() { Name = "Sell", Text = "Sell From Ship" };
+			btnSell.Style.X = last.Style.Rectangle.Right + 10;
+			btnSell.Style.Y = 0;
+			btnSell.Style.Size = buttonSize;
+			btnSell.Events.OnLeftClick += a => { if (Object != null) SellAction(Object, SelectionArea); };
+			last = pnl.Add(btnSell);
 
 			// Buy object
 			Button btnBuy = new Button() { Name="Buy", Text = "Buy", };
@@ -446,33 +446,33 @@ namespace Yargis.GUI.Screens {
         }
 
         protected void StoreListArea(Panel pnl) {
-			Label lblTag;
-			Label lblShip;
-            lblTag = new Label() { Text = "Store" };
-            lblTag.Style.Location = new Scalar2(0, 0);
-            lblTag.Style.Size = new Scalar2(new Scalar(0.5f, -5f), 30);
-            lblTag.Style.TextAlign = HorizontalAlign.Center;
-            lblTag.Style.FontSize = 20;
-            pnl.Add(lblTag);
+			Label lblStore;
+			Label lblInventory;
+            lblStore = new Label() { Text = "Store" };
+            lblStore.Style.Location = new Scalar2(0, 0);
+            lblStore.Style.Size = new Scalar2(new Scalar(0.5f, -5f), 30);
+            lblStore.Style.TextAlign = HorizontalAlign.Center;
+            lblStore.Style.FontSize = 20;
+            pnl.Add(lblStore);
 
-            lblShip = new Label() { Text = "Inventory" };
-            lblShip.Style.Location = lblTag.Style.Rectangle.TopRight + new Scalar2(10, 0);
-            lblShip.Style.Size = lblTag.Style.Size;
-            lblShip.Style.TextAlign = HorizontalAlign.Center;
-            lblShip.Style.FontSize = 20;
-            pnl.Add(lblShip);
+            lblInventory = new Label() { Text = "Inventory" };
+            lblInventory.Style.Location = lblStore.Style.Rectangle.TopRight + new Scalar2(10, 0);
+            lblInventory.Style.Size = lblStore.Style.Size;
+            lblInventory.Style.TextAlign = HorizontalAlign.Center;
+            lblInventory.Style.FontSize = 20;
+            pnl.Add(lblInventory);
 
 			// inventoryList holds the inventory list (left column) and storeList holds the store list
 			// (right column); Reset methods use these fields.
 			inventoryList = new ListView(){ };
-			inventoryList.Style.Location = lblTag.Style.Rectangle.BottomLeft;
-            inventoryList.Style.Size = new Scalar2(new Scalar(0.5f, -5f), new Scalar(1f, 0f) - lblTag.Style.Height);
+			inventoryList.Style.Location = lblStore.Style.Rectangle.BottomLeft;
+            inventoryList.Style.Size = new Scalar2(new Scalar(0.5f, -5f), new Scalar(1f, 0f) - lblStore.Style.Height);
             pnl.Add(inventoryList);
             InventoryList(inventoryList);
 
 			storeList = new ListView(){ };
-			storeList.Style.Location = lblShip.Style.Rectangle.BottomLeft;
-            storeList.Style.Size = new Scalar2(new Scalar(0.5f, -5f), new Scalar(1f, 0f) - lblShip.Style.Height);
+			storeList.Style.Location = lblInventory.Style.Rectangle.BottomLeft;
+            storeList.Style.Size = new Scalar2(new Scalar(0.5f, -5f), new Scalar(1f, 0f) - lblInventory.Style.Height);
             pnl.Add(storeList);
             StoreList(storeList);
         }
@@ -529,9 +529,9 @@ namespace Yargis.GUI.Screens {
 			};
 
 			// The inventory shows only items from the current category filter.
-			EntityList stuff = Player.Inventory.GetAllByCategory(Category);
-            for (int a = 0; a < stuff.Count; a++)
-                pnl.AddItem(StoreItem((DefaultEntity)stuff[a], SelectionType.Inventory));
+			EntityList items = Player.Inventory.GetAllByCategory(Category);
+            for (int a = 0; a < items.Count; a++)
+                pnl.AddItem(StoreItem((DefaultEntity)items[a], SelectionType.Inventory));
 
 			pnl.Events.Clear("DropIn");
             pnl.Events.OnCatchDrop += a => {
@@ -595,18 +595,18 @@ namespace Yargis.GUI.Screens {
 		protected ListItem StoreItem(DefaultEntity obj, SelectionType area) {
             // The item name combines area and object name, so the same entity can appear in both
             // lists without a name clash.
-            ListItem bk = new ListItem() { Name = area.ToString().ToLowerInvariant() + obj.Name };
-            bk.Style.Set(dragObjectKey, obj);
-            bk.Style.Padding = 5f;
-			bk.Style.Draggable = true;
-			bk.Events.OnStartDrag += a => {
+            ListItem item = new ListItem() { Name = area.ToString().ToLowerInvariant() + obj.Name };
+            item.Style.Set(dragObjectKey, obj);
+            item.Style.Padding = 5f;
+			item.Style.Draggable = true;
+			item.Events.OnStartDrag += a => {
 				SelectObject(area, obj);
 				SetupDragIcon(obj, area);
 			};
 
 			// MouseThrough is set, yet the item still handles drag and double-click on its own.
-			bk.Style.MouseThrough = true;
-			bk.Events.OnDoubleLeftClick += a => {
+			item.Style.MouseThrough = true;
+			item.Events.OnDoubleLeftClick += a => {
 				// A double-click buys from the store; in the inventory it switches to a ship item
 				// or fits any other item.
 				if(area == SelectionType.Store)
@@ -623,14 +623,14 @@ namespace Yargis.GUI.Screens {
 			image.Style.Height = Scalar._100;
 			image.Style.Width = 70;
             image.DrawAction += DrawObjectAction(obj); image.ViewLayer.Camera.Position *= 15;
-            bk.Add(image);
+            item.Add(image);
 
-			Label arrange = new Label() { Name = "label", };
-			arrange.Style.Location = image.Style.Rectangle.TopRight + new Scalar2(5, 0);
-            arrange.Style.Height = Scalar._100;
-            arrange.Style.Width = Scalar._100 - image.Style.Width;
-            arrange.Text = obj.Name;
-            bk.Add(arrange);
+			Label nameLabel = new Label() { Name = "label", };
+			nameLabel.Style.Location = image.Style.Rectangle.TopRight + new Scalar2(5, 0);
+            nameLabel.Style.Height = Scalar._100;
+            nameLabel.Style.Width = Scalar._100 - image.Style.Width;
+            nameLabel.Text = obj.Name;
+            item.Add(nameLabel);
 
 			if(obj.Unlock != null){
 				Label PriceLabel = new Label();
@@ -646,7 +646,7 @@ namespace Yargis.GUI.Screens {
 				}else if(area == SelectionType.Store){
 					PriceLabel.Text = FormatMoney(obj.Unlock.Price);
 				}
-				bk.Add(PriceLabel);
+				item.Add(PriceLabel);
 
 				if(area == SelectionType.Store){
 					Control lockSymbol = new Control();
@@ -666,7 +666,7 @@ namespace Yargis.GUI.Screens {
 								lockSymbol.Style.BackImage = new ImageStyle("Lock", (Scalar2)Scalar._50, new Scalar2(32, 36), HSL.White.Fade(-0.5f));
 						}
 					};
-					bk.Add(lockSymbol);
+					item.Add(lockSymbol);
 				}
 
 				Label PlayerLevelLabel = new Label();
@@ -677,10 +677,10 @@ namespace Yargis.GUI.Screens {
 				PlayerLevelLabel.Style.Location = (Scalar2)Scalar._50;
 				PlayerLevelLabel.Text = "Lv." + obj.Unlock.Reqs.PlayerLevel;
 
-				bk.Add(PlayerLevelLabel);
+				item.Add(PlayerLevelLabel);
 			}
 
-            return bk;
+            return item;
         }
 
 		protected ToggleButton FilterTab(CategoryEnum cat, string text, Scalar x, Scalar y, Scalar width){
@@ -899,43 +899,43 @@ namespace Yargis.GUI.Screens {
 			IColor color = ColorMap[cat];
 			Entity prevObject = thisSlot.Link;
 
-			Canvas bk = new Canvas();
+			Canvas slotCanvas = new Canvas();
 			// The name must match GetSlotControl's "#<category><number>slot" selector, or
 			// ResetSlot cannot find this control.
-			bk.Name = cat.ToString().ToLowerInvariant() + num + "slot";
-			bk.Group = cat.ToString().ToLowerInvariant() + "slot";
-			bk.Style.Selectable = true;
-			bk.Style.Set("slot", thisSlot);
+			slotCanvas.Name = cat.ToString().ToLowerInvariant() + num + "slot";
+			slotCanvas.Group = cat.ToString().ToLowerInvariant() + "slot";
+			slotCanvas.Style.Selectable = true;
+			slotCanvas.Style.Set("slot", thisSlot);
 			// The "slot" event sets the control to repaint only when the linked object differs
 			// from the last one seen.
-			bk.Style.SetEvent("slot", (ss, o) => {
-				bk.NeedRePaint = thisSlot.Link != prevObject;
+			slotCanvas.Style.SetEvent("slot", (ss, o) => {
+				slotCanvas.NeedRePaint = thisSlot.Link != prevObject;
 				prevObject = thisSlot.Link;
 			});
-			bk.Style.Draggable = true;
-			bk.Events.OnStartDrag += a => {
+			slotCanvas.Style.Draggable = true;
+			slotCanvas.Events.OnStartDrag += a => {
 				if(thisSlot.IsFilled){
 					SelectObject(SelectionType.Ship, (DefaultEntity)thisSlot.Link);
 					SetupDragIcon((DefaultEntity)thisSlot.Link, SelectionType.Ship);
 				}
 			};
 
-            bk.Style.Location = loc;
-            bk.Style.Size = size;
-            bk.DrawAction += (World,View,Projection) => {
+            slotCanvas.Style.Location = loc;
+            slotCanvas.Style.Size = size;
+            slotCanvas.DrawAction += (World,View,Projection) => {
 				if(thisSlot.IsFilled){
 					thisSlot.Link.Draw(Info3D.FromMatrix(World), View, Projection);
 				}
 			};
-			bk.ViewLayer.Camera.Position *= 15;
+			slotCanvas.ViewLayer.Camera.Position *= 15;
 
-			bk.Events.OnDoubleLeftClick += a => {
+			slotCanvas.Events.OnDoubleLeftClick += a => {
 				if(thisSlot.IsFilled)
 					RemoveToInventory(thisSlot.Link);
 			};
 
-			bk.Events.Clear("DropIn");
-			bk.Events.OnCatchDrop += a => {
+			slotCanvas.Events.Clear("DropIn");
+			slotCanvas.Events.OnCatchDrop += a => {
 				DefaultEntity dragged = (DefaultEntity)(a.Style[dragObjectKey]);
 				if(dragged != null){
 					SelectionType sourceArea = (SelectionType)(a.Style[dragSourceKey]);
@@ -960,7 +960,7 @@ namespace Yargis.GUI.Screens {
 					}
 				}
 			};
-			return bk;
+			return slotCanvas;
 		}
 
 		/// <summary>
@@ -1025,14 +1025,14 @@ namespace Yargis.GUI.Screens {
 		}
 
 		protected ListItem ItemPropertyListItem(Entity obj, IValueComponent comp) {
-			ListItem bk = new ListItem();
-			bk.Text = comp.Name;
+			ListItem item = new ListItem();
+			item.Text = comp.Name;
 
 			Label lblCurrent;
 			Label lblModified;
 
 			lblCurrent = new Label();
-			bk.Add(lblCurrent);
+			item.Add(lblCurrent);
 
 			// Components with a current/max pair show their maximum, not their current value.
 			string vDisplay = string.Empty;
@@ -1049,27 +1049,27 @@ namespace Yargis.GUI.Screens {
 
 			ComponentList interceptors = comp.GetInterceptors();
 
-			UpgradePattern uprade = null;
+			UpgradePattern upgrade = null;
 			if(interceptors != null && interceptors.Count > 0){
-				uprade = interceptors.Get<UpgradePattern>();
+				upgrade = interceptors.Get<UpgradePattern>();
 			}
 
 			// Only offered when at least one more upgrade level is within NumberAllowed.
-			if (uprade != null && uprade.CurrentLevel < uprade.NumberAllowed-1) {
-				bk.Style.BackImage = new ImageStyle("display-prev", new Scalar2(Scalar.Pct(0.45f), Scalar._50), new Scalar2(35, 22), HSL.White);
+			if (upgrade != null && upgrade.CurrentLevel < upgrade.NumberAllowed-1) {
+				item.Style.BackImage = new ImageStyle("display-prev", new Scalar2(Scalar.Pct(0.45f), Scalar._50), new Scalar2(35, 22), HSL.White);
 				lblModified = new Label();
-				bk.Add(lblModified);
+				item.Add(lblModified);
 				// The level is raised for a moment to read the next level's display value, then
 				// lowered back; the two lines stay a pair.
-				uprade.CurrentLevel++;
+				upgrade.CurrentLevel++;
 				lblModified.Text = comp.GetDisplayValue();
-				uprade.CurrentLevel--;
+				upgrade.CurrentLevel--;
 				lblModified.Style.Height = Scalar._100;
 				lblModified.Style.Width = Scalar._25;
 				lblModified.Style.X = new Scalar(0.45f, 35);
 
-				Button btn = new Button() { Text = "Upgrade For " + FormatMoney(uprade.PriceAt(uprade.CurrentLevel + 1)) + " Â¤", };
-				bk.Add(btn);
+				Button btn = new Button() { Text = "Upgrade For " + FormatMoney(upgrade.PriceAt(upgrade.CurrentLevel + 1)) + " Â¤", };
+				item.Add(btn);
 				btn.Style.FontSize = 14;
 				btn.Style.X = Scalar._100 - 150;
 				btn.Style.Y = Scalar._50 - 13;
@@ -1079,20 +1079,20 @@ namespace Yargis.GUI.Screens {
                 if (SelectionArea == SelectionType.Inventory || SelectionArea == SelectionType.Ship) {
                     btn.Events.OnLeftClick += a => {
                         // perform upgrade
-                        if (uprade.Upgrade(Player)) {
+                        if (upgrade.Upgrade(Player)) {
                             ResetItemDetails();
                             ResetShipDetails();
                             UpdatePlayerInfo();
                         } else {
                             // The shortage is the next level's price minus current money.
-                            DialogWindow.Alert(this, "Insufficient Funds", "Shortage of " + FormatMoney(uprade.PriceAt(uprade.CurrentLevel + 1) - Player.Money) + "Â¤", 500, 200);
+                            DialogWindow.Alert(this, "Insufficient Funds", "Shortage of " + FormatMoney(upgrade.PriceAt(upgrade.CurrentLevel + 1) - Player.Money) + "Â¤", 500, 200);
                         }
                     };
                 } else
                     btn.Enabled = false;
             }
 
-			return bk;
+			return item;
 		}
 		#endregion
 
@@ -1137,9 +1137,9 @@ namespace Yargis.GUI.Screens {
 						}
 					};
 				}else{
-					Entity o =  internalBuy(target);
-					if(o!= null && afterBuy != null)
-					afterBuy(o);
+					Entity bought =  internalBuy(target);
+					if(bought!= null && afterBuy != null)
+					afterBuy(bought);
 				}
 			}
 		}
@@ -1152,13 +1152,13 @@ namespace Yargis.GUI.Screens {
 		/// The UI refreshes only when Player.Buy returned an entity.
 		/// </summary>
 		private Entity internalBuy(DefaultEntity t) {
-			Entity temp = Player.Buy(t);
-			if (temp != null) {
+			Entity bought = Player.Buy(t);
+			if (bought != null) {
 				ResetInventory();
 				UpdatePlayerInfo();
 				UpdateEnabledButtons();
 			}
-			return temp;
+			return bought;
 		}
 
 		private void sell(DefaultEntity target, SelectionType area) {
@@ -1398,10 +1398,10 @@ namespace Yargis.GUI.Screens {
 
 		#region Helper funcs, meh
 		public static string FormatMoney(decimal amount) {
-			decimal a = Math.Round(amount);
+			decimal rounded = Math.Round(amount);
 			// The amount is rounded to a whole number first; the sign goes before the currency
 			// mark, so -1234.6 becomes "-¤ 1,235".
-			return (a<0 ? "-": string.Empty) + "Â¤ " + Math.Abs(a).ToString("N0");
+			return (rounded<0 ? "-": string.Empty) + "Â¤ " + Math.Abs(rounded).ToString("N0");
 		}
 
 		public static Action<Matrix, Matrix, Matrix> DrawObjectAction(Entity e){
