@@ -32,7 +32,7 @@ namespace Yargis.GUI.Screens
 
         public MainMenu() : this(true) { }
 
-        Scalar btnWidth = 15;
+        Scalar btnGap = 15;
         Scalar subSpacing = Scalar.Pct(0.03f);
         Scalar2 btnSize = new Scalar2(250, 45);
         Scalar titleHoriStart = new Scalar(0.95f, -500);
@@ -374,7 +374,7 @@ namespace Yargis.GUI.Screens
                 sidebar.Style.Width = this.btnSize.X + subSpacing * 10;
                 // The height allows for ten rows of 45 + 15. Because Overflow is Hidden, any
                 // buttons past that are clipped.
-                sidebar.Style.Height = this.btnSize.Y * 10 + btnWidth * 10;
+                sidebar.Style.Height = this.btnSize.Y * 10 + btnGap * 10;
                 sidebar.Style.X = titleVertiStart;
                 sidebar.Style.Y = titleHoriStart;
 
@@ -397,7 +397,7 @@ namespace Yargis.GUI.Screens
             btn.Group = CANCEL_BUTTON_GROUP;
             btn.Style = new Style()
             {
-                Location = new Scalar2(titleVertiStart -= subSpacing, titleHoriStart += this.btnSize.Y + btnWidth),
+                Location = new Scalar2(titleVertiStart -= subSpacing, titleHoriStart += this.btnSize.Y + btnGap),
                 Size = btnSize,
                 TextValue = "Continue Campaign"
             };
@@ -413,7 +413,7 @@ namespace Yargis.GUI.Screens
             btn.Group = CANCEL_BUTTON_GROUP;
             btn.Style = new Style()
             {
-                Location = new Scalar2(titleVertiStart -= subSpacing, titleHoriStart += this.btnSize.Y + btnWidth),
+                Location = new Scalar2(titleVertiStart -= subSpacing, titleHoriStart += this.btnSize.Y + btnGap),
                 Size = btnSize,
                 TextValue = "Single-player"
             };
@@ -429,7 +429,7 @@ namespace Yargis.GUI.Screens
             btn.Group = CANCEL_BUTTON_GROUP;
             btn.Style = new Style()
             {
-                Location = new Scalar2(titleVertiStart -= subSpacing, titleHoriStart += this.btnSize.Y + btnWidth),
+                Location = new Scalar2(titleVertiStart -= subSpacing, titleHoriStart += this.btnSize.Y + btnGap),
                 Size = btnSize,
                 TextValue = "Connections"
             };
@@ -445,7 +445,7 @@ namespace Yargis.GUI.Screens
             btn.Group = CANCEL_BUTTON_GROUP;
             btn.Style = new Style()
             {
-                Location = new Scalar2(titleVertiStart -= subSpacing, titleHoriStart += this.btnSize.Y + btnWidth),
+                Location = new Scalar2(titleVertiStart -= subSpacing, titleHoriStart += this.btnSize.Y + btnGap),
                 Size = btnSize,
                 TextValue = "Profiles"
             };
@@ -461,7 +461,7 @@ namespace Yargis.GUI.Screens
             btn.Group = CANCEL_BUTTON_GROUP;
             btn.Style = new Style()
             {
-                Location = new Scalar2(titleVertiStart -= subSpacing, titleHoriStart += this.btnSize.Y + btnWidth),
+                Location = new Scalar2(titleVertiStart -= subSpacing, titleHoriStart += this.btnSize.Y + btnGap),
                 Size = btnSize,
                 TextValue = "Garage"
             };
@@ -477,7 +477,7 @@ namespace Yargis.GUI.Screens
             btn.Group = CANCEL_BUTTON_GROUP;
             btn.Style = new Style()
             {
-                Location = new Scalar2(titleVertiStart -= subSpacing, titleHoriStart += this.btnSize.Y + btnWidth),
+                Location = new Scalar2(titleVertiStart -= subSpacing, titleHoriStart += this.btnSize.Y + btnGap),
                 Size = btnSize,
                 TextValue = "Settings"
             };
@@ -493,7 +493,7 @@ namespace Yargis.GUI.Screens
             btn.Group = CANCEL_BUTTON_GROUP;
             btn.Style = new Style()
             {
-                Location = new Scalar2(titleVertiStart -= subSpacing, titleHoriStart += this.btnSize.Y + btnWidth),
+                Location = new Scalar2(titleVertiStart -= subSpacing, titleHoriStart += this.btnSize.Y + btnGap),
                 Size = btnSize,
                 TextValue = "Feedback"
             };
@@ -511,7 +511,7 @@ namespace Yargis.GUI.Screens
                 btn.Group = CANCEL_BUTTON_GROUP;
                 btn.Style = new Style()
                 {
-                    Location = new Scalar2(titleVertiStart -= subSpacing, titleHoriStart += this.btnSize.Y + btnWidth),
+                    Location = new Scalar2(titleVertiStart -= subSpacing, titleHoriStart += this.btnSize.Y + btnGap),
                     Size = btnSize,
                     TextValue = "Community"
                 };
@@ -533,7 +533,7 @@ namespace Yargis.GUI.Screens
             btn.Group = CANCEL_BUTTON_GROUP;
             btn.Style = new Style()
             {
-                Location = new Scalar2(titleVertiStart -= subSpacing, titleHoriStart += this.btnSize.Y + btnWidth),
+                Location = new Scalar2(titleVertiStart -= subSpacing, titleHoriStart += this.btnSize.Y + btnGap),
                 Size = btnSize,
                 TextValue = "Exit"
             };
@@ -839,9 +839,9 @@ namespace Yargis.GUI.Screens
             });
         }
 
-        DialogWindow ShowUpdateRequired(Control _sender)
+        DialogWindow ShowUpdateRequired(Control parent)
         {
-            DialogWindow window = DialogWindow.YesNo(_sender, "Update Required", "Yargis needs to be updated to join this server", 450, 200);
+            DialogWindow window = DialogWindow.YesNo(parent, "Update Required", "Yargis needs to be updated to join this server", 450, 200);
 
             window.Events.OnDialogResponse += new ControlEventHandler(delegate (Control sender)
             {
