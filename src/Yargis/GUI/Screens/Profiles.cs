@@ -113,7 +113,7 @@ namespace Yargis.GUI.Screens
                     if ((cc as DialogWindow).ResponseBool)
                     {
                         var newPlayer = PlayerSetup.CreateDefaultPlayer(
-                            (dialog as DialogWindow).PromptBox.Text);
+                            dialog.PromptBox.Text);
                         // The new player is stored and made active before the callback runs, so
                         // the callback sees it as active.
                         Global.PlayersStore.Add(newPlayer);
