@@ -861,10 +861,10 @@ namespace Yargis.GUI.Screens
         {
             // The replacement panel copies the old rectangle so the layout stays the same. The old
             // panel is destroyed before the new one is added.
-            var pr = this.pnlShips;
+            var oldPanel = this.pnlShips;
             this.pnlShips = new Panel();
-            this.pnlShips.Style.Rectangle = pr.Style.Rectangle;
-            pr.Destroy();
+            this.pnlShips.Style.Rectangle = oldPanel.Style.Rectangle;
+            oldPanel.Destroy();
             this.Add(this.pnlShips);
             this.ShipList(this.pnlShips);
         }
