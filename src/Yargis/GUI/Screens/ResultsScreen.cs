@@ -420,8 +420,7 @@ namespace Yargis.GUI.Screens
 			// test the same rule, so headers and cells stay matched.
 			if (Global.Session.Level.Rules.RoundsPerGame > 1)
 			{
-				var world = new Label { Text = "W" };
-				roundLabel = world;
+				roundLabel = new Label { Text = "W" };
 				roundLabel.Style.X = last.Style.Rectangle.Right;
 				roundLabel.Style.Y = 10;
 				roundLabel.Style.Height = 30;
@@ -469,8 +468,7 @@ namespace Yargis.GUI.Screens
 
 			if (Global.Session.Level.Rules.RoundsPerGame > 1)
 			{
-				var world = new Label { Text = "W" };
-				roundLabel = world;
+				roundLabel = new Label { Text = "W" };
 				roundLabel.Style.X = last.Style.Rectangle.Right;
 				roundLabel.Style.Y = 10;
 				roundLabel.Style.Height = 30;
