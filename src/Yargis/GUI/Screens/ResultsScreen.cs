@@ -27,13 +27,13 @@ namespace Yargis.GUI.Screens
 
 		private void InitializeControls()
 		{
-			var c = CreateResultsPanel(true, 3);
+			var resultsPanel = CreateResultsPanel(true, 3);
 
-			Add(c);
+			Add(resultsPanel);
 			
 			if (Global.Network.IsClient)
 			{
-				Add(Chat.CreateChatBox(c.Style.X, c.Style.Y + c.Style.Height + 20, new Scalar(0.5f, 0f), new Scalar(0.3f, -12), false));
+				Add(Chat.CreateChatBox(resultsPanel.Style.X, resultsPanel.Style.Y + resultsPanel.Style.Height + 20, new Scalar(0.5f, 0f), new Scalar(0.3f, -12), false));
 			}
 
 			if (Global.Session != null && Global.Session.Level.SinglePlayer == true)
@@ -90,7 +90,7 @@ namespace Yargis.GUI.Screens
 			// above. The screen is expected to be built only while a session exists, as
 			// OnSessionEnd ensures.
 			var level = Global.Session.LoadedLevel;
-			var ses = Global.Session.Level;
+			var currentLevel = Global.Session.Level;
 			var newGame = new Button
 			{
 				Group = XEL.GUI.Controls.Button.ACCEPT_BUTTON_GROUP,
@@ -100,7 +100,7 @@ namespace Yargis.GUI.Screens
 				}
 			};
 
-            if (ses.SinglePlayer) 
+            if (currentLevel.SinglePlayer) 
             {
                 newGame.Text = "MENU";
             }
@@ -111,14 +111,14 @@ namespace Yargis.GUI.Screens
 			
 			newGame.Events.OnLeftClick += c2 => 
 			{
-                if (ses.SinglePlayer)
+                if (currentLevel.SinglePlayer)
                 {
                     // A campaign level index of -1 means the level is not part of the campaign. In
                     // that case, or when there is no next campaign level, the button returns to
                     // the main screen.
-                    if (ses._singlePlayerLevel != -1 && SinglePlayer.SinglePlayerLevelExists(ses._singlePlayerLevel + 1))
+                    if (currentLevel._singlePlayerLevel != -1 && SinglePlayer.SinglePlayerLevelExists(currentLevel._singlePlayerLevel + 1))
                     {
-                        SinglePlayer.EnterSinglePlayerLevel(ses._singlePlayerLevel + 1);
+                        SinglePlayer.EnterSinglePlayerLevel(currentLevel._singlePlayerLevel + 1);
                     }
                     else
                     {
@@ -141,9 +141,9 @@ namespace Yargis.GUI.Screens
 			
 			Add(newGame);
 
-			if (ses.SinglePlayer && ses._singlePlayerLevel != -1 )
+			if (currentLevel.SinglePlayer && currentLevel._singlePlayerLevel != -1 )
 			{
-				Style.TextValue = $"CAMPAIGN LEVEL {ses._singlePlayerLevel}";
+				Style.TextValue = $"CAMPAIGN LEVEL {currentLevel._singlePlayerLevel}";
 			}
             else
             {
@@ -236,9 +236,9 @@ namespace Yargis.GUI.Screens
 
 		static void RemoveResultsPanel(Panel panel)
 		{
-			var r = ControlSelector.Parse("#InnerPanel").Get(panel);
-			if (r != null)
-				panel.Remove(r);
+			var innerPanel = ControlSelector.Parse("#InnerPanel").Get(panel);
+			if (innerPanel != null)
+				panel.Remove(innerPanel);
 		}
 		
 		static Control CreateResultsOverviewPanel(Panel panel)
@@ -556,12 +556,12 @@ namespace Yargis.GUI.Screens
 
 			Control last;
 			
-			var totalScore = new Label { Text = "" };
-			totalScore.Style.X = 0;
-			totalScore.Style.Width = 32;
-			totalScore.Style.Y = 10;
-			totalScore.Style.Height = 32;
-			totalScore.Events.OnUpdate += c =>
+			var trophy = new Label { Text = "" };
+			trophy.Style.X = 0;
+			trophy.Style.Width = 32;
+			trophy.Style.Y = 10;
+			trophy.Style.Height = 32;
+			trophy.Events.OnUpdate += c =>
 			{
 				// The trophy is only ever added, never removed. Once a player has been a game
 				// winner, the icon stays for the life of this row.
@@ -569,11 +569,11 @@ namespace Yargis.GUI.Screens
 				{
 					// Comparing the image name first avoids creating a new ImageStyle on every
 					// update.
-					if(totalScore.Style.BackImageName != "Yargis_Trophy")
-						totalScore.Style.BackImage = new ImageStyle("Yargis_Trophy");
+					if(trophy.Style.BackImageName != "Yargis_Trophy")
+						trophy.Style.BackImage = new ImageStyle("Yargis_Trophy");
 				}
 			};
-			last = list.Add(totalScore);
+			last = list.Add(trophy);
 			
 			var name = new Label { Text = player.Name };
 			name.Style.X = last.Style.Rectangle.Right;
@@ -631,26 +631,26 @@ namespace Yargis.GUI.Screens
 			teamButton.Style.Border = new Border(2, HSL.White);
 			last = list.Add(teamButton);
 
-			foreach (var oo in player.currentTotalScores.Objectives)
-				if (oo.ShowInColumns())
+			foreach (var objective in player.currentTotalScores.Objectives)
+				if (objective.ShowInColumns())
 				{
 					var val = new Label { Text = "" };
 					// The first objective column gets 20 extra pixels to leave room after the team
 					// button.
-					val.Style.X = last.Style.Rectangle.Right + (XEL.GUI.Scalar) (oo == player.currentTotalScores.Objectives[0] ? 20 : 0);
+					val.Style.X = last.Style.Rectangle.Right + (XEL.GUI.Scalar) (objective == player.currentTotalScores.Objectives[0] ? 20 : 0);
 					val.Style.Y = 10;
 					val.Style.Height = 30;
 					val.Events.OnUpdate += c =>
 					{
 						// Values are read on every update, so scores that arrive after the screen
 						// opens still show. The text is only assigned when it changes.
-						if(val.Text != oo.GetColumnDisplayValue())
-							val.Text = oo.GetColumnDisplayValue();
+						if(val.Text != objective.GetColumnDisplayValue())
+							val.Text = objective.GetColumnDisplayValue();
 					};
 					last = list.Add(val);
 					// The cell is sized from the column name rather than the value, so it matches
 					// the width of its header.
-					val.Style.Width = val.CascadedStyle.Text.SFont.MeasureString(oo.ColumnName).X + 10;
+					val.Style.Width = val.CascadedStyle.Text.SFont.MeasureString(objective.ColumnName).X + 10;
 				}
 			if (Global.Session.Level.Rules.RoundsPerGame > 1)
 			{
@@ -689,20 +689,20 @@ namespace Yargis.GUI.Screens
 
 			Control last;
 
-			var totalScore = new Label { Text = "" };
-			totalScore.Style.X = 0;
-			totalScore.Style.Width = 32;
-			totalScore.Style.Y = 10;
-			totalScore.Style.Height = 32;
-			totalScore.Events.OnUpdate += c =>
+			var trophy = new Label { Text = "" };
+			trophy.Style.X = 0;
+			trophy.Style.Width = 32;
+			trophy.Style.Y = 10;
+			trophy.Style.Height = 32;
+			trophy.Events.OnUpdate += c =>
 			{
 				if (player.currentTotalScores.IsGameWinner(Global.Session.Players))
 				{
-					if(totalScore.Style.BackImageName != "Yargis_Trophy")
-						totalScore.Style.BackImage = new ImageStyle("Yargis_Trophy");
+					if(trophy.Style.BackImageName != "Yargis_Trophy")
+						trophy.Style.BackImage = new ImageStyle("Yargis_Trophy");
 				}
 			};
-			last = list.Add(totalScore);
+			last = list.Add(trophy);
 
 			var name = new Label { Text = player.Name };
 			name.Style.X = last.Style.Rectangle.Right;
@@ -811,23 +811,23 @@ namespace Yargis.GUI.Screens
 
 			Control last;
 
-			var totalScore = new Label { Text = "" };
-			totalScore.Style.X = 0;
-			totalScore.Style.Width = 32;
-			totalScore.Style.Y = 10;
-			totalScore.Style.Height = 32;
-			totalScore.Events.OnUpdate += c =>
+			var trophy = new Label { Text = "" };
+			trophy.Style.X = 0;
+			trophy.Style.Width = 32;
+			trophy.Style.Y = 10;
+			trophy.Style.Height = 32;
+			trophy.Events.OnUpdate += c =>
 			{
 				// Team totals are recomputed from all players on every update, so a late score
 				// change still moves the trophy.
 				Scores teamScore = Teams.TotalGameTeamScores(Global.Session.Players, teamNum);
 				if (teamScore.IsGameWinner(Global.Session.Players))
 				{
-					if(totalScore.Style.BackImageName != "Yargis_Trophy")
-						totalScore.Style.BackImage = new ImageStyle("Yargis_Trophy");
+					if(trophy.Style.BackImageName != "Yargis_Trophy")
+						trophy.Style.BackImage = new ImageStyle("Yargis_Trophy");
 				}
 			};
-			last = list.Add(totalScore);
+			last = list.Add(trophy);
 			
 			var teamButton = new Button { Group = "Team" };
 			teamButton.Text = teamNum.ToString();
@@ -858,9 +858,9 @@ namespace Yargis.GUI.Screens
 			numPlayers.Style.Height = 30;
 			numPlayers.Events.OnUpdate += c =>
 			{
-				var num = Teams.GetPlayersOnTeam(Global.Session.Players, teamNum).Count.ToString();
-				if(numPlayers.Text != num)
-					numPlayers.Text = num;
+				var playerCount = Teams.GetPlayersOnTeam(Global.Session.Players, teamNum).Count.ToString();
+				if(numPlayers.Text != playerCount)
+					numPlayers.Text = playerCount;
 			};
 			last = list.Add(numPlayers);
 
