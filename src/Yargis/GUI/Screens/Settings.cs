@@ -80,10 +80,10 @@ namespace Yargis.GUI.Screens
             if (!Sound.IsAudioEnabled())
                 panelAudio.Style.TextValue += Defines.MSG_MIC_DENIED;
 
-            Label port = CreateGameVersionLabel();
+            Label versionLabel = CreateGameVersionLabel();
             // Double-clicking the version label opens the cheat console over this screen.
-            port.Events.OnDoubleLeftClick += delegate(Control control) { CheatConsole.CreateWindow(this); };
-            Add(port);
+            versionLabel.Events.OnDoubleLeftClick += delegate(Control control) { CheatConsole.CreateWindow(this); };
+            Add(versionLabel);
 
             // back button
             Button done = new Button() { Name = "button_done" };
@@ -250,7 +250,7 @@ namespace Yargis.GUI.Screens
             }
             else
             {
-                Label the = new Label
+                Label touchLabel = new Label
                 {
                     Group = Defines.GROUP_GAMEPLAY_OPT_TEXT,
                     Style = { 
@@ -259,7 +259,7 @@ namespace Yargis.GUI.Screens
                         TextValue = Defines.TOUCH_CONTROLS,
                     }
                 };
-                last = pnl.Add(the);
+                last = pnl.Add(touchLabel);
 
                 DropDownMenu dd = new DropDownMenu();
                 dd.Style.Location = new Scalar2(10, last.CascadedStyle.Rectangle.Bottom + 5);
