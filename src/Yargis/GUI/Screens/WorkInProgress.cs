@@ -37,7 +37,6 @@ namespace Yargis.GUI.Screens
         /// </summary>
         public Window BroadCast()
         {
-            Window Out;
             Window Root = new Window()
             {
                 Name = "broadcast",
@@ -50,7 +49,6 @@ namespace Yargis.GUI.Screens
                             new Scalar(.5f,-100))
                 }
             };
-            Out = Root;
 
             Label Label = new Label()
             {
@@ -151,7 +149,7 @@ namespace Yargis.GUI.Screens
 
             Root.Add(Button);
 
-            return Out;
+            return Root;
         }
         #endregion
     }
