@@ -15,14 +15,14 @@ namespace Yargis.GUI.Screens
             // already holds a value.
             Update(0f);
 
-            Control C = AddHelpButton();
+            Control helpButton = AddHelpButton();
 
-            if (C != null)
+            if (helpButton != null)
             {
 
                 // Puts the help button 10 units in from the far edge: full parent width minus the
                 // margin minus the button's own cascaded size.
-                C.Style.Location = Scalar.Pct(1f) - 10 - C.CascadedStyle.Size;
+                helpButton.Style.Location = Scalar.Pct(1f) - 10 - helpButton.CascadedStyle.Size;
 
             }
 
