@@ -462,8 +462,8 @@ namespace Yargis.GUI.Screens {
             lblInventory.Style.FontSize = 20;
             pnl.Add(lblInventory);
 
-			// inventoryList holds the inventory list (left column) and storeList holds the store list
-			// (right column); Reset methods use these fields.
+			// The inventory list is the left column and the store list the right one; the Reset
+			// methods use these fields.
 			inventoryList = new ListView(){ };
 			inventoryList.Style.Location = lblStore.Style.Rectangle.BottomLeft;
             inventoryList.Style.Size = new Scalar2(new Scalar(0.5f, -5f), new Scalar(1f, 0f) - lblStore.Style.Height);
