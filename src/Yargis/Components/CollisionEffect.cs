@@ -1,82 +1,146 @@
-using br=Yargis.ByteReplace;
-using System.Globalization;
+#region Using Statements
+
+using System.ComponentModel;
+using XEL;
 using Microsoft.Xna.Framework;
+using Yargis;
+
+#endregion
 
 namespace Yargis.Components
 {
     /// <summary>
-    /// Factory for collision effects whose behaviour is a Lua snippet run by LuaRunner.
+    /// Runs its effect when the owning entity's collision reports a hit, filtered by CollideFilter.
     /// </summary>
-    static class CollisionEffect
+    [ComponentDescriptor(ComponentCategory = ComponentCategory.Gameplay,
+        FriendlyName = "Collision Effect",
+        Description = "Causes an effect upon collision.")]
+    public class CollisionEffect<ValueType> : EffectComponent<ValueType>, ICollisionEffect
     {
-        static internal ICollisionEffect MakeContinualTimer()
+        #region Variables
+
+        /// <summary>
+        /// Collision component that this collision effect was triggered by. May be changed at any time.
+        /// </summary>
+        protected CollisionComponent CollidedComponent;
+
+        EntitySelector filter;
+
+        bool alwaysTargetCollided;
+        #endregion
+
+        #region Constructors
+
+        /// <summary>
+        /// Called only when the entity is instantiated. Useful for initializing defaults.
+        /// </summary>
+        public CollisionEffect()
+            : this("CollisionEffect")
+        { }
+
+        /// <summary>
+        /// Constructs the component with the given name.
+        /// </summary>
+        /// <param name="name"></param>
+        public CollisionEffect(string name)
+            : base(name, string.Empty)
         {
-            string emptyScript = "";
-            // Runs an empty script on the entity itself; the collide filter limits it to entities
-            // that have an HP component.
-            CollisionEffect<float> eff = new CollisionEffect<float>()
+            TargetCollidedOnly = true;
+        }
+
+        public CollisionEffect(LuaRunner script, EntitySelector filter)
+            : base(script, filter)
+        {
+            Effect = script;
+            CollideFilter = filter;
+            TargetCollidedOnly = true;
+        }
+
+        /// <summary>
+        /// Called when the entity's Copy() method is invoked.
+        /// </summary>
+        /// <param name="toCopy"></param>
+        public CollisionEffect(CollisionEffect<ValueType> toCopy)
+            : base(toCopy)
+        {
+            if (toCopy.CollideFilter != null)
+                CollideFilter = new EntitySelector(toCopy.CollideFilter);
+            TargetCollidedOnly = toCopy.TargetCollidedOnly;
+        }
+
+        #endregion
+
+        #region Properties
+
+        [Description("No matter the target, the effect will only activate on collision if the collided entity meets the filter criteria.")]
+        public EntitySelector CollideFilter
+        {
+            get { return filter; }
+            set { filter = value; }
+        }
+
+        [DefaultValue(true)]
+        public bool TargetCollidedOnly
+        {
+            get { return alwaysTargetCollided; }
+            set { alwaysTargetCollided = value; }
+        }
+        #endregion
+
+        #region Methods
+
+        /// <summary>
+        /// Activates the collision effect. CollidedComponent will still be set to the proper value for the
+        /// collision when the lua script runs, so certain lua scripts that do things based on the collided
+        /// object (like the teleporter) will still work.
+        /// </summary>
+        /// <param name="collided"></param>
+        public virtual void ActivateCollision(CollisionComponent collided)
+        {
+            // Set before the Enabled and filter checks so scripts can read the collided object
+            // even when nothing fires.
+            CollidedComponent = collided;
+
+            Entity collidedEntity = collided.Owner;
+
+            if (!Enabled)
+                return;
+            if (CollideFilter != null && !CollideFilter.Matches(collidedEntity))
+                return;
+
+            if (TargetCollidedOnly)
             {
-                Effect = (LuaRunner)emptyScript,
-                TargetFilter = EntitySelector.Self,
-                Name = "TimerEffect",
-                TargetCollidedOnly = false,
-                CollideFilter = new EntitySelector(new HasComponentCriteria(CompNames.HP)),
-            };
-            // The script is prepared once here, not at every collision.
-            eff.Effect.PrepareRun();
-            return eff;
-        }
-
-        static internal ICollisionEffect MakeContinualHealer(float healingAmount)
-        {
-            // Defaults: 0.75 duration, particle rate 10, magenta healing and indian-red ring,
-            // replacing (not adding) health.
-            return MakeContinualHealer
-                (healingAmount, 0.75f, 10, Color.Magenta, Color.IndianRed);
-        }
-
-        static internal ICollisionEffect MakeContinualHealer
-            (float healingAmount, float healingDuration, float particleRate,
-             Color healingColor, Color ringColor)
-        {
-            return MakeContinualHealer
-                (healingAmount, healingDuration, particleRate,
-                 healingColor, ringColor, false);
-        }
-
-        static internal ICollisionEffect MakeContinualHealer
-            (float healingAmount, float healingDuration, float particleRate,
-             Color healingColor, Color ringColor, bool addable)
-        {
-            // Colours become Lua constructor text, e.g. Color.Magenta gives
-            // "Microsoft.Xna.Framework.Color(255, 0, 255, 255)".
-            var hcolor = string.Format
-                ("Microsoft.Xna.Framework.Color({0}, {1}, {2}, {3})",
-                 healingColor.R, healingColor.G, healingColor.B, healingColor.A);
-            var rcolor = string.Format
-                ("Microsoft.Xna.Framework.Color({0}, {1}, {2}, {3})",
-                 ringColor.R, ringColor.G, ringColor.B, ringColor.A);
-            // addable picks between the two ColEffMath healing functions called by the script.
-            var f = addable ? "ColEffMath.AddHealth" : "ColEffMath.Heal";
-            // Numbers use the invariant culture so a comma decimal separator in the current
-            // culture cannot break the Lua call's argument list.
-            var run =
-                br.vc(1083421024) + f + br.vc(1083421154) +
-                healingAmount.ToString(NumberFormatInfo.InvariantInfo) + br.vc(1083376198) +
-                healingDuration.ToString(NumberFormatInfo.InvariantInfo) + br.vc(1083376198) +
-                particleRate.ToString(NumberFormatInfo.InvariantInfo) + br.vc(1083376198) +
-                hcolor + br.vc(1083376198) +
-                rcolor + br.vc(1083421078);
-            CollisionEffect<int> eff = new CollisionEffect<int>()
+                // Invokable effects are queued to the session invoker instead of running during
+                // collision processing.
+                if (Invokable)
+                    Global.SessionInvoker.Invoke(() => Activate(collidedEntity));
+                else
+                    Activate(collidedEntity);
+            }
+            else
             {
-                Effect = (LuaRunner)run,
-                Invokable = true,
-                TargetFilter = EntitySelector.Self,
-                Name = "HealEffect",
-                TargetCollidedOnly = false,
-            };
-            eff.Effect.PrepareRun();
-            return eff;
+                if (Invokable)
+                    Global.SessionInvoker.Invoke(Activate);
+                else
+                    Activate();
+            }
         }
+
+        public override void Update()
+        {
+            base.Update();
+            // Clearing each frame keeps a collision from one frame from being seen on later ones.
+            CollidedComponent = null;
+        }
+
+        /// <summary>
+        /// Creates a copy of this component that does not reference this component.
+        /// </summary>
+        /// <returns></returns>
+        public override IEntityComponent Copy()
+        {
+            return new CollisionEffect<ValueType>(this);
+        }
+        #endregion
     }
 }
