@@ -1,262 +1,376 @@
 using System;
 using System.Collections.Generic;
-using System.Xml.Serialization;
-using PlazSharp.Serialization;
+using System.Linq;
 using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.Graphics;
-using XEL;
-using YargisFeedback;
-using XEL.Input;
+using Yargis.Components;
 
 namespace Yargis
 {
-	//note, unsubscribe adding entities on auto move, because someone
-	//could just directly add the entity and re-add it (it would then be owned
-	//by multiple lists)
+    /// <summary>
+    /// Lookups by name ignore case and return the first match in list order; lookups return null
+    /// rather than throwing when nothing matches.
+    /// </summary>
+    public class EntityList : List<Entity>
+    {
+        public EntityList() { }
 
-	public class EntityList : List<Entity>
-	{
-		/* ***************************************************************
-		 * 
-		 * Constructors 
-		 */
-		public EntityList()
-		{
-		}
+        public EntityList(IEnumerable<Entity> list) : base(list) { }
 
-		/// <summary>
-		/// Shallow copy: the new list holds the same entity references.
-		/// </summary>
-		public EntityList(EntityList listToCopyFrom)
-		{
-			AddRange(listToCopyFrom);
-		}
+        public Entity this[string name]
+        {
+            get { return Get(name); }
+        }
 
-		/* ***************************************************************
-		 * 
-		 * Editor Helpers 
-		 */
-		public EntityList CreateInstances()
-		{
-			EntityList l = new EntityList();
+        public Entity this[Guid id]
+        {
+            get { return Get(id); }
+        }
 
-			for (int index = 0; index < Count; index++)
-			{
-				l.Add(this[index].CreateInstance());
-			}
+        public void Update()
+        {
+            for (int i = 0; i < this.Count; i++)
+            {
+                this[i].Update();
+            }
+        }
 
-			return l;
-		}
+        public void Draw()
+        {
+            for(int i = 0; i < this.Count; i++)
+            {
+                this[i].Draw();
+            }
+        }
 
-		//for undo/redo in editor (when we don't actually want a new id)
-		public EntityList CreateInstancesPreserveID()
-		{
-			EntityList l = new EntityList();
+        /// <summary>
+        /// A shallow copy shares the same entities; a deep copy builds a new entity per element,
+        /// and indDeep is passed through to each entity copy.
+        /// </summary>
+        public EntityList Copy(bool deep, bool indDeep)
+        {
+            if (!deep)
+            {
+                return new EntityList(this);
+            }
+            else
+            {
+                EntityList list = new EntityList();
+                for (int j = 0; j < this.Count; j++)
+                {
+                    list.Add(new Entity(this[j], indDeep));
+                }
+                return list;
+            }
+        }
 
-			for (int index = 0; index < Count; index++)
-			{
-				l.Add(this[index].CreateInstancePreserveID());
-			}
+        public EntityList CreateInstances()
+        {
+            EntityList list = new EntityList();
+            for (int j = 0; j < Count; j++)
+            {
+                list.Add(this[j].CreateInstance());
+            }
+            return list;
+        }
 
-			return l;
-		}
+        public EntityList CreateInstancesPreserveID()
+        {
+            EntityList list = new EntityList();
+            for (int j = 0; j < Count; j++)
+            {
+                list.Add(this[j].CreateInstancePreserveID());
+            }
+            return list;
+        }
 
-		public EntityList CreateInstancesEditorCopy()
-		{
-			// The copy starts with the same references; each one is then swapped for a
-			// preserved-ID instance that takes only the chosen world fields of the original.
-			EntityList newList = new EntityList(this);
+        /// <summary>
+        /// Return a random element from this list
+        /// </summary>
+        public Entity Random()
+        {
+            if (Count == 0)
+                return null;
 
-			for (int index = 0; index < Count; index++)
-			{
-				Entity current = this[index];
-				Entity parent = null;
-				if (current.Parent != null)
-				{
-					parent = current.Parent;
-				}
+            // The index is drawn from 0 up to Count, so the upper bound must stay exclusive for
+            // the index to remain in range.
+            return this[XEL.Rand.Int(0, Count)];
+        }
 
-				WorldComponent worldc = current.GetComp<WorldComponent>();
-				newList.Remove(current);
+        public EntityList GetAllByCategory(CategoryEnum category)
+        {
+            EntityList li = new EntityList();
+            for (int i = 0; i < Count; i++)
+            {
+                if (this[i].Category == category)
+                    li.Add(this[i]);
+            }
+            return li;
+        }
 
-				Entity newEntity = current.CreateInstancePreserveID();
+        public EntityList GetAllExceptCategory(CategoryEnum category)
+        {
+            EntityList li = new EntityList();
+            for (int i = 0; i < Count; i++)
+            {
+                if (this[i].Category != category)
+                    li.Add(this[i]);
+            }
+            return li;
+        }
 
-				if (worldc != null)
-				{
-					CopyToComponents.CopyWorld(worldc.World, false, false, false, true, true, RelationshipType.Self, newEntity.GetComp<WorldComponent>());
-				}
+        public T Get<T>() where T:Entity
+        {
+            // Returns the first entity of type T in list order, or null when none exists.
+            return this.OfType<T>().FirstOrDefault();
+        }
 
-				newList.Add(newEntity);
+        public T Get<T>(String name) where T:Entity
+        {
+            for (int i = 0; i < Count; i++)
+            {
+                if (this[i] is T && this[i].Name.Equals(name,StringComparison.OrdinalIgnoreCase))
+                    return (T)this[i];
+            }
+            return null;
+        }
 
-				if (parent != null)
-				{
-					// The new entity takes the original's slot in the parent's ObjectListComponent
-					// list, keeping part order. This assumes the parent has that component.
-					int index2 = parent.GetComp<ObjectListComponent>().Objects.IndexOf(current);
-					parent.GetComp<ObjectListComponent>().Objects.Remove(current);
-					newEntity.Parent = parent;
-					parent.GetComp<ObjectListComponent>().Objects.Insert(index2, newEntity);
-				}
-			}
+        /// <summary>
+        /// Returns the first object by its ID, or null if not found.
+        /// </summary>
+        public Entity Get(Guid id)
+        {
+            for(int i = 0; i < Count; i++)
+            {
+                if (this[i].ID == id) return this[i];
+            }
+            return null;
+        }
 
-			return newList;
-		}
+        /// <summary>
+        /// Return a list of all objects descended from this list, including sub-lists
+        /// </summary>
+        public EntityList DeepGetAll()
+        {
+            EntityList list = new EntityList();
+            recurseDeepGet(list, this);
+            return list;
+        }
 
-		public List<SelectionPoint> GetSelectionPoints()
-		{
-			List<SelectionPoint> s = new List<SelectionPoint>();
+        /// <summary>
+        /// Adds each layer before descending into it, so parents always come before their children;
+        /// an entity reachable twice appears twice.
+        /// </summary>
+        public static void recurseDeepGet(EntityList finalList, EntityList cLayer)
+        {
+            finalList.AddRange(cLayer);
+            for (int i = 0; i < cLayer.Count; i++)
+            {
+                recurseDeepGet(finalList, cLayer[i].Objects);
+            }
+        }
 
-			for (int i = 0; i < Count; i++)
-			{
-				Entity thisEntiyu = this[i];
-				if (thisEntiyu != null)
-				{
-					for (int c = 0; c < thisEntiyu.Components.Count; c++)
-					{
-						IEditorSelectable select = thisEntiyu.Components[c] as IEditorSelectable;
+        /// <summary>
+        /// Searches depth first, checking each entity before its children, so a match near the
+        /// front of the list wins over a deeper match.
+        /// </summary>
+        public Entity DeepGet(Guid id)
+        {
+            foreach(Entity e in this)
+            {
+                if (e.ID == id)
+                    return e;
 
-						if (select != null)
-						{
-							s.AddRange(select.GetSelectionPoints());
-						}
-					}
-				}
-			}
+                Entity found = e.Objects.DeepGet(id);
+                if (found != null)
+                    return found;
+            }
+            return null;
+        }
 
-			return s;
-		}
+        public Entity GetByName(string name)
+        {
+            return Get(name);
+        }
 
-		/* ***************************************************************
-		 * 
-		 * Update/Draw
-		 *
-		 * These methods call draw on all the elements in the list.
-		 *
-		 * Parts are not drawn here, but are drawn in specific component
-		 * draw routines. Additionally, optimization is done at a higher
-		 * level by other parts of the drawing engine (by ultimately checking
-		 * for culling), which include keeping separate lists of entities, so
-		 * parts are never an issue there.
-		 * 
-		 */
-		public void Update()
-		{
-			//foreach is just slow
-			for (int index = 0; index < Count; index++)
-			{
-				this[index].Update();
-			}
-		}
+        public Entity GetByTeam(long team)
+        {
+            return this.FirstOrDefault(a => a.Team == team);
+        }
 
-		/* ***************************************************************
-		 *
-		 * Retrieval
-		 * 
-		 */
-		public PlayerShip GetFirstPlayerShip()
-		{
-			// The result comes from the camera controls, not from this list's contents; exactly
-			// one control is required, else null.
-			List<CameraControl> controls = YargisMain.SelectedLocation3d.GetList<CameraControl>();
+        /// <summary>
+        /// Guid.Parse throws on a malformed string instead of returning null.
+        /// </summary>
+        public Entity GetById(string id)
+        {
+            return Get(Guid.Parse(id));
+        }
 
-			if (controls.Count == 1)
-			{
-				Ship shipper = controls[0].Owner as Ship;
+        /// <summary>
+        /// Get the first object with the given name
+        /// </summary>
+        public Entity Get(string name)
+        {
+            for (int i = 0; i < Count; i++)
+            {
+                if (this[i].Name.Equals(name,StringComparison.OrdinalIgnoreCase)) return this[i];
+            }
+            return null;
+        }
+        /// <summary>
+        /// Returns all objects by the given name (non-guid)
+        /// </summary>
+        public EntityList GetAll(string name)
+        {
+            EntityList matches = new EntityList();
+            for (int i = 0; i < Count; i++)
+            {
+                if (this[i].Name.Equals(name,StringComparison.OrdinalIgnoreCase)) matches.Add(this[i]);
+            }
+            return matches;
+        }
 
-				if (shipper != null)
-				{
-					PlayerShip ship = shipper as PlayerShip;
+        public EntityList GetAll(Guid id)
+        {
+            EntityList matches = new EntityList();
+            for (int i = 0; i < Count; i++)
+            {
+                if (this[i].ID == id) matches.Add(this[i]);
+            }
+            return matches;
+        }
 
-					if (ship != null)
-					{
-						return ship;
-					}
-				}
-			}
+        /// <summary>
+        /// Gets all objects except the given name
+        /// </summary>
+        public EntityList GetAllExcept(string name)
+        {
+            EntityList matches = new EntityList();
+            for (int i = 0; i < Count; i++)
+            {
+                if (!this[i].Name.Equals(name, StringComparison.OrdinalIgnoreCase)) matches.Add(this[i]);
+            }
+            return matches;
+        }
 
-			return null;
-		}
+        /// <summary>
+        /// Find an object similar to the given one in this list
+        /// </summary>
+        public Entity FindSimilar(Entity e)
+        {
+            for (int i = 0; i < this.Count; i++)
+            {
+                if (e.Name.Equals(this[i].Name,StringComparison.OrdinalIgnoreCase) &&
+                    e.Category == this[i].Category &&
+                    e.type == this[i].type)
+                    return this[i];
+            }
+            return null;
+        }
 
-		public EntityList GetEntitiesWithComponent<T>() where T : class, IEntityComponent
-		{
-			EntityList found = new EntityList();
+        /// <summary>
+        /// Moves every located entity by the same offset so the group keeps its shape; depth is
+        /// kept because the old center's Z is zeroed first.
+        /// </summary>
+        public void Recenter(Vector3 newCenter)
+        {
+            Vector3? oldCenter = GetCenter();
+            if (!oldCenter.HasValue)
+                return;
 
-			for (int index = 0; index < Count; index++)
-			{
-				Entity current = this[index];
-				T comp = current.Components.Get<T>();
+            // Example: locations (0,0,5) and (4,2,5) average to (2,1,5); with Z cleared the offset
+            // is (-2,-1,0), so recentering on (10,10,0) gives (8,9,5) and (12,11,5).
+            Vector3 center = oldCenter.Value;
+            center.Z = 0f;
 
-				if (comp != null)
-				{
-					found.Add(current);
-				}
+            for (int i = 0; i < Count; i++)
+            {
+                Entity e = this[i];
 
-				// The search is recursive, so parts are searched after their container and appear
-				// after it in the result.
-				found.AddRange(current.Objects.GetEntitiesWithComponent<T>());
-			}
+                WorldComponent wc = e.GetComp<WorldComponent>();
+                if (wc != null)
+                    wc.Location = (wc.Location - center) + newCenter;
 
-			return found;
-		}
+                // Walls are rebuilt after the move so they follow the new world location.
+                WallManager wm = e.GetComp<WallManager>();
+                if (wm != null)
+                    wm.UpdateFromWorld();
+            }
+        }
 
-		//catch both, also returning the first object
-		//this version is more suited for rendering
-		//as it returns both the component and its container
-		//together - necessary when rendering, less necessary elsewhere
-		public void GetObjectsWithComponent<T>(List<EntityListAndFirst<T>> pairs) where T : class, IEntityComponent
-		{
-			// Results are appended to the caller's list, so the caller can reuse one list across
-			// calls; nothing here clears it.
-			for (int index = 0; index < Count; index++)
-			{
-				Entity current = this[index];
-				T comp = current.Components.Get<T>();
+        /// <summary>
+        /// Returns null when no entity has a WorldComponent, which callers use to skip recentering.
+        /// </summary>
+        public Vector3? GetCenter()
+        {
+            bool any = false;
+            int located = 0;
+            Vector3 pos = Vector3.Zero;
+            for (int i = 0; i < Count; i++)
+            {
+                WorldComponent wc = this[i].GetComp<WorldComponent>();
+                if (wc != null)
+                {
+                    pos += wc.Location;
+                    any = true;
+                    located++;
+                }
+            }
 
-				if (comp != null)
-				{
-					EntityListAndFirst<T> m = new EntityListAndFirst<T>();
-					m.Component = comp;
-					m.List = new EntityList();
-					m.List.Add(current);
-					pairs.Add(m);
-				}
+            if (!any)
+                return null;
 
-				current.Objects.GetObjectsWithComponent<T>(pairs);
-			}
-		}
+            // Divides by the number of entities with a WorldComponent, so entities without one
+            // do not affect the result.
+            pos /= located;
+            return pos;
+        }
 
-		//note, check first comps agreement/world comp before going into this method/on the first iteration if you need to
-		public new EntityList FindAll(Predicate<Entity> test)
-		{
-			EntityList found = new EntityList();
+        /// <summary>
+        /// Called by the serializer prior to serialization
+        /// </summary>
+        public void OnSerialize()
+        {
+            for (int i = 0; i < Count; i++)
+            {
+                this[i].OnSerialize();
+            }
+        }
 
-			for (int index = 0; index < Count; index++)
-			{
-				Entity current = this[index];
-				bool result = test(current);
+        /// <summary>
+        /// Called by the serializer after serialization
+        /// </summary>
+        public void OnDeserialize()
+        {
+            for (int i = 0; i < Count; i++)
+            {
+                this[i].OnDeserialize();
+            }
+        }
 
-				if (result == true)
-				{
-					found.Add(current);
-				}
 
-				found.AddRange(current.Objects.FindAll(test));
-			}
+        /// <summary>
+        /// Destroys all objects in this list.  Inner Objects must be destroyed separately
+        /// </summary>
+        public void Destroy()
+        {
+            for (int i = Count - 1; i > -1; i--)
+            {
+                this[i].DestroyNow();
+            }
+        }
 
-			return found;
-		}
-
-		/* ***************************************************************
-		 * 
-		 * Removal 
-		 */
-		public void Destroy()
-		{
-			//foreach does a whole lot of enumerating
-			for (int index = Count - 1; index > -1; index--)
-			{
-				this[index].Destroy();
-			}
-		}
-	}//end class
-}//end namespace
+        /// <summary>
+        /// Destroys all objects in the list and those in all of their object lists.
+        /// </summary>
+        public void DestroyAll()
+        {
+            // The descendants are collected before any destruction, so destroying one entity does
+            // not change the list being iterated.
+            EntityList descendants = DeepGetAll();
+            for (int i = 0; i < descendants.Count; i++)
+            {
+                descendants[i].DestroyNow();
+            }
+        }
+    }
+}
