@@ -4,7 +4,7 @@ using XEL.GUI;
 using XEL.GUI.Controls;
 using Yargis.GUI.Screens;
 using Yargis.GUI;
-using XInput;
+using Microsoft.Xna.Framework.Input;
 using XEL.Input;
 
 namespace Yargis.GUI
@@ -32,7 +32,7 @@ namespace Yargis.GUI
                 #region cancel
                 // A key or button set to None is never checked. Cancel wins over accept in the
                 // same frame.
-                if( ( Global.Settings.InputCancelKey != Key.None && Xel.Input.Keyboard.WasPressed( Global.Settings.InputCancelKey ) )||
+                if( ( Global.Settings.InputCancelKey != Keys.None && Xel.Input.Keyboard.WasPressed( Global.Settings.InputCancelKey ) )||
                     ( Global.Settings.InputCancelButton != ButtonsExtensions.None && Xel.Input.GamePad[PlayerIndex.One].Current != null && Xel.Input.GamePad[PlayerIndex.One].WasPressed( Global.Settings.InputCancelButton ) ) ||
                     FakeCancelInput )
                 {
@@ -43,12 +43,12 @@ namespace Yargis.GUI
                 }
                 #endregion
                 #region accept
-                else if( ( Global.Settings.InputAcceptKey != Key.None && Xel.Input.Keyboard.WasPressed( Global.Settings.InputAcceptKey ) ) ||
+                else if( ( Global.Settings.InputAcceptKey != Keys.None && Xel.Input.Keyboard.WasPressed( Global.Settings.InputAcceptKey ) ) ||
                     ( Global.Settings.InputAcceptButton != ButtonsExtensions.None && Xel.Input.GamePad[PlayerIndex.One].Current != null && Xel.Input.GamePad[PlayerIndex.One].WasPressed( Global.Settings.InputAcceptButton ) ) )
                 {
                     if( Accept() ) InputGamePlay.timeLastPause = Global.Now;
                 }
-                else if( Global.Settings.InputAcceptKey2 != Key.None && Xel.Input.Keyboard.WasPressed( Global.Settings.InputAcceptKey2 ) )
+                else if( Global.Settings.InputAcceptKey2 != Keys.None && Xel.Input.Keyboard.WasPressed( Global.Settings.InputAcceptKey2 ) )
                 {
                     if( Accept2() ) InputGamePlay.timeLastPause = Global.Now;
                 }
