@@ -581,7 +581,7 @@ namespace Yargis
 					if (smoother != null)
 					{
 						Draw3D.DrawCross3D(Global.Camera, Global.Game.GraphicsDevice, Microsoft.Xna.Framework.Color.Cyan, smoother.lastFrame.location, 100.0f);
-						Draw3D.DrawCross3D(Global.Camera, Global.Game.GraphicsDevice, Microsoft.Xna.Framework.Color.Green, smoother.CurrentFrame2.location, 100.0f);
+						Draw3D.DrawCross3D(Global.Camera, Global.Game.GraphicsDevice, Microsoft.Xna.Framework.Color.Green, smoother.receivedFrame.location, 100.0f);
 						Draw3D.DrawCross3D(Global.Camera, Global.Game.GraphicsDevice, Microsoft.Xna.Framework.Color.Orange, smoother.goalFrame.location, 100.0f);
 						Draw3D.DrawCross3D(Global.Camera, Global.Game.GraphicsDevice, Microsoft.Xna.Framework.Color.White, smoother.CurrentFrame.location, 75.0f);
 					}

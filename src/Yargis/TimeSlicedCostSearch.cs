@@ -35,27 +35,27 @@ namespace Yargis
         /// The start node has no parent and zero cost. The closed set and the open list are both
         /// cleared here, so no nodes from an earlier search stay queued.
         /// </summary>
-        protected override void StartPathFinding(GridArea a)
+        protected override void StartPathFinding(GridArea start)
         {
-            base.StartPathFinding(a);
+            base.StartPathFinding(start);
             openList.Clear();
             openList.Add(new PathFindingNode
             {
                 Parent = null,
-                Area = a,
+                Area = start,
                 Cost = 0f
             });
             GetClosedSet().Clear();
         }
 
         /// <summary>
-        /// Takes up to a expansions. A target hit returns that node as a complete result; otherwise
+        /// Takes up to maxIter expansions. A target hit returns that node as a complete result; otherwise
         /// the cheapest closed node so far is returned with IsBestEffort set.
         /// </summary>
-        public override object Iterate(int a)
+        public override object Iterate(int maxIter)
         {
             IsBestEffort = false;
-            for (var i = 0; openList.Count > 0 && i < a; i++)
+            for (var i = 0; openList.Count > 0 && i < maxIter; i++)
             {
                 // The open list is kept in descending cost, so the last item is the cheapest and
                 // removing it is constant time.

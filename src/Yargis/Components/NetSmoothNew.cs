@@ -10,7 +10,7 @@ namespace Yargis.Components
         /// <summary>
         /// Holds the most recent frame as it was received, before any prediction is applied.
         /// </summary>
-        internal Info3D CurrentFrame2 = Info3D.Zero;
+        internal Info3D receivedFrame = Info3D.Zero;
         internal Info3D goalFrame = Info3D.Zero;
         /// <summary>
         /// Start time of the current blend between lastFrame and goalFrame.
@@ -109,7 +109,7 @@ namespace Yargis.Components
             // Blends from the frame shown right now, not the previous goal, so a new packet causes
             // no visible jump.
             this.lastFrame = CurrentFrame;
-            this.CurrentFrame2 = newFrame;
+            this.receivedFrame = newFrame;
             this.goalFrame = newFrame;
             if (this.predict)
             {
@@ -191,7 +191,7 @@ namespace Yargis.Components
                 // Reads CurrentFrame, which takes the same lock again; this is fine because
                 // Monitor locks are reentrant on the same thread.
                 this.lastFrame = CurrentFrame;
-                this.CurrentFrame2 = newFrame;
+                this.receivedFrame = newFrame;
                 this.goalFrame = newFrame;
 
                 this.currentTime = 0f;
