@@ -302,7 +302,6 @@ namespace Yargis
         /// </summary>
         public Vector3? GetCenter()
         {
-            bool any = false;
             int located = 0;
             Vector3 pos = Vector3.Zero;
             for (int i = 0; i < Count; i++)
@@ -311,12 +310,11 @@ namespace Yargis
                 if (wc != null)
                 {
                     pos += wc.Location;
-                    any = true;
                     located++;
                 }
             }
 
-            if (!any)
+            if (located == 0)
                 return null;
 
             // Divides by the number of entities with a WorldComponent, so entities without one
