@@ -74,7 +74,8 @@ namespace DPSF
 
     /// <summary>
     /// Saves the local offset so later updates can follow the emitter, then subtracts the emitter's
-    /// Movement from the world position.
+    /// Movement from the world position; a Movement that is not a number (no last location yet) is
+    /// skipped, as KeepSteadyMovementBased does.
     /// </summary>
     public static void FinishInitializingEmitterFollowingParticle(this IMultipleEmitterPS ps, EmitterReferencedParticle p)
     {
@@ -83,7 +84,9 @@ namespace DPSF
 
       p.VectorFromEmitter = dp.Position;
       dp.Position += p.Emitter.PositionData.Position;
-      dp.Position -= (p.Emitter as OptionsParticleEmitter).Movement;
+      Vector3 movement = (p.Emitter as OptionsParticleEmitter).Movement;
+      if (!movement.HasNaN())
+        dp.Position -= movement;
     }
 
     /// <summary>

@@ -9,8 +9,8 @@ namespace Yargis.Tests
 {
     // Particles: the game's particle manager (YargisPSM) built as the game's load builds it, and a
     // shot's flashing light made from its particle template as the shot is made, placed by the
-    // shot and run by the manager's updates: its rate, place, life and blink; and a reward's
-    // floating text.
+    // shot and run by the manager's updates: its rate, place, life and blink; a fireball's and a
+    // zone's first particles; and a reward's floating text.
     public class ParticleTests
     {
         [Fact]
@@ -58,6 +58,22 @@ namespace Yargis.Tests
                 Global.Particles.UpdateAllParticleSystems(0f);
                 Assert.Equal(4, flashes.Count);
                 Assert.All(flashes, p => Assert.Equal(new Vector2(15, 20), new Vector2(p.Position.X, p.Position.Y)));
+
+                // A fireball's first flames, made before its emitter has a last place, start where the
+                // shot is; a zone keeps the density it was given.
+                var flames = new List<SpriteParticle>();
+                Global.Particles.SolarBurst.ParticleEvents.AddEveryTimeEvent((p, t) => flames.Add(p), 1);
+                var fireball = new Entity("fireball", CompFactory.World(), new ParticleTemplate(typeof(FireBallPS), new FireBallPSOptions { Radius = 75 }));
+                var zone = new Entity("zone", CompFactory.World(), new ParticleTemplate(typeof(ZonePS), new ZonePSOptions { BoxSize = new Vector3(500, 500, 0), Type = ZoneType.Box, Density = 1 }));
+                Entity zoneShown = zone.CreateInstance(XEL.Info3D.FromLocation(Vector3.Zero));
+                fireball.CreateInstance(XEL.Info3D.FromLocation(new Vector3(10, 20, 30))).Update();
+                zoneShown.Update();
+                Global.Particles.UpdateAllParticleSystems(0.25f);
+                Global.Particles.UpdateAllParticleSystems(0f);
+                Assert.NotEmpty(flames);
+                Assert.All(flames, p => Assert.False(float.IsNaN(p.Position.X)));
+                Assert.True(Global.Particles.Zone.NumberOfActiveParticles > 0);
+                Assert.Equal(1f, ((ZonePSOptions)zoneShown.GetComp<ParticleEffect>().Options).Density);
 
                 // A reward's text, as Player.Award shows it, floats up from where it is shown.
                 var letters = new List<DefaultSprite3DBillboardTextureCoordinatesParticle>();

@@ -98,9 +98,8 @@ namespace DPSF.ParticleSystems
       // Get options to the particle
       ZonePSOptions options = Options[Emitter.ID] as ZonePSOptions;
 
-      // Writes a density of 2 into the shared options on every particle and recomputes the spawn
-      // rate, so any earlier density value is replaced.
-      options.Density = 2;
+      // Recomputes the spawn rate from the options on every particle, so changed options take
+      // effect.
       UpdateDensity(Emitter, options);
 
       // Set the lifetime of the particle
