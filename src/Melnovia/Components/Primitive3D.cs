@@ -442,20 +442,22 @@ namespace Melnovia.Components
                     default:
                         throw new NotImplementedException("Style not implemented.");
                 }
-                // The primitive count comes from the vertex count even when Indices is set. For
-                // example, 36 TriangleList vertices give 12 triangles, 24 LineList vertices give
-                // 12 lines, and a 4-vertex strip gives 3. Other types use the vertex count
-                // unchanged.
-                int count = Vertices.Length;
+                // The primitive count comes from the indices when Indices is set, else from the
+                // vertices. For example, 36 TriangleList points give 12 triangles, 24 LineList
+                // points give 12 lines, a 4-point triangle strip gives 2 and a 4-point line strip 3.
+                int points = Indices != null ? Indices.Length : Vertices.Length;
+                int count = points;
                 if (PrimitiveType == Microsoft.Xna.Framework.Graphics.PrimitiveType.LineList)
-                    count = Vertices.Length / 2;
+                    count = points / 2;
                 else if (PrimitiveType == Microsoft.Xna.Framework.Graphics.PrimitiveType.TriangleList)
-                    count = Vertices.Length / 3;
+                    count = points / 3;
                 else if (PrimitiveType == Microsoft.Xna.Framework.Graphics.PrimitiveType.TriangleStrip)
-                    count = Vertices.Length - 1;
+                    count = points - 2;
+                else if (PrimitiveType == Microsoft.Xna.Framework.Graphics.PrimitiveType.LineStrip)
+                    count = points - 1;
 
                 if (Indices != null)
-                    Xel.Graphics.Device.DrawUserIndexedPrimitives(PrimitiveType, Vertices, 0, Indices.Length, Indices, 0, count);
+                    Xel.Graphics.Device.DrawUserIndexedPrimitives(PrimitiveType, Vertices, 0, Vertices.Length, Indices, 0, count);
                 else
                     Xel.Graphics.Device.DrawUserPrimitives(PrimitiveType, Vertices, 0, count);
                 DrawCounts.PrimitiveCount += count;
