@@ -41,8 +41,8 @@ namespace Melnovia.Components
         #endregion
 
         /// <summary>
-        /// Reading or writing requires GetVolumeFromSource to produce a volume; otherwise Volume
-        /// stays null here.
+        /// Reading gives null, and writing requires GetVolumeFromSource to produce a volume, while
+        /// the source gives none.
         /// </summary>
         [IgnoreDataMember]
         [Description("This shows the vertices this collision component will use.")]
@@ -53,7 +53,7 @@ namespace Melnovia.Components
             {
                 if (Volume == null)
                     GetVolumeFromSource();
-                return Volume.Vertices;
+                return Volume != null ? Volume.Vertices : null;
             }
             set
             {
