@@ -35,6 +35,7 @@ namespace Yargis.Tests
             TestGame.WithSaves(() =>
             {
                 bool stayedOnSetup = false, aiMoved = false, aiFired = false, reachedResults = false, levelKeptItsComponents = false;
+                string mapName = null;
                 var players = new List<Player>();
                 TestGame.Play(game =>
                 {
@@ -51,6 +52,7 @@ namespace Yargis.Tests
                     TestGame.OnGame(game, () =>
                     {
                         Find<Label>(Language.GUIStyle.TXT_GAME_LIMIT).Text = "0:08";
+                        mapName = Find<Label>(Language.GUIStyle.LBL_MAP_NAME).Text;
                         Click(Find<Control>(Language.GUIStyle.BTN_START));
                         players.AddRange(Global.Session.Players);
                         // The level's objects and types, copied into the session, keep their own components.
@@ -78,6 +80,7 @@ namespace Yargis.Tests
                 }, false);
 
                 Assert.True(stayedOnSetup, "START without a level left the setup screen");
+                Assert.Equal("Arena", mapName);
                 Assert.Equal(3, players.Count);
                 Assert.True(levelKeptItsComponents, "the session's copies took the level's components");
                 Assert.Equal(2, players.Count(p => p.PlayerType == PlayerType.AI));

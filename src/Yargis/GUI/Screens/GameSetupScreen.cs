@@ -943,15 +943,15 @@ namespace Yargis.GUI.Screens
                 };
                 lblMapNameValue.Events.OnUpdate += delegate(Control a)
                 {
-                    if (Global.Session.Level != null)
+                    if (Global.Session.Level != null && Global.Session.LoadedLevel != null)
                     {
-                        // This label under the map-name heading shows the preview's version
-                        // number, refreshed only when it changes.
-                        int version = Global.Session.Level.Preview.Version;
+                        // This label under the map-name heading shows the loaded level's name,
+                        // refreshed only when it changes.
+                        string name = Global.Session.LoadedLevel.DisplayName;
 
-                        if (version.ToString() != lblMapNameValue.Text)
+                        if (name != lblMapNameValue.Text)
                         {
-                            lblMapNameValue.Text = Global.Session.Level.Preview.Version.ToString();
+                            lblMapNameValue.Text = name;
                         }
                     }
                 };
