@@ -1382,9 +1382,9 @@ namespace Yargis
                 // before ApplySettings, so that a forced mode change picks them up.
                 XEL.Xel.Graphics.Device.PresentationParameters.PresentationInterval = GraphicsPresentInterval;
                 XEL.Xel.Graphics.Device.PresentationParameters.MultiSampleCount = GraphicsMultiSamplingCount;
-                XEL.Xel.Graphics.MultiSampling = GraphicsMultiSampling;
                 if (GraphicsMultiSampling != XEL.Xel.Graphics.MultiSampling)
                     forceModeChange = true;
+                XEL.Xel.Graphics.MultiSampling = GraphicsMultiSampling;
                 try
                 {
                     // The viewport is reset to the new screen size right after the settings are

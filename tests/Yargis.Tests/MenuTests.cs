@@ -110,6 +110,16 @@ namespace Yargis.Tests
                 Click(label.Parent.Children[label.Parent.Children.IndexOf(label) - 1]);
                 Assert.False(Global.Settings.GraphicsFullScreen);
 
+                // Anti-aliasing: multisampling, then automatic, reaches the device at once.
+                Control aa = Xel.GUI.Screen.GetAllControls().First(c => c.Text == Defines.GRAPHICS_SETTINGS_ANTIALIASING);
+                var aaItems = (DropDownMenu)aa.Parent.Children[aa.Parent.Children.IndexOf(aa) + 1];
+                foreach (string choice in new[] { Defines.GRAPHICS_SETTINGS_MULTISAMPLING, Defines.THEME_AUTOMATIC })
+                {
+                    Control item = aaItems.Items.First(c => c.Text == choice);
+                    item.Events.Invoke(Language.GUIEvent.ON_LEFT_CLICK, item);
+                }
+                Assert.Equal(0, game.GraphicsDevice.PresentationParameters.MultiSampleCount);
+
                 SaveAndRestart(game);
                 Assert.Equal(volume, Global.Settings.SoundMusicVolume);
                 Assert.False(Global.Settings.GraphicsFullScreen);
