@@ -154,10 +154,10 @@ namespace Yargis
                 {
                     // Check against all other classes.
                     int otherClass = 1;
-                    // Tries classes 1, 2, and so on, and stops after the first class with no
-                    // conflict; the for-increment runs once more after that, and the decrement
-                    // below undoes it.
-                    for (bool valid = false; otherClass < ents.Count && !valid; otherClass++)
+                    // Tries classes 1, 2, and so on up to the entity count, and stops after the
+                    // first class with no conflict; the for-increment runs once more after that,
+                    // and the decrement below undoes it.
+                    for (bool valid = false; otherClass <= ents.Count && !valid; otherClass++)
                     {
                         valid = true;
                         for (int j = 0; j < ents.Count; j++)
@@ -176,9 +176,9 @@ namespace Yargis
                                 CollisionComponent collB = entB.Components[k] as CollisionComponent;
                                 if (collB == null || !collB.PerformCollisions)
                                     continue;
-                                // B's filter is evaluated with A as its user here, while
-                                // ComputeCollisionClass uses B as its own user.
-                                collB.Filter.User = entA;
+                                // B's filter is evaluated with B as its own user, as
+                                // ComputeCollisionClass does.
+                                collB.Filter.User = entB;
                                 entBCollisions = EntitySelector.Union(entBCollisions, collB.Filter);
                             }
                             
@@ -218,7 +218,7 @@ namespace Yargis
             collA.Filter.User = entA;
 
             int otherClass = 1;
-            for (bool valid = false; otherClass < ents.Count && !valid; otherClass++)
+            for (bool valid = false; otherClass <= ents.Count && !valid; otherClass++)
             {
                 valid = true;
                 for (int j = 0; j < ents.Count; j++)
@@ -411,8 +411,8 @@ namespace Yargis
                         if (!isDiscarded)
                         {
                             // The check and the later add happen under separate locks, so two
-                            // threads may both pass the check; a pair can then be timed twice, and
-                            // its duplicate key may land in the tree.
+                            // threads may both pass the check and time the pair; only the one
+                            // that adds it to the set puts it in the tree.
                             bool isFlagged;
                             lock (flagged)
                             {
@@ -428,10 +428,10 @@ namespace Yargis
                                 {
                                     lock (flagged)
                                     {
-                                        flagged.Add(p);
                                         // Inserted under the flagged lock so the set and the time
                                         // tree change together.
-                                        collisionTimes.Add(collisionTime.Value, p);
+                                        if (flagged.Add(p))
+                                            collisionTimes.Add(collisionTime.Value, p);
                                     }
                                     flaggedCollision = true;
                                 }

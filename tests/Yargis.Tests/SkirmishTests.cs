@@ -227,6 +227,29 @@ namespace Yargis.Tests
         }
 
         [Fact]
+        public void CollisionClassesGroupOnlyEntitiesThatCanNotHitEachOther()
+        {
+            WithSession(session =>
+            {
+                // As a round's start computes them for the session's objects.
+                Func<ICriteria<Entity>, Entity> shot = criteria =>
+                    new Entity("shot", CompFactory.World(), new SphereCollisionComponent(10) { Filter = new EntitySelector(criteria) });
+                Func<ICriteria<Entity>> allButItself = () => new RelationshipCriteria(RelationshipType.Self) { Exclusion = true };
+
+                // Two that hit everything but themselves: a class each.
+                Entity a = shot(allButItself()), b = shot(allButItself());
+                Physics.PrecomputeCollisionClasses(new EntityList { a, b });
+                Assert.NotEqual(a.CollisionClass, b.CollisionClass);
+
+                // One that hits nothing, after one that hits all but itself: the first one's filter
+                // is read for the first one, so it still hits the second.
+                Entity hitter = shot(allButItself()), harmless = shot(new HasComponentCriteria("no such component"));
+                Physics.PrecomputeCollisionClasses(new EntityList { hitter, harmless });
+                Assert.NotEqual(hitter.CollisionClass, harmless.CollisionClass);
+            });
+        }
+
+        [Fact]
         public void ReachingTheScoreLimitWinsTheRoundForTheScorersTeam()
         {
             WithSession(session =>
