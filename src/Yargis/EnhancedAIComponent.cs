@@ -115,14 +115,14 @@ namespace Yargis
 				// The old target is told first and the new one afterwards; setting any target also
 				// cancels pathing in progress and draws a new timeout.
 				if (targetObject is AITargetComponent)
-					((AITargetComponent)targetObject).Targeted(Owner);
+					((AITargetComponent)targetObject).Untargeted(Owner);
 				
 				targetObject = value;
 
 				CancelPathing();
 				
 				if (targetObject is AITargetComponent)
-					((AITargetComponent)targetObject).Untargeted(Owner);
+					((AITargetComponent)targetObject).Targeted(Owner);
 
 				if (targetObject != null)
 					TimeoutTimeInGame = Global.Session.TimeInGame + XEL.Rand.TimeSpan(TimeoutMin, TimeoutMax);

@@ -67,6 +67,36 @@ namespace Yargis.Tests
         }
 
         [Fact]
+        public void TargetsScriptRunsWhenABotTakesItAndItsUntargetedScriptWhenTheBotLetsGo()
+        {
+            WithGameLua(game =>
+            {
+                LoadLua(game);
+                GameSession oldSession = game.Session;
+                try
+                {
+                    game.Session = new GameSession() { Level = new Level() };
+                    var beacon = new AITargetComponent
+                    {
+                        OnTargeted = new LuaRunner("targets = (targets or '') .. '+'"),
+                        OnUntargeted = new LuaRunner("targets = targets .. '-'"),
+                    };
+                    new Entity("beacon", CompFactory.World(), beacon);
+                    var bot = new EnhancedAIComponent();
+                    new Entity("bot", CompFactory.World(), bot);
+
+                    bot.Target = beacon;
+                    bot.Target = null;
+                    Assert.Equal("+-", Global.Lua["targets"]);
+                }
+                finally
+                {
+                    game.Session = oldSession;
+                }
+            });
+        }
+
+        [Fact]
         public void ConsoleLineFromTheSettingsVersionLabelChangesTheGameAndMarksTampering()
         {
             WithGameLua(game =>
