@@ -33,6 +33,12 @@ namespace Yargis.Tests
                 LuaRunner.Execute("ForEach(items, 'count = count + 10')");
                 Assert.Equal(32.0, Convert.ToDouble(lua["count"]));
 
+                // A shot's place by its component name, on a shot built as the catalogue builds them
+                // (the bounds effect before the place).
+                lua["shot"] = new Entity("shot", new Yargis.Components.BoundsComponent(), CompFactory.World());
+                object[] place = LuaRunner.Execute("return GetComponentOn(shot, '" + Yargis.Components.CompNames.WORLD + "')");
+                Assert.IsType<Yargis.Components.WorldComponent>(place[0]);
+
                 object[] removed = LuaRunner.Execute("return os.execute == nil, io == nil, dofile == nil, os.time ~= nil");
                 Assert.Equal(new object[] { true, true, true, true }, removed);
             });

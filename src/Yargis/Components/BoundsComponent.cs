@@ -48,7 +48,7 @@ namespace Yargis.Components
         /// Called only when the entity is instantiated. Useful for initializing defaults.
         /// </summary>
         public BoundsComponent()
-            : base(CompNames.WORLD)
+            : base("Bounds Effect")
         {
             InBounds = false;
             DepthLimit = 100;
