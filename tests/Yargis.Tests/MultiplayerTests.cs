@@ -12,7 +12,7 @@ namespace Yargis.Tests
 {
     // Multiplayer over loopback: hosting from the Connections screen through the game's NetworkManager,
     // joining by that screen and the serverurl switch, level download by name and SHA, play in sync
-    // with chat, a refused password, a kick and a ban.
+    // with chat and a pickup, a refused password, a kick and a ban.
     public class MultiplayerTests
     {
         internal static int FreeTcpPort()
@@ -354,6 +354,12 @@ namespace Yargis.Tests
                 var gun = Ship("Host").Objects.Select(part => part.GetComp<Yargis.Components.WeaponFire>()).First(w => w != null && w.FireAcrossNetwork);
                 Assert.NotNull(gun.EmitBulletForced());
                 Assert.True(Until(guest, () => Global.Session.Objects.Any(o => o.Owner != null && o.Owner.Name == "Host" && o != o.Owner.CurrentShipInSession)), "the host's shot did not reach the guest");
+
+                // A pickup the host makes in open space shows up in the guest's world.
+                var crate = new Entity("dropped crate", CompFactory.World());
+                crate.GetComp<Yargis.Components.WorldComponent>().Location = new Microsoft.Xna.Framework.Vector3(300, 200, 0);
+                TransmitNetworkGame.SendPickupCreate(crate);
+                Assert.True(Until(guest, () => Global.Session.Objects.Any(o => o.Name == "dropped crate")), "the host's pickup did not show up on the guest");
 
                 // Scores as the level's kill script gives them, and the time limit, on both sides.
                 LuaGamePlay.GiveScore(Global.Session.Players.GetPlayerByName("Host"), "Kills", 1);

@@ -978,8 +978,8 @@ namespace Yargis.Network
                             {
                                 sm.Remove(pickedUp);
                             }
-                            Global.Session.Objects.Add(pickedUp);
                         }
+                        Global.Session.Objects.Add(pickedUp);
 
                         pickedUp.Parent = null;
                         pickedUp.status = EntityStatus.alive;
