@@ -11,8 +11,8 @@ using Xunit;
 
 namespace Yargis.Tests
 {
-    // Scripting: component scripts on the game's Lua state, the cheat console and the mods from a
-    // Mods folder (the example mod under examples/ExampleMod).
+    // Scripting: component scripts on the game's Lua state (also an AI target's), the cheat console
+    // and the mods from a Mods folder (the example mod under examples/ExampleMod).
     public class ScriptingTests
     {
         internal static void LoadLua(YargisGame game)
