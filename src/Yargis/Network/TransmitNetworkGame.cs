@@ -318,13 +318,9 @@ namespace Yargis.Network
                 //Get its world.
                 WorldComponent wc = parent.GetComp<WorldComponent>();
 
-                // The bullet is serialized before its particle effects are removed, so the encoded
-                // string still contains them.
+                // The bullet is encoded after its particle effects are removed, so the encoded
+                // string leaves them out.
                 newBullet.OnSerialize();
-
-                int compression;
-                string bulletString;
-                EncodeCompressed(newBullet, out compression, out bulletString);
 
                 //These things need to be removed.
                 List<IEntityComponent> cachedComps = new List<IEntityComponent>();
@@ -338,6 +334,10 @@ namespace Yargis.Network
                         i--;
                     }
                 }
+
+                int compression;
+                string bulletString;
+                EncodeCompressed(newBullet, out compression, out bulletString);
 
                 //Remove any split-delta time the ship had and send it back to the network.
                 if (Server() != null)
