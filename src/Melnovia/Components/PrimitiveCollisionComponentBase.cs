@@ -41,8 +41,7 @@ namespace Melnovia.Components
         #endregion
 
         /// <summary>
-        /// Reading gives null, and writing requires GetVolumeFromSource to produce a volume, while
-        /// the source gives none.
+        /// While GetVolumeFromSource produces no volume, reading gives null and writing fails.
         /// </summary>
         [IgnoreDataMember]
         [Description("This shows the vertices this collision component will use.")]

@@ -318,8 +318,6 @@ namespace Yargis.Network
                 //Get its world.
                 WorldComponent wc = parent.GetComp<WorldComponent>();
 
-                // The bullet is encoded after its particle effects are removed, so the encoded
-                // string leaves them out.
                 newBullet.OnSerialize();
 
                 //These things need to be removed.
@@ -335,6 +333,8 @@ namespace Yargis.Network
                     }
                 }
 
+                // Encoded after its particle effects are removed, so the encoded string leaves them
+                // out.
                 int compression;
                 string bulletString;
                 EncodeCompressed(newBullet, out compression, out bulletString);
